@@ -1,0 +1,95 @@
+using MiviTro.Actions;
+using MiviTro.Geometry;
+using MiviTro.Serialize;
+using System.Windows.Forms;
+
+namespace MiviTro.Professional.ActionUtility
+{
+    /// <summary>
+    /// Prompt that returns a string. Keywords are matched by base.Parse first; any other text
+    /// becomes the value as it is.
+    /// </summary>
+    internal class ActionGetString : BaseAction
+    {
+        public override bool CancelOnFocus
+        {
+            get
+            {
+                return false;
+            }
+        }
+        public override object Value
+        {
+            get
+            {
+                return mUserValue;
+            }
+        }
+        public override bool UserWaiting
+        {
+            get
+            {
+                return true;
+            }
+        }
+        public override bool WaitingPoint
+        {
+            get
+            {
+                return false;
+            }
+        }
+        /// <summary>
+        /// Only accepts input after Start. Every started call finishes the action and returns true,
+        /// so no text is ever rejected.
+        /// </summary>
+        public override bool Parse(string value, Matrix user2world, LUnits lunits, AUnits aunits)
+        {
+            if (!IsStarted)
+                return false;
+            if (base.Parse(value, user2world, lunits, aunits))
+            {
+                mIsParsed = true;
+                FinishAction(this);
+                return true;
+            }
+            mUserValue = value;
+            mIsParsed = true;
+            FinishAction(this);
+            return true;
+        }
+        public ActionGetString()
+        {
+            this.ValueTypeProp = valueType.eString;
+            this.ValueTypeProp |= valueType.eKeyWord;
+        }
+        /// <summary>
+        /// Right click takes the default when one is set and cancels otherwise.
+        /// </summary>
+        public override void MouseDown(MouseEventArgs e)
+        {
+            base.MouseDown(e);
+            if (e.Button == MouseButtons.Right && mDefaultValue != null)
+            {
+                mUserValue = mDefaultValue;
+                this.FinishAction(this);
+            }
+            else if (e.Button == MouseButtons.Right)
+                this.CancelAction(this);
+        }
+        public override void KeyDown(KeyEventArgs e)
+        {
+            base.KeyDown(e);
+            // Enter (13) takes the default only when one exists. Escape (27) cancels.
+            if (e.KeyValue == 13 && mDefaultValue != null)
+            {
+                mUserValue = mDefaultValue;
+                this.FinishAction(this);
+            }
+            else if (e.KeyValue == 27)
+                this.CancelAction(this);
+        }
+
+    }
+
+}

@@ -1,0 +1,19 @@
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+using MiviTro.Serialize;
+
+namespace MiviTro.Actions
+{
+    [TypeConverter(typeof(EnumTypeConverter))]
+    [Editor(typeof(FlagEnumUIEditor), typeof(System.Drawing.Design.UITypeEditor))]
+    [ComVisible(true)]
+    public enum AcceptedPointsFlag
+    {
+        /// <summary>
+        /// All is 0 and therefore the default value of this enum.
+        /// </summary>
+        All,
+        OsnapsOnly
+    }
+
+}
