@@ -72,14 +72,14 @@ namespace MiviTro.Geometry
 					if (units!=null && units.lunits!=null)
 					{
 						LUnits lunits=this.getLunits(units.lunits);
-						str=lunits.FormatLength(v.x)+","+lunits.FormatLength(v.y)+","+lunits.FormatLength(v.z)+lunits.FormatDecimalPrecision(v.Bulge,(short)4);
+						str=lunits.FormatLength(v.x)+","+lunits.FormatLength(v.y)+","+lunits.FormatLength(v.z)+","+lunits.FormatDecimalPrecision(v.Bulge,(short)4);
 					}
 					else
 					{
 						// Falls back to default units when the edited object has no units, or its
 						// units are null.
 						LUnits lunits=this.getLunits(LUnits.DefaultTypeConverter);
-						str=lunits.FormatLength(v.x)+","+lunits.FormatLength(v.y)+","+lunits.FormatLength(v.z)+lunits.FormatDecimalPrecision(v.Bulge,(short)4);
+						str=lunits.FormatLength(v.x)+","+lunits.FormatLength(v.y)+","+lunits.FormatLength(v.z)+","+lunits.FormatDecimalPrecision(v.Bulge,(short)4);
 					}
 					
 					return str;

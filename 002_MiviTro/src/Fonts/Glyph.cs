@@ -227,7 +227,7 @@ namespace MiviTro.Fonts
 					OTFScale.xy=OTFScale.yx=0;
 				}
 				if((flags & 2)!=0)
-					glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(glyphIndex,flags,OTFScale));
+					glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(glyphIndex,flags,OTFScale){Arg1=arg1,Arg2=arg2});
 				else 
 					glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(glyphIndex,flags,arg1,arg2));
 			}while((flags & 0x20)!=0);

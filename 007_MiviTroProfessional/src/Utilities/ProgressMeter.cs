@@ -3,7 +3,6 @@ using MiviTro.Serialize;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdObjects;
 using System.Runtime.InteropServices;
-using MiviTro.Professional.ComponentModel;
 using System.ComponentModel;
 
 namespace MiviTro.Professional.Utilities

@@ -5,7 +5,6 @@ using MiviTro.Generics;
 using MiviTro.Geometry;
 using MiviTro.Render;
 using MiviTro.Serialize;
-using vdLib = MiviTro.Professional.vdLib;
 
 namespace MiviTro.DrawElements
 {

@@ -7,7 +7,7 @@ namespace MiviTro.Fonts
 	/// <summary>
 	/// Four coefficients of a 2x2 linear transform. It has no translation component.
 	/// </summary>
-	internal struct OTFScale
+	public struct OTFScale
 	{
 		public double xx;
 		public double xy;

@@ -7,7 +7,6 @@ using MiviTro.Professional.Constants;
 using MiviTro.Render;
 using MiviTro.Serialize;
 
-using vdLib = MiviTro.Professional.vdLib;
 
 namespace MiviTro.Geometry
 {

@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 
 using MiviTro.Geometry;
 using MiviTro.Generics;
+using MiviTro.Serialize;
 
 using System.Xml.Serialization;
 

@@ -10,12 +10,8 @@ using MiviTro.Render;
 using MiviTro.Geometry;
 using MiviTro.Serialize;
 using MiviTro.DrawElements;
-using std=MiviTro.Professional.Config;
 
-using vdLib=MiviTro.Professional.vdLib;
-using MiviTro.Professional.Events;
 using MiviTro.Professional.Actions;
-using MiviTro.Professional.ControlObjects;
 
 namespace MiviTro.Render
 {

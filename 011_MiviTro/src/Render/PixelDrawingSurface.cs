@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using MiviTro.Geometry;
+using MiviTro.Serialize;
 
 namespace MiviTro.Render
 {

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
+using MiviTro.Serialize;
 
 namespace MiviTro.Render
 {

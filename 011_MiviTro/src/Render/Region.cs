@@ -1,6 +1,7 @@
 using System;
 using MiviTro.Geometry;
 using MiviTro.Generics;
+using MiviTro.Serialize;
 using System.Xml.Serialization;
 
 

@@ -3,6 +3,7 @@ using System;
 using MiviTro.Geometry;
 using MiviTro.Generics;
 using MiviTro.DrawElements;
+using static MiviTro.Render.vdglTypes;
 
 
 

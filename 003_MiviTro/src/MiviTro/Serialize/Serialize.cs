@@ -186,7 +186,7 @@ namespace MiviTro.Serialize
         }
     }
     [AttributeUsage(AttributeTargets.Property)]
-    public sealed class ScriptSerialize : System.Attribute
+    public sealed class ScriptSerializeAttribute : System.Attribute
     {
         private int mSortId;
         private object mDefaultvalue;
@@ -197,10 +197,10 @@ namespace MiviTro.Serialize
         private Boolean mCharacterAnalyzer = false;
         private Boolean mCanUseHandleRef = true;
 
-        public ScriptSerialize()
+        public ScriptSerializeAttribute()
         {
         }
-        public ScriptSerialize(object defaultvalue)
+        public ScriptSerializeAttribute(object defaultvalue)
             : this()
         {
             mDefaultvalue = defaultvalue;

@@ -71,5 +71,13 @@ namespace MiviTro.Serialize
         /// Use Streamed arrays 
         /// </summary>
         UseStreamedArrays = 1,
+        /// <summary>
+        /// The objects are written for a script.
+        /// </summary>
+        ExportForScript = 2,
+        /// <summary>
+        /// The drawing is written for the database of the product.
+        /// </summary>
+        DB_MIVITRO = 4,
     }
 }

@@ -9,7 +9,6 @@ using MiviTro.Render ;
 using MiviTro.Serialize;
 using System.Runtime.InteropServices ;
 
-using vdLib=MiviTro.Professional.vdLib;
 namespace MiviTro.Professional.Actions
 { 
     [ComVisible(true),

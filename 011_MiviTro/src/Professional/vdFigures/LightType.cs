@@ -1,7 +1,6 @@
 using MiviTro.Geometry;
 using MiviTro.Serialize;
 using System.Runtime.InteropServices ;
-using vdLib=MiviTro.Professional.vdLib;
 using MiviTro.Render;
 
 

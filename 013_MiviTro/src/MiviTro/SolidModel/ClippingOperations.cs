@@ -4,6 +4,7 @@ using MiviTro.Generics;
 using MiviTro.Geometry;
 using MiviTro.Render;
 using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.Utilities;
 
 namespace MiviTro.SolidModel

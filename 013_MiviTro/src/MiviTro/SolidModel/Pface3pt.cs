@@ -128,7 +128,7 @@ namespace MiviTro.SolidModel
                 trgle.owner = ret;
                 ret.triangles.AddItem(trgle);
             }
-            ret.vertexlist = vertexlist.Clone();
+            ret.vertexlist = (vdArray<gPoint>)vertexlist.Clone();
             ret.hasTexCoords = hasTexCoords;
             ret.hasColors = hasColors;
             ret.mFlags = mFlags;
@@ -216,7 +216,7 @@ namespace MiviTro.SolidModel
         /// <param name="Polygons">The polygons.</param>
         /// <param name="transform">The transform.</param>
         /// <param name="ClearEdgesVisibility">if set to <c>true</c> [clear edges visibility].</param>
-        public bool AddPolygons(vdArray<gPoints> Polygons, Matrix transform, bool ClearEdgesVisibility, ClippingOperation clipoper = ClippingOperation.InclusiveOr)
+        public bool AddPolygons(vdArray<gPoints> Polygons, Matrix transform, bool ClearEdgesVisibility, ClippingOperation clipoper = ClippingOperation.Union)
         {
 
             vdArray<ClippingOperation> oper = new vdArray<ClippingOperation>();
@@ -436,7 +436,7 @@ namespace MiviTro.SolidModel
             vdArray<ClippingOperation> oper = new vdArray<ClippingOperation>();
             foreach (gPoints tp in oldlines)
             {
-                oper.AddItem(ClippingOperation.InclusiveOr);
+                oper.AddItem(ClippingOperation.Union);
             }
             object clppingpoly = PolygonClipper.getCountoursPolygonObject(oldlines, oper);
             if (clppingpoly == null) return null;
@@ -527,7 +527,7 @@ namespace MiviTro.SolidModel
 
                 // Cover edges between the triangulated pieces are hidden unless new edges are
                 // meant to be visible.
-                pface.AddPolygons(oldlines, m2, !newEdgesVisibility, ClippingOperation.InclusiveOr);
+                pface.AddPolygons(oldlines, m2, !newEdgesVisibility, ClippingOperation.Union);
             }
             if (progress != null) progress.stop();
 

@@ -494,7 +494,7 @@ namespace MiviTro.SolidModel
             double v = (dot00 * dot12 - dot01 * dot02) * invDenom;
 
             // Check if point is in triangle
-            if (u == 0.0 || v == 0.0 || u+v == 1.0) return 2;
+            if ((u == 0.0 || v == 0.0 || u+v == 1.0) && u >= 0.0 && v >= 0.0 && u+v <= 1.0) return 2;
             // With equality 0.01, u = -0.005, v = 0.5 still counts as inside, and u + v = 1.009
             // does too.
             if (u >= -equality && v >= -equality && (u + v) <= 1.0+equality) return 1;

@@ -1,0 +1,80 @@
+using System;
+using MiviTro.Generics;
+using MiviTro.Geometry;
+using MiviTro.Render;
+
+namespace MiviTro.DrawElements
+{
+	/// <summary>
+	/// Fills areas with hatch patterns.
+	/// </summary>
+	public class grHatch
+	{
+		/// <summary>
+		/// Pixels between the lines of a print style fill pattern.
+		/// </summary>
+		internal const double FillStyleSpacing = 8.0;
+
+		/// <summary>
+		/// Fills the polygon with the line pattern of a print style fill style: bars, slants,
+		/// crosses, diamonds, a checkerboard or square dots, the lines FillStyleSpacing pixels
+		/// apart whatever the zoom. UseObject and Solid have no pattern and fill it solid.
+		/// </summary>
+		internal static void FillPolygon(object sender, vdrawglRender render, PSFillStyleFlag fillStyle, gPoints points)
+		{
+			vdArray<gPoints> loops = new vdArray<gPoints>();
+			loops.AddItem(points);
+			grPattern pattern = FillStylePattern(fillStyle, FillStyleSpacing * render.PixelSize);
+			render.DrawHatchedPolyPolygon(sender, loops, pattern, null, vdglTypes.FLAG_ELEMENT.PRIMITIVE_BUFFER, false, null);
+		}
+
+		/// <summary>
+		/// The pattern of a fill style with lines space apart; null for UseObject and Solid.
+		/// </summary>
+		internal static grPattern FillStylePattern(PSFillStyleFlag fillStyle, double space)
+		{
+			double[] solid = new double[0];
+			double[] dash = new double[] { space, -space };
+			double[] dot = new double[] { 0.0, -space };
+			grPattern pattern = new grPattern();
+			switch (fillStyle)
+			{
+				case PSFillStyleFlag.HorizontalBars:
+					Add(pattern, 0.0, space, solid);
+					break;
+				case PSFillStyleFlag.VerticalBars:
+					Add(pattern, Math.PI / 2.0, space, solid);
+					break;
+				case PSFillStyleFlag.SlantRight:
+					Add(pattern, Math.PI / 4.0, space, solid);
+					break;
+				case PSFillStyleFlag.SlantLeft:
+					Add(pattern, Math.PI * 3.0 / 4.0, space, solid);
+					break;
+				case PSFillStyleFlag.Crosshatch:
+					Add(pattern, 0.0, space, solid);
+					Add(pattern, Math.PI / 2.0, space, solid);
+					break;
+				case PSFillStyleFlag.Diamonds:
+					Add(pattern, Math.PI / 4.0, space, solid);
+					Add(pattern, Math.PI * 3.0 / 4.0, space, solid);
+					break;
+				case PSFillStyleFlag.Checkerboard:
+					Add(pattern, 0.0, space, dash);
+					Add(pattern, Math.PI / 2.0, space, dash);
+					break;
+				case PSFillStyleFlag.SquareDots:
+					Add(pattern, 0.0, space, dot);
+					break;
+				default:
+					return null;
+			}
+			return pattern;
+		}
+
+		static void Add(grPattern pattern, double angle, double space, double[] dashes)
+		{
+			pattern._patterns.AddItem(new grPatternLine(angle, 0.0, 0.0, 0.0, space, dashes));
+		}
+	}
+}

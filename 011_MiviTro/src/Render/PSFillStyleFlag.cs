@@ -1,0 +1,28 @@
+namespace MiviTro.Render
+{
+	/// <summary>
+	/// How a print style fills solid areas: with the object's own fill, solid, or with one of the
+	/// line patterns.
+	/// </summary>
+	public enum PSFillStyleFlag
+	{
+		UseObject = 0,
+		Solid = 1,
+		Checkerboard = 2,
+		Crosshatch = 3,
+		Diamonds = 4,
+		HorizontalBars = 5,
+		SlantLeft = 6,
+		SlantRight = 7,
+		SquareDots = 8,
+		VerticalBars = 9,
+	}
+
+	/// <summary>
+	/// The values a print style adds to the pen it is printed with.
+	/// </summary>
+	public interface IvdPrintStyleValues
+	{
+		PSFillStyleFlag FillStyle { get; }
+	}
+}

@@ -1,0 +1,205 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using MiviTro.Geometry;
+using MiviTro.Render;
+using Xunit;
+
+namespace Tests.Render
+{
+    public class RenderTests
+    {
+        static bool Is(Color c, Color want)
+        {
+            return c.R == want.R && c.G == want.G && c.B == want.B;
+        }
+
+        // a 200x100 pixel view of world x 0..200, y 0..100, one unit a pixel, y upwards
+        static void SetView(vdRender r, int w, int h)
+        {
+            r.Width = w;
+            r.Height = h;
+            r.ViewCenter = new gPoint(w / 2.0, h / 2.0);
+            r.ViewSize = h;
+            r.Init();
+        }
+
+        [Fact]
+        public void BitmapRenderFillsThePixelsOfLinesPolygonAndText()
+        {
+            Bitmap bmp = new Bitmap(200, 100, PixelFormat.Format32bppArgb);
+            BitmapRenderEx r = new BitmapRenderEx(null);
+            r.MemoryBitmap = bmp;
+            r.graphics = Graphics.FromImage(bmp);
+            SetView(r, 200, 100);
+            r.StartDraw(false);
+            Assert.True(r.Started);
+            r.Clear(Color.White, false);
+
+            // a horizontal line at world y 90 is pixel row 10
+            r.PushPenstyle(new vdGdiPenStyle(Color.Red));
+            r.DrawLine(null, new gPoint(10, 90), new gPoint(90, 90));
+            r.PopPenstyle();
+
+            // the square world (10,20)-(40,50) covers pixel columns 10..40, rows 50..80
+            r.PushPenstyle(new vdGdiPenStyle(Color.Blue));
+            gPoints square = new gPoints();
+            square.Add(new gPoint(10, 20)); square.Add(new gPoint(40, 20));
+            square.Add(new gPoint(40, 50)); square.Add(new gPoint(10, 50));
+            r.DrawSolidPolygon(null, square, vdRender.PolygonType.polygonNormal);
+            r.PopPenstyle();
+
+            // "H" 40 units high with its baseline at world (120,20): pixel rows 40..80
+            r.PushPenstyle(new vdGdiPenStyle(Color.Lime));
+            Matrix m = new Matrix();
+            m.ScaleMatrix(40, 40, 1);
+            m.TranslateMatrix(120, 20, 0);
+            r.PushMatrix(m);
+            r.DrawString(null, new grTextStyle("DejaVu Sans"), null, "H", null);
+            r.PopMatrix();
+            r.PopPenstyle();
+            r.EndDraw();
+            r.graphics.Dispose();
+
+            Assert.True(Is(bmp.GetPixel(50, 10), Color.Red));
+            Assert.True(Is(bmp.GetPixel(50, 13), Color.White));
+            Assert.True(Is(bmp.GetPixel(95, 10), Color.White));
+
+            Assert.True(Is(bmp.GetPixel(25, 65), Color.Blue));
+            Assert.True(Is(bmp.GetPixel(12, 52), Color.Blue));
+            Assert.True(Is(bmp.GetPixel(45, 65), Color.White));
+            Assert.True(Is(bmp.GetPixel(25, 45), Color.White));
+
+            int inside = 0, outside = 0;
+            for (int x = 100; x < 200; x++)
+                for (int y = 0; y < 100; y++)
+                {
+                    Color c = bmp.GetPixel(x, y);
+                    if (c.G > 128 && c.R < 128 && c.B < 128)
+                    {
+                        if (x >= 118 && x <= 160 && y >= 38 && y <= 81) inside++; else outside++;
+                    }
+                }
+            Assert.True(inside > 150, "text pixels: " + inside);
+            Assert.Equal(0, outside);
+            // the bar of the H is at half height, row 60, between the stems
+            Assert.True(Is(bmp.GetPixel(134, 61), Color.Lime) || Is(bmp.GetPixel(134, 60), Color.Lime) || Is(bmp.GetPixel(134, 59), Color.Lime));
+        }
+
+        class PenLog : GDIPlusRender
+        {
+            public Color Previous = Color.Empty;
+            public PenLog() : base(null) { }
+            public override void PenStyleChanged(vdGdiPenStyle previousPen) { Previous = previousPen.color; }
+        }
+
+        [Fact]
+        public void ViewMatrixMapsWorldToPixelAndMatrixAndPenStacksRestore()
+        {
+            PenLog r = new PenLog();
+            r.Width = 200;
+            r.Height = 100;
+            r.ViewCenter = new gPoint(0, 0);
+            r.ViewSize = 10;
+            r.Init();
+            Assert.Equal(0.1, r.PixelSize, 9);
+            gPoint p = r.World2Pixelmatrix.Transform(new gPoint(0, 0, 0));
+            Assert.Equal(100, p.x, 9); Assert.Equal(50, p.y, 9);
+            p = r.World2Pixelmatrix.Transform(new gPoint(5, 5, 0));
+            Assert.Equal(150, p.x, 9); Assert.Equal(0, p.y, 9);
+
+            Matrix m = new Matrix();
+            m.TranslateMatrix(1, 2, 0);
+            r.PushMatrix(m);
+            p = r.World2Pixelmatrix.Transform(new gPoint(0, 0, 0));
+            Assert.Equal(110, p.x, 9); Assert.Equal(30, p.y, 9);
+            r.PopMatrix();
+            p = r.World2Pixelmatrix.Transform(new gPoint(0, 0, 0));
+            Assert.Equal(100, p.x, 9); Assert.Equal(50, p.y, 9);
+            // a pop with nothing pushed keeps the matrix
+            r.PopMatrix();
+            Assert.True(r.CurrentMatrix.IsUnitMatrix());
+
+            // moving the view moves the pixels
+            r.ViewCenter = new gPoint(5, 0);
+            p = r.World2Pixelmatrix.Transform(new gPoint(5, 0, 0));
+            Assert.Equal(100, p.x, 9);
+
+            r.PushPenstyle(new vdGdiPenStyle(Color.Red, 128));
+            r.PushPenstyle(new vdGdiPenStyle(Color.Blue));
+            Assert.Equal(Color.Red.ToArgb(), r.Previous.ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), r.SystemPenColor.ToArgb());
+            r.PopPenstyle();
+            Assert.Equal(Color.Blue.ToArgb(), r.Previous.ToArgb());
+            Assert.Equal(Color.FromArgb(128, 255, 0, 0), r.SystemPenColor);
+        }
+
+        [Fact]
+        public void WithoutAMemoryBitmapTheAreaIsDrawnAtUpperLeftOfTheGraphics()
+        {
+            // as a list box row is drawn: the control's graphics, the row at (50,20)
+            Bitmap control = new Bitmap(120, 60, PixelFormat.Format32bppArgb);
+            Graphics g = Graphics.FromImage(control);
+            g.Clear(Color.White);
+            GDIPlusRender r = new GDIPlusRender(null);
+            r.graphics = g;
+            r.UpperLeft = new Point(50, 20);
+            SetView(r, 40, 20);
+            r.StartDraw(false);
+            Assert.True(r.Started);
+            r.PushPenstyle(new vdGdiPenStyle(Color.Blue));
+            gPoints row = new gPoints();
+            row.Add(new gPoint(0, 0)); row.Add(new gPoint(40, 0));
+            row.Add(new gPoint(40, 20)); row.Add(new gPoint(0, 20));
+            r.DrawSolidPolygon(null, row, vdRender.PolygonType.polygonNormal);
+            r.PopPenstyle();
+            r.EndDraw();
+            g.Dispose();
+
+            Assert.True(Is(control.GetPixel(52, 22), Color.Blue));
+            Assert.True(Is(control.GetPixel(88, 38), Color.Blue));
+            Assert.True(Is(control.GetPixel(47, 30), Color.White));
+            Assert.True(Is(control.GetPixel(70, 17), Color.White));
+            Assert.True(Is(control.GetPixel(93, 30), Color.White));
+        }
+
+        [Fact]
+        public void DashedLineTypeLeavesGapsAndLineWeightWidensTheLine()
+        {
+            Bitmap bmp = new Bitmap(100, 40, PixelFormat.Format32bppArgb);
+            GDIPlusRender r = new GDIPlusRender(null);
+            r.MemoryBitmap = bmp;
+            r.graphics = Graphics.FromImage(bmp);
+            SetView(r, 100, 40);
+            r.StartDraw(false);
+            r.Clear(Color.White, false);
+
+            // dashes of 10 and gaps of 10 units along row 10
+            LineType dashed = new LineType();
+            dashed.Segments.AddItem(new LineTypeSegment(10));
+            dashed.Segments.AddItem(new LineTypeSegment(-10));
+            r.PushPenstyle(new vdGdiPenStyle(Color.Black, dashed, 1.0));
+            r.DrawLine(null, new gPoint(0, 30), new gPoint(100, 30));
+            r.PopPenstyle();
+
+            // 2 mm at 96 dpi is about 7.6 pixels wide around row 30
+            vdGdiPenStyle wide = new vdGdiPenStyle(Color.Black);
+            wide.SetLwWidth(200, null);
+            Assert.Equal(200 / 100.0 / 25.4 * 96, wide.GetPixelWidth(r), 3);
+            r.PushPenstyle(wide);
+            r.DrawLine(null, new gPoint(10, 10), new gPoint(90, 10));
+            r.PopPenstyle();
+            r.EndDraw();
+            r.graphics.Dispose();
+
+            Assert.True(Is(bmp.GetPixel(5, 10), Color.Black));
+            Assert.True(Is(bmp.GetPixel(15, 10), Color.White));
+            Assert.True(Is(bmp.GetPixel(25, 10), Color.Black));
+            Assert.True(Is(bmp.GetPixel(35, 10), Color.White));
+
+            Assert.True(Is(bmp.GetPixel(50, 27), Color.Black));
+            Assert.True(Is(bmp.GetPixel(50, 33), Color.Black));
+            Assert.True(Is(bmp.GetPixel(50, 36), Color.White));
+        }
+    }
+}
