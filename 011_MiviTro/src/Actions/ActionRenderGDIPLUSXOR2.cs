@@ -1,5 +1,4 @@
 using MiviTro.Render;
-using MiviTro.Professional.Utils;
 using MiviTro.Geometry;
 using MiviTro.Professional.Memory;
 using System.Drawing;
