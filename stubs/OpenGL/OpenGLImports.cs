@@ -88,6 +88,19 @@ namespace MiviTro.Render.OpenGL
             GL_COLOR_BUFFER_BIT = 0x00004000,
         }
 
+        public enum ListMode : uint
+        {
+            GL_COMPILE = 0x1300,
+        }
+
+        /// <summary>With no context current on the thread: IntPtr.Zero.</summary>
+        public static IntPtr wglGetCurrentContext() { return IntPtr.Zero; }
+
+        /// <summary>With no context no list names are made: 0.</summary>
+        public static uint glGenLists(int range) { return 0; }
+        public static void glNewList(uint list, ListMode mode) { }
+        public static void glEndList() { }
+
         public static void glEnable(GLCap cap) { }
         public static void glDisable(GLCap cap) { }
         /// <summary>With no context nothing is enabled: 0.</summary>

@@ -1,5 +1,5 @@
 using System;
-using MiviTro.Render.vdglTypes;
+using static MiviTro.Render.vdglTypes;
 using MiviTro.Render.OpenGL;
 using MiviTro.Generics;
 using MiviTro.Geometry;

@@ -86,6 +86,8 @@ namespace MiviTro.Render
 
 		string mFontFile = "Arial";
 		FontFamily mFontFamily = null;
+		MiviTro.Fonts.ttf mTTF = null;
+		double mTTFAscent = 0.0;
 		grTextStyleExtra mExtra = new grTextStyleExtra();
 		double mThickness = 0.0;
 
@@ -110,7 +112,7 @@ namespace MiviTro.Render
 		public string FontFile
 		{
 			get { return mFontFile; }
-			set { mFontFile = value; mFontFamily = null; }
+			set { mFontFile = value; mFontFamily = null; mTTF = null; }
 		}
 
 		public grTextStyleExtra Extra
@@ -123,6 +125,27 @@ namespace MiviTro.Render
 		{
 			get { return mThickness; }
 			set { mThickness = value; }
+		}
+
+		/// <summary>
+		/// True when FontFile is an SHX shape font.
+		/// </summary>
+		public bool IsSHX
+		{
+			get { return IsFontFile(".shx"); }
+		}
+
+		/// <summary>
+		/// True when FontFile names a TrueType font file that exists, read by the TrueType reader.
+		/// </summary>
+		bool IsTTFFile
+		{
+			get { return IsFontFile(".ttf") && System.IO.File.Exists(mFontFile); }
+		}
+
+		bool IsFontFile(string extension)
+		{
+			return mFontFile != null && mFontFile.EndsWith(extension, StringComparison.OrdinalIgnoreCase);
 		}
 
 		/// <summary>
@@ -233,6 +256,123 @@ namespace MiviTro.Render
 				}
 			}
 			return new Box(new gPoint(0.0, -Descent, 0.0), new gPoint(width, Ascent, 0.0));
+		}
+
+		/// <summary>
+		/// Draws str of an SHX font through render, as outlines at the place DrawString puts
+		/// text; false, drawing nothing, when the style's font is not SHX. There is no SHX shape
+		/// reader, so the outlines are those of the style's font family (GetTextPath).
+		/// </summary>
+		public bool DrawSHXString(object sender, vdRender render, grTextStyleExtra extra, string str)
+		{
+			if (!IsSHX) return false;
+			if (string.IsNullOrEmpty(str)) return true;
+			using (GraphicsPath path = GetTextPath(str, (extra != null) ? extra : Extra))
+			{
+				// about a pixel of flatness in text units
+				double scale = Math.Abs(render.CurrentMatrix.Properties.Scales.y);
+				path.Flatten(new System.Drawing.Drawing2D.Matrix(), (float)Math.Max(0.01, render.PixelSize / ((scale > 0.0) ? scale : 1.0)));
+				if (path.PointCount == 0) return true;
+				PointF[] pts = path.PathPoints;
+				byte[] types = path.PathTypes;
+				gPoints loop = null;
+				for (int i = 0; i < pts.Length; i++)
+				{
+					byte type = (byte)(types[i] & (byte)PathPointType.PathTypeMask);
+					if (type == (byte)PathPointType.Start)
+					{
+						if (loop != null) render.DrawPLine(sender, loop);
+						loop = new gPoints();
+					}
+					loop.Add(new gPoint(pts[i].X, pts[i].Y, 0.0));
+					if ((types[i] & (byte)PathPointType.CloseSubpath) != 0) loop.Add(new gPoint(loop[0]));
+				}
+				if (loop != null) render.DrawPLine(sender, loop);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Draws str of a TrueType font file through render, the outlines of its glyphs as the
+		/// TrueType reader reads them: the baseline on y = 0, the ascent one unit high, each glyph
+		/// after the advance width of the one before. False, drawing nothing, when FontFile is not
+		/// a TrueType file (a family of the system is drawn by the renderer itself).
+		/// </summary>
+		public bool DrawTTFString(object sender, vdRender render, grTextStyleExtra extra, string str)
+		{
+			if (!IsTTFFile) return false;
+			if (string.IsNullOrEmpty(str)) return true;
+			if (mTTF == null)
+			{
+				mTTF = new MiviTro.Fonts.ttf(mFontFile);
+				// the ascender of the horizontal header, in the design units of the glyphs
+				MiviTro.Fonts.MemoryReader reader = new MiviTro.Fonts.MemoryReader(System.IO.File.ReadAllBytes(mFontFile));
+				reader.Position = TTFParser.TableDirectory.Read(reader)["hhea"] + 4;
+				mTTFAscent = reader.readShort();
+			}
+			double unit = 1.0 / mTTFAscent;
+			double x = 0.0;
+			foreach (char c in str)
+			{
+				MiviTro.Fonts.Glyph glyph = mTTF.GetGlyph(c);
+				if (glyph == null) continue;
+				MiviTro.Generic.list<MiviTro.Fonts.Contour> contours = glyph.Get_GlyphCountours(mTTF);
+				if (contours != null)
+				{
+					foreach (MiviTro.Fonts.Contour contour in contours)
+					{
+						gPoints loop = ContourPoints(contour, x, unit);
+						if (loop.Count > 1) render.DrawPLine(sender, loop);
+					}
+				}
+				x += glyph.AvanceWidth * unit;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The closed polyline of a glyph contour moved by x and scaled by unit: on-curve points
+		/// are vertices, an off-curve point is the control point of a quadratic curve, and two
+		/// off-curve points in a row have an on-curve point midway between them.
+		/// </summary>
+		static gPoints ContourPoints(MiviTro.Fonts.Contour contour, double x, double unit)
+		{
+			const int segments = 8;
+			gPoints loop = new gPoints();
+			int n = contour.Count;
+			if (n == 0) return loop;
+			PointF[] p = new PointF[n];
+			for (int i = 0; i < n; i++) p[i] = new PointF(contour[i].x, contour[i].y);
+			// start at an on-curve point, or midway between two off-curve ones
+			int first = -1;
+			for (int i = 0; i < n; i++) if (contour[i].onCurve) { first = i; break; }
+			PointF start = (first >= 0) ? p[first] : new PointF((p[0].X + p[1 % n].X) / 2, (p[0].Y + p[1 % n].Y) / 2);
+			if (first < 0) first = 0;
+			PointF current = start;
+			loop.Add(new gPoint(x + current.X * unit, current.Y * unit, 0.0));
+			for (int k = 1; k <= n; k++)
+			{
+				int i = (first + k) % n;
+				if (contour[i].onCurve)
+				{
+					current = p[i];
+					loop.Add(new gPoint(x + current.X * unit, current.Y * unit, 0.0));
+					continue;
+				}
+				int j = (i + 1) % n;
+				PointF end = contour[j].onCurve ? p[j] : new PointF((p[i].X + p[j].X) / 2, (p[i].Y + p[j].Y) / 2);
+				if (k == n) end = start;
+				for (int s = 1; s <= segments; s++)
+				{
+					double t = (double)s / segments, u = 1.0 - t;
+					double bx = u * u * current.X + 2 * u * t * p[i].X + t * t * end.X;
+					double by = u * u * current.Y + 2 * u * t * p[i].Y + t * t * end.Y;
+					loop.Add(new gPoint(x + bx * unit, by * unit, 0.0));
+				}
+				current = end;
+				if (contour[j].onCurve && k < n) k++;
+			}
+			return loop;
 		}
 	}
 }

@@ -80,6 +80,17 @@ namespace MiviTro.Render
 			vdPushAlignToViewPointRight = 4,
 		}
 
+		public enum PolygonModeEnum
+		{
+			FILL = 0,
+		}
+
+		public enum ShadowLightModeFlag
+		{
+			None = 0,
+			ApplyShadow = 1,
+		}
+
 		public enum DisplayMode
 		{
 			Solid = 0,
@@ -119,6 +130,7 @@ namespace MiviTro.Render
 		Stack<Matrix> mMatrixStack = new Stack<Matrix>();
 
 		vdGdiPenStyle mPenStyle = new vdGdiPenStyle();
+		vdGdiPenStyle mLockPenStyle = null;
 		Stack<vdGdiPenStyle> mPenStack = new Stack<vdGdiPenStyle>();
 
 		/// <summary>
@@ -425,9 +437,29 @@ namespace MiviTro.Render
 		#endregion
 
 		#region pen
+		/// <summary>
+		/// The pen items are drawn with: LockPenStyle while one is set, else the last pushed.
+		/// </summary>
 		public vdGdiPenStyle PenStyle
 		{
-			get { return mPenStyle; }
+			get { return (mLockPenStyle != null) ? mLockPenStyle : mPenStyle; }
+		}
+
+		/// <summary>
+		/// A pen forced on everything drawn, whatever pens the items push; null for none.
+		/// </summary>
+		public vdGdiPenStyle LockPenStyle
+		{
+			get { return mLockPenStyle; }
+			set { mLockPenStyle = value; }
+		}
+
+		/// <summary>
+		/// True while the items drawn are recorded into a list; this renderer records none.
+		/// </summary>
+		public virtual bool IsCreatingList
+		{
+			get { return false; }
 		}
 
 		/// <summary>
@@ -446,9 +478,10 @@ namespace MiviTro.Render
 		{
 			get
 			{
-				Color c = mPenStyle.color;
+				vdGdiPenStyle pen = PenStyle;
+				Color c = pen.color;
 				if (c.IsEmpty) c = (mPalette != null) ? mPalette.Forground : Color.Black;
-				return Color.FromArgb(mPenStyle.AlphaBlending, c.R, c.G, c.B);
+				return Color.FromArgb(pen.AlphaBlending, c.R, c.G, c.B);
 			}
 		}
 

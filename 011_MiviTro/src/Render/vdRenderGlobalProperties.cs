@@ -46,6 +46,9 @@ namespace MiviTro.Render
 		double mSectionClipCoverFacesEquality = 0.0;
 		bool mEdgeColorOnWire = false;
 		double mShxBoldWidth = 0.0;
+		bool mStrechText = true;
+		string mCustomRenderTypeName = "";
+		float mEdgePenWidth = 0.01f;
 
 		public vdRenderGlobalProperties()
 		{
@@ -141,6 +144,34 @@ namespace MiviTro.Render
 		{
 			get { return mShxBoldWidth; }
 			set { mShxBoldWidth = value; }
+		}
+	
+		/// <summary>
+		/// True when text is scaled with the view like the other items; false keeps text at its
+		/// size on the screen.
+		/// </summary>
+		public bool StrechText
+		{
+			get { return mStrechText; }
+			set { mStrechText = value; }
+		}
+
+		/// <summary>
+		/// The name of the renderer the program makes for drawing; empty for the default one.
+		/// </summary>
+		public string CustomRenderTypeName
+		{
+			get { return mCustomRenderTypeName; }
+			set { mCustomRenderTypeName = (value != null) ? value : ""; }
+		}
+
+		/// <summary>
+		/// The width, in inches, edges of faces are drawn with.
+		/// </summary>
+		public float EdgePenWidth
+		{
+			get { return mEdgePenWidth; }
+			set { mEdgePenWidth = value; }
 		}
 	}
 }

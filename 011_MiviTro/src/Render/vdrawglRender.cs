@@ -32,6 +32,11 @@ namespace MiviTro.Render
 		ISectionClips mSectionClips = null;
 		Stack<System.Drawing.Region> mClipStack = new Stack<System.Drawing.Region>();
 		byte mBlendingSave = 0;
+		bool mIsBlendingOn = false;
+		/// <summary>
+		/// The image faces are textured with; IntPtr.Zero for none.
+		/// </summary>
+		internal IntPtr mActiveBindImage = IntPtr.Zero;
 
 		public vdrawglRender(vdRender OriginalRender)
 			: base(OriginalRender)
@@ -594,12 +599,22 @@ namespace MiviTro.Render
 			vdgl.GetPropertyValue(vdContext, PropertyTypeGet.VGL_COLOR_MIX_MODE, ref mix);
 			mBlendingSave = (byte)mix;
 			vdgl.SetPropertyValue(vdContext, PropertyType.VGL_COLOR_MIX_MODE, new double[] { (int)COLOR_MIX.VGL_COLOR_MIX_INVOKE });
+			mIsBlendingOn = true;
 			return true;
 		}
 
 		public virtual void StopBlendingRender()
 		{
 			vdgl.SetPropertyValue(vdContext, PropertyType.VGL_COLOR_MIX_MODE, new double[] { mBlendingSave });
+			mIsBlendingOn = false;
+		}
+
+		/// <summary>
+		/// True between StartBlendingRender and StopBlendingRender.
+		/// </summary>
+		public bool IsBlendingOn
+		{
+			get { return mIsBlendingOn; }
 		}
 
 		/// <summary>
@@ -624,6 +639,71 @@ namespace MiviTro.Render
 		public virtual void DrawBindMappedImageList(IRenderListItem sender, ISupportdMappedImages polyface)
 		{
 			if (sender != null) sender.Draw(this);
+		}
+		#endregion
+
+		#region lists
+		/// <summary>
+		/// Draws the item of a list; this renderer keeps no lists and draws it at once. Returns
+		/// -1 for no item, else the status of its drawing.
+		/// </summary>
+		public virtual int DrawList(IRenderListItem listItem)
+		{
+			if (listItem == null) return -1;
+			return (int)listItem.Draw(this);
+		}
+
+		/// <summary>
+		/// Tells the renderer the item's list changed; this renderer keeps no lists, so there is
+		/// nothing recorded to forget.
+		/// </summary>
+		public virtual void ListDeleted(IRenderListItem fig)
+		{
+		}
+
+		/// <summary>
+		/// Frees what the context holds of the items drawn; a new context is made by the next
+		/// drawing.
+		/// </summary>
+		public virtual void ClearDisplayLists(bool bFinalized)
+		{
+			DestroyPtrs(bFinalized);
+		}
+
+		/// <summary>
+		/// Binds the image faces are textured with to the context; IntPtr.Zero or NoBind binds
+		/// none.
+		/// </summary>
+		internal virtual void OnImageBind(IntPtr image, MATERIAL_FLAG materialFlag)
+		{
+			mActiveBindImage = (materialFlag == MATERIAL_FLAG.NoBind) ? IntPtr.Zero : image;
+			vdgl.SetPropertyValue(vdContext, PropertyType.PROP_TEXTURE_HANDLE, new double[] { mActiveBindImage.ToInt64() });
+		}
+
+		/// <summary>
+		/// Draws a draw buffer the context hands over while DrawArraysOverride is registered,
+		/// through the context, and frees it.
+		/// </summary>
+		internal virtual void OnDrawArrays(IntPtr vdcontext, IntPtr drawbufferPtr)
+		{
+			IBufferWrapper drawbuffer = vdgl.WrapBuffer(drawbufferPtr);
+			System.Runtime.InteropServices.GCHandle handle = drawbuffer.ToHandle();
+			if (handle.IsAllocated)
+			{
+				vdgl.DrawBuffer(vdcontext, handle.AddrOfPinnedObject(), false);
+				handle.Free();
+			}
+			drawbuffer.Free();
+		}
+
+		/// <summary>
+		/// Draws a mesh the context hands over while DrawMeshOverride is registered, through the
+		/// context.
+		/// </summary>
+		internal virtual void OnDrawMesh(IntPtr contextPtr, int mesh_items, byte mesh_stride, double[] midpoint, IntPtr mesh_verts, IntPtr mesh_normals, IntPtr colors, IntPtr textures, IntPtr edges, byte[] color, double[] modelmatrix, IntPtr curImage, int texture_flags)
+		{
+			int res = 0;
+			vdgl.DrawMesh(contextPtr, mesh_items, mesh_stride, midpoint, mesh_verts, mesh_normals, colors, textures, edges, texture_flags, color, ref res);
 		}
 		#endregion
 

@@ -1,8 +1,9 @@
+using System;
 using System.Collections.Generic;
 using MiviTro.Generics;
 using MiviTro.Render;
 using MiviTro.Render.OpenGL;
-using MiviTro.Render.vdglTypes;
+using static MiviTro.Render.vdglTypes;
 
 namespace vdShader
 {

@@ -4,16 +4,13 @@ using MiviTro.Geometry;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Render;
 using MiviTro.Render.OpenGL;
-using MiviTro.Geometry.Primitives;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Serialize;
 using MiviTro.Professional;
-using MiviTro.Professional.PropertyCollection;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Actions;
-using MiviTro.Professional.ObjModel;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Render.vdglTypes;
+using static MiviTro.Render.vdglTypes;
 
 namespace vdShader
 {

@@ -11,6 +11,8 @@ using MiviTro.Render;
 using MiviTro.SolidModel;
 using MiviTro.Serialize;
 using MiviTro.Advanced.Render;
+using linesegments = MiviTro.Geometry.linesegments;
+using linesegment = MiviTro.Geometry.linesegment;
 
 #pragma warning disable 1591
 namespace MiviTro.SolidModel
