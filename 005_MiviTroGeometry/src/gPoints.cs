@@ -148,7 +148,8 @@ namespace MiviTro.Geometry
 		}
 
 		/// <summary>
-		/// The signed area of the path on the plane of the given normal.
+		/// The signed area of the path on the plane of the given normal: negative when the path turns
+		/// counter clockwise about the normal, the sign that Pface3pt's centroid and TrianglesRegions read.
 		/// </summary>
 		public double Area3D(Vector normal)
 		{
@@ -164,7 +165,7 @@ namespace MiviTro.Geometry
 				sy += p1.z * p2.x - p1.x * p2.z;
 				sz += p1.x * p2.y - p1.y * p2.x;
 			}
-			return (sx * nn.x + sy * nn.y + sz * nn.z) / 2.0;
+			return -(sx * nn.x + sy * nn.y + sz * nn.z) / 2.0;
 		}
 
 		public bool IsClockWise() { return Area() < 0.0; }

@@ -27,11 +27,10 @@ namespace Tests.SolidModel
             return Pface3pt.frompolyface(vertices, faces, null, null);
         }
 
-        static double Volume(Pface3pt pface)
+        static double Volume(Pface3pt pface, out gPoint center)
         {
             double volume;
-            gPoint center;
-            Assert.True(pface.Volume(0.01, 0, 3, null, out volume, false, out center));
+            Assert.True(pface.Volume(0.01, 0, 3, null, out volume, true, out center));
             return volume;
         }
 
@@ -49,13 +48,15 @@ namespace Tests.SolidModel
             Pface3pt a = Cube(0, 2);
             a.Combine(Cube(1, 3), BooleanOperation.kExclusiveOr, null, 0, true);
             AssertBox(a, 0, 2);
-            Assert.Equal(7.0, Volume(a), 1);
+            gPoint center;
+            Assert.Equal(7.0, Volume(a, out center), 1);
 
             // kDifference keeps A inside or on B and B inside A: the shared unit cube
             Pface3pt common = Cube(0, 2);
             common.Combine(Cube(1, 3), BooleanOperation.kDifference, null, 0, true);
             AssertBox(common, 1, 2);
-            Assert.Equal(1.0, Volume(common), 1);
+            Assert.Equal(1.0, Volume(common, out center), 1);
+            foreach (double v in new[] { center.x, center.y, center.z }) Assert.Equal(1.5, v, 1);
         }
 
         [Fact]
