@@ -147,15 +147,14 @@ namespace MiviTro.Geometry
 		}
 
 		/// <summary>
-		/// Grows the box by thickness on its x and y sides, and on z only if it has a thickness.
+		/// Grows the box to hold its copy raised by thickness along z (the extrusion of an object
+		/// with a thickness): a positive thickness raises the top, a negative one lowers the bottom.
 		/// </summary>
 		public void ExpandBy(double thickness)
 		{
 			if (mEmpty) return;
-			bool hasz = Thickness != 0.0;
-			mMin.x -= thickness; mMin.y -= thickness;
-			mMax.x += thickness; mMax.y += thickness;
-			if (hasz) { mMin.z -= thickness; mMax.z += thickness; }
+			if (thickness > 0.0) mMax.z += thickness;
+			else mMin.z += thickness;
 		}
 
 		public void Offset(double x, double y, double z)

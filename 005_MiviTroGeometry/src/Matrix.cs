@@ -27,7 +27,9 @@ namespace MiviTro.Geometry
 		}
 
 		/// <summary>
-		/// The rotation of a quaternion.
+		/// The rotation matrix of a quaternion in its transposed (row vector) form: it turns points the
+		/// inverse way of q, so new Matrix(new Quaternion(from, to)) turns to onto from and the callers
+		/// invert it to turn from onto to.
 		/// </summary>
 		public Matrix(Quaternion q)
 		{
@@ -35,9 +37,9 @@ namespace MiviTro.Geometry
 			double x = q.x, y = q.y, z = q.z, w = q.w;
 			double n = x * x + y * y + z * z + w * w;
 			double s = n > 0.0 ? 2.0 / n : 0.0;
-			a[0, 0] = 1 - s * (y * y + z * z); a[0, 1] = s * (x * y - w * z); a[0, 2] = s * (x * z + w * y);
-			a[1, 0] = s * (x * y + w * z); a[1, 1] = 1 - s * (x * x + z * z); a[1, 2] = s * (y * z - w * x);
-			a[2, 0] = s * (x * z - w * y); a[2, 1] = s * (y * z + w * x); a[2, 2] = 1 - s * (x * x + y * y);
+			a[0, 0] = 1 - s * (y * y + z * z); a[1, 0] = s * (x * y - w * z); a[2, 0] = s * (x * z + w * y);
+			a[0, 1] = s * (x * y + w * z); a[1, 1] = 1 - s * (x * x + z * z); a[2, 1] = s * (y * z - w * x);
+			a[0, 2] = s * (x * z - w * y); a[1, 2] = s * (y * z + w * x); a[2, 2] = 1 - s * (x * x + y * y);
 		}
 
 		/// <summary>

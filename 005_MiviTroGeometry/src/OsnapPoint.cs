@@ -18,7 +18,7 @@ namespace MiviTro.Geometry
 		public enum PointCoordSystem
 		{
 			/// <summary>
-			/// The coordinates as stored.
+			/// As stored when constructing; asked of GetPosition, the world system.
 			/// </summary>
 			Default = 0,
 			World = 1,
@@ -42,7 +42,6 @@ namespace MiviTro.Geometry
 		PointCoordSystem mCoordSystem = PointCoordSystem.World;
 		object mObjectSnap;
 		IvdRenderViewProperties mRender;
-		double mThickness;
 
 		public OsnapPoint() { }
 
@@ -66,12 +65,12 @@ namespace MiviTro.Geometry
 		}
 
 		/// <summary>
-		/// As above for a snap of an object with thickness (extruded along its z).
+		/// As above for the copy of pt raised by thickness along the z of cs (the snap on the top of an object with thickness).
 		/// </summary>
 		public OsnapPoint(gPoint pt, double thickness, OsnapMode mode, Matrix object2view, Matrix object2world, PointCoordSystem cs, object objectSnap, IvdRenderViewProperties render)
 			: this(pt, mode, object2view, object2world, cs, objectSnap, render)
 		{
-			mThickness = thickness;
+			z += thickness;
 		}
 
 		public OsnapMode Mode { get { return mMode; } set { mMode = value; } }
@@ -92,10 +91,6 @@ namespace MiviTro.Geometry
 
 		public Matrix Object2view { get { return mObject2View; } }
 
-		public PointCoordSystem CoordSystem { get { return mCoordSystem; } }
-
-		public double Thickness { get { return mThickness; } }
-
 		public IvdRenderViewProperties RenderingObject { get { return mRender; } }
 
 		/// <summary>
@@ -112,11 +107,11 @@ namespace MiviTro.Geometry
 		}
 
 		/// <summary>
-		/// The point in the asked system: World, ECS (of Object2World), View (of Object2view), or Default as stored.
+		/// The point in the asked system: World (also for Default), ECS (of Object2World) or View (of Object2view).
 		/// </summary>
 		public gPoint GetPosition(PointCoordSystem ptcs)
 		{
-			if (ptcs == PointCoordSystem.Default || ptcs == mCoordSystem) return new gPoint(this);
+			if (ptcs == mCoordSystem) return new gPoint(this);
 			gPoint w = WorldPoint();
 			switch (ptcs)
 			{
@@ -146,7 +141,6 @@ namespace MiviTro.Geometry
 			mCoordSystem = p1.mCoordSystem;
 			mObjectSnap = p1.mObjectSnap;
 			mRender = p1.mRender;
-			mThickness = p1.mThickness;
 			ReferenceObjectSnap = p1.ReferenceObjectSnap;
 			CustomData = p1.CustomData;
 		}

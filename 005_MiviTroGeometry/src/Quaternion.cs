@@ -42,8 +42,6 @@ namespace MiviTro.Geometry
 			Normalize();
 		}
 
-		public Quaternion(Matrix mat) { InitializeFrom(mat); }
-
 		public double x { get { return mx; } set { mx = value; } }
 		public double y { get { return my; } set { my = value; } }
 		public double z { get { return mz; } set { mz = value; } }
@@ -67,7 +65,8 @@ namespace MiviTro.Geometry
 		}
 
 		/// <summary>
-		/// The rotation part of the matrix.
+		/// The quaternion of the rotation part of the matrix, read as new Matrix(Quaternion) writes it
+		/// (transposed), so new Quaternion(new Matrix(q)) is q.
 		/// </summary>
 		public void InitializeFrom(Matrix m)
 		{
@@ -75,22 +74,22 @@ namespace MiviTro.Geometry
 			if (tr > 0.0)
 			{
 				double s = Math.Sqrt(tr + 1.0) * 2.0;
-				InitializeFrom((m.A21 - m.A12) / s, (m.A02 - m.A20) / s, (m.A10 - m.A01) / s, 0.25 * s);
+				InitializeFrom((m.A12 - m.A21) / s, (m.A20 - m.A02) / s, (m.A01 - m.A10) / s, 0.25 * s);
 			}
 			else if (m.A00 > m.A11 && m.A00 > m.A22)
 			{
 				double s = Math.Sqrt(1.0 + m.A00 - m.A11 - m.A22) * 2.0;
-				InitializeFrom(0.25 * s, (m.A01 + m.A10) / s, (m.A02 + m.A20) / s, (m.A21 - m.A12) / s);
+				InitializeFrom(0.25 * s, (m.A01 + m.A10) / s, (m.A02 + m.A20) / s, (m.A12 - m.A21) / s);
 			}
 			else if (m.A11 > m.A22)
 			{
 				double s = Math.Sqrt(1.0 + m.A11 - m.A00 - m.A22) * 2.0;
-				InitializeFrom((m.A01 + m.A10) / s, 0.25 * s, (m.A12 + m.A21) / s, (m.A02 - m.A20) / s);
+				InitializeFrom((m.A01 + m.A10) / s, 0.25 * s, (m.A12 + m.A21) / s, (m.A20 - m.A02) / s);
 			}
 			else
 			{
 				double s = Math.Sqrt(1.0 + m.A22 - m.A00 - m.A11) * 2.0;
-				InitializeFrom((m.A02 + m.A20) / s, (m.A12 + m.A21) / s, 0.25 * s, (m.A10 - m.A01) / s);
+				InitializeFrom((m.A02 + m.A20) / s, (m.A12 + m.A21) / s, 0.25 * s, (m.A01 - m.A10) / s);
 			}
 		}
 

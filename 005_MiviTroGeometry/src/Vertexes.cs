@@ -143,7 +143,8 @@ namespace MiviTro.Geometry
 		}
 
 		/// <summary>
-		/// Removes each vertex equal to the one before it; the removed vertex's bulge is kept if the previous has none.
+		/// Removes each vertex equal to the one before it; the previous vertex takes the removed vertex's bulge,
+		/// as the bulge of the zero length segment between them draws nothing.
 		/// </summary>
 		public void RemoveEqualPoints()
 		{
@@ -156,7 +157,7 @@ namespace MiviTro.Geometry
 			{
 				if (((gPoint)this[i]).AreEqual(this[i - 1], equality))
 				{
-					if (this[i - 1].Bulge == 0.0) this[i - 1].Bulge = this[i].Bulge;
+					this[i - 1].Bulge = this[i].Bulge;
 					RemoveAt(i);
 				}
 			}
@@ -281,7 +282,8 @@ namespace MiviTro.Geometry
 
 		public bool Is2D(double equality)
 		{
-			return Is2D(equality, GetNormal());
+			Vector n = GetNormal();
+			return n == null || Is2D(equality, n);
 		}
 
 		public bool Is2D(double equality, Vector planeNormal)

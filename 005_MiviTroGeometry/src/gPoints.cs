@@ -171,7 +171,8 @@ namespace MiviTro.Geometry
 		public bool IsClockWise() { return Area() < 0.0; }
 
 		/// <summary>
-		/// The unit normal of the path plane (Newell's method); (0,0,1) if the points make no area.
+		/// The unit normal of the path plane (Newell's method); null if the points make no area
+		/// (the callers then look for the plane in other points).
 		/// </summary>
 		public Vector GetNormal()
 		{
@@ -185,7 +186,7 @@ namespace MiviTro.Geometry
 				sz += (p1.x - p2.x) * (p1.y + p2.y);
 			}
 			Vector v = new Vector(sx, sy, sz);
-			if (!v.Normalize()) return new Vector(0, 0, 1);
+			if (v.Length <= Globals.DefaultAreaEquality || !v.Normalize()) return null;
 			return v;
 		}
 
@@ -195,14 +196,15 @@ namespace MiviTro.Geometry
 		public Matrix GetPlane()
 		{
 			Matrix m = new Matrix();
-			m.ApplyECS2WCS(GetNormal());
+			m.ApplyECS2WCS(GetNormal() ?? new Vector(0, 0, 1));
 			if (Count > 0) m.TranslateMatrix(this[0]);
 			return m;
 		}
 
 		public bool Is2D(double equality)
 		{
-			return Is2D(equality, GetNormal());
+			Vector n = GetNormal();
+			return n == null || Is2D(equality, n);
 		}
 
 		/// <summary>
@@ -461,7 +463,7 @@ namespace MiviTro.Geometry
 			Int32Array ret = new Int32Array();
 			if (n < 3) return ret;
 			Vector nrm = normal == null ? GetNormal() : new Vector(normal);
-			if (!nrm.Normalize()) nrm = GetNormal();
+			if (nrm == null || !nrm.Normalize()) nrm = GetNormal() ?? new Vector(0, 0, 1);
 			Matrix w2e = new Matrix();
 			w2e.ApplyWCS2ECS(nrm);
 			gPoints plane = new gPoints(n);

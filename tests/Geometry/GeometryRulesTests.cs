@@ -44,6 +44,28 @@ namespace Tests.Geometry
         }
 
         [Fact]
+        public void TheMatrixOfAnAxisToAxisQuaternionIsInvertedToTurnTheFirstAxisOntoTheSecond()
+        {
+            // as the align command and the dynamic rotation use it: new Matrix(q) inverted turns from onto to
+            Vector from = new Vector(1, 0, 0), to = new Vector(0, 1, 1);
+            Quaternion q = new Quaternion(from, to);
+            Matrix rot = new Matrix(q);
+            rot.Invert();
+            Vector v = new Vector(from);
+            rot.TransformVector(v);
+            Assert.True(v.AreEqual(new gPoint(0, Math.Sqrt(0.5), Math.Sqrt(0.5)), eq));
+            Vector back = new Vector(0, 2, 2);
+            new Matrix(q).TransformVector(back);
+            Assert.True(back.AreEqual(new gPoint(Math.Sqrt(8), 0, 0), eq));
+            // the quaternion read back from its matrix is the same rotation
+            Quaternion r = new Quaternion();
+            r.InitializeFrom(new Matrix(q));
+            Assert.True(new Matrix(r).IsEqualMatrix(new Matrix(q), eq));
+            Assert.Equal(q.w, r.w, 12);
+            Assert.Equal(q.z, r.z, 12);
+        }
+
+        [Fact]
         public void EcsOfAnExtrusionFollowsTheArbitraryAxisAlgorithm()
         {
             Matrix m = new Matrix();
@@ -76,6 +98,21 @@ namespace Tests.Geometry
         }
 
         [Fact]
+        public void PointsOnALineHaveNoNormalSoTheCallersLookFurther()
+        {
+            // as the hatch and the solid model look for the plane of their outlines
+            gPoints line = new gPoints();
+            line.Add(1, 1, 1); line.Add(3, 2, 5); line.Add(5, 3, 9);
+            Assert.Null(line.GetNormal());
+            Assert.True(line.Is2D(1e-9));
+            gPoints tilted = new gPoints();
+            tilted.Add(0, 0, 0); tilted.Add(1, 0, 0); tilted.Add(1, 1, 1); tilted.Add(0, 1, 1);
+            Assert.True(tilted.GetNormal().AreEqual(new gPoint(0, -Math.Sqrt(0.5), Math.Sqrt(0.5)), eq));
+            Vertexes v = new Vertexes(line);
+            Assert.Null(v.GetNormal());
+        }
+
+        [Fact]
         public void BoxGrowsFromEmptyAndTransforms()
         {
             Box b = new Box();
@@ -89,12 +126,16 @@ namespace Tests.Geometry
             Assert.True(b.Min.AreEqual(new gPoint(5, 5, 0), eq));
             b.AddBox(new Box(new gPoint(7, 1, 0), new gPoint(6, 2, 0)));
             Assert.True(b.Min.AreEqual(new gPoint(5, 1, 0), eq) && b.Max.AreEqual(new gPoint(7, 5, 0), eq));
-            // a flat box grows in x and y only, unless it has a thickness
-            b.ExpandBy(1);
-            Assert.Equal(4.0, b.Width, 12);
-            Assert.Equal(0.0, b.Thickness);
+            // a thickness extrudes the box along z (as an entity's Thickness raises its copy), up or down
+            b.ExpandBy(3);
+            Assert.Equal(2.0, b.Width, 12);
+            Assert.True(b.Min.AreEqual(new gPoint(5, 1, 0), eq) && b.Max.AreEqual(new gPoint(7, 5, 3), eq));
+            b.ExpandBy(-1);
+            Assert.Equal(-1.0, b.ZMin, 12);
+            Assert.Equal(3.0, b.ZMax, 12);
             b.AddWidth(1);
-            Assert.Equal(2.0, b.Thickness, 12);
+            Assert.Equal(4.0, b.Width, 12);
+            Assert.Equal(6.0, b.Thickness, 12);
 
             Box r = new Box(new gPoint(0, 0, 0), new gPoint(2, 1, 0));
             Matrix rot = new Matrix();
@@ -106,6 +147,21 @@ namespace Tests.Geometry
             Assert.False(r.IsNormal);
             r.AddPoint(new gPoint(9, 9, 9));
             Assert.Equal(0.0, r.Width);
+        }
+
+        [Fact]
+        public void OsnapOfAThickObjectIsRaisedAlongItsZAndReadInTheWorld()
+        {
+            // an object whose ECS is turned about z and moved, as vdLine offers the snaps of its raised copy
+            Matrix ecs = new Matrix();
+            ecs.RotateZMatrix(Math.PI / 2);
+            ecs.TranslateMatrix(10, 0, 0);
+            OsnapPoint top = new OsnapPoint(new gPoint(1, 0, 0), 2.0, OsnapMode.END, new Matrix(), ecs, OsnapPoint.PointCoordSystem.ECS, null, null);
+            Assert.True(top.GetPosition(OsnapPoint.PointCoordSystem.ECS).AreEqual(new gPoint(1, 0, 2), eq));
+            // the tracking code reads the Default position as a world point
+            Assert.True(top.GetPosition(OsnapPoint.PointCoordSystem.Default).AreEqual(new gPoint(10, 1, 2), eq));
+            Assert.True(top.GetPosition(OsnapPoint.PointCoordSystem.World).AreEqual(new gPoint(10, 1, 2), eq));
+            Assert.True(((gPoint)top.AsWorldOsnap()).AreEqual(new gPoint(10, 1, 2), eq));
         }
 
         [Fact]
@@ -149,6 +205,14 @@ namespace Tests.Geometry
             Assert.Equal(0.0, v[0].Bulge);
             Assert.Equal(-1.0, v[1].Bulge);
             Assert.Equal(len, v.Length(), 12);
+
+            // a repeated vertex goes, and the half circle that starts at it keeps its bulge
+            Vertexes w = new Vertexes();
+            w.Add(0, 0, 0, 0.3); w.Add(0, 0, 0, 1); w.Add(2, 0, 0, 0);
+            w.RemoveEqualPoints();
+            Assert.Equal(2, w.Count);
+            Assert.Equal(1.0, w[0].Bulge);
+            Assert.Equal(Math.PI, w.Length(), 12);
         }
 
         [Fact]

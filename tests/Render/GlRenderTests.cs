@@ -10,6 +10,8 @@ using Xunit;
 
 namespace Tests.Render
 {
+    // mono's GDI+ (libgdiplus) is not safe to draw with from two threads at once: the drawing tests run one after another
+    [Collection("GDI+ drawing")]
     public class GlRenderTests
     {
         static bool Is(Color c, Color want)
@@ -77,6 +79,72 @@ namespace Tests.Render
             Assert.True(Is(bmp.GetPixel(130, 60), Color.Blue));
             Assert.True(Is(bmp.GetPixel(50, 60), Color.White));
             Assert.Equal(vdRender.Mode.Wire2d, r.RenderMode);
+        }
+
+        [Fact]
+        public void ClearPaintsTheBackgroundUnderTheItemsAndTheText()
+        {
+            // as the forms' previews draw: the bitmap and its graphics, cleared to the palette's background
+            Bitmap bmp = new Bitmap(200, 100, PixelFormat.Format32bppArgb);
+            vdrawglRender r = Start2d(bmp);
+            r.graphics = Graphics.FromImage(bmp);
+            r.Clear(Color.Black);
+            r.PushPenstyle(new vdGdiPenStyle(Color.Red));
+            r.DrawLine(null, new gPoint(10, 90), new gPoint(90, 90));
+            Matrix m = new Matrix();
+            m.ScaleMatrix(40, 40, 1);
+            m.TranslateMatrix(120, 20, 0);
+            r.PushMatrix(m);
+            r.DrawString(null, new grTextStyle("DejaVu Sans"), null, "H", null);
+            r.PopMatrix();
+            r.PopPenstyle();
+            r.EndDraw();
+            r.graphics.Dispose();
+
+            Assert.True(Is(bmp.GetPixel(50, 10), Color.Red));
+            Assert.True(Is(bmp.GetPixel(50, 50), Color.Black));
+            Assert.True(Is(bmp.GetPixel(5, 95), Color.Black));
+            int red = 0;
+            for (int x = 118; x <= 160; x++)
+                for (int y = 38; y <= 81; y++)
+                    if (Is(bmp.GetPixel(x, y), Color.Red)) red++;
+            Assert.True(red > 150, "text pixels: " + red);
+        }
+
+        [Fact]
+        public void AViewportAreaAtUpperLeftCountsThePixelsOfTheControl()
+        {
+            // the layout: a 200x100 control, world = pixel with y upwards
+            Bitmap control = new Bitmap(200, 100, PixelFormat.Format32bppArgb);
+            using (Graphics g = Graphics.FromImage(control)) g.Clear(Color.White);
+            vdRender layout = new GDIPlusRender(null);
+            SetView(layout, 200, 100);
+
+            // a viewport's area of 80x40 pixels at (100,50) of the control, its world (0,0) in the
+            // middle, drawn into the control's bitmap
+            vdrawglRender vport = CreateByName("MiviTro.Render.vdrawglRender_nolist_2d", layout);
+            vport.MemoryBitmap = control;
+            vport.UpperLeft = new Point(100, 50);
+            vport.Width = 80;
+            vport.Height = 40;
+            vport.ViewCenter = new gPoint(0, 0);
+            vport.ViewSize = 40;
+            vport.Init();
+            gPoint p = vport.World2Pixelmatrix.Transform(new gPoint(0, 0, 0));
+            Assert.Equal(140, p.x, 9); Assert.Equal(70, p.y, 9);
+            Assert.True(vport.Contains(new Point(150, 60)));
+            Assert.False(vport.Contains(new Point(10, 10)));
+            // as the actions take the layout's points into a viewport: through the common pixels
+            gPoint w = (layout.World2Pixelmatrix * vport.Pixel2Worldmatrix).Transform(new gPoint(140, 30, 0));
+            Assert.Equal(0, w.x, 9); Assert.Equal(0, w.y, 9);
+
+            vport.StartDraw(true);
+            vport.PushPenstyle(new vdGdiPenStyle(Color.Red));
+            vport.DrawLine(null, new gPoint(-30, 0), new gPoint(30, 0));
+            vport.PopPenstyle();
+            vport.EndDraw();
+            Assert.True(Is(control.GetPixel(140, 70), Color.Red));
+            Assert.True(Is(control.GetPixel(40, 20), Color.White));
         }
 
         [Fact]

@@ -12,6 +12,8 @@ using Xunit;
 
 namespace Tests.Render
 {
+    // mono's GDI+ (libgdiplus) is not safe to draw with from two threads at once: the drawing tests run one after another
+    [Collection("GDI+ drawing")]
     public class OpenGLRenderTests
     {
         static bool Is(Color c, Color want)

@@ -7,6 +7,8 @@ using Xunit;
 
 namespace Tests.Render
 {
+    // mono's GDI+ (libgdiplus) is not safe to draw with from two threads at once: the drawing tests run one after another
+    [Collection("GDI+ drawing")]
     public class RenderTests
     {
         static bool Is(Color c, Color want)
@@ -86,6 +88,39 @@ namespace Tests.Render
             Assert.True(Is(bmp.GetPixel(134, 61), Color.Lime) || Is(bmp.GetPixel(134, 60), Color.Lime) || Is(bmp.GetPixel(134, 59), Color.Lime));
         }
 
+        [Fact]
+        public void AViewportsBitmapRenderDrawsAtItsPlaceAndRefreshesOnlyItsArea()
+        {
+            // as the selection action makes its render: from the viewport's render, with a bitmap
+            // of the control's size
+            vdRender vport = new GDIPlusRender(null);
+            vport.UpperLeft = new Point(100, 50);
+            SetView(vport, 80, 40);
+            BitmapRenderEx r = new BitmapRenderEx(vport);
+            r.MemoryBitmap = new Bitmap(200, 100, PixelFormat.Format32bppArgb);
+            r.graphics = Graphics.FromImage(r.MemoryBitmap);
+            r.Init();
+            r.StartDraw(false);
+            r.Clear(Color.White, false);
+            // world (10,30) is pixel (110,60) of the control
+            r.PushPenstyle(new vdGdiPenStyle(Color.Red));
+            r.DrawLine(null, new gPoint(10, 30), new gPoint(70, 30));
+            r.PopPenstyle();
+            r.EndDraw();
+            Assert.True(Is(r.MemoryBitmap.GetPixel(140, 60), Color.Red));
+
+            Bitmap control = new Bitmap(200, 100, PixelFormat.Format32bppArgb);
+            using (Graphics g = Graphics.FromImage(control))
+            {
+                g.Clear(Color.Blue);
+                r.Refresh(g);
+            }
+            r.graphics.Dispose();
+            Assert.True(Is(control.GetPixel(140, 60), Color.Red));
+            Assert.True(Is(control.GetPixel(105, 55), Color.White));
+            Assert.True(Is(control.GetPixel(50, 20), Color.Blue));
+        }
+
         class PenLog : GDIPlusRender
         {
             public Color Previous = Color.Empty;
@@ -124,6 +159,22 @@ namespace Tests.Render
             r.ViewCenter = new gPoint(5, 0);
             p = r.World2Pixelmatrix.Transform(new gPoint(5, 0, 0));
             Assert.Equal(100, p.x, 9);
+
+            // the layout keeps its view matrix as the render's CurrentMatrix: world (10,0) at view (0,0)
+            r.ViewCenter = new gPoint(0, 0);
+            Matrix view = new Matrix();
+            view.TranslateMatrix(-10, 0, 0);
+            r.CurrentMatrix = view;
+            p = r.World2Pixelmatrix.Transform(new gPoint(10, 0, 0));
+            Assert.Equal(100, p.x, 9); Assert.Equal(50, p.y, 9);
+            // an action draws its rubber lines in view coordinates
+            r.PushToViewMatrix();
+            p = r.World2Pixelmatrix.Transform(new gPoint(0, 0, 0));
+            Assert.Equal(100, p.x, 9); Assert.Equal(50, p.y, 9);
+            Assert.Equal(10, r.View2Worldmatrix.Transform(new gPoint(0, 0, 0)).x, 9);
+            // Init drops what is pushed and keeps the view
+            r.Init();
+            Assert.Equal(-10, r.CurrentMatrix.Transform(new gPoint(0, 0, 0)).x, 9);
 
             r.PushPenstyle(new vdGdiPenStyle(Color.Red, 128));
             r.PushPenstyle(new vdGdiPenStyle(Color.Blue));
@@ -182,6 +233,15 @@ namespace Tests.Render
             r.DrawLine(null, new gPoint(0, 30), new gPoint(100, 30));
             r.PopPenstyle();
 
+            // the document's DASHED0: 0.5 on, 0.5 off, sized by the screen's DPI: 48 pixel dashes
+            LineType dashed0 = new LineType();
+            dashed0.Segments.AddItem(new LineTypeSegment(0.5));
+            dashed0.Segments.AddItem(new LineTypeSegment(-0.5));
+            dashed0.IsDPIScale = true;
+            r.PushPenstyle(new vdGdiPenStyle(Color.Black, dashed0, 1.0));
+            r.DrawLine(null, new gPoint(0, 20), new gPoint(100, 20));
+            r.PopPenstyle();
+
             // 2 mm at 96 dpi is about 7.6 pixels wide around row 30
             vdGdiPenStyle wide = new vdGdiPenStyle(Color.Black);
             wide.SetLwWidth(200, null);
@@ -196,6 +256,9 @@ namespace Tests.Render
             Assert.True(Is(bmp.GetPixel(15, 10), Color.White));
             Assert.True(Is(bmp.GetPixel(25, 10), Color.Black));
             Assert.True(Is(bmp.GetPixel(35, 10), Color.White));
+
+            Assert.True(Is(bmp.GetPixel(30, 20), Color.Black));
+            Assert.True(Is(bmp.GetPixel(70, 20), Color.White));
 
             Assert.True(Is(bmp.GetPixel(50, 27), Color.Black));
             Assert.True(Is(bmp.GetPixel(50, 33), Color.Black));

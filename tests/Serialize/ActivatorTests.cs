@@ -29,5 +29,24 @@ namespace Tests.Serialize
             Assert.Null(activator.CreateInstance("Thing"));
             Assert.Equal(new[] { "ICSharpCode.SharpZipLib.Zip.ZipFile loaded", "No.Such.Thing failed" }, activator.Added);
         }
+
+        [Fact]
+        public void TypesAreKnownByTheShortNamesTheFilesUse()
+        {
+            MiviTro.Serialize.Activator activator = new MiviTro.Serialize.Activator();
+            activator.AddAssemplyTypes(typeof(MiviTro.Geometry.gPoint).Assembly, "MiviTro");
+            // the sample program asks by the name of a property's type
+            Assert.True(activator.ContainsType("gPoint"));
+            Assert.False(activator.ContainsType("MiviTro.Geometry.gPoint"));
+            Assert.False(activator.ContainsType("NoSuchType"));
+        }
+
+        [Fact]
+        public void DrawingTextCodesBecomeTheirCharacters()
+        {
+            // \U+XXXX is a unicode character, \M+nXXXX the two bytes of a double-byte code page (1: Japanese);
+            // a code that is not complete stays as it is
+            Assert.Equal("caf\u00e9 \u3000x \\U+12", MiviTro.Serialize.Activator.ConvertString("caf\\U+00E9 \\M+18140x \\U+12"));
+        }
     }
 }

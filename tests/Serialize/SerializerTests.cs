@@ -57,12 +57,9 @@ namespace Tests.Serialize
             return new MemoryDeSerializer(ms, activator).Read();
         }
 
-        static object[] ReadXml(string xml, Activator activator, out int unknownFields)
+        static object[] ReadXml(string xml, Activator activator)
         {
-            MemoryDeSerializer reader = new MemoryDeSerializer(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)), activator);
-            object[] result = reader.Read();
-            unknownFields = reader.UnknownFields;
-            return result;
+            return new MemoryDeSerializer(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)), activator).Read();
         }
 
         static Activator NodeActivator()
@@ -122,26 +119,42 @@ namespace Tests.Serialize
         }
 
         [Fact]
+        public void BlankAndMultiLineTextAndTextObjectsReadBackAsWritten()
+        {
+            // strings are kept as they are, also blank ones and line ends;
+            // an object that saves itself as text (IFromString) reads back with all its digits
+            gTriangles triangles = new gTriangles();
+            triangles.Add(new gTriangle(new gPoint(1.0 / 3.0, 2, 0), new gPoint(0.1, 0.7, 1e-9), new gPoint(-5, 4.25, 3)));
+            Node blank = new Node { Name = " " }, lines = new Node { Name = "a\r\nb\rc\n" };
+
+            object[] read = RoundTrip(NodeActivator(), vdExportFlagsEnum.Default, blank, lines, triangles);
+
+            Assert.Equal(" ", ((Node)read[0]).Name);
+            Assert.Equal("a\r\nb\rc\n", ((Node)read[1]).Name);
+            gTriangle triangle = ((gTriangles)read[2])[0];
+            Assert.Equal(new gPoint(1.0 / 3.0, 2, 0), triangle.P1);
+            Assert.Equal(new gPoint(0.1, 0.7, 1e-9), triangle.P2);
+            Assert.Equal(new gPoint(-5, 4.25, 3), triangle.P3);
+        }
+
+        [Fact]
         public void MissingUnknownAndUnreadableFields()
         {
             // Width is missing, Color is taken by no object, Other is of a type nobody knows:
-            // the object keeps its own Width, the rest is counted and the references after it stay right.
+            // the object keeps its own Width, the rest is left and the references after it stay right.
             string xml = "<?xml version=\"1.0\"?><vdml version=\"1.0\">"
                 + "<Node type=\"Node\"><Name type=\"String\">a</Name><Color type=\"Int32\">7</Color>"
                 + "<Other type=\"NoSuchType\"><Child type=\"Node\"/></Other>"
                 + "<Child type=\"Node\"><Name type=\"String\">b</Name></Child>"
                 + "<Shared ref=\"3\"/></Node></vdml>";
-            int unknown;
-            Node node = (Node)ReadXml(xml, NodeActivator(), out unknown)[0];
+            Node node = (Node)ReadXml(xml, NodeActivator())[0];
             Assert.Equal("a", node.Name);
             Assert.Equal(-1, node.Width);
             Assert.Equal("b", node.Child.Name);
             Assert.Same(node.Child, node.Shared);
-            // Color, Other, and the field inside Other
-            Assert.Equal(3, unknown);
 
-            Assert.Throws<InvalidDataException>(() => ReadXml("<drawing/>", NodeActivator(), out unknown));
-            Assert.Throws<InvalidDataException>(() => ReadXml("<vdml><Node type=\"Node\"><Child ref=\"5\"/></Node></vdml>", NodeActivator(), out unknown));
+            Assert.Throws<InvalidDataException>(() => ReadXml("<drawing/>", NodeActivator()));
+            Assert.Throws<InvalidDataException>(() => ReadXml("<vdml><Node type=\"Node\"><Child ref=\"5\"/></Node></vdml>", NodeActivator()));
         }
 
         [Fact]

@@ -70,13 +70,11 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// Area pixel to graphics pixel: a memory bitmap holds the area from its corner, a
-		/// control's graphics holds it at UpperLeft.
+		/// Pixel to graphics point: the pixels count from the corner of the graphics.
 		/// </summary>
 		PointF Dev(double x, double y)
 		{
-			if (MemoryBitmap != null) return new PointF((float)x, (float)y);
-			return new PointF((float)(x + UpperLeft.X), (float)(y + UpperLeft.Y));
+			return new PointF((float)x, (float)y);
 		}
 
 		PointF Dev(gPoint p)
@@ -234,8 +232,7 @@ namespace MiviTro.Render
 		public override void Clear(Color color, bool applyGradient)
 		{
 			if (graphics == null || vdRender.IsColorEmpty(color)) return;
-			PointF corner = Dev(0, 0);
-			Rectangle rect = new Rectangle((int)corner.X, (int)corner.Y, Math.Max(1, Width), Math.Max(1, Height));
+			Rectangle rect = new Rectangle(UpperLeft.X, UpperLeft.Y, Math.Max(1, Width), Math.Max(1, Height));
 			Color bottom = GlobalProperties.BkGradientColor;
 			Brush brush = (applyGradient && !bottom.IsEmpty)
 				? (Brush)new LinearGradientBrush(rect, color, bottom, LinearGradientMode.Vertical)

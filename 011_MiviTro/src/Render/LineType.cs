@@ -88,8 +88,8 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// Dashes of 8 and gaps of 4 screen units (1/96 inch) that keep their size on the screen
-		/// whatever the zoom, as rubber bands are drawn.
+		/// Dashes of 8/96 and gaps of 4/96 inch (8 and 4 pixels on a 96 dpi screen) that keep
+		/// their size on the screen whatever the zoom, as rubber bands are drawn.
 		/// </summary>
 		public static LineType DPI_Hidden
 		{
@@ -99,8 +99,8 @@ namespace MiviTro.Render
 				{
 					LineType lt = new LineType();
 					lt.IsDPIScale = true;
-					lt.Segments.AddItem(new LineTypeSegment(8.0));
-					lt.Segments.AddItem(new LineTypeSegment(-4.0));
+					lt.Segments.AddItem(new LineTypeSegment(8.0 / 96.0));
+					lt.Segments.AddItem(new LineTypeSegment(-4.0 / 96.0));
 					mDPI_Hidden = lt;
 				}
 				return mDPI_Hidden;
@@ -114,8 +114,8 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// If is true the segment lengths are screen units (1/96 inch) scaled by the output
-		/// device's DPI, else drawing units scaled by the pen's LineTypeScale.
+		/// If is true the segment lengths are inches on the output device (times its DPI in
+		/// pixels), else drawing units scaled by the pen's LineTypeScale.
 		/// </summary>
 		public bool IsDPIScale
 		{
@@ -135,7 +135,7 @@ namespace MiviTro.Render
 
 		double PixelLength(vdRender render, double len)
 		{
-			if (mIsDPIScale) return len * render.DpiY / 96.0;
+			if (mIsDPIScale) return len * render.DpiY;
 			return len * render.PenStyle.LineTypeScale / render.PixelSize;
 		}
 

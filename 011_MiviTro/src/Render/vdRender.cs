@@ -123,7 +123,6 @@ namespace MiviTro.Render
 		DrawStatus mStatusDraw = DrawStatus.Successed;
 		internal HighLightFilter highLightFilter = HighLightFilter.None;
 
-		Matrix mWorld2ViewMatrix = new Matrix();
 		Matrix mCurrentMatrix = new Matrix();
 		Matrix mWorld2Pixel = null;
 		Matrix mView2Pixel = null;
@@ -151,7 +150,7 @@ namespace MiviTro.Render
 				mViewSize = OriginalRender.ViewSize;
 				mBkColor = OriginalRender.BkColor;
 				mRenderMode = OriginalRender.RenderMode;
-				mWorld2ViewMatrix = new Matrix(OriginalRender.World2ViewMatrix);
+				mCurrentMatrix = new Matrix(OriginalRender.World2ViewMatrix);
 			}
 			else
 			{
@@ -172,10 +171,14 @@ namespace MiviTro.Render
 			set { mMemoryBitmap = value; }
 		}
 
+		/// <summary>
+		/// Where the drawing area starts on the graphics (the control) drawn into; pixels count
+		/// from the corner of the control, so the area's pixels start here.
+		/// </summary>
 		public virtual Point UpperLeft
 		{
 			get { return mUpperLeft; }
-			set { mUpperLeft = value; }
+			set { mUpperLeft = value; MatrixViewChanged(); }
 		}
 
 		/// <summary>
@@ -198,7 +201,7 @@ namespace MiviTro.Render
 
 		public Rectangle ClientRectangle
 		{
-			get { return new Rectangle(mUpperLeft, new Size(mWidth, mHeight)); }
+			get { return new Rectangle(UpperLeft, new Size(mWidth, mHeight)); }
 		}
 
 		/// <summary>
@@ -328,7 +331,7 @@ namespace MiviTro.Render
 
 		public bool Contains(Point pixel)
 		{
-			return pixel.X >= 0 && pixel.Y >= 0 && pixel.X < mWidth && pixel.Y < mHeight;
+			return ClientRectangle.Contains(pixel);
 		}
 
 		public static bool IsColorEmpty(Color color)
@@ -339,42 +342,53 @@ namespace MiviTro.Render
 
 		#region matrices
 		/// <summary>
-		/// World to view matrix of the drawing; the identity looks at the xy plane from above.
+		/// World to view matrix of the drawing: CurrentMatrix under every pushed matrix; the
+		/// identity looks at the xy plane from above.
 		/// </summary>
-		public Matrix World2ViewMatrix
+		Matrix World2ViewMatrix
 		{
-			get { return mWorld2ViewMatrix; }
-			set { mWorld2ViewMatrix = new Matrix(value); MatrixViewChanged(); }
+			get
+			{
+				if (mMatrixStack.Count == 0) return mCurrentMatrix;
+				Matrix[] pushed = mMatrixStack.ToArray();
+				return pushed[pushed.Length - 1];
+			}
 		}
 
 		/// <summary>
-		/// The object matrix, from the coordinates of the items drawn to world.
+		/// From the coordinates of the items drawn to view: with nothing pushed the world to view
+		/// matrix of the drawing (a layout keeps its view matrix here).
 		/// </summary>
 		public Matrix CurrentMatrix
 		{
 			get { return mCurrentMatrix; }
+			set { mCurrentMatrix = new Matrix(value); mWorld2Pixel = null; }
 		}
 
 		/// <summary>
-		/// View to pixel: the view center goes to the middle of the area, one view unit to
-		/// 1/PixelSize pixels, and y grows downwards as on the screen.
+		/// View to pixel: the view center goes to the middle of the area (UpperLeft plus half
+		/// its size), one view unit to 1/PixelSize pixels, and y grows downwards as on the screen.
 		/// </summary>
 		public Matrix View2PixelMatrix
 		{
 			get
 			{
-				if (mView2Pixel == null)
+				Point ul = UpperLeft;
+				if (mView2Pixel == null || ul != mView2PixelUpperLeft)
 				{
 					double scale = 1.0 / PixelSize;
 					Matrix m = new Matrix();
 					m.TranslateMatrix(-mViewCenter.x, -mViewCenter.y, 0.0);
 					m.ScaleMatrix(scale, -scale, scale);
-					m.TranslateMatrix(mWidth / 2.0, mHeight / 2.0, 0.0);
+					m.TranslateMatrix(ul.X + mWidth / 2.0, ul.Y + mHeight / 2.0, 0.0);
 					mView2Pixel = m;
+					mView2PixelUpperLeft = ul;
+					mWorld2Pixel = null;
 				}
 				return mView2Pixel;
 			}
 		}
+		Point mView2PixelUpperLeft;
 
 		/// <summary>
 		/// From the coordinates of the items drawn (CurrentMatrix) to pixels.
@@ -383,11 +397,11 @@ namespace MiviTro.Render
 		{
 			get
 			{
+				Matrix v2p = View2PixelMatrix;
 				if (mWorld2Pixel == null)
 				{
 					Matrix m = new Matrix(mCurrentMatrix);
-					m.Multiply(mWorld2ViewMatrix);
-					m.Multiply(View2PixelMatrix);
+					m.Multiply(v2p);
 					mWorld2Pixel = m;
 				}
 				return mWorld2Pixel;
@@ -396,7 +410,7 @@ namespace MiviTro.Render
 
 		public Matrix View2Worldmatrix
 		{
-			get { return mWorld2ViewMatrix.GetInvertion(); }
+			get { return World2ViewMatrix.GetInvertion(); }
 		}
 
 		void MatrixViewChanged()
@@ -424,7 +438,7 @@ namespace MiviTro.Render
 		public virtual void PushToViewMatrix()
 		{
 			mMatrixStack.Push(mCurrentMatrix);
-			mCurrentMatrix = View2Worldmatrix;
+			mCurrentMatrix = new Matrix();
 			mWorld2Pixel = null;
 		}
 
@@ -512,8 +526,8 @@ namespace MiviTro.Render
 		#region drawing cycle
 		public virtual void Init()
 		{
-			mMatrixStack.Clear();
-			mCurrentMatrix = new Matrix();
+			// the pushed matrices are dropped, the view matrix stays
+			while (mMatrixStack.Count > 0) mCurrentMatrix = mMatrixStack.Pop();
 			MatrixViewChanged();
 		}
 
@@ -531,7 +545,7 @@ namespace MiviTro.Render
 		/// The notice drawn at the top left of a drawing while the library runs without a
 		/// licence; only a valid licence clears it.
 		/// </summary>
-		public static string EvaluationNotice = "Evaluation";
+		internal static string EvaluationNotice = "Evaluation";
 
 		/// <summary>
 		/// Draws EvaluationNotice over the drawing area.
@@ -616,15 +630,22 @@ namespace MiviTro.Render
 		{
 		}
 
+		public void Clear(Color color)
+		{
+			Clear(color, true);
+		}
+
 		/// <summary>
-		/// Copies the finished picture onto gr.
+		/// Copies the finished picture of the area onto gr: the bitmap holds it where the control
+		/// does, at UpperLeft.
 		/// </summary>
 		public virtual void Refresh(Graphics gr)
 		{
 			if (gr == null || MemoryBitmap == null) return;
 			bool islock = IsLock;
 			if (islock) UnLock();
-			DrawImageUnscaled(gr, MemoryBitmap, mUpperLeft.X, mUpperLeft.Y);
+			Rectangle area = ClientRectangle;
+			gr.DrawImage(MemoryBitmap, area, area, GraphicsUnit.Pixel);
 			if (islock) Lock();
 		}
 

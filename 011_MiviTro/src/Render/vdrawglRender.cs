@@ -410,10 +410,11 @@ namespace MiviTro.Render
 		{
 			if (bound == null || bound.IsEmpty) return false;
 			Matrix w2p = World2Pixelmatrix;
+			Point ul = UpperLeft;
 			foreach (gPoint p in new gPoint[] { bound.Min, bound.Max, new gPoint(bound.Min.x, bound.Max.y, bound.Min.z), new gPoint(bound.Max.x, bound.Min.y, bound.Max.z) })
 			{
 				gPoint px = w2p.Transform(p);
-				if (px.x < 0 || px.y < 0 || px.x > Width || px.y > Height) return true;
+				if (px.x < ul.X || px.y < ul.Y || px.x > ul.X + Width || px.y > ul.Y + Height) return true;
 			}
 			return false;
 		}
@@ -480,7 +481,8 @@ namespace MiviTro.Render
 			if (gr == null) return items;
 			using (Bitmap pixels = new Bitmap(Width, Height, Width * 4, PixelFormat.Format32bppArgb, bytes))
 			{
-				Point offset = (MemoryBitmap != null) ? new Point(0, 0) : UpperLeft;
+				// the area lies at UpperLeft of the control's graphics and of its bitmaps
+				Point offset = UpperLeft;
 				gr.DrawImage(pixels, new Rectangle(DrawnBox.X + offset.X, DrawnBox.Y + offset.Y, DrawnBox.Width, DrawnBox.Height), DrawnBox, GraphicsUnit.Pixel);
 			}
 			if (own) gr.Dispose();
@@ -488,23 +490,15 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// Clears the area to color: the context's color and depth buffers, or the graphics when
-		/// there is no context.
+		/// Clears the area to color: the graphics is painted as the base renderer paints it, and
+		/// the context's buffers are cleared to transparent, so EndDraw lays only what is drawn
+		/// over the background (and over the text and images drawn on the graphics).
 		/// </summary>
 		public override void Clear(Color color, bool applyGradient)
 		{
-			if (vdContext == IntPtr.Zero)
-			{
-				base.Clear(color, applyGradient);
-				return;
-			}
-			Color c2 = (applyGradient && !vdRender.IsColorEmpty(GlobalProperties.BkGradientColor)) ? GlobalProperties.BkGradientColor : color;
-			vdgl.ClearContext(vdContext, color.R, color.G, color.B, color.A, c2.R, c2.G, c2.B, c2.A, FLAG_CLEAR.FLAG_CLEAR_COLOR | FLAG_CLEAR.FLAG_CLEAR_ZBUFFER, IntPtr.Zero, 0, 0, 0, 0);
-		}
-
-		public void Clear(Color color)
-		{
-			Clear(color, true);
+			base.Clear(color, applyGradient);
+			if (vdContext == IntPtr.Zero) return;
+			vdgl.ClearContext(vdContext, 0, 0, 0, 0, 0, 0, 0, 0, FLAG_CLEAR.FLAG_CLEAR_COLOR | FLAG_CLEAR.FLAG_CLEAR_ZBUFFER, IntPtr.Zero, 0, 0, 0, 0);
 		}
 
 		/// <summary>
@@ -718,12 +712,14 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// Adds the point, in the coordinates of the items drawn, as a pixel vertex.
+		/// Adds the point, in the coordinates of the items drawn, as a pixel vertex of the
+		/// context, whose pixels count from UpperLeft.
 		/// </summary>
 		internal void ElementSetVertex(IntPtr context, IntPtr element, gPoint pt, FLAG_VERTEX flag, int id)
 		{
 			gPoint p = World2Pixelmatrix.Transform(pt);
-			vdgl.ElementSetVertex(context, element, p.x, p.y, p.z, flag);
+			Point ul = UpperLeft;
+			vdgl.ElementSetVertex(context, element, p.x - ul.X, p.y - ul.Y, p.z, flag);
 		}
 
 		internal void ElementDraw(IntPtr context, IntPtr element)
@@ -768,9 +764,10 @@ namespace MiviTro.Render
 				base.PixelLineDraw(p1, p2);
 				return;
 			}
+			Point ul = UpperLeft;
 			IntPtr pElement = vdgl.ElementInit(vdContext, FLAG_ELEMENT.PRIMITIVE_LINES);
-			vdgl.ElementSetVertex(vdContext, pElement, p1.x, p1.y, p1.z, FLAG_VERTEX.DEFAULT);
-			vdgl.ElementSetVertex(vdContext, pElement, p2.x, p2.y, p2.z, FLAG_VERTEX.DEFAULT);
+			vdgl.ElementSetVertex(vdContext, pElement, p1.x - ul.X, p1.y - ul.Y, p1.z, FLAG_VERTEX.DEFAULT);
+			vdgl.ElementSetVertex(vdContext, pElement, p2.x - ul.X, p2.y - ul.Y, p2.z, FLAG_VERTEX.DEFAULT);
 			vdgl.ElementDraw(vdContext, pElement);
 		}
 
@@ -847,8 +844,7 @@ namespace MiviTro.Render
 			// longer than the view diagonal from anywhere in it, in the coordinates drawn
 			double scale = Math.Max(1e-12, Math.Abs(CurrentMatrix.Properties.Scales.x));
 			double viewlen = ViewSize * (1.0 + ((Height > 0) ? (double)Width / Height : 1.0));
-			gPoint center = View2Worldmatrix.Transform(ViewCenter);
-			double len = (viewlen + center.Distance3D(CurrentMatrix.Transform(basept))) / scale;
+			double len = (viewlen + ViewCenter.Distance3D(CurrentMatrix.Transform(basept))) / scale;
 			double f = len / direction.Length;
 			gPoint p2 = new gPoint(basept.x + direction.x * f, basept.y + direction.y * f, basept.z + direction.z * f);
 			gPoint p1 = isRay ? basept : new gPoint(basept.x - direction.x * f, basept.y - direction.y * f, basept.z - direction.z * f);

@@ -81,12 +81,12 @@ namespace MiviTro.Serialize
 				AddType(type);
 		}
 
-		public bool ContainsType(Type type)
+		/// <summary>
+		/// True when a type is registered under the name typeName (the short name the files use).
+		/// </summary>
+		public bool ContainsType(string typeName)
 		{
-			if (type == null)
-				return false;
-			Type found;
-			return mTypes.TryGetValue(type.Name, out found) && found == type;
+			return typeName != null && mTypes.ContainsKey(typeName);
 		}
 
 		/// <summary>
@@ -361,22 +361,37 @@ namespace MiviTro.Serialize
 		}
 
 		/// <summary>
-		/// Turns the \U+XXXX codes of drawing strings into their characters.
+		/// The code pages of the \M+nXXXX codes, by n.
+		/// </summary>
+		static readonly int[] mMultiByteCodePages = new int[] { 932, 950, 949, 1361, 936 };
+
+		/// <summary>
+		/// Turns the \U+XXXX codes of drawing strings into their characters, and the \M+nXXXX codes
+		/// (the two bytes XXXX of the double-byte code page n) too.
 		/// </summary>
 		public static string ConvertString(string str)
 		{
-			if (str == null || str.IndexOf("\\U+", StringComparison.OrdinalIgnoreCase) < 0)
+			if (str == null || (str.IndexOf("\\U+", StringComparison.OrdinalIgnoreCase) < 0 && str.IndexOf("\\M+", StringComparison.OrdinalIgnoreCase) < 0))
 				return str;
 			System.Text.StringBuilder sb = new System.Text.StringBuilder(str.Length);
 			int i = 0;
 			while (i < str.Length)
 			{
 				int code;
+				string multiByte;
 				if (i + 7 <= str.Length && str[i] == '\\' && (str[i + 1] == 'U' || str[i + 1] == 'u') && str[i + 2] == '+'
 					&& int.TryParse(str.Substring(i + 3, 4), NumberStyles.AllowHexSpecifier, NumberFormatInfo.InvariantInfo, out code))
 				{
 					sb.Append((char)code);
 					i += 7;
+				}
+				else if (i + 8 <= str.Length && str[i] == '\\' && (str[i + 1] == 'M' || str[i + 1] == 'm') && str[i + 2] == '+'
+					&& str[i + 3] >= '1' && str[i + 3] <= '5'
+					&& int.TryParse(str.Substring(i + 4, 4), NumberStyles.AllowHexSpecifier, NumberFormatInfo.InvariantInfo, out code)
+					&& (multiByte = MultiByteToString(mMultiByteCodePages[str[i + 3] - '1'], code)) != null)
+				{
+					sb.Append(multiByte);
+					i += 8;
 				}
 				else
 				{
@@ -385,6 +400,21 @@ namespace MiviTro.Serialize
 				}
 			}
 			return sb.ToString();
+		}
+
+		/// <summary>
+		/// The character of the two bytes code in the code page; null when the code page is not installed.
+		/// </summary>
+		static string MultiByteToString(int codePage, int code)
+		{
+			try
+			{
+				return System.Text.Encoding.GetEncoding(codePage).GetString(new byte[] { (byte)(code >> 8), (byte)code });
+			}
+			catch (Exception)
+			{
+				return null;
+			}
 		}
 
 		/// <summary>

@@ -8,7 +8,7 @@ namespace MiviTro.Serialize
 	/// <summary>
 	/// Reads back what a Serializer wrote (.vdml, or .vdcl zipped). Every object is created by the
 	/// Activator from the name of its type, then gets each of its fields through IVDSerialise.DeSerialize
-	/// with the value already read. A field the object does not take is counted in UnknownFields and left;
+	/// with the value already read. A field the object does not take is left;
 	/// a field missing from the file leaves the object's own value.
 	/// </summary>
 	public class DeSerializer : IDisposable
@@ -17,7 +17,6 @@ namespace MiviTro.Serialize
 		private Activator mActivator;
 		private vdGuidTable mHandleTableGuid;
 		private List<object> mRead = new List<object>();
-		private int mUnknownFields;
 
 		/// <summary>
 		/// Reads the stream; the stream stays open after Dispose. A null activator knows the types of this library.
@@ -63,19 +62,13 @@ namespace MiviTro.Serialize
 		}
 
 		/// <summary>
-		/// How many fields read were taken by no object.
-		/// </summary>
-		public int UnknownFields
-		{
-			get { return mUnknownFields; }
-		}
-
-		/// <summary>
 		/// Reads the objects at the top of the file.
 		/// </summary>
 		public object[] Read()
 		{
 			XmlDocument doc = new XmlDocument();
+			// a blank string keeps its blanks
+			doc.PreserveWhitespace = true;
 			doc.Load(mTextReader);
 			XmlElement root = doc.DocumentElement;
 			if (root == null || root.Name != Serializer.RootElement)
@@ -104,7 +97,15 @@ namespace MiviTro.Serialize
 			string typeName = element.GetAttribute(Serializer.TypeAttribute);
 			Type type = FindType(typeName);
 			if (type != null && !typeof(IVDSerialise).IsAssignableFrom(type))
-				return ValueFromString(type, element.InnerText);
+			{
+				if (!typeof(IFromString).IsAssignableFrom(type))
+					return ValueFromString(type, element.InnerText);
+				// an object written as the text of its ToString(Serializer) reads it back with FromString
+				IFromString fromString = (mActivator.CreateInstance(typeName) ?? mActivator.CreateInstanceFromType(type)) as IFromString;
+				if (fromString != null)
+					fromString.FromString(element.InnerText);
+				return fromString;
+			}
 			// an object: the activator creates it, also when it stands in for an unknown type
 			object obj = mActivator.CreateInstance(typeName);
 			if (obj == null && type != null)
@@ -120,8 +121,8 @@ namespace MiviTro.Serialize
 				if (field == null)
 					continue;
 				object value = ReadValue(field);
-				if (serialise == null || !serialise.DeSerialize(this, XmlConvert.DecodeName(field.LocalName), value))
-					mUnknownFields++;
+				if (serialise != null)
+					serialise.DeSerialize(this, XmlConvert.DecodeName(field.LocalName), value);
 			}
 			return serialise;
 		}

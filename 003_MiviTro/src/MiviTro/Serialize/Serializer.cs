@@ -102,6 +102,8 @@ namespace MiviTro.Serialize
 			settings.Indent = true;
 			settings.IndentChars = "\t";
 			settings.CloseOutput = false;
+			// a \r of a string is written as a character reference, so that the string reads back with its own line ends
+			settings.NewLineHandling = NewLineHandling.Entitize;
 			mWriter = XmlWriter.Create(mTextWriter, settings);
 			mWriter.WriteStartDocument();
 			mWriter.WriteStartElement(RootElement);
@@ -157,6 +159,13 @@ namespace MiviTro.Serialize
 					mWritten.Add(value, mWritten.Count);
 				((IVDSerialise)value).Serialize(this);
 			}
+			else if (value is IFromString)
+			{
+				// an object that reads itself from text (FromString) writes its ToString(Serializer)
+				mWriter.WriteAttributeString(TypeAttribute, TypeName(type));
+				System.Reflection.MethodInfo toString = type.GetMethod("ToString", new Type[] { typeof(Serializer) });
+				WriteText(toString != null ? (string)toString.Invoke(value, new object[] { this }) : value.ToString());
+			}
 			else
 			{
 				mWriter.WriteAttributeString(TypeAttribute, TypeName(type));
@@ -166,13 +175,13 @@ namespace MiviTro.Serialize
 		}
 
 		/// <summary>
-		/// The name a file gives the type: the short name for the system value types and the objects, the full name for the rest.
+		/// The name a file gives the type: the short name for the system value types and the objects (also those read from text), the full name for the rest.
 		/// </summary>
 		internal static string TypeName(Type type)
 		{
 			if (type.IsPrimitive || type == typeof(string) || type == typeof(byte[]) || type == typeof(decimal) || type == typeof(DateTime))
 				return type.Name;
-			if (typeof(IVDSerialise).IsAssignableFrom(type) && !type.IsGenericType && !type.IsNested)
+			if ((typeof(IVDSerialise).IsAssignableFrom(type) || typeof(IFromString).IsAssignableFrom(type)) && !type.IsGenericType && !type.IsNested)
 				return type.Name;
 			return type.FullName;
 		}
