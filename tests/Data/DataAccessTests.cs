@@ -27,7 +27,7 @@ namespace Tests.Data
             return tomb;
         }
 
-        static T RoundTrip<T>(T stub)
+        internal static T RoundTrip<T>(T stub)
         {
             var serializer = new XmlSerializer(typeof(T));
             var text = new StringWriter();

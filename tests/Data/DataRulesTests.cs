@@ -12,14 +12,6 @@ namespace Tests.Data
     [Collection("Data")]
     public class DataRulesTests
     {
-        static T RoundTrip<T>(T stub)
-        {
-            var serializer = new XmlSerializer(typeof(T));
-            var text = new StringWriter();
-            serializer.Serialize(text, stub);
-            return (T)serializer.Deserialize(new StringReader(text.ToString()));
-        }
-
         [Fact]
         public void DirtyRowsOnly_LeavesUnchangedRowsOutButCarriesDeletes()
         {
@@ -32,7 +24,7 @@ namespace Tests.Data
                 coll.Single(r => r.ModifiedBy == 2).ModifiedBy = 20;
                 coll.Single(r => r.ModifiedBy == 3).MarkAsDeleted();
 
-                IORelationsCollection back = RoundTrip(new IORelationsCollectionProxyStub(coll, true));
+                IORelationsCollection back = DataAccessTests.RoundTrip(new IORelationsCollectionProxyStub(coll, true));
                 Assert.Equal(20, back.Single().ModifiedBy);
                 Assert.Single(back.es.DeletedEntities);
                 back.Save();
@@ -53,7 +45,7 @@ namespace Tests.Data
                 Guid id = tomb.Id.Value;
                 tomb.MarkAsDeleted();
 
-                var stub = RoundTrip(new IORelationsTombstonesProxyStub(tomb));
+                var stub = DataAccessTests.RoundTrip(new IORelationsTombstonesProxyStub(tomb));
                 Assert.Equal(id, stub.Id);
                 Assert.Null(stub.DeletedPK);
                 IORelationsTombstones back = stub;

@@ -7,6 +7,7 @@ using MiviTro.Actions;
 using MiviTro.Geometry;
 using MiviTro.Render;
 using Xunit;
+using static Tests.Render.RenderTestHelpers;
 
 namespace Tests.Render
 {
@@ -14,28 +15,6 @@ namespace Tests.Render
     [Collection("GDI+ drawing")]
     public class GlRenderTests
     {
-        static bool Is(Color c, Color want)
-        {
-            return c.R == want.R && c.G == want.G && c.B == want.B;
-        }
-
-        // a w x h pixel view of world x 0..w, y 0..h, one unit a pixel, y upwards
-        static void SetView(vdRender r, int w, int h)
-        {
-            r.Width = w;
-            r.Height = h;
-            r.ViewCenter = new gPoint(w / 2.0, h / 2.0);
-            r.ViewSize = h;
-            r.Init();
-        }
-
-        // the program picks the vdgl renderers by name (CustomRenderTypeName "nolist_2d")
-        static vdrawglRender CreateByName(string typeName, vdRender original)
-        {
-            Type t = typeof(vdRender).Assembly.GetType(typeName, true);
-            return (vdrawglRender)Activator.CreateInstance(t, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { original }, null);
-        }
-
         static vdrawglRender Start2d(Bitmap bmp)
         {
             using (Graphics g = Graphics.FromImage(bmp)) g.Clear(Color.White);

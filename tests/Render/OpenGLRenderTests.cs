@@ -9,6 +9,7 @@ using MiviTro.Actions;
 using MiviTro.Geometry;
 using MiviTro.Render;
 using Xunit;
+using static Tests.Render.RenderTestHelpers;
 
 namespace Tests.Render
 {
@@ -16,28 +17,6 @@ namespace Tests.Render
     [Collection("GDI+ drawing")]
     public class OpenGLRenderTests
     {
-        static bool Is(Color c, Color want)
-        {
-            return c.R == want.R && c.G == want.G && c.B == want.B;
-        }
-
-        // a w x h pixel view of world x 0..w, y 0..h, one unit a pixel, y upwards
-        static void SetView(vdRender r, int w, int h)
-        {
-            r.Width = w;
-            r.Height = h;
-            r.ViewCenter = new gPoint(w / 2.0, h / 2.0);
-            r.ViewSize = h;
-            r.Init();
-        }
-
-        // the program makes its renderers by type name
-        static vdrawglRender CreateByName(string typeName, vdRender original)
-        {
-            Type t = typeof(vdRender).Assembly.GetType(typeName, true);
-            return (vdrawglRender)Activator.CreateInstance(t, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { original }, null);
-        }
-
         // an item of a display list that draws a line
         class LineItem : IRenderListItem
         {

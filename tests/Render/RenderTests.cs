@@ -4,6 +4,7 @@ using System.Drawing.Imaging;
 using MiviTro.Geometry;
 using MiviTro.Render;
 using Xunit;
+using static Tests.Render.RenderTestHelpers;
 
 namespace Tests.Render
 {
@@ -11,21 +12,6 @@ namespace Tests.Render
     [Collection("GDI+ drawing")]
     public class RenderTests
     {
-        static bool Is(Color c, Color want)
-        {
-            return c.R == want.R && c.G == want.G && c.B == want.B;
-        }
-
-        // a 200x100 pixel view of world x 0..200, y 0..100, one unit a pixel, y upwards
-        static void SetView(vdRender r, int w, int h)
-        {
-            r.Width = w;
-            r.Height = h;
-            r.ViewCenter = new gPoint(w / 2.0, h / 2.0);
-            r.ViewSize = h;
-            r.Init();
-        }
-
         [Fact]
         public void BitmapRenderFillsThePixelsOfLinesPolygonAndText()
         {

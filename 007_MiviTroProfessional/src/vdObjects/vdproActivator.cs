@@ -16,7 +16,7 @@ namespace MiviTro.Professional.vdObjects
 	/// <summary>
 	/// Helper class instantiates the type corresponding to a particular system name. 
 	/// </summary>
-	internal class vdproActivator : MiviTro.Serialize.Activator , MiviTro.Serialize.IObjectsSerialization
+	internal class vdproActivator : MiviTro.Serialize.Activator , IObjectsSerialization
     {
         public enum ProxyType
         {
@@ -756,7 +756,7 @@ namespace MiviTro.Professional.vdObjects
 		}
 
         #region IObjectsSerialization Members
-        MemoryStream MiviTro.Serialize.IObjectsSerialization.ExportObject(object obj)
+        MemoryStream IObjectsSerialization.ExportObject(object obj)
         {
             if (mDocument == null)
                 return null;
@@ -775,7 +775,7 @@ namespace MiviTro.Professional.vdObjects
             return result;
         }
 
-        object MiviTro.Serialize.IObjectsSerialization.ReadObject(MemoryStream exportedData)
+        object IObjectsSerialization.ReadObject(MemoryStream exportedData)
         {
             if (exportedData == null)
                 return null;
@@ -807,7 +807,7 @@ namespace MiviTro.Professional.vdObjects
             serializer = null;
             return res;          
         }
-        object MiviTro.Serialize.IObjectsSerialization.CloneObject(object obj)
+        object IObjectsSerialization.CloneObject(object obj)
         {
             MemoryStream ms = (this as IObjectsSerialization).ExportObject(obj);
             return (this as IObjectsSerialization).ReadObject(ms);

@@ -61,16 +61,6 @@ namespace MiviTro.Serialize
 	}
 
 	/// <summary>
-	/// Writes single objects to memory and reads them back; used for copy, paste and clone.
-	/// </summary>
-	public interface IObjectsSerialization
-	{
-		MemoryStream ExportObject(object obj);
-		object ReadObject(MemoryStream exportedData);
-		object CloneObject(object obj);
-	}
-
-	/// <summary>
 	/// Keyboard modifier keys.
 	/// </summary>
 	[Flags]
