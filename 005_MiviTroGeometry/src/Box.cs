@@ -223,6 +223,51 @@ namespace MiviTro.Geometry
 		/// <summary>
 		/// True if pt is inside or on the xy rectangle.
 		/// </summary>
+		/// <summary>
+		/// The rectangle (pixels) that holds the corners of the box transformed by xform.
+		/// </summary>
+		public System.Drawing.Rectangle GetTransformRectangle(Matrix xform)
+		{
+			if (IsEmpty) return System.Drawing.Rectangle.Empty;
+			Box b = new Box(this);
+			b.TransformBy(xform);
+			return System.Drawing.Rectangle.FromLTRB((int)Math.Floor(b.Left), (int)Math.Floor(b.Bottom), (int)Math.Ceiling(b.Right), (int)Math.Ceiling(b.Top));
+		}
+
+		/// <summary>The box belongs to a figure drawn facing the viewer (it changes with the view).</summary>
+		public bool AlignToView { get; set; }
+
+		/// <summary>True once a point was added (the box is not empty).</summary>
+		public bool IsCalculated
+		{
+			get { return !IsEmpty; }
+		}
+
+		/// <summary>
+		/// True if the segment p1-p2 crosses or touches the box.
+		/// </summary>
+		public bool CheckLineBox(gPoint p1, gPoint p2)
+		{
+			if (IsEmpty) return false;
+			double t0 = 0.0, t1 = 1.0;
+			double[] o = { p1.x, p1.y, p1.z }, d = { p2.x - p1.x, p2.y - p1.y, p2.z - p1.z };
+			double[] mn = { mMin.x, mMin.y, mMin.z }, mx = { mMax.x, mMax.y, mMax.z };
+			for (int k = 0; k < 3; k++)
+			{
+				if (d[k] == 0.0)
+				{
+					if (o[k] < mn[k] || o[k] > mx[k]) return false;
+					continue;
+				}
+				double a = (mn[k] - o[k]) / d[k], b = (mx[k] - o[k]) / d[k];
+				if (a > b) { double t = a; a = b; b = t; }
+				t0 = Math.Max(t0, a);
+				t1 = Math.Min(t1, b);
+				if (t0 > t1) return false;
+			}
+			return true;
+		}
+
 		public bool PointInBox(gPoint pt)
 		{
 			if (mEmpty) return false;

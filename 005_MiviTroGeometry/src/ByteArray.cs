@@ -48,6 +48,11 @@ namespace MiviTro.Geometry
 				AddItem(byte.Parse(s.Substring(i, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture));
 		}
 
+		public string ToHexString()
+		{
+			return ToHexString(0, Count);
+		}
+
 		public string ToHexString(int index, int count)
 		{
 			StringBuilder sb = new StringBuilder(count * 2);

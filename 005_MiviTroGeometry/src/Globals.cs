@@ -185,6 +185,167 @@ namespace MiviTro.Geometry
 		/// <summary>
 		/// As LineNearestTo; with use2d the z is ignored in the search and the result takes the line z there.
 		/// </summary>
+		/// <summary>
+		/// As the 5-argument form; with keepZ the result takes the z of pt.
+		/// </summary>
+		public static gPoint LineNearestTo(gPoint p1, gPoint p2, gPoint pt, bool bounded, bool use2d, bool keepZ)
+		{
+			gPoint ret = LineNearestTo(p1, p2, pt, bounded, use2d);
+			if (keepZ) ret.z = pt.z;
+			return ret;
+		}
+
+		/// <summary>
+		/// An object to lock on while the shared static state below is changed.
+		/// </summary>
+		public static readonly object ThreadSafeStaticObject = new object();
+
+		/// <summary>
+		/// The view matrix the intersection snaps are computed in (null: world).
+		/// </summary>
+		public static Matrix IntersectionViewMatrix { get; set; }
+
+		public static bool AreEqualAngle(double a1, double a2, double equality)
+		{
+			double d = FixAngle(a1 - a2);
+			return d <= equality || TwoPI - d <= equality;
+		}
+
+		public static bool PointOnLine3d(gPoint p1, gPoint p2, gPoint pt)
+		{
+			return PointOnLine3d(p1, p2, pt, DefaultPointEquality);
+		}
+
+		/// <summary>
+		/// Where pt lies from the line p1 to p2 in xy: positive on the left, negative on the right, 0 on it.
+		/// </summary>
+		public static double isLeft(gPoint p1, gPoint p2, gPoint pt)
+		{
+			return (p2.x - p1.x) * (pt.y - p1.y) - (pt.x - p1.x) * (p2.y - p1.y);
+		}
+
+		/// <summary>
+		/// The signed distance of p from the plane through planePoint with normal.
+		/// </summary>
+		public static double DistancePointToPlane(gPoint p, Vector normal, gPoint planePoint)
+		{
+			double len = normal.Length;
+			if (len == 0.0) return 0.0;
+			return ((p.x - planePoint.x) * normal.x + (p.y - planePoint.y) * normal.y + (p.z - planePoint.z) * normal.z) / len;
+		}
+
+		/// <summary>
+		/// True if pt lies (within equality) on the plane of the triangle and inside it; ecs is not used.
+		/// </summary>
+		public static bool PointInTriangle3D(gPoint pt, gPoint p1, gPoint p2, gPoint p3, double equality, Vector normal, Matrix ecs)
+		{
+			Vector n = (normal != null && normal.Length > 0) ? normal : Vector.NormalVector(p1, p2, p3);
+			if (n == null || n.Length == 0.0) return false;
+			if (Math.Abs(DistancePointToPlane(pt, n, p1)) > equality) return false;
+			gPoint[] v = { p1, p2, p3 };
+			for (int i = 0; i < 3; i++)
+			{
+				gPoint a = v[i], b = v[(i + 1) % 3];
+				Vector e = new Vector(b.x - a.x, b.y - a.y, b.z - a.z);
+				Vector c = Vector.CrossProduct(e, new Vector(pt.x - a.x, pt.y - a.y, pt.z - a.z));
+				if (c.Dot(n) < -equality * e.Length) return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The xy intersection of the segments p1-p2 and p3-p4 into result; false when they do not cross.
+		/// </summary>
+		public static bool IntersOnBoth2D(gPoint p1, gPoint p2, gPoint p3, gPoint p4, gPoint result)
+		{
+			gPoint ip = new gPoint();
+			if (IntersectionLL2D(p1, p2, p3, p4, ip) == 0) return false;
+			if (!PointOnLine(p1, p2, ip, DefaultIntersectEquality) || !PointOnLine(p3, p4, ip, DefaultIntersectEquality)) return false;
+			result.CopyFrom(ip);
+			return true;
+		}
+
+		/// <summary>
+		/// The xy intersections of the line through p1, p2 with the ellipse of semi axes a (x) and b (y)
+		/// around the origin; returns how many (0, 1 or 2).
+		/// </summary>
+		public static int IntersectionLE2D(gPoint p1, gPoint p2, double a, double b, gPoint ip1, gPoint ip2)
+		{
+			if (a == 0.0 || b == 0.0) return 0;
+			double dx = p2.x - p1.x, dy = p2.y - p1.y;
+			double A = dx * dx / (a * a) + dy * dy / (b * b);
+			double B = 2.0 * (p1.x * dx / (a * a) + p1.y * dy / (b * b));
+			double C = p1.x * p1.x / (a * a) + p1.y * p1.y / (b * b) - 1.0;
+			if (A == 0.0) return 0;
+			double disc = B * B - 4.0 * A * C;
+			if (disc < 0.0) return 0;
+			double sq = Math.Sqrt(disc);
+			double t1 = (-B - sq) / (2.0 * A), t2 = (-B + sq) / (2.0 * A);
+			ip1.SetValue(p1.x + dx * t1, p1.y + dy * t1, p1.z + (p2.z - p1.z) * t1);
+			ip2.SetValue(p1.x + dx * t2, p1.y + dy * t2, p1.z + (p2.z - p1.z) * t2);
+			return disc == 0.0 ? 1 : 2;
+		}
+
+		/// <summary>
+		/// True if pt (on the ellipse of semi axes a, b around the origin) lies on its arc from
+		/// startAngle to endAngle (eccentric angles, counterclockwise; equal angles: the whole ellipse).
+		/// </summary>
+		public static bool PointOnEllipticArc(double a, double b, double startAngle, double endAngle, gPoint pt)
+		{
+			if (AreEqualAngle(startAngle, endAngle, DefaultAngularEquality)) return true;
+			double t = Math.Atan2(b == 0 ? 0 : pt.y / b, a == 0 ? 0 : pt.x / a);
+			double sweep = FixAngle(endAngle - startAngle);
+			return FixAngle(t - startAngle) <= sweep + DefaultAngularEquality;
+		}
+
+		public static int GetCompareHashAngle(double angle, int decimals)
+		{
+			return GetCompareHash(FixAngle(angle), decimals);
+		}
+
+		/// <summary>
+		/// numPoints+1 points of a helix around the z axis from startAngle: the radius goes from
+		/// baseRadius to topRadius and z from 0 to height over the turns.
+		/// </summary>
+		public static gPoints GetHelixSamplePoints(int numPoints, double baseRadius, double topRadius, double height, double turns, bool clockwise, double startAngle)
+		{
+			gPoints pts = new gPoints(numPoints + 1);
+			if (numPoints < 1) numPoints = 1;
+			for (int i = 0; i <= numPoints; i++)
+			{
+				double f = (double)i / numPoints;
+				double ang = startAngle + (clockwise ? -1.0 : 1.0) * TwoPI * turns * f;
+				double r = baseRadius + (topRadius - baseRadius) * f;
+				pts.Add(new gPoint(r * Math.Cos(ang), r * Math.Sin(ang), height * f));
+			}
+			return pts;
+		}
+
+		/// <summary>The angle (0 to 2PI) of the direction x, y.</summary>
+		public static double getAngleDir(double x, double y)
+		{
+			return FixAngle(Math.Atan2(y, x));
+		}
+
+		/// <summary>The xy area of the triangle (positive when counterclockwise).</summary>
+		public static double GetAreaFrom3Pts(gPoint p1, gPoint p2, gPoint p3)
+		{
+			return isLeft(p1, p2, p3) / 2.0;
+		}
+
+		public static int GetCompareHash(Matrix m)
+		{
+			int hash = 17;
+			foreach (double v in new double[] { m.A00, m.A01, m.A02, m.A03, m.A10, m.A11, m.A12, m.A13, m.A20, m.A21, m.A22, m.A23, m.A30, m.A31, m.A32, m.A33 })
+				hash = hash * 23 + GetCompareHash(v, -1);
+			return hash;
+		}
+
+		public static int GetCompareHash(double value, int decimals)
+		{
+			return Math.Round(value, decimals < 0 ? CompareDecimalPrecision : decimals).GetHashCode();
+		}
+
 		public static gPoint LineNearestTo(gPoint p1, gPoint p2, gPoint pt, bool bounded, bool use2d)
 		{
 			double dx = p2.x - p1.x, dy = p2.y - p1.y, dz = use2d ? 0.0 : p2.z - p1.z;
@@ -244,13 +405,14 @@ namespace MiviTro.Geometry
 		/// <summary>
 		/// Sets pt.z to the z of the line p1-p2 at the xy of pt.
 		/// </summary>
-		public static void getLineZatXY(gPoint p1, gPoint p2, gPoint pt)
+		public static double getLineZatXY(gPoint p1, gPoint p2, gPoint pt)
 		{
 			double dx = p2.x - p1.x, dy = p2.y - p1.y;
 			double l2 = dx * dx + dy * dy;
-			if (l2 == 0.0) { pt.z = p1.z; return; }
+			if (l2 == 0.0) { pt.z = p1.z; return pt.z; }
 			double t = ((pt.x - p1.x) * dx + (pt.y - p1.y) * dy) / l2;
 			pt.z = p1.z + (p2.z - p1.z) * t;
+			return pt.z;
 		}
 
 		/// <summary>
@@ -442,6 +604,13 @@ namespace MiviTro.Geometry
 		/// <summary>
 		/// The center of the circle through three xy points; false if they are on a line.
 		/// </summary>
+		/// <summary>The center of the circle through the 3 points; null when they are on a line.</summary>
+		public static gPoint getCircleCenFrom3Pts(gPoint p1, gPoint p2, gPoint p3)
+		{
+			gPoint c = new gPoint();
+			return getCircleCenFrom3Pts(p1, p2, p3, c) ? c : null;
+		}
+
 		public static bool getCircleCenFrom3Pts(gPoint p1, gPoint p2, gPoint p3, gPoint center)
 		{
 			double ax = p2.x - p1.x, ay = p2.y - p1.y, bx = p3.x - p1.x, by = p3.y - p1.y;

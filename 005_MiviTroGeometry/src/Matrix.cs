@@ -443,6 +443,36 @@ namespace MiviTro.Geometry
 		/// <summary>
 		/// Transforms a direction in place (no translation).
 		/// </summary>
+		/// <summary>
+		/// Transforms the direction v in place; with normalize it is made unit length after.
+		/// </summary>
+		public void TransformVector(Vector v, bool normalize)
+		{
+			TransformVector(v);
+			if (normalize) v.Normalize();
+		}
+
+		/// <summary>A new matrix: this transform followed by m2.</summary>
+		public Matrix multiply(Matrix m2)
+		{
+			Matrix r = new Matrix(this);
+			r.Multiply(m2);
+			return r;
+		}
+
+		/// <summary>
+		/// Makes this the view matrix of a camera at cameraPosition looking at target (moved to the
+		/// origin), turned by twist about the view z.
+		/// </summary>
+		public void SetLookAt(gPoint cameraPosition, gPoint target, double twist)
+		{
+			IdentityMatrix();
+			TranslateMatrix(-target.x, -target.y, -target.z);
+			Vector z = new Vector(cameraPosition.x - target.x, cameraPosition.y - target.y, cameraPosition.z - target.z);
+			if (z.Normalize()) ApplyWCS2ECS(z);
+			if (twist != 0.0) RotateZMatrix(-twist);
+		}
+
 		public void TransformVector(Vector v)
 		{
 			double x = v.x, y = v.y, z = v.z;

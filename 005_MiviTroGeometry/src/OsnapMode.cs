@@ -94,7 +94,27 @@ namespace MiviTro.Geometry
         /// <summary>
         /// Combines all tracking snaps
         /// </summary>
-        TRACKS = END | MID | CEN | INS | PER | INTERS | NODE | QUA | TANG | GEOCENTER
+        TRACKS = END | MID | CEN | INS | PER | INTERS | NODE | QUA | TANG | GEOCENTER,
+
+        // Names the actions and the drawing model (parts 007, 009) use for the same snaps.
+        None = NONE, NoOsnap = NONE, End = END, EndPoint = END, Endpoint = END, MidPoint = MID, Midpoint = MID,
+        Center = CEN, Centre = CEN, Insert = INS, Insertion = INS, Perpendicular = PER, Perpedicular = PER,
+        Nearest = NEA, NearestTo = NEA, NearestOnPath = NEA, OSnapNearest = NEA, Intersection = INTERS, IntersectionOSnap = INTERS,
+        Node = NODE, Quadrant = QUA, QuadrantOSnap = QUA, Tangent = TANG, ApparentIntersection = APPARENTINT,
+        Extension = EXTENSION, OSnapExtension = EXTENSION, Tracking = TRACK, NONE_OVERRIDE = DISABLE,
+        endPerpTangent = END | PER | TANG,
+        /// <summary>Picks the entity nearest to the eye among those under the cursor.</summary>
+        NearDepthSelection = 1 << 16,
+        /// <summary>Snaps parallel to a line the cursor paused on.</summary>
+        Parallel = 1 << 17, ParallelLines = Parallel,
+        /// <summary>Snaps that the application adds.</summary>
+        Custom = 1 << 18,
+        /// <summary>A one-point snap mode typed for the next point only.</summary>
+        TempOsnap = 1 << 19,
+        /// <summary>Snaps only on the points of point figures.</summary>
+        OnPointOsnapMode = 1 << 20,
+        /// <summary>Snaps on the top face of thick figures.</summary>
+        Top = 1 << 21,
     }
 
     /// <summary>

@@ -145,6 +145,19 @@ namespace MiviTro.Geometry
 			CustomData = p1.CustomData;
 		}
 
+		/// <summary>
+		/// The world points where the figures of the two snaps (extended) cross; null for none.
+		/// </summary>
+		public gPoints IntersectWith(OsnapPoint other)
+		{
+			MiviTro.Professional.vdPrimaries.vdFigure f1 = mObjectSnap as MiviTro.Professional.vdPrimaries.vdFigure;
+			MiviTro.Professional.vdPrimaries.vdFigure f2 = (other == null) ? null : other.mObjectSnap as MiviTro.Professional.vdPrimaries.vdFigure;
+			if (f1 == null || f2 == null) return null;
+			gPoints ret = new gPoints();
+			f1.IntersectWith(f2, MiviTro.Professional.Constants.VdConstInters.VdIntExtendBoth, ret);
+			return ret.Count > 0 ? ret : null;
+		}
+
 		public bool Equals(OsnapPoint p)
 		{
 			return base.Equals(p) && p.mMode == mMode;
@@ -176,12 +189,38 @@ namespace MiviTro.Geometry
 	/// </summary>
 	public class OsnapPoints : vdArray<OsnapPoint>
 	{
+		/// <summary>Which crossing points (intersections) a snap search adds.</summary>
+		public enum OsnapCrossPointsAddenum
+		{
+			None = 0,
+			Visible = 1,
+			All = 2,
+		}
+
 		/// <summary>
 		/// How many snaps a search keeps by default.
 		/// </summary>
 		public static int DefaultMaximumOsnaps = 100;
 
 		public OsnapPoints() { }
+
+		/// <summary>
+		/// A snap list of at most maxitems, kept in the order of comparer.
+		/// </summary>
+		public OsnapPoints(object document, int maxitems, double worldTolerance, double pixelSize, System.Collections.Generic.IComparer<OsnapPoint> comparer)
+		{
+			Document = document;
+			MaxItems = maxitems;
+			WorldTolerance = worldTolerance;
+			PixelSize = pixelSize;
+			Comparer = comparer;
+		}
+
+		public object Document { get; set; }
+		public int MaxItems { get; set; }
+		public double WorldTolerance { get; set; }
+		public double PixelSize { get; set; }
+		public System.Collections.Generic.IComparer<OsnapPoint> Comparer { get; set; }
 
 		/// <summary>
 		/// The snaps found around pickPoint (null when there is none).

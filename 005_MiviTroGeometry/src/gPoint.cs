@@ -21,6 +21,8 @@ namespace MiviTro.Geometry
 		public gPoint(double x, double y, double z) { mx = x; my = y; mz = z; }
 
 		public gPoint(gPoint pt) { mx = pt.mx; my = pt.my; mz = pt.mz; }
+		/// <summary>The x, y of pt with the given z.</summary>
+		public gPoint(gPoint pt, double z) { mx = pt.mx; my = pt.my; mz = z; }
 
 		public double x { get { return mx; } set { mx = value; } }
 		public double y { get { return my; } set { my = value; } }
@@ -40,6 +42,11 @@ namespace MiviTro.Geometry
 		/// <summary>
 		/// True when every coordinate differs by no more than Equality.
 		/// </summary>
+		public bool AreEqual(gPoint pt)
+		{
+			return AreEqual(pt, Globals.DefaultPointEquality);
+		}
+
 		public bool AreEqual(gPoint pt, double Equality)
 		{
 			if (pt == null) return false;

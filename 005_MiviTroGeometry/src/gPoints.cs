@@ -61,6 +61,27 @@ namespace MiviTro.Geometry
 		}
 		#endregion
 
+		/// <summary>What methods do with the points as they are computed.</summary>
+		[Flags]
+		public enum MethodApplyFlags
+		{
+			None = 0,
+			OnIntersectionPointCalculate = 1,
+		}
+
+		public MethodApplyFlags MethodApplyFlag { get; set; }
+
+		/// <summary>
+		/// A copy with new point objects; removeEqualPoints drops repeated points and makeClosed closes it.
+		/// </summary>
+		public gPoints Clone(bool removeEqualPoints, bool makeClosed)
+		{
+			gPoints ret = (gPoints)Clone();
+			if (removeEqualPoints) ret.RemoveEqualPoints();
+			if (makeClosed) ret.makeClosed();
+			return ret;
+		}
+
 		public override object Clone()
 		{
 			gPoints ret = new gPoints(Count);
@@ -433,6 +454,92 @@ namespace MiviTro.Geometry
 			for (int i = 1; i < other.Count; i++)
 				ret = IntersectWith(other[i - 1], other[i], ref intPts) || ret;
 			return ret;
+		}
+
+		/// <summary>
+		/// Adds to intPts the xy intersections of this path with other. intType 0 keeps the crossings
+		/// on both, 1 extends this path at its ends, 2 extends other, 3 extends both.
+		/// </summary>
+		public bool IntersectWith(gPoints other, ref gPoints intPts, int intType)
+		{
+			if (intPts == null) intPts = new gPoints();
+			if (other == null) return false;
+			bool ret = false;
+			bool extThis = (intType & 1) != 0, extOther = (intType & 2) != 0;
+			for (int i = 1; i < Count; i++)
+				for (int j = 1; j < other.Count; j++)
+				{
+					gPoint a1 = this[i - 1], a2 = this[i], b1 = other[j - 1], b2 = other[j];
+					gPoint ip = new gPoint();
+					if (Globals.IntersectionLL2D(a1, a2, b1, b2, ip) == 0) continue;
+					if (!OnSegment(a1, a2, ip, extThis && i == 1, extThis && i == Count - 1)) continue;
+					if (!OnSegment(b1, b2, ip, extOther && j == 1, extOther && j == other.Count - 1)) continue;
+					if (intPts.AddUnique(ip, Globals.DefaultPointEquality)) ret = true;
+				}
+			return ret;
+		}
+
+		static bool OnSegment(gPoint p1, gPoint p2, gPoint ip, bool extendStart, bool extendEnd)
+		{
+			double dx = p2.x - p1.x, dy = p2.y - p1.y, l2 = dx * dx + dy * dy;
+			if (l2 == 0.0) return false;
+			double t = ((ip.x - p1.x) * dx + (ip.y - p1.y) * dy) / l2, eps = 1e-9;
+			return (extendStart || t >= -eps) && (extendEnd || t <= 1.0 + eps);
+		}
+
+		/// <summary>
+		/// The convex outline (xy) of the points, counterclockwise and closed.
+		/// </summary>
+		public gPoints GetOutlineBoundary()
+		{
+			List<gPoint> pts = new List<gPoint>(this);
+			pts.Sort((a, b) => a.x != b.x ? a.x.CompareTo(b.x) : a.y.CompareTo(b.y));
+			gPoints hull = new gPoints();
+			if (pts.Count < 3) { hull.AddRange(pts); return hull; }
+			List<gPoint> h = new List<gPoint>();
+			for (int pass = 0; pass < 2; pass++)
+			{
+				int start = h.Count;
+				foreach (gPoint p in pts)
+				{
+					while (h.Count >= start + 2 && Globals.isLeft(h[h.Count - 2], h[h.Count - 1], p) <= 0) h.RemoveAt(h.Count - 1);
+					h.Add(p);
+				}
+				h.RemoveAt(h.Count - 1);
+				pts.Reverse();
+			}
+			foreach (gPoint p in h) hull.Add(new gPoint(p));
+			if (hull.Count > 0) hull.Add(new gPoint(hull[0]));
+			return hull;
+		}
+
+		/// <summary>
+		/// The smallest circle (xy) holding all the points; false when there are none.
+		/// </summary>
+		public bool FindSmallestEnclosingCircle(ref gPoint center, ref double radius)
+		{
+			if (Count == 0) return false;
+			gPoint c = new gPoint(this[0]);
+			double r = 0.0, eps = 1e-12;
+			for (int i = 1; i < Count; i++)
+			{
+				if (c.Distance2D(this[i]) <= r + eps) continue;
+				c = new gPoint(this[i]); r = 0.0;
+				for (int j = 0; j < i; j++)
+				{
+					if (c.Distance2D(this[j]) <= r + eps) continue;
+					c = gPoint.MidPoint(this[i], this[j]); r = c.Distance2D(this[i]);
+					for (int k = 0; k < j; k++)
+					{
+						if (c.Distance2D(this[k]) <= r + eps) continue;
+						gPoint cc = new gPoint();
+						if (Globals.getCircleCenFrom3Pts(this[i], this[j], this[k], cc)) { c = cc; r = c.Distance2D(this[i]); }
+					}
+				}
+			}
+			center = c;
+			radius = r;
+			return true;
 		}
 
 		/// <summary>

@@ -17,6 +17,21 @@ namespace MiviTro.Geometry
 		/// <summary>
 		/// A segment between copies of p1 and p2.
 		/// </summary>
+		/// <summary>An object the segment carries for its user (the item it was made from).</summary>
+		public object customObj;
+
+		public linesegment(gPoint p1, gPoint p2, object customObject)
+			: this(p1, p2)
+		{
+			customObj = customObject;
+		}
+
+		/// <summary>A copy transformed by mat (customObj kept).</summary>
+		public linesegment GetTransoformCopy(Matrix mat)
+		{
+			return new linesegment(mat.Transform(mp1), mat.Transform(mp2), customObj);
+		}
+
 		public linesegment(gPoint p1, gPoint p2)
 		{
 			mp1.CopyFrom(p1);

@@ -13,7 +13,6 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.Components;
 using MiviTro.Professional.CommandActions;
-using MiviTro.Professional.EventArguments;
 using MiviTro.Villa;
 using MiviTro.Professional.Tools.PropertyGrid;
 using MiviTro.Actions;
@@ -174,8 +173,8 @@ namespace vdfCAD
 			{
 				// Polar display needs all of these: polar mode on, more than one active action (a
 				// command is running), the action waiting for a point, a reference point present,
-				// and LastPoint in its value types. Otherwise the text stays x , y , z.
-				if (f.mDisplayPolarCoord && vdScrollableControl1.BaseControl.ActiveDocument.ActiveLayOut.OverAllActiveActions.Count > 1 && action.WaitingPoint && action.ReferencePoint != null && (action.ValueTypeProp & (int)ValueType.LastPoint) == (int)ValueType.LastPoint)
+				// and REFPOINT in its value types. Otherwise the text stays x , y , z.
+				if (f.mDisplayPolarCoord && vdScrollableControl1.BaseControl.ActiveDocument.ActiveLayOut.OverAllActiveActions.Count > 1 && action.WaitingPoint && action.ReferencePoint != null && (action.ValueTypeProp & BaseAction.valueType.REFPOINT) == BaseAction.valueType.REFPOINT)
 				{
 
 					// The reference point is moved into user coordinates so that it matches the
@@ -926,7 +925,6 @@ namespace vdfCAD
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Childform));
 			this.vdScrollableControl1 = new vdScrollableControl.vdScrollableControl();
 			this.vdDocumentComponent1 = new MiviTro.Professional.Components.vdDocumentComponent(this.components);
 			this.SuspendLayout();
@@ -947,7 +945,6 @@ namespace vdfCAD
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new Size(784, 413);
 			this.Controls.Add(this.vdScrollableControl1);
-			this.Icon = ((Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "Childform";
 			this.Text = "Childform";
 			this.Load += new System.EventHandler(this.Childform_Load);

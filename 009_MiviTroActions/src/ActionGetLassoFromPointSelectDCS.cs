@@ -3,7 +3,6 @@ namespace MiviTro.Actions
 	using System.Drawing;
 	using MiviTro.Geometry;
 	using MiviTro.Render;
-	using MiviTro.Windows;
 	///////////////////////////////////////////////////////////////////////
 	/// <summary>Represents the ActionGetLassoFromPointSelectDCS class. </summary>
 	///////////////////////////////////////////////////////////////////////

@@ -11,7 +11,7 @@ namespace MiviTro.Actions
 	[Editor(typeof(FlagEnumUIEditor),typeof(System.Drawing.Design.UITypeEditor))]
 	[ComVisible(true)]
 	[System.Flags]
-	public enum MouseLogicActionEnum
+	public enum MouseLogicEnum
 	{
 		Default=0,
 		TouchScreen=1,

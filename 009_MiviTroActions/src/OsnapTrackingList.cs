@@ -26,7 +26,7 @@ namespace MiviTro.Actions
             if (ihasdoc == null)
                 return;
 
-            if ((ihasdoc.DocProperties.OsnapTrack & eOsnapTrackingPolar.eOsnapTrack) != eOsnapTrackingPolar.eOsnapTrack)
+            if ((ihasdoc.DocProperties.OsnapTrack & OsnapTrackFlag.ON) != OsnapTrackFlag.ON)
                 return;
 
             // Every point except the current one loses its active flag. Leaving a point re-arms
@@ -649,7 +649,7 @@ namespace MiviTro.Actions
             mActiveOsnap = null;
             IHasDocument ihasdoc = action.Owner as IHasDocument;
 
-            if (ihasdoc!=null && (ihasdoc.DocProperties.OsnapTrack & eOsnapTrackingPolar.eOsnapTrack) != eOsnapTrackingPolar.eOsnapTrack)
+            if (ihasdoc!=null && (ihasdoc.DocProperties.OsnapTrack & OsnapTrackFlag.ON) != OsnapTrackFlag.ON)
                 RemoveAll();
 
             OsnapPoints points = action.osnapPoints;
@@ -790,9 +790,9 @@ namespace MiviTro.Actions
                                     render.PushPenstyle(newpenstyle);
                                 }
                                 if (tr.op1.isExtension && tr.op1.extlinedir != null)
-                                    render.DrawInfinityLine(obj, tr.op1.basePtWorld, tr.op1.extlinedir);
+                                    render.DrawInfinityLine(obj, tr.op1.basePtWorld, tr.op1.extlinedir, false);
                                 else
-                                    render.DrawInfinityLine(obj, tr.op1.basePtWorld, new Vector(tr.op1.sangle));
+                                    render.DrawInfinityLine(obj, tr.op1.basePtWorld, new Vector(tr.op1.sangle), false);
                                 if (tr.op1.op == action.LockOsnapExtension)
                                 {
                                     render.PopPenstyle();

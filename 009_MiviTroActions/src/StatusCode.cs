@@ -10,6 +10,10 @@ namespace MiviTro.Actions
         /// </summary>
         Cancel,
         Success,
-        Other
+        Other,
+        // other names callers use for the same results
+        Succeeded = Success, finished = Success, FINISHED = Success, Normal = Success, Done = Success, OK = Success,
+        failed = Cancel, Failed = Cancel, Error = Cancel, exit = Cancel, UserExit = Cancel,
+        MouseLeftPressed = Other, Calculate = Other, Running = Other,
     }
 }

@@ -10,6 +10,12 @@ namespace MiviTro.Actions
 		/// </summary>
 		World,
 		User,
-		RenderView
+		RenderView,
+		/// <summary>The coordinate system of the entity the action works on.</summary>
+		ECS,
+		/// <summary>The user system turned by the snap angle.</summary>
+		Rotated,
+		// other names callers use for the user system
+		UCS = User, ucs = User, UserCS = User, UCSSystem = User,
 	}
 }

@@ -5,7 +5,6 @@ namespace MiviTro.Actions
 {
 	using MiviTro.Geometry;
 	using MiviTro.Render;
-	using MiviTro.Windows;
 	using vdo = MiviTro.Geometry;
 	///////////////////////////////////////////////////////////////////////
 	/// <summary>Represents the ActionGetRefPoint class. 

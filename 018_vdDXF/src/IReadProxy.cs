@@ -3,7 +3,6 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdCollections;
 using System.Runtime.InteropServices;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.Interfaces.UserInteraction;
 
 namespace vdDXF
 {

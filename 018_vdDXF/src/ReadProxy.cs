@@ -4,7 +4,6 @@ using System.Text;
 using MiviTro.Geometry;
 using MiviTro.Render;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ConstantList;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
@@ -232,7 +231,7 @@ namespace vdDXF
                         polygon.VertexList.Add(new gPoint(reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble()));
                         readbytes += 24;
                     }
-                    polygon.Flag = VdConstPlineFlag.VdFlagClosed;
+                    polygon.Flag = VdConstPlineFlag.PlFlagCLOSE;
                     fillFigureProperties(polygon, document, matstack, currentColor, currentlayerName, currentLineTypeName, currentlayer, currentLineType, cuurentFillOn, currentLineWeight, currentLtScale, currentThickness);
                     ents.AddItem(polygon);
                     break;
@@ -318,16 +317,16 @@ namespace vdDXF
                     int fp = 0;
                     int ind = 1;
                     vdArray<gPoints> VertexList = new vdArray<gPoints>();
-                    vdArray<GpcWrapper.ClippingOperation> operations = new vdArray<GpcWrapper.ClippingOperation>();
+                    vdArray<MiviTro.Geometry.GpcWrapper.ClippingOperation> operations = new vdArray<MiviTro.Geometry.GpcWrapper.ClippingOperation>();
                     while (ind < no2s)
                     {
                         Int32 si = reader.ReadInt32();
                         readbytes += 4;
                         ind++;
                         if (si < 0)
-                            operations.AddItem(GpcWrapper.ClippingOperation.Difference);
+                            operations.AddItem(MiviTro.Geometry.GpcWrapper.ClippingOperation.Difference);
                         else
-                            operations.AddItem(GpcWrapper.ClippingOperation.Union);
+                            operations.AddItem(MiviTro.Geometry.GpcWrapper.ClippingOperation.Union);
                         si = Math.Abs(si);
                         gPoints fl = new gPoints();
                         VertexList.AddItem(fl);

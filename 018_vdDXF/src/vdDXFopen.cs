@@ -5,22 +5,21 @@ using System.Text;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Serialize.Zip;
 using System.IO;
-using MiviTro.Errors;
-using MiviTro.Professional.Globalization;
 using MiviTro.Serialize;
 using MiviTro.Professional.Constants;
 using System.Drawing.Imaging;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Professional.vdLayOuts;
 using System.Data;
 
 namespace vdDXF
 {
     public  partial  class vdDXFopen
     {
+        // The code page of the drawing ($DWGCODEPAGE) and the one the text was read with.
+        private Encoding encoder = null;
+        private Encoding Initialencoder = Encoding.Default;
         private string ConvertString(string str)
         {
             // Re-decodes the bytes into the drawing's code page only when an encoder is set, the

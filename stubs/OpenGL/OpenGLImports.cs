@@ -7,12 +7,32 @@ namespace MiviTro.Render.OpenGL
 {
     public static class OpenGLImports
     {
-        public enum GLCap : uint
+        public enum ErrorCode
+        {
+            noError = 0,
+            invalidEnum = 0x0500,
+            invalidValue = 0x0501,
+            invalidOperation = 0x0502,
+            outOfMemory = 0x0505,
+        }
+
+        /// <summary>The error of the last call: there is no context, so no call fails.</summary>
+        public static ErrorCode CheckError()
+        {
+            return ErrorCode.noError;
+        }
+
+        public enum GLCap
         {
             GL_TEXTURE_2D = 0x0DE1,
             GL_LIGHTING = 0x0B50,
             GL_COLOR_MATERIAL = 0x0B57,
             GL_DEPTH_TEST = 0x0B71,
+            GL_LINE_SMOOTH = 0x0B20,
+            GL_POLYGON_OFFSET_FILL = 0x8037,
+            GL_CLIP_PLANE0 = 0x3000,
+            CLIP_PLANE0 = GL_CLIP_PLANE0,
+            GL_ALPHA_TEST = 0x0BC0,
         }
 
         public enum Arrays : uint
@@ -44,6 +64,7 @@ namespace MiviTro.Render.OpenGL
         {
             GL_POINTS = 0x0000,
             GL_LINES = 0x0001,
+            GL_LINE_STRIP = 0x0003,
             GL_TRIANGLES = 0x0004,
             GL_QUADS = 0x0007,
         }
@@ -63,6 +84,11 @@ namespace MiviTro.Render.OpenGL
         public enum MatrixMode : uint
         {
             GL_MODELVIEW = 0x1700,
+            GL_PROJECTION = 0x1701,
+            GL_TEXTURE = 0x1702,
+            ModelView = GL_MODELVIEW,
+            Projection = GL_PROJECTION,
+            Texture = GL_TEXTURE,
         }
 
         public enum MaterialParameter : uint
@@ -78,6 +104,7 @@ namespace MiviTro.Render.OpenGL
         public enum ComparisonFunction : uint
         {
             GL_ALWAYS = 0x0207,
+            GL_LEQUAL = 0x0203,
         }
 
         [Flags]
@@ -91,6 +118,133 @@ namespace MiviTro.Render.OpenGL
         public enum ListMode : uint
         {
             GL_COMPILE = 0x1300,
+            GL_COMPILE_AND_EXECUTE = 0x1301,
+            Compiled = GL_COMPILE,
+        }
+
+        public enum RenderingMode : uint
+        {
+            GL_RENDER = 0x1C00,
+        }
+
+        public enum ColorBuffers : uint
+        {
+            GL_BACK = 0x0405,
+        }
+
+        [Flags]
+        public enum ClearMask : uint
+        {
+            GL_DEPTH_BUFFER_BIT = 0x00000100,
+            GL_COLOR_BUFFER_BIT = 0x00004000,
+        }
+
+        public enum Parameters : uint
+        {
+            GL_VIEWPORT = 0x0BA2,
+            GL_MODELVIEW_MATRIX = 0x0BA6,
+            GL_PROJECTION_MATRIX = 0x0BA7,
+        }
+
+        public enum ClipPlaneName
+        {
+            GL_CLIP_PLANE0 = 0x3000,
+            CLIP_PLANE0 = GL_CLIP_PLANE0,
+        }
+
+        /// <summary>The pixel format of a device context; the stand-in chooses none.</summary>
+        public static class PIXELFORMATDESCRIPTOR
+        {
+            public static readonly object DefaultBitmapPixelFormat = null;
+            public static readonly object DefaultFormatSearchOrder = null;
+            /// <summary>The pixel format index asked for windows; 0 lets ChoosePixelFormat pick.</summary>
+            public static uint DefaultWindowPixelFormat = 0;
+            public static int ChoosePixelFormat(IntPtr hdc, object format, object searchOrder) { return 0; }
+        }
+
+        /// <summary>No context can be made: IntPtr.Zero, and making one current fails (0).</summary>
+        public static IntPtr wglCreateContext(IntPtr hdc) { return IntPtr.Zero; }
+        public static uint wglMakeCurrent(IntPtr hdc, IntPtr hglrc) { return 0; }
+        public static uint wglDeleteContext(IntPtr hglrc) { return 0; }
+        public static int glRenderMode(RenderingMode mode) { return 0; }
+        public static void glReadBuffer(ColorBuffers mode) { }
+        public static void glDepthFunc(ComparisonFunction func) { }
+        public static void glPolygonOffset(float factor, float units) { }
+        public static void glViewport(int x, int y, int width, int height) { }
+        public static void glLoadMatrixd(double[] m) { }
+        public static void glOrtho(double left, double right, double bottom, double top, double zNear, double zFar) { }
+        public static void glTranslated(double x, double y, double z) { }
+        public static void glScaled(double x, double y, double z) { }
+        public static void glMultMatrixd(double[] m) { }
+        public static void glTexCoord3d(double s, double t, double r) { }
+
+        public enum FrontFaceDirection : uint
+        {
+            GL_CW = 0x0900,
+            GL_CCW = 0x0901,
+        }
+
+        public static void glFrontFace(FrontFaceDirection mode) { }
+        public static void glClipPlane(ClipPlaneName plane, double[] equation) { }
+        public static void glClearColor(float red, float green, float blue, float alpha) { }
+        public static void glClear(ClearMask mask) { }
+        public static void glFinish() { }
+        public static void glFlush() { }
+        /// <summary>Without a context the values are left as they are.</summary>
+        public static void glGetDoublev(Parameters pname, double[] values) { }
+        public static void glGetIntegerv(Parameters pname, int[] values) { }
+        /// <summary>The depth of a pixel: without a context the far plane (1.0).</summary>
+        public static double glReadPixelDepth(int x, int y) { return 1.0; }
+        /// <summary>The 16 values of a matrix in the column order OpenGL loads.</summary>
+        public static double[] GetGLMatrix(MiviTro.Geometry.Matrix mat)
+        {
+            return new double[] { mat.A00, mat.A10, mat.A20, mat.A30, mat.A01, mat.A11, mat.A21, mat.A31,
+                mat.A02, mat.A12, mat.A22, mat.A32, mat.A03, mat.A13, mat.A23, mat.A33 };
+        }
+        /// <summary>Projects object to window coordinates as gluProject does; 1 on success.</summary>
+        public static int gluProject(double objx, double objy, double objz, double[] model, double[] proj, int[] viewport, ref double winx, ref double winy, ref double winz)
+        {
+            double[] i = { objx, objy, objz, 1.0 };
+            double[] e = MulVec(proj, MulVec(model, i));
+            if (e[3] == 0.0) return 0;
+            winx = viewport[0] + viewport[2] * (e[0] / e[3] + 1.0) / 2.0;
+            winy = viewport[1] + viewport[3] * (e[1] / e[3] + 1.0) / 2.0;
+            winz = (e[2] / e[3] + 1.0) / 2.0;
+            return 1;
+        }
+        /// <summary>Window to object coordinates as gluUnProject does; 1 on success.</summary>
+        public static int gluUnProject(double winx, double winy, double winz, double[] model, double[] proj, int[] viewport, ref double objx, ref double objy, ref double objz)
+        {
+            double[] pm = MulMat(proj, model);
+            MiviTro.Geometry.Matrix m = new MiviTro.Geometry.Matrix();
+            m.A00 = pm[0]; m.A10 = pm[1]; m.A20 = pm[2]; m.A30 = pm[3];
+            m.A01 = pm[4]; m.A11 = pm[5]; m.A21 = pm[6]; m.A31 = pm[7];
+            m.A02 = pm[8]; m.A12 = pm[9]; m.A22 = pm[10]; m.A32 = pm[11];
+            m.A03 = pm[12]; m.A13 = pm[13]; m.A23 = pm[14]; m.A33 = pm[15];
+            if (Math.Abs(m.Determinant()) < 1e-300 || viewport[2] == 0 || viewport[3] == 0) return 0;
+            MiviTro.Geometry.Matrix inv = m.GetInvertion();
+            double[] im = GetGLMatrix(inv);
+            double[] e = MulVec(im, new double[] { (winx - viewport[0]) * 2.0 / viewport[2] - 1.0, (winy - viewport[1]) * 2.0 / viewport[3] - 1.0, winz * 2.0 - 1.0, 1.0 });
+            if (e[3] == 0.0) return 0;
+            objx = e[0] / e[3];
+            objy = e[1] / e[3];
+            objz = e[2] / e[3];
+            return 1;
+        }
+        static double[] MulVec(double[] m, double[] v)
+        {
+            double[] r = new double[4];
+            for (int row = 0; row < 4; row++)
+                r[row] = m[row] * v[0] + m[4 + row] * v[1] + m[8 + row] * v[2] + m[12 + row] * v[3];
+            return r;
+        }
+        static double[] MulMat(double[] a, double[] b)
+        {
+            double[] r = new double[16];
+            for (int c = 0; c < 4; c++)
+                for (int row = 0; row < 4; row++)
+                    r[c * 4 + row] = a[row] * b[c * 4] + a[4 + row] * b[c * 4 + 1] + a[8 + row] * b[c * 4 + 2] + a[12 + row] * b[c * 4 + 3];
+            return r;
         }
 
         /// <summary>With no context current on the thread: IntPtr.Zero.</summary>
@@ -98,6 +252,10 @@ namespace MiviTro.Render.OpenGL
 
         /// <summary>With no context no list names are made: 0.</summary>
         public static uint glGenLists(int range) { return 0; }
+        public static void glBegin(Primitives mode) { }
+        public static void glEnd() { }
+        public static void glColor3d(double red, double green, double blue) { }
+        public static void glVertex3d(double x, double y, double z) { }
         public static void glNewList(uint list, ListMode mode) { }
         public static void glEndList() { }
 
@@ -128,6 +286,7 @@ namespace MiviTro.Render.OpenGL
 
         public static void glColor4d(double red, double green, double blue, double alpha) { }
         public static void glColor4ubv(byte[] v) { }
+        public static void glColor4ub(byte red, byte green, byte blue, byte alpha) { }
         public static void glColorMask(byte red, byte green, byte blue, byte alpha) { }
         public static void glMaterialfv(FaceMode face, MaterialParameter pname, float[] param) { }
         public static void glLineWidth(float width) { }

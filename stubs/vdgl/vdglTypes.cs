@@ -42,10 +42,39 @@ namespace MiviTro.Render
             DrawMeshOverride = 5,
         }
 
+        /// <summary>
+        /// What DrawPixelCross did with a cross while picking: CloseToTop when nothing was picked
+        /// (the pick found something nearer), Selected when the cross is under the pick.
+        /// </summary>
+        public enum SelectStatusCode
+        {
+            CloseToTop = 0,
+            Selected = 1,
+        }
+
         public enum COLOR_MIX
         {
             VGL_COLOR_MIX_INVOKE = 0,
             VGL_COLOR_MIX_ASSIGN = 1,
+            // the exclusive-or mix the actions ask for; this surface redraws the action image
+            // from the drawing on every frame, so blending over it erases as well
+            xor = VGL_COLOR_MIX_INVOKE,
+            GL_XOR = VGL_COLOR_MIX_INVOKE,
+        }
+
+        /// <summary>
+        /// How a pick scan collects hits: NoMode, SCAN (every hit), BORDER (hits on the border of
+        /// the selecting area count), Hashed (hits kept in a hash for fast lookups).
+        /// </summary>
+        [Flags]
+        public enum ScanFlag
+        {
+            NoMode = 0,
+            SCAN = 1,
+            BORDER = 2,
+            Hashed = 4,
+            SCAN_MODEL_FACES = 8,
+            SCAN_EVERYTHING = 16,
         }
 
         public enum PropertyType

@@ -291,6 +291,7 @@ namespace MiviTro.Professional.CommandActions
     public enum FollowMode
     {
         None = 0,
+        FreeMovement = None,
         LockOnRegionPoints = 1,
         LockInsideRegionBounding = 2,
         AllowLockOutSideScreen = 4,
@@ -432,6 +433,8 @@ namespace MiviTro.Professional.Constants
         dim_Diameter = 3,
         dim_Radial = 4,
         dim_Rotated = 0,
+        /// <summary>A linear dimension is a rotated one.</summary>
+        dim_Linear = dim_Rotated,
     }
 
     [TypeConverter(typeof(EnumTypeConverter))]

@@ -13,7 +13,6 @@ using MiviTro.Professional.vdCollections;
 
 using MiviTro.Professional.vdObjects;
 
-using MiviTro.Professional.vdContraints;
 
 using MiviTro.Professional.vdPrimaries;
 
@@ -42,7 +41,7 @@ using MiviTro.Professional.Components;
 
 namespace MiviTro.Professional.ActionUtilities
 {	
-	public sealed partial class vdCommandAction : MiviTro.Serialize.BaseObject , IvdCommandAction 	{
+	public sealed partial class vdCommandAction : MiviTro.Serialize.BaseObject 	{
         #region PDF Imports
         public bool cmdAttachAllPDFPages(object Filename, object InsertionPoint,object Distance, object isHorizontal, object FullView, object Pages)
         {

@@ -9,7 +9,6 @@ using MiviTro.Professional.ActionUtilities;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.vdGeometry;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Render;
@@ -20,7 +19,7 @@ namespace MiviTro.Professional.ActionUtilities
 	/// <summary>
 	/// Class implemanting the the mivitro Action interface.
 	/// </summary>
-	public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
+	public sealed partial class vdCommandAction : BaseObject
     {
         #region Extend TrimCmd
         /// <summary>

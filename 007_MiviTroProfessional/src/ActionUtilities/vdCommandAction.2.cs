@@ -6,7 +6,6 @@ namespace MiviTro.Professional.ActionUtilities
     using MiviTro.Geometry;
     using MiviTro.Professional.vdCollections;
     using MiviTro.Professional.vdFigures;
-    using MiviTro.Professional.Attributes;
     using MiviTro.Professional.Constants;
     using MiviTro.Professional.Dialogs;
     using MiviTro.Professional.Exceptions;
@@ -14,10 +13,9 @@ namespace MiviTro.Professional.ActionUtilities
     using MiviTro.Professional.ExtrasGui.Actions;
     using MiviTro.Professional.vdObjects;
     using MiviTro.Professional.vdPrimaries;
-    using MiviTro.Professional.Win32;
     using MiviTro.Render;
 
-    public sealed partial class vdCommandAction : MiviTro.Serialize.BaseObject, IvdCommandAction
+    public sealed partial class vdCommandAction : MiviTro.Serialize.BaseObject
     {
         /// <summary>
         /// Each static helper builds a temporary vdCommandAction on the given document and runs one
@@ -33,7 +31,7 @@ namespace MiviTro.Professional.ActionUtilities
         {
             // A failed result tells Zoom to fall back to the ordinary window zoom. Exit means the
             // user cancelled a pick.
-            if (Document.PerspectiveMod != vdRender.VdConstPerspectiveMod.vdConstPerspective)
+            if (Document.PerspectiveMod != vdRender.VdConstPerspectiveMod.PerspectON)
                 return StatusCode.failed;
             // The perspective path only runs when at least one corner is to be picked
             // interactively. Supplied points go through ZoomWindow instead.

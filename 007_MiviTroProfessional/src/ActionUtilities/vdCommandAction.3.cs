@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MiviTro.Professional.Geometry;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
@@ -15,7 +14,6 @@ using System.Drawing;
 using MiviTro.Professional.CommandActions;
 using MiviTro.Generics;
 using MiviTro.Render;
-using MiviTro.Professional.ccWrapper;
 namespace MiviTro.Professional.ActionUtilities
 {
 	/// <summary>
@@ -27,7 +25,7 @@ namespace MiviTro.Professional.ActionUtilities
 	/// Helpfull methods : Document.ActionAdd(), document.ActionUtility methods, 
 	/// document.Model.CloneSelectionSet() etc.
 	///</summary>
-	public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
+	public sealed partial class vdCommandAction : BaseObject
 	{
 		/// <summary>
 		/// Assigning this function to an actionMacro button will enable the user to draw 

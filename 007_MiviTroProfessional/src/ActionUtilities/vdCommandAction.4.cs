@@ -12,12 +12,10 @@ using MiviTro.Professional.Constants;
 using MiviTro.Actions;
 using MiviTro.Render;
 using MiviTro.Generics;
-using MiviTro.Professional.xDATA;
 using MiviTro.Professional.ActionUtilities;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.CommandActions;
-using MiviTro.Professional.IOOperations;
 #endregion
 
 namespace MiviTro.Professional.ActionUtilities
@@ -25,7 +23,7 @@ namespace MiviTro.Professional.ActionUtilities
    /// <summary>
    /// This command class is supposed to have all the main basic drawing actions that can be executed by the user.
    /// </summary>
-   public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
+   public sealed partial class vdCommandAction : BaseObject
    {
       #region Copy Command
 

@@ -21,7 +21,7 @@ namespace MiviTro.Professional.ActionUtilities
 	/// <para>If you want to make extentions on an action you should implement the interface IvdCommandAction and then extend this implementation.</para> 
 	/// <para>When you create the vdDocument you must supply  to the CommandAction property an instance of your decesdent implementation.</para> 
 	/// </summary>
-	public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
+	public sealed partial class vdCommandAction : BaseObject
 	{
 		/// <summary>
 		/// Pastes from clipboard to current document.
@@ -760,8 +760,8 @@ namespace MiviTro.Professional.ActionUtilities
 							vdBaseObject[] objs = blk.GetReferenceObjects();
 							foreach ( vdBaseObject spBaseObject in objs )
 							{
-								spBaseObject.Update();
-								spBaseObject.Invalidate();
+								(spBaseObject as vdPrimary)?.Update();
+								(spBaseObject as vdFigure)?.Invalidate();
 							}
 						}
 					}
@@ -829,8 +829,8 @@ namespace MiviTro.Professional.ActionUtilities
 							vdBaseObject[] objs = blk.GetReferenceObjects();
 							foreach ( vdBaseObject spBaseObject in objs )
 							{
-								spBaseObject.Update();
-								spBaseObject.Invalidate();
+								(spBaseObject as vdPrimary)?.Update();
+								(spBaseObject as vdFigure)?.Invalidate();
 							}
 						}
 					}

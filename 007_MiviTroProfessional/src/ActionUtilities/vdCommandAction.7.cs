@@ -3,12 +3,8 @@ using MiviTro.Geometry;
 using MiviTro.Generics;
 using MiviTro.Render;
 using MiviTro.Actions;
-using MiviTro.Professional.ArgumentClasses;
 using MiviTro.Professional.Actions;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ComponentModel;
-using MiviTro.Professional.TypeConverters;
-using MiviTro.Professional.Interfaces;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdObjects;
@@ -20,7 +16,7 @@ namespace MiviTro.Professional.ActionUtilities
 {
 #region vdCommandAction
 
-	public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
+	public sealed partial class vdCommandAction : BaseObject
 	{
 
 /// <summary>Explode command only on selected entities. </summary>

@@ -4,14 +4,11 @@ namespace MiviTro.Professional.ActionUtilities
     using System.Xml.Serialization;
     using MiviTro.Geometry;
     using MiviTro.Serialize;
-    using MiviTro.Professional.vdActions;
     using MiviTro.Professional.vdCollections;
     using MiviTro.Professional.vdFigures;
     using MiviTro.Professional.vdObjects;
     using MiviTro.Generics;
     using MiviTro.Actions;
-    using MiviTro.Professional.ComponentModel;
-    using MiviTro.Professional.vdPrimitives;
     using MiviTro.Professional.vdPrimaries;
     using MiviTro.Professional.Constants;
     using MiviTro.Professional.CommandActions;
@@ -23,7 +20,7 @@ namespace MiviTro.Professional.ActionUtilities
 		/// <summary>
 		/// Represents a command utility
 		/// </summary>
-		public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
+		public sealed partial class vdCommandAction : BaseObject
 	{
         #region Priv.methods
 

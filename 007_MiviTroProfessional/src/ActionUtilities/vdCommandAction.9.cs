@@ -12,11 +12,10 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdObjects;
-using MiviTro.Professional.vdOPMDesign;
 
 namespace MiviTro.Professional.ActionUtilities
 {
-    public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
+    public sealed partial class vdCommandAction : BaseObject
 	{
 		/// <summary>
 		/// Splits a curve in place into numSeg pieces at its division points. Each piece is drawn

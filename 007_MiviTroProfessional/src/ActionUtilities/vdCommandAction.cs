@@ -11,15 +11,13 @@ using MiviTro.Professional.Exceptions;
 using MiviTro.Serialize;
 using MiviTro.Professional.CommandActions;
 using System.Globalization;
-using MiviTro.Professional.BusinessObjects;
 using MiviTro.Generics;
-using MiviTro.SolidModel.Delegates;
 using MiviTro.SolidModel;
 
 
 namespace MiviTro.Professional.ActionUtilities
 {
-    public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
+    public sealed partial class vdCommandAction : BaseObject
     {
 
         #region Modify

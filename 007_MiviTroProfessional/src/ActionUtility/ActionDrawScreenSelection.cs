@@ -2,8 +2,6 @@ using System.Windows.Forms;
 using MiviTro.Actions;
 using MiviTro.Generics;
 using MiviTro.Geometry;
-using MiviTro.Geometry.ValueType;
-using MiviTro.Professional.ActionCollection;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using MiviTro.Actions;
-using MiviTro.Professional.ActionCollection;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Resources;

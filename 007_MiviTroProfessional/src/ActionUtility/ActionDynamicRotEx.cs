@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using MiviTro.Actions;
 using MiviTro.Geometry;
-using MiviTro.Professional.ActionCollection;
 using MiviTro.Professional.Resources;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Render;
@@ -92,7 +91,7 @@ namespace MiviTro.Professional.ActionUtility
             }
 
             org = new gPoint(Render.ViewCenter);
-            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Perspective)
+            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
             {
                 Box extents = new Box(Render.DrawingExtents);
                 extents.TransformBy(Render.CurrentMatrix);

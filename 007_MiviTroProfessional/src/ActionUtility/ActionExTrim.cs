@@ -13,7 +13,6 @@ using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdCollections;
 using MiviTro.DrawElements;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ComponentModel;
 using MiviTro.Professional.Constants;
 
 namespace MiviTro.Professional.ActionUtility

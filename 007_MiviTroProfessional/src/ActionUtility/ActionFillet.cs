@@ -145,7 +145,7 @@ namespace MiviTro.Professional.ActionUtility
             this.Render.PopHighLightFilter();          
         }
 
-        static vdEntities Fillet(vdDocument Document, vdCurve curve1, gPoint ptOn1, vdCurve curve2, gPoint ptOn2, double radius)
+        internal static vdEntities Fillet(vdDocument Document, vdCurve curve1, gPoint ptOn1, vdCurve curve2, gPoint ptOn2, double radius)
         {
             vdArc arcStroke = null;
 

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using MiviTro.Actions;
 using MiviTro.Geometry;
-using MiviTro.Professional.ActionCollection;
 using MiviTro.Professional.Resources;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Render;
@@ -122,7 +121,7 @@ namespace MiviTro.Professional.ActionUtility
         private void StartPan()
         {
             startMat = null;
-            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Perspective)
+            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
             {
                 ZValue = 1;
                 startpt = new System.Drawing.Point((int)this.GdiMouseLocation.X, (int)this.GdiMouseLocation.Y);
@@ -148,7 +147,7 @@ namespace MiviTro.Professional.ActionUtility
             // Screen paint is off while scrolling unless grips are meant to show during actions;
             // the old setting is put back after.
             bool disableScreenPaint = this.mLayout.SetDisableScreenPaint(!this.Render.GlobalProperties.ShowGripsOnActions);
-            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Perspective)
+            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
             {
                 if (startMat != null)
                 {

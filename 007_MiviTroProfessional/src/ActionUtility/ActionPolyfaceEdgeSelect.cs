@@ -6,15 +6,13 @@ using System.Drawing.Design;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
-using MiviTro.Professional.vdEntities;
 using MiviTro.Serialize;
 using MiviTro.Generics;
-using MiviTro.Professional.CollectionClasses;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Render;
 using MiviTro.Actions;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Render.RenderSelect;
+using static MiviTro.Render.RenderSelect;
 
 
 namespace MiviTro.Professional.ActionUtility
@@ -287,7 +285,7 @@ namespace MiviTro.Professional.ActionUtility
                 foreach (LineSegmentColorFaceIndex index in mDefaultSelection)
                 {
                     render.DrawLine(this, index.Line.StartPoint, index.Line.EndPoint);
-                    if (render.StatusDraw == vdRender.DrawStatus.UserInterrupt) break;
+                    if (render.StatusDraw == vdRender.DrawStatus.Break) break;
                 }
                 mPolyface.AfterDraw(render);
             }

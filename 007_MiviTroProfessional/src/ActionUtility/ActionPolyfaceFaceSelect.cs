@@ -5,15 +5,13 @@ using System.Drawing.Design;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
-using MiviTro.Professional.vdEntities;
 using MiviTro.Serialize;
 using MiviTro.Generics;
-using MiviTro.Professional.CollectionClasses;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Render;
 using MiviTro.Actions;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Render.RenderSelect;
+using static MiviTro.Render.RenderSelect;
 
 namespace MiviTro.Professional.ActionUtility
 {
@@ -122,7 +120,7 @@ namespace MiviTro.Professional.ActionUtility
                     gPoint[] pts = mPolyface.getSegmentPoints(item, false);
                     render.DrawSolidPolygon(this, pts, vdRender.PolygonType.None);
                     pts = null;
-                    if (render.StatusDraw == vdRender.DrawStatus.UserInterrupt) break;
+                    if (render.StatusDraw == vdRender.DrawStatus.Break) break;
                 }
                 mPolyface.AfterDraw(render);
             }

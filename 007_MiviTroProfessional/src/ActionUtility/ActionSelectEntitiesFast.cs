@@ -10,7 +10,6 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Constants;
 using MiviTro.Render;
-using MiviTro.Professional.ComponentModel;
 using MiviTro.WinMessages;
 using MiviTro.Generics;
 
@@ -26,7 +25,7 @@ namespace MiviTro.Professional.ActionUtility
 	{
 		#region "Selection Rendering"
 
-		protected WrapperRender mRender;
+		protected BitmapRenderEx mRender;
 		protected int mRenderCode;
 
 		protected bool mIsBreakScreenPaint = false;
@@ -77,7 +76,7 @@ namespace MiviTro.Professional.ActionUtility
                 mRender.MemoryBitmap = new Bitmap(this.Render.Width, this.Render.Height);
 
             mRender.graphics = Graphics.FromImage(mRender.MemoryBitmap);
-            vdSaveMemoryBitmap.ApplyRenderQuality(mRender.graphics, vdRender.RenderingQualityMode.NormalQuality);
+            BitmapWrapper.ApplyRenderQuality(mRender.graphics, vdRender.RenderingQualityMode.NormalQuality);
             mRender.BreakOnMessage = MessageManager.BreakMessageMethod.FromStartDraw;
 		}
 
@@ -113,7 +112,7 @@ namespace MiviTro.Professional.ActionUtility
 
 
 			mRender.Refresh(Render.graphics);		
-			if (IsVisible)Draw(false);
+			if (IsVisible)Draw();
 			if(doScreenPaint)mLayout.ScreenPaint(null);
         }
 
@@ -153,7 +152,7 @@ namespace MiviTro.Professional.ActionUtility
 				mRender.BreakOnMessage = MessageManager.BreakMessageMethod.FromStartDraw;
 			}
 			mRender.Refresh(Render.graphics);				
-			if (IsVisible)Draw(false);			
+			if (IsVisible)Draw();			
 			mLayout.ScreenPaint(null);
         }
 
@@ -174,12 +173,13 @@ namespace MiviTro.Professional.ActionUtility
 			RefreshScreen(false);
 		}
 
-		public override void Activated()
+		public override bool Activated()
 		{
-			base.Activated ();
+			bool ret = base.Activated ();
 
 			CreateRender();
 			RefreshScreen(false);
+			return ret;
 		}		
 
 		/// <summary>
@@ -265,7 +265,7 @@ namespace MiviTro.Professional.ActionUtility
 		/// </summary>
 		public override bool Parse (string value, MiviTro.Geometry.Matrix user2world, LUnits lunits, AUnits aunits)
 		{
-			if (!m_Started) return false;
+			if (!IsStarted) return false;
 			
 			int count =0;
 			
@@ -745,8 +745,8 @@ namespace MiviTro.Professional.ActionUtility
 
 			Matrix m2dMatrix = render.CurrentMatrix;
 
-			render.PushPenstyle(render.GlobalProperties.OsnapColor, 0d);
-			render.PushHighLightFilter(vdRender.HighLightFilter.NoHighLight);
+			render.PushPenstyle(render.GlobalProperties.OsnapColor, false);
+			render.PushHighLightFilter(vdRender.HighLightFilter.None);
 
             foreach (OsnapPoint item in tempOsnaps)
 				DrawOsnap(item, render);
@@ -814,7 +814,7 @@ namespace MiviTro.Professional.ActionUtility
                 // With LessQuality highlighting the render is unlocked for the duration of the
                 // draw and relocked afterwards, so it is left in the lock state it had before.
                 Boolean isLock = true;
-                if (this.Render.GlobalProperties.ActionHighLightQuality == vdRender.RenderingQualityMode.LessQuality)
+                if (this.Render.GlobalProperties.ActionHighLightQuality == vdRender.RenderingQualityMode.HighSpeed)
                 {
                     mRender.UnLock();
                     isLock = false;
@@ -824,10 +824,10 @@ namespace MiviTro.Professional.ActionUtility
                 // draws; it is detached below with the same delegate type so handlers do not pile
                 // up across calls.
                 mRender.OnTimerPassed += new vdRender.TimerPassed(mRender_OnTimerPassed);
-                mRender.PushHighLightFilter(highlight ? vdRender.HighLightFilter.ItemsVisible : vdRender.HighLightFilter.NoHighLight);
+                mRender.PushHighLightFilter(highlight ? vdRender.HighLightFilter.On : vdRender.HighLightFilter.None);
 
                 mLayout.Document.MeterProgress.start("Rendering Selection", selset.Count);
-                vdRender.DrawStatus _status  = vdRender.DrawStatus.Completed ;
+                vdRender.DrawStatus _status  = vdRender.DrawStatus.Successed ;
 
 
                 mLayout.Document.PushLayoutFrozenLayers(mLayout);
@@ -856,7 +856,7 @@ namespace MiviTro.Professional.ActionUtility
 
                 // Any status other than Completed, including a Break from a figure's own Draw,
                 // schedules a repaint from OnIdle.
-                mIsBreakScreenPaint =  !(_status == vdRender.DrawStatus.Completed );
+                mIsBreakScreenPaint =  !(_status == vdRender.DrawStatus.Successed );
 
                 mLayout.Document.MeterProgress.stop();
 
@@ -876,7 +876,7 @@ namespace MiviTro.Professional.ActionUtility
                 mRender.EndDraw();  
                 mRender.Refresh(this.Render.graphics);
                 mRender.GlobalProperties.RenderingQuality = rendQuality;
-                    if (IsVisible)Draw(false);			
+                    if (IsVisible)Draw();			
                  mLayout.ScreenPaint(null);
 
 

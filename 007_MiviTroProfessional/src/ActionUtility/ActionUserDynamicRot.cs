@@ -83,7 +83,7 @@ namespace MiviTro.Professional.ActionUtility
 			if (!this.IsStarted || this.Render == null)
 				return;
 			// The spin pauses while any button is down so it does not fight an active drag.
-			if (Control.MouseButtons != MouseButtons.None)
+			if (System.Windows.Forms.Control.MouseButtons != MouseButtons.None)
 				return;
 			if (matRot == null)
 				return;
@@ -125,7 +125,7 @@ namespace MiviTro.Professional.ActionUtility
 			int rw = this.Render.Width;
 			int rh = this.Render.Height;
 			Point up = this.Render.UpperLeft;
-			MiviTro.Professional.vdDrawingTools.vdDrawingViewCube viewCube = mLayout.Document.ViewCube;
+			vdViewCube viewCube = mLayout.Document.ViewCube;
 			Rectangle dr = viewCube.ViewRect;
 			// Cube and compass modes measure against the view cube rectangle instead of the whole
 			// render area, but only when that rectangle is set.
@@ -321,7 +321,7 @@ namespace MiviTro.Professional.ActionUtility
 				org = new gPoint(this.Render.ViewCenter);
 				Box box = new Box(this.Render.DrawingExtents);
 				box.TransformBy(this.Render.CurrentMatrix);
-				if (this.Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Off)
+				if (this.Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectOFF)
 				{
 					if (this.Render.ClipBounds.Contains(box.MidPoint))
 						org = box.MidPoint;
@@ -364,7 +364,7 @@ namespace MiviTro.Professional.ActionUtility
 				org = new gPoint(this.Render.ViewCenter);
 				Box box = new Box(this.Render.DrawingExtents);
 				box.TransformBy(this.Render.CurrentMatrix);
-				if (this.Render.PerspectiveMod != vdRender.VdConstPerspectiveMod.On)
+				if (this.Render.PerspectiveMod != vdRender.VdConstPerspectiveMod.PerspectON)
 				{
 					if (this.Render.ClipBounds.Contains(box.MidPoint)) //if contains mid of visible area
 						org = box.MidPoint;
@@ -387,7 +387,7 @@ namespace MiviTro.Professional.ActionUtility
 		public override void KeyDown(KeyEventArgs e)
 		{
 			Matrix m = null;
-			if (this.Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.On)
+			if (this.Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
 			{
 				if (e.KeyValue == (int)Keys.Up)
 				{
@@ -454,7 +454,7 @@ namespace MiviTro.Professional.ActionUtility
 				UpdateReferenceProperties();
 				return;
 			}
-			else if (e.Button == mLayout.Document.PanMouseButton  && (this.ValueTypeProp & valueType.panOnSceneAllowed) == valueType.panOnSceneAllowed)
+			else if (e.Button == (MouseButtons)mLayout.Document.PanMouseButton && (this.ValueTypeProp & valueType.panOnSceneAllowed) == valueType.panOnSceneAllowed)
 			{
 				ActionPan pan = new ActionPan(new System.Drawing.Point(e.X, e.Y), this.mLayout);
 				this.mLayout.ActionAdd(pan);
@@ -503,7 +503,7 @@ namespace MiviTro.Professional.ActionUtility
 			double rw = this.Render.Width;
 			double rh = this.Render.Height;
 			Point up = this.Render.UpperLeft;
-			MiviTro.Professional.vdDrawingTools.vdDrawingViewCube viewCube = mLayout.Document.ViewCube;
+			vdViewCube viewCube = mLayout.Document.ViewCube;
 			Rectangle dr = viewCube.ViewRect;
 			if (mRotationtype != RotationTypeFlag.Default && !dr.IsEmpty)
 			{
@@ -514,7 +514,7 @@ namespace MiviTro.Professional.ActionUtility
 			}
 			// With no movement since the reference point there is nothing to rotate, and doing
 			// nothing also avoids a zero-length axis.
-			if (Globals.AreEqual(mRefpoint, currentp))
+			if (mRefpoint == currentp)
 				return;
 			double speed = this.Render.GlobalProperties.SceneRotationSpeed;
 			vdRenderGlobalProperties.SceneRotationPropsEnum speedMode = this.Render.GlobalProperties.SceneRotationProps;

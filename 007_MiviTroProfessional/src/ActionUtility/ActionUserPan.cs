@@ -71,7 +71,7 @@ namespace MiviTro.Professional.ActionUtility
 
         private void SetCursor()
         {
-            this.ShowCursor(vdCursors.handpan);
+            this.ShowCursor(ResourcesEx.handpan);
         }
         private double ZValue = 1.0;
         #region "Overrides"
@@ -90,9 +90,8 @@ namespace MiviTro.Professional.ActionUtility
         /// </summary>
         /// <param name="hide"></param>
         /// <returns></returns>
-        public override bool Draw(bool hide)
+        public override void Draw()
         {
-            return true;
         }
         /// <summary>
         /// This action will not parse any commandline.
@@ -128,9 +127,9 @@ namespace MiviTro.Professional.ActionUtility
         /// <summary>
         /// Deactivate event
         /// </summary>
-        public override void DeActivated()
+        public override bool DeActivated()
         {
-            base.DeActivated();
+            return base.DeActivated();
         }
         /// <summary>
         /// End event
@@ -194,7 +193,7 @@ namespace MiviTro.Professional.ActionUtility
 
             // In perspective non-wire views the view center is folded into the matrix and reset to
             // origin, so later drags only need to add a translation to startMat.
-            if ((Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Enabled) && !mLayout.ActiveRender.IsWire2d)
+            if ((Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON) && !mLayout.ActiveRender.IsWire2d)
             {
                 Matrix m = new Matrix(Render.CurrentMatrix);
                 m.TranslateMatrix(-Render.ViewCenter);
@@ -239,7 +238,7 @@ namespace MiviTro.Professional.ActionUtility
         /// <param name="orthoPoint"></param>
         public override void MouseMove(System.Windows.Forms.MouseEventArgs e, gPoint cursorpos, gPoint orthoPoint)
         {
-            if (!this.m_Started)
+            if (!this.IsStarted)
                 return;
             if (Render == null)
                 return;
@@ -273,7 +272,7 @@ namespace MiviTro.Professional.ActionUtility
                 // Lets a new pan or zoom message break off the redraw already in progress, so the
                 // view keeps up with the mouse.
                 mLayout.ActiveRender.BreakOnMessage = MessageManager.BreakMessageMethod.OnPanZoom;
-                if ((Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Enabled) && !mLayout.ActiveRender.IsWire2d)
+                if ((Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON) && !mLayout.ActiveRender.IsWire2d)
                 {
                     if (startMat != null)
                     {

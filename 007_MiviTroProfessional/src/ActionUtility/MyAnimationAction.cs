@@ -109,8 +109,7 @@ namespace MiviTro.Professional.ActionUtility
                 mtext.InsertionPoint = new gPoint();
                 mtext.HorJustify = MiviTro.Professional.Constants.VdConstHorJust.VdTextHorLeft;
                 mtext.VerJustify = MiviTro.Professional.Constants.VdConstVerJust.VdTextVerBottom;
-                mtext.Draw3DFlag = Draw3DFlagEnum.Always;
-                mtext.AlignToViewSize = MiviTro.Professional.Constants.VdConstAlignType.ALIGN_SIZE_TEXT | MiviTro.Professional.Constants.VdConstAlignType.ALIGN_SIZE;
+                mtext.Draw3DFlag = Draw3DFlagEnum.Default;
                 mtext.PenColor = new vdColor(System.Drawing.Color.SkyBlue);
                 mtext.BackGroundMask = true;
                 mtext.BackgroundMaskBorder = true;
@@ -124,7 +123,7 @@ namespace MiviTro.Professional.ActionUtility
         public override void drawoverall(vdRender render, ref bool cancel)
         {
             vdRender.VdConstPerspectiveMod mod = render.PerspectiveMod;
-            render.PerspectiveMod = MiviTro.Render.vdRender.VdConstPerspectiveMod.Off;
+            render.PerspectiveMod = MiviTro.Render.vdRender.VdConstPerspectiveMod.PerspectOFF;
             
             // The FPS label is placed 25 pixels in from the minimum corner of the clip bounds, and
             // given the depth of the drawing center so it is not clipped.

@@ -6,7 +6,6 @@ using MiviTro.Render;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Professional.ObjectTypes.Properties;
 using MiviTro.Professional.ActionUtility;
 using MiviTro.Generics;
 using System.Drawing.Design;
@@ -155,7 +154,7 @@ namespace MiviTro.Professional.ActionUtility
         {
             get
             {
-                return Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.ePerspective;
+                return Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON;
             }
         }
 
@@ -170,7 +169,7 @@ namespace MiviTro.Professional.ActionUtility
             bool NeedRedraw = Render.GraphicsContext.NeedRedraw;
             int factor = 1;
             NeedRedraw = RotateCamera() || NeedRedraw;
-            if ((Control.ModifierKeys & Keys.Shift) != 0) factor = 3;
+            if ((System.Windows.Forms.Control.ModifierKeys & Keys.Shift) != 0) factor = 3;
 
             // Forward and backward are exclusive: if both are held, only forward applies. Sidestep
             // and up/down follow the same rule.

@@ -14,10 +14,8 @@ using MiviTro.WinMessages;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdPrimaries;
-using MiviTro.Professional.vdTransforms;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ObjectSnaping;
 using MiviTro.Professional.Resources;
 
 
@@ -162,7 +160,7 @@ namespace MiviTro.Professional.Actions
             if (Render.control == null) return;
            
             UpdateCursor();
-            if (mLayout.ActiveRender.PerspectiveMod == vdRender.VdConstPerspectiveMod.vdPerspective)
+            if (mLayout.ActiveRender.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
                 return;
             if (mGripOn != null && mLayout.Document.EnableAutoGripOn)
                 mGripOn.MouseMove(e, cursorpos, orthoPoint);
@@ -193,7 +191,7 @@ namespace MiviTro.Professional.Actions
                                 if (Path.GetDirectoryName(FileName) == "")
                                 {
                                     string FName = "";
-                                    if (mLayout.Document.FindFile(mLayout.Document.FileName, true, out FName))
+                                    if (mLayout.Document.FindFile(mLayout.Document.FileName, out FName))
                                     {
                                         inf.WorkingDirectory = Path.GetDirectoryName(FName);
                                     }
@@ -277,7 +275,7 @@ namespace MiviTro.Professional.Actions
         public override void KeyDown(KeyEventArgs e)
         {
             base.KeyDown(e);
-            if (e.KeyValue != 27 && mLayout.ActiveRender.PerspectiveMod == vdRender.VdConstPerspectiveMod.vdPerspective)
+            if (e.KeyValue != 27 && mLayout.ActiveRender.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
                 return;
             if (mGripOn != null && mLayout.Document.EnableAutoGripOn)
                 mGripOn.KeyDown(e);
@@ -321,7 +319,7 @@ namespace MiviTro.Professional.Actions
                 return res;
             if (mLayout.IsPerspectiveActive)
                 return res;
-            if (mScreenPaintStatus!= vdRender.DrawStatus.OK)
+            if (mScreenPaintStatus!= vdRender.DrawStatus.Successed)
                 return res ;
             if (mLayout.NeedRedraw) return res;
             vdSelection set = GetGripSelection();
@@ -443,12 +441,12 @@ namespace MiviTro.Professional.Actions
         }
         internal vdRender.DrawStatus PureDrawGrips(vdRender render)
         {
-            if (!render.Started) return vdRender.DrawStatus.OK;
+            if (!render.Started) return vdRender.DrawStatus.Successed;
             return PureDrawGrips(render, GetGripSelection());
         }
         vdRender.DrawStatus PureDrawGrips(vdRender render,vdSelection set)
         {
-            vdRender.DrawStatus res = vdRender.DrawStatus.OK;
+            vdRender.DrawStatus res = vdRender.DrawStatus.Successed;
             if (set != null && set.Count > 0)
             {
                 if (mLayout.Document.ActionLayout.OverAllActiveAction == this || render.GlobalProperties.ShowGripsOnActions)
@@ -468,10 +466,7 @@ namespace MiviTro.Professional.Actions
 
                     }
                     mLayout.Document.PushLayoutFrozenLayers(mLayout.ActiveViewPort);
-                    render.PushPenstyle(
-                        render.GlobalProperties.GripColor,
-                        0,
-                        null);
+                    render.PushPenstyle(render.GlobalProperties.GripColor, false);
 
 
                     foreach (vdFigure ent in set)
@@ -489,8 +484,9 @@ namespace MiviTro.Professional.Actions
                                     }
                                 }
                             }
-                            res = ent.PureDrawGrips(render);
-                            if (res == vdRender.DrawStatus.Aborted)
+                            ent.DrawGrips(render);
+                            res = render.StatusDraw;
+                            if (res == vdRender.DrawStatus.Break)
                                 break;
                             render.TestTimerEvent();
                         }
@@ -507,7 +503,7 @@ namespace MiviTro.Professional.Actions
         }
         void DrawGrips(ActionWrapperRender render,vdSelection set)
         {
-            mScreenPaintStatus = vdRender.DrawStatus.OK;
+            mScreenPaintStatus = vdRender.DrawStatus.Successed;
           
             if (set == null || set.Count == 0) return;
             if (render == null) render = Render;
@@ -552,7 +548,7 @@ namespace MiviTro.Professional.Actions
             if (!((vdRender)Render).Contains(gdiPARAMpos))
                 return;
             base.OnIdle();
-            if (mScreenPaintStatus != vdRender.DrawStatus.OK)
+            if (mScreenPaintStatus != vdRender.DrawStatus.Successed)
                 DrawGrips(null);
         }
 

@@ -6,7 +6,6 @@ using MiviTro.Actions;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdPrimaries;
 using System.Windows.Forms;
-using MiviTro.Professional.ComponentModel;
 
 
 namespace MiviTro.Professional.Actions
@@ -68,10 +67,10 @@ namespace MiviTro.Professional.Actions
             mfig.Invalidate();
         }
 
-        public override void ScreenPaint()
+        public override void ScreenPaint(ActionWrapperRender render)
         {
-            if (!m_Started) return;
-           base.ScreenPaint();
+            if (!IsStarted) return;
+           base.ScreenPaint(render);
 
             mbase.ScreenPaint();
         }
@@ -98,11 +97,11 @@ namespace MiviTro.Professional.Actions
         /// Overrides PureDraw() function
         /// </summary>
         /// <param name="hide">If true the action escapes from drawingmode to screenmode. Only for this operation.</param>
-        protected override void PureDraw(bool hide)
+        protected override void PureDraw()
         {
             // Nothing is drawn before the first mouse position is known.
             if (MouseLocation == null) return;
-            base.PureDraw(hide);
+            base.PureDraw();
 
             double x = OrthoPoint.x - this.ReferencePoint.x;
             double y = OrthoPoint.y - this.ReferencePoint.y;
@@ -113,7 +112,7 @@ namespace MiviTro.Professional.Actions
             fg.MoveGripPointsAt(mIndexes, x, y, z);
             
             //draw tthe figure in highlighted mode
-            Render.PushHighLightFilter(vdRender.HighLightFilter.Small);
+            Render.PushHighLightFilter(vdRender.HighLightFilter.On);
             fg.Draw(Render);
             Render.PopHighLightFilter();
           

@@ -7,11 +7,9 @@ using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Actions;
 using MiviTro.Render;
-using MiviTro.Professional.vdUserData;
 using MiviTro.Serialize;
 using MiviTro.Generics;
 using MiviTro.Professional.Components;
-using MiviTro.Professional.ModelConvertors;
 
 namespace MiviTro.Professional.Actions
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MiviTro.Actions;
-using MiviTro.Professional.vdDocuments;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.Constants;
 using MiviTro.Geometry;

@@ -10,10 +10,6 @@ using MiviTro.Serialize;
 using MiviTro.Generics;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.Utilities;
-using MiviTro.Professional.dataManager;
-using MiviTro.Professional.ModelObjectCreation.Interfaces;
-using MiviTro.Professional.modelObjectCreation;
-using MiviTro.Professional.ActionCollection;
 namespace MiviTro.Professional.CommandActions
 {
     /// <remarks>
@@ -155,10 +151,6 @@ namespace MiviTro.Professional.CommandActions
                 if (EditText.AlignToView)
                 {
                     pushflag = (pushflag | vdRender.MatrixPushFlag.AlignToView);
-                }
-                if (!render.GlobalProperties.StrechText)
-                {
-                    pushflag = (pushflag | vdRender.MatrixPushFlag.NoStretchText);
                 }
                 // The caret is drawn under the same align-to-view and ECS transforms as the text,
                 // so it follows the text's rotation and placement; the pops run in reverse order

@@ -70,7 +70,7 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 					if (base.IsParsed)
 						return this.Layout.Document.World2UserMatrix.Transform(pt) ;
 					else
-						return Layout.RealWorldToRealUCSPoint(pt);
+						return Layout.RealWorldToRealUCSPoint(pt, 0.0);
 				}
 				else
 					return this.Layout.Document.World2UserMatrix.Transform(pt);
@@ -94,7 +94,7 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 		public virtual MiviTro.Geometry.Matrix GetMatrix()
 	{
 		MiviTro.Geometry.gPoint ptMouseReal = Layout.Document.World2UserMatrix.Transform(this.basePt);
-		MiviTro.Geometry.gPoint ptMouse = Layout.RealWorldToRealUCSPoint(this.OrthoPoint);
+		MiviTro.Geometry.gPoint ptMouse = Layout.RealWorldToRealUCSPoint(this.OrthoPoint, 0.0);
 		double dx = ptMouse.x - ptMouseReal.x;
 		double dy = ptMouse.y - ptMouseReal.y;
 		double dz = ptMouse.z - ptMouseReal.z;
@@ -116,7 +116,7 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 		Render.PushMatrix(mat);
 		isalldraw = true;
 
-		Render.BeginBreakCount();
+		Render.BeginBreakCount(MiviTro.WinMessages.MessageManager.BreakMessageMethod.ActionDraw);
 		// The render is unlocked only if it was locked, and it is locked again afterwards so its
 		// state is unchanged.
 		bool loc_islock = Render.IsLock;
@@ -159,9 +159,9 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 		Layout.Document.UndoHistory.PopEnable();
 	}
 
-	protected override void PureDraw(bool hide)
+	protected override void PureDraw()
 	{
-		msubAction.PureDraw(hide);
+		msubAction.PureDraw(false);
 	}
 
 	bool isalldraw=true;
@@ -172,10 +172,10 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 			base.OnIdle (); 
 			// A second drawing pass runs only while the preview is visible and the last pass was
 			// cut short.
-			if (base.IsVisible && m_Started && Render!=null && Render.ContainsMouse() && !isalldraw)
+			if (base.IsVisible && IsStarted && Render!=null && Render.ContainsMouse() && !isalldraw)
 			{
-				this.Draw(true);
-				this.Draw(false);
+				this.Hide();
+				this.Draw();
 			}
 		}
 
@@ -189,7 +189,7 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 		/// Handlers are removed here in step with InitSubActionEvents, so a new Start does not
 		/// subscribe them twice.
 		/// </summary>
-		public override void End()
+		protected override void End()
 		{
 			base.End ();
 			msubAction.End();
@@ -214,7 +214,7 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 			bool loc_islock = Render.IsLock;
 			if (loc_islock) 
 				Render.UnLock();
-			base.PureDraw(false);
+			base.PureDraw();
 			if (loc_islock) 
 				Render.Lock();
 		}

@@ -293,7 +293,7 @@ namespace MiviTro.Professional.CommandActions
         private vdLayout mLayout;
         vdMText OriginalMtext;
         vdMText EditMText;
-        vdArray<vdArray<vdFigure>> mLines;
+        vdArray<MiviTro.Professional.vdCollections.vdEntities> mLines;
         bool mDisableDraw;
         int mLinePosition;
         int mTextInLinePosition;
@@ -357,7 +357,7 @@ namespace MiviTro.Professional.CommandActions
             totallength = 0;
             linelength = 0;
             int lineorder = 0;
-            foreach (vdArray<vdFigure> vlines in mLines)
+            foreach (MiviTro.Professional.vdCollections.vdEntities vlines in mLines)
             {
                 foreach (vdFigure vent in vlines)
                 {
@@ -729,11 +729,7 @@ namespace MiviTro.Professional.CommandActions
                 vdRender.MatrixPushFlag flag = 0;
                 if (EditMText.AlignToView)
                 {
-                    flag |= vdRender.MatrixPushFlag.ApplyAlignMent;
-                }
-                if (!render.GlobalProperties.StrechText)
-                {
-                    flag |= vdRender.MatrixPushFlag.ApplyStrech;
+                    flag |= vdRender.MatrixPushFlag.AlignToView;
                 }
 
                 // The cursor is drawn under the same view alignment and ECS as the mtext, so it

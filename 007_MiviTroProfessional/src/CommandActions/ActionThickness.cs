@@ -10,7 +10,6 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.ActionUtilities;
 using MiviTro.Render;
 using MiviTro.Generics;
-using MiviTro.Professional.vdGeometry;
 using MiviTro.Serialize;
 
 namespace MiviTro.Professional.CommandActions

@@ -6,6 +6,7 @@ using MiviTro.Generics;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Actions;
+using MiviTro.Professional.vdPrimaries;
 
 namespace MiviTro.Professional.CommandActions
 {

@@ -8,8 +8,6 @@ using MiviTro.Professional.Actions;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Actions.Utility;
-using MiviTro.Professional.vdSelections;
 using System.Drawing.Design;
 
 namespace MiviTro.Professional.Dialogs

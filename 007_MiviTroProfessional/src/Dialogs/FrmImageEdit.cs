@@ -12,15 +12,9 @@ using MiviTro.Professional.Utilities;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdPrimaries;
-using MiviTro.Professional.vdConstants;
 using MiviTro.Professional.Utilities;
-using MiviTro.Professional.ModGrips;
-using MiviTro.Professional.PropertyControls;
-using MiviTro.Professional.ControlUtilities;
-using MiviTro.Professional.Printer;
 
 using MiviTro.Actions;
-using MiviTro.Professional.Utilities.XMLExchange.vdProjectXMLexchange;
 
 using MiviTro.Professional.ActionUtilities;
 using MiviTro.Professional.Dialogs;
@@ -256,7 +250,7 @@ namespace MiviTro.Professional.Dialogs
 
             // Rotation and flip are applied after the effects, which matches the order used in
             // butOk_Click and butExport_Click.
-            mWorkBitmap.RotateFlip(mrotatefliptype);
+            mWorkBitmap.RotateFlip((System.Drawing.RotateFlipType)mrotatefliptype);
 
             return GetStretchedThumb(mWorkBitmap, new Size(pictureBox1.Width, pictureBox1.Height));
         }

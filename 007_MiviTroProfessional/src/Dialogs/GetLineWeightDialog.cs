@@ -8,7 +8,6 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Geometry;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.MultiLeaderObjects;
 using MiviTro.Professional.Resources;
 using MiviTro.Render;
 using MiviTro.Serialize;
@@ -26,7 +25,7 @@ namespace MiviTro.Professional.Dialogs
         #region User Methods 
 
         private vdDocument mDocument = null;
-        private Control mParentControl = null;
+        private System.Windows.Forms.Control mParentControl = null;
         private VdConstLineWeight mSelected=VdConstLineWeight.LW_BYLAYER;
         public VdConstLineWeight finalSelected = VdConstLineWeight.LW_BYLAYER;
         
@@ -34,7 +33,7 @@ namespace MiviTro.Professional.Dialogs
         /// Stores the document, parent, original weight and by-layer option; LoadDialog reads them,
         /// so this must run first.
         /// </summary>
-        void InitializeExtra(vdDocument Document,Control parent, VdConstLineWeight Selected,bool showBylayer )
+        void InitializeExtra(vdDocument Document,System.Windows.Forms.Control parent, VdConstLineWeight Selected,bool showBylayer )
         {
             mDocument = Document;
             mParentControl = parent;
@@ -64,7 +63,7 @@ namespace MiviTro.Professional.Dialogs
         /// Shows the dialog modally and returns it; the caller reads finalSelected, which
         /// FormClosed sets. The last size of the dialog is kept in vdFormSize.
         /// </summary>
-        public static GetLineWeightDialog Show(vdDocument Document, Control parent, VdConstLineWeight Selected, bool showBylayer )
+        public static GetLineWeightDialog Show(vdDocument Document, System.Windows.Forms.Control parent, VdConstLineWeight Selected, bool showBylayer )
         { 
             // Everything after this line calls members on the dialog, so it depends on
             // getDialogRes giving a GetLineWeightDialog.

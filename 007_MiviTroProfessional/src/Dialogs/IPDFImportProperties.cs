@@ -1,5 +1,5 @@
 using MiviTro.Geometry;
-using MiviTro.Professional.vdObjects.vdFileProperties;
+using static MiviTro.Professional.vdObjects.vdFileProperties;
 using System.Runtime;
 
 namespace MiviTro.Professional.Dialogs

@@ -2303,7 +2303,7 @@ namespace MiviTro.Professional.Dialogs
 
                         default:
                             //shift multiple selection
-                            if ((Control.ModifierKeys & Keys.Shift) != 0)
+                            if ((System.Windows.Forms.Control.ModifierKeys & Keys.Shift) != 0)
                             {
                                 // Shift marks the rows from the click up to, but not including,
                                 // the anchor. The anchor row keeps its own mark state.
@@ -2333,7 +2333,7 @@ namespace MiviTro.Professional.Dialogs
 
                             }
                             //ctrl multiple selection
-                            else if ((Control.ModifierKeys & Keys.Control) != 0)
+                            else if ((System.Windows.Forms.Control.ModifierKeys & Keys.Control) != 0)
                             {
                                 if (item1.ToolTipText == "ON")
                                 {

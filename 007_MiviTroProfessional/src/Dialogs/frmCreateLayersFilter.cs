@@ -8,7 +8,6 @@ using global::MiviTro.Professional.vdObjects;
 using global::MiviTro.Professional.vdCollections;
 using global::MiviTro.Professional.vdFigures;
 using global::MiviTro.Professional.vdPrimaries;
-using global::MiviTro.Professional.Forms;
 using global::MiviTro.Professional.Dialogs;
 using global::MiviTro.Geometry;
 using global::MiviTro.Professional.Constants;

@@ -7,9 +7,7 @@ using MiviTro.Generics;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
-using MiviTro.Professional.vdLinetypeComboBox;
 using MiviTro.Professional.vdPrimaries;
-using MiviTro.Professional.vdColorComboBox;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Serialize;
 using MiviTro.Professional.Resources;
@@ -30,7 +28,7 @@ namespace MiviTro.Professional.Dialogs
         private vdArray<Filter> Filters = new vdArray<Filter>();
 
         private vdDocument mDocument;
-        private Control mParentControl;
+        private System.Windows.Forms.Control mParentControl;
         private vdSelection mselset;
         private vdFigure mSelectedEntityForProps;
 
@@ -82,7 +80,7 @@ namespace MiviTro.Professional.Dialogs
         /// <param name="Document">The document.</param>
         /// <param name="ParentControl">The parent control.</param>
         /// <returns>vdSelection.</returns>
-        public static vdSelection Show(vdDocument Document, Control ParentControl)
+        public static vdSelection Show(vdDocument Document, System.Windows.Forms.Control ParentControl)
         {
             // The same form instance is reused across every pass of the loop below, so picked
             // selections, picked entities and the current filter survive each time the dialog
@@ -158,7 +156,7 @@ namespace MiviTro.Professional.Dialogs
         /// Runs once per Show call, before the first LoadDialog, so mDocument is set before any
         /// combo or filter code touches it.
         /// </summary>
-        private void InitializeExtra(vdDocument Document, Control ParentControl)
+        private void InitializeExtra(vdDocument Document, System.Windows.Forms.Control ParentControl)
         {
             mDocument = Document;
             mParentControl = ParentControl;

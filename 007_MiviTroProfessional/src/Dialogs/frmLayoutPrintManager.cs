@@ -8,8 +8,6 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.Utilities;
 using MiviTro.Generics;
-using MiviTro.Actions.UI;
-using MiviTro.Professional.CommandLine;
 using MiviTro.Professional.ActionUtilities;
 using MiviTro.Serialize;
 using MiviTro.Render;
@@ -168,7 +166,7 @@ namespace MiviTro.Professional.Dialogs
                 printForm.FormToPrinter();
                 printForm.Close();
             }
-            frmPrintManager printDlg = fenberelAPI.FenberelDialogs.getDialogRes(typeof(MiviTro.Professional.Dialogs.frmPrintManager), layout.Document) as frmPrintManager;
+            frmPrintManager printDlg = FenberelDialogs.getDialogRes(typeof(MiviTro.Professional.Dialogs.frmPrintManager), layout.Document) as frmPrintManager;
             printDlg.InitializeExtra(layout.Printer);
             printDlg.LoadDialog();
             printDlg.HideForLayoutPrinting();
@@ -336,7 +334,7 @@ namespace MiviTro.Professional.Dialogs
             lsaveDialog.InitialDirectory = vdGlobals.GetDirectoryName(this.mDoc.FileName);
 
             lsaveDialog.RestoreDirectory = true;
-            DialogResult d = fenberelAPI.FenberelDialogs.ShowDialog(lsaveDialog, this.mDoc, this);
+            DialogResult d = FenberelDialogs.ShowDialog(lsaveDialog, this.mDoc, this);
             if (d != DialogResult.OK)
             {
                 // Cancelling the dialog also shows this message and returns "", which

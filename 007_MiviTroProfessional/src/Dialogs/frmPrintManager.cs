@@ -7,7 +7,7 @@ using MiviTro.Generics;
 using System.Security.Permissions;
 using MiviTro.Render;
 using System.IO;
-using MiviTro.Geometry.LUnits;
+using static MiviTro.Geometry.LUnits;
 using MiviTro.Professional.vdCollections;
 
 namespace MiviTro.Professional.Dialogs

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using MiviTro.Professional.vdObjects;
-using MiviTro.Professional.vdPrimaryCollection;
 using MiviTro.Professional.vdFigures;
 
 using MiviTro.Professional.Constants;

@@ -11,12 +11,10 @@ namespace MiviTro.Professional.Dialogs {
     using global::MiviTro.Professional.vdCollections;
     using global::MiviTro.Professional.ActionUtilities;
     using global::MiviTro.Serialize;
-    using global::MiviTro.Professional.ComponentModel;
     using global::MiviTro.Professional.vdPrimaries;
     using global::MiviTro.Professional.vdFigures;
     using global::MiviTro.Professional.vdObjects;
     using global::MiviTro.Professional.Resources;
-    using global::MiviTro.Professional.Interface;
 
 
 

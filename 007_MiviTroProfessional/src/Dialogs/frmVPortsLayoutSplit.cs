@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ComponentModel;
 using MiviTro.Professional.ActionUtilities;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
@@ -13,7 +12,6 @@ using MiviTro.Geometry;
 using MiviTro.Generics;
 using System.Drawing;
 using MiviTro.Render;
-using MiviTro.Professional.Interface;
 using MiviTro.Professional.Resources;
 using MiviTro.Serialize;
 namespace MiviTro.Professional.Dialogs {
@@ -528,7 +526,7 @@ namespace MiviTro.Professional.Dialogs {
                         i++;
                         // i is advanced before the visibility check, so indices stay aligned with
                         // the view arrays even when a viewport is skipped.
-                        if (vp.visibility == vdPrimaryFigure.VisibilityEnum.Invisible)
+                        if (vp.visibility == vdFigure.VisibilityEnum.Invisible)
                             continue;
 
                         re.DrawBoundBox(this, vp.ClipBoundaryPoints.GetBox());

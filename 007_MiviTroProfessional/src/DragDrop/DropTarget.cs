@@ -49,7 +49,7 @@ namespace MiviTro.Professional.DragDrop
             Winsert = null;
         }
 
-        Control control
+        System.Windows.Forms.Control control
         {
             get
             {

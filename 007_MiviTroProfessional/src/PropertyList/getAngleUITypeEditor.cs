@@ -6,11 +6,7 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.vdConstants;
 using MiviTro.Geometry;
-using MiviTro.Professional.vdCommandLine;
-using MiviTro.Professional.Free_Actions.vdParametric;
-using MiviTro.Professional.Interfaces;
 
 namespace MiviTro.Professional.PropertyList
 {

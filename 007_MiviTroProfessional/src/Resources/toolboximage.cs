@@ -4,13 +4,10 @@ using win = System.Windows;
 using MiviTro.Professional.Constants;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Professional.vdConstants;
 using MiviTro.Professional.vdCommandLine;
-using MiviTro.Professional.vdEnums;
 using MiviTro.Serialize;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.vdCommands;
 using MiviTro.Professional.vdObjects;
 
 namespace MiviTro.Professional.Resources

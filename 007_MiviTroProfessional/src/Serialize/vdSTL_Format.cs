@@ -13,8 +13,7 @@ using System.Text;
 using MiviTro.Professional;
 using MiviTro.Actions;
 using MiviTro.Professional.Constants;
-using RenderFormats.PrimitiveRender3d;
-using MiviTro.Professional.Interfaces;
+using static RenderFormats.PrimitiveRender3d;
 using Activator = MiviTro.Serialize.Activator;
 
 namespace MiviTro.Professional.Serialize

@@ -7,8 +7,6 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.vdEnums;
-using MiviTro.Professional.vdConstants;
 using Activator = MiviTro.Serialize.Activator;
 
 namespace MiviTro.Professional.Serialize

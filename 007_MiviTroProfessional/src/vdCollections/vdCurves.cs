@@ -31,7 +31,7 @@ namespace MiviTro.Professional.vdCollections
         /// <summary>
         /// The clipping operation of this collection.
         /// </summary>
-        private GpcWrapper.ClippingOperation operation = GpcWrapper.ClippingOperation.UNION;
+        private MiviTro.Geometry.GpcWrapper.ClippingOperation operation = MiviTro.Geometry.GpcWrapper.ClippingOperation.Union;
 
         /// <summary>
         /// The number of curve depend figures (hatch boundary) contain by this collection. 
@@ -92,9 +92,9 @@ namespace MiviTro.Professional.vdCollections
 		GlobalizedCategory("Misc"),
 		GlobalizedDisplayName("Operation"),
 		GlobalizedDescription("Get/Set the Clipping type for the vdCurves object."),
-		ScriptSerialize(GpcWrapper.ClippingOperation.UNION)
+		ScriptSerialize(MiviTro.Geometry.GpcWrapper.ClippingOperation.Union)
 		]
-		public GpcWrapper.ClippingOperation Operation{
+		public MiviTro.Geometry.GpcWrapper.ClippingOperation Operation{
 			get{
 				return this.operation;
 			}
@@ -529,7 +529,7 @@ namespace MiviTro.Professional.vdCollections
                 return true;
             if (fieldname == "operation")
             {
-                operation = (GpcWrapper.ClippingOperation)value;
+                operation = (MiviTro.Geometry.GpcWrapper.ClippingOperation)value;
                 return true;
             }
             if (fieldname == "_Item")
@@ -616,7 +616,7 @@ namespace MiviTro.Professional.vdCollections
             // The tolerances are restored even if JoinEntities throws.
             try
             {
-                withUnion = newPl.JoinEntities(EntityList, equality, true, false);
+                withUnion = newPl.JoinEntities(EntityList, equality, true);
             }
             finally
             {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using MiviTro.Professional.Ecs;
 using MiviTro.Geometry;
 using MiviTro.Serialize;
-using MiviTro.Serialize.Xml;
 using MiviTro.Professional.Exceptions;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdObjects;
@@ -13,7 +11,6 @@ using MiviTro.Professional.vdCollections;
 using System.Collections;
 using MiviTro.Actions;
 using System.Runtime.InteropServices;
-using MiviTro.Professional.Utilities.PropertyGridUtils;
 namespace MiviTro.Professional.vdCollections
 {
     #region vdCollection

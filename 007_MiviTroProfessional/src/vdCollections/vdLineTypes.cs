@@ -22,7 +22,7 @@ namespace MiviTro.Professional.vdCollections
     /// Represents a collection of LineTypes.
     /// </summary>
     [GlobalizedCategory("Collections")]
-    [TypeConverter(typeof(MiviTro.Professional.TypeConverters.CollectionConverter))]
+    [TypeConverter(typeof(CollectionConverter))]
     [Editor(typeof(vdCollectionDialogEditor), typeof(UITypeEditor))]
 	[ComVisible(true)]
 	[ClassInterface(ClassInterfaceType.None)]

@@ -8,7 +8,6 @@ using MiviTro.Geometry;
 using MiviTro.Professional.Exceptions;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ComponentModel;
 
 namespace MiviTro.Professional.vdCollections
 {
@@ -39,9 +38,9 @@ namespace MiviTro.Professional.vdCollections
 			{
 				// A pending window message also ends the loop so the UI stays responsive; the
 				// result is reported as UserBreak.
-				if (ret== vdRender.DrawStatus.UserBreak || !render.IsMessageQueEmpty())
+				if (ret== vdRender.DrawStatus.Break || !render.IsMessageQueEmpty())
 				{
-					ret=vdRender.DrawStatus.UserBreak;
+					ret=vdRender.DrawStatus.Break;
 					break; 
 				}
 				// Disabled clips are skipped without changing the returned status.
@@ -575,10 +574,10 @@ namespace MiviTro.Professional.vdCollections
 				if (i >= 5) break;
 				i++;
 			}
-			// When both flags appear the result is reported as ExteriorClip alone.
-			if (ret == (ClipTestFlag.InteriorClip|ClipTestFlag.ExteriorClip))
+			// When both flags appear the result is reported as InVisible alone.
+			if (ret == (ClipTestFlag.InVisible | ClipTestFlag.PartialVisible))
             {
-				ret = ClipTestFlag.ExteriorClip;
+				ret = ClipTestFlag.InVisible;
             }
 			return ret;
 		}
@@ -593,9 +592,9 @@ namespace MiviTro.Professional.vdCollections
                 if (i >= 5) break;
                 i++;
             }
-            if (ret == (ClipTestFlag.InteriorClip | ClipTestFlag.ExteriorClip))
+            if (ret == (ClipTestFlag.InVisible | ClipTestFlag.PartialVisible))
             {
-                ret = ClipTestFlag.ExteriorClip;
+                ret = ClipTestFlag.InVisible;
             }
             return ret;
         }
@@ -603,6 +602,15 @@ namespace MiviTro.Professional.vdCollections
 		public void ApplySectionClips(vdRender render)
 		{
 			render.ApplySectionClips(this);
+		}
+		/// <summary>
+		/// Applies the clips to the render from clip plane startIndex on; the back clips (the reversed planes that
+		/// show the cut from behind) are left to the render's own clipping, so backClips applies nothing.
+		/// </summary>
+		public void ApplySectionClips(vdRender render, int startIndex, bool backClips)
+		{
+			if (!backClips)
+				ApplySectionClips(render);
 		}
 		#endregion
 

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.Utilities;
-using MiviTro.Professional.PrdComponents;
 using MiviTro.Professional.vdPrimaries;
 
 namespace vdColorComboBox

@@ -1,12 +1,10 @@
 using System;
-using MiviTro.Professional.PrdComponents;
 using MiviTro.Professional.vdObjects;
 using System.Windows.Forms;
 using System.Drawing;
 using MiviTro.Professional.vdCollections;
 using System.ComponentModel;
 using MiviTro.Serialize;
-using MiviTro.Professional.MenuClasses;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
 using MiviTro.Actions;

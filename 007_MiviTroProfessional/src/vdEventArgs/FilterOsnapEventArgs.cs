@@ -1,7 +1,6 @@
 using System;
 using MiviTro.Geometry;
 using System.Runtime.InteropServices;
-using MiviTro.Professional.ComponentModel;
 
 namespace MiviTro.Professional.vdEventArgs
 {

@@ -869,10 +869,10 @@ namespace MiviTro.Professional.vdFigures
 				else//calculate union
 				{
 					//create clipping op array
-					vdArray<GpcWrapper.ClippingOperation> ops = new vdArray<GpcWrapper.ClippingOperation>();
+					vdArray<MiviTro.Geometry.GpcWrapper.ClippingOperation> ops = new vdArray<MiviTro.Geometry.GpcWrapper.ClippingOperation>();
 					foreach (gPoints lst1 in lsts)
 					{
-						ops.AddItem(GpcWrapper.ClippingOperation.GPC_XOR);
+						ops.AddItem(MiviTro.Geometry.GpcWrapper.ClippingOperation.XOr);
 					}
 					//use polygon clipper to calculate the union of the polygons in polyline array (create a cover for the open part of the shape that must be cut)
 					object gpcpolygon = PolygonClipper.getCountoursPolygonObject(lsts, ops);
@@ -1835,7 +1835,7 @@ namespace MiviTro.Professional.vdFigures
 						}
 					};
 					break;
-				case BooleanOperation.Difference:
+				case BooleanOperation.Substraction:
 					// Here A pieces outside B are kept, along with B pieces inside A.
 					foreach (vd3pTriangle trpt2 in AtrL)
 					{
@@ -1912,7 +1912,7 @@ namespace MiviTro.Professional.vdFigures
 
 					};
 					break;
-				case BooleanOperation.XOR:
+				case BooleanOperation.ReverseSubsctraction:
 					// Here A pieces inside B are kept, along with B pieces outside A.
 					foreach (vd3pTriangle trpt2 in AtrL)
 					{

@@ -9,7 +9,6 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Render;
-using MiviTro.Professional.CommandLine;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.Exceptions;
 using MiviTro.Professional.PropertyList;
@@ -1320,6 +1319,44 @@ namespace MiviTro.Professional.vdFigures
             mSamplePoints= GetSamplePoints(CurveResolution,PixelSize);
 
             return mSamplePoints;
+        }
+
+        /// <summary>
+        /// Drops the sampled points too.
+        /// </summary>
+        public override void Invalidate()
+        {
+            mSamplePoints = null;
+            base.Invalidate();
+        }
+
+        /// <summary>
+        /// The point of the curve nearest to pt (document is not used).
+        /// </summary>
+        public gPoint getUserPointNearest(vdDocument document, gPoint pt)
+        {
+            gPoint p = getClosestPointTo(pt);
+            return p ?? pt;
+        }
+
+        /// <summary>
+        /// Draws the sampled outline under the ECS, with the fill of hatch (if any) and the thickness.
+        /// </summary>
+        internal vdRender.DrawStatus DrawSampled(vdRender render, vdHatchProperties hatch)
+        {
+            mSamplePoints = GetSamplePointsThis(render.CurveResolution, render.CurveResPixelSize);
+            render.PushMatrix(ECSMatrix);
+            vdRender.DrawStatus ret = render.StatusDraw;
+            bool boundary = hatch == null || hatch.DrawBoundary || render.Display == vdRender.DisplayMode.Outline;
+            if (hatch != null && render.Display != vdRender.DisplayMode.Outline)
+                ret = hatch.FillRegion(render);
+            if (Thickness != 0 || boundary)
+            {
+                render.DrawPLine(this, mSamplePoints, Thickness, hatch != null && hatch.FillMode != VdConstFill.VdFillModeNone ? vdRender.PolylineFlag.NoMoveOrError : vdRender.PolylineFlag.None);
+                ret = render.StatusDraw;
+            }
+            render.PopMatrix();
+            return ret;
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using MiviTro.Generics;
 using MiviTro.Geometry;
-using MiviTro.Professional.ComponentModel;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Render;
 using MiviTro.Serialize;
@@ -232,9 +231,9 @@ namespace MiviTro.Professional.vdFigures
 	/// </summary>
 	[System.Runtime.InteropServices.ComVisible(true)]
 	[System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
-	[System.Runtime.InteropServices.ComDefaultInterface(typeof(MiviTro.Professional.Interfaces.IMultiLineJoint))]
+	[System.Runtime.InteropServices.ComDefaultInterface(typeof(IMultiLineJoint))]
 	[System.Runtime.InteropServices.Guid("48C29244-7465-4fc4-B584-D8048FF6C738")]
-    public class MultiLineJoint : IVDSerialise, Interfaces.IMultiLineJoint
+    public class MultiLineJoint : IVDSerialise, IMultiLineJoint
 	{
 
         private gPoint mMiterpoint;
@@ -370,9 +369,9 @@ namespace MiviTro.Professional.vdFigures
 	/// </summary>
 	[System.Runtime.InteropServices.ComVisible(true)]
 	[System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
-	[System.Runtime.InteropServices.ComDefaultInterface(typeof(MiviTro.Professional.Interfaces.IMultiLineJoints))]
+	[System.Runtime.InteropServices.ComDefaultInterface(typeof(IMultiLineJoints))]
 	[System.Runtime.InteropServices.Guid("3F6BAC85-BC6D-40ab-AACE-75916BCFF54F")]
-    public class MultiLineJoints : IVDSerialise, IEnumerable, Interfaces.IMultiLineJoints
+    public class MultiLineJoints : IVDSerialise, IEnumerable, IMultiLineJoints
 	{
         private vdArray<MultiLineJoint> mJoints = new vdArray<MultiLineJoint>();
 

@@ -11,8 +11,8 @@ namespace MiviTro.Professional.vdFigures
     using MiviTro.Professional.vdCollections;
     using System.ComponentModel;
     using System.Drawing.Design;
-    using Interfaces;
     using System.Collections.Generic;
+    using MiviTro.Generics;
 
 
     /// <summary>
@@ -746,7 +746,7 @@ namespace MiviTro.Professional.vdFigures
         /// <returns>Returns true if there are points identified</returns>
         public override bool getOsnapPoints(Matrix object2viewcs, OsnapMode mode, gPoint pickPoi, gPoint LastPoi, int SegCount, OsnapPoints osnaps)
         {
-            if (mode == vdConstantsDef.OsnapMode.None)
+            if (mode == OsnapMode.NONE)
                 return false;
 
             int count = osnaps.Count;
@@ -1123,7 +1123,7 @@ namespace MiviTro.Professional.vdFigures
             if ((Flags & VdConstMultilineFlags.IsClosed) != 0 && !ret.IsClosed())
             {
                 if (ret.Count > 0)
-                    ret.Add(ret[0].Clone());
+                    ret.Add((gPoint)ret[0].Clone());
             }
             Matrix matrix = new Matrix(ECSMatrix);
             matrix.Invert();
@@ -1809,7 +1809,7 @@ namespace MiviTro.Professional.vdFigures
                                     foreach (gPoints rect in mFillpts)
                                     {
                                         render.PushPenstyle(GetFillColor(this.MultilineStyle.FillColor));
-                                        render.DrawSolidPolygon(this, rect, vdRender.PolygonType.Filled);
+                                        render.DrawSolidPolygon(this, rect, vdRender.PolygonType.polygonNormal);
                                         render.PopPenstyle();
                                     }
                                 }

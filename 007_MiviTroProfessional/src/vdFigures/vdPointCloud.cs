@@ -311,7 +311,7 @@ namespace MiviTro.Professional.vdFigures
         /// <returns>true if it successfully finds grips, else returns false</returns>
         public override bool getOsnapPoints(Matrix object2viewcs, OsnapMode mode, gPoint pickPoi, gPoint LastPoi, int SegCount, OsnapPoints osnaps)
         {
-            if (mode != OsnapMode.OnPointOsnapMode)
+            if (mode != OsnapMode.NODE)
                 return false;
             // SegCount selects which point to snap to; -1 or an index past the end gives no snap
             // point.
@@ -393,7 +393,7 @@ namespace MiviTro.Professional.vdFigures
                 // modes.
                 if (render.Display == vdRender.DisplayMode.Solid && !render.IsDrawEdgeOn)
                 {
-                    if (render.RenderMode == vdRender.Mode.OpenGLMode || render.RenderMode == vdRender.Mode.RenderingMode || render.RenderMode == vdRender.Mode.GdiMode)
+                    if (render.RenderMode == vdRender.Mode.Shade || render.RenderMode == vdRender.Mode.Render || render.RenderMode == vdRender.Mode.RenderOn)
                         return render.StatusDraw;
                 }
                 if (base.Draw(render) == vdRender.DrawStatus.Successed)
@@ -432,6 +432,7 @@ namespace MiviTro.Professional.vdFigures
                     }
 
                 }
+                AfterDraw(render);
 
                 AfterDraw(render);
                 return render.StatusDraw;
@@ -535,12 +536,15 @@ namespace MiviTro.Professional.vdFigures
         /// <param name="mergePoints">True if you want to continue from old position of previously imported file otherwise false</param>
         public bool ImportFromFile(string filename,bool mergePoints=false)
         {
+#if OPENLAS
             if (!MiviTro.OpenLas.Native.isValid)
+#endif
             {
                 if (this.Document != null)
                     this.Document.RaiseGenericError("vdPointCloud.ImportFromFile", "Unsupported File Format");
                 return false;
             }
+#if OPENLAS
                 
             try
             {
@@ -620,6 +624,7 @@ namespace MiviTro.Professional.vdFigures
             }
             this.Update();
             return true;
+#endif
         }
 
         /// <summary>
@@ -628,12 +633,15 @@ namespace MiviTro.Professional.vdFigures
         /// <param name="filename">The path where the file will be saved</param>
         public bool ExportToFile(string filename)
         {
+#if OPENLAS
             if (!MiviTro.OpenLas.Native.isValid)
+#endif
             {
                 if (this.Document != null)
                     this.Document.RaiseGenericError("vdPointCloud.ExportToFile", "Unsupported File Format");
                 return false;
             }
+#if OPENLAS
 
             try
             {
@@ -693,6 +701,7 @@ namespace MiviTro.Professional.vdFigures
                 return false;
             }
             return true;
+#endif
         }
 
         /// <summary>
@@ -1334,7 +1343,7 @@ namespace MiviTro.Professional.vdFigures
                 // Thinning is turned off while selecting so hidden points in a cell can still be
                 // picked; the value is restored right after.
                 mPointCloud.digitQuality = 0;
-                this.document.ActiveLayOut.Select3d(false, MiviTro.Render.vdglTypes.ScanFlag.NoMode, OsnapMode.None,ents, MiviTro.Professional.vdObjects.vdDocument.LockLayerMethodEnum.EnableAddToSelections, viewpoints.Count == 1 ? MiviTro.Render.RenderSelect.SelectingMode.Pick : MiviTro.Render.RenderSelect.SelectingMode.Window,viewpoints.Count == 1, (object)sel_viewPoints, false, false, out selectionList);
+                this.document.ActiveLayOut.Select3d(false, MiviTro.Render.vdglTypes.ScanFlag.NoMode, OsnapMode.NONE,ents, MiviTro.Professional.vdObjects.vdDocument.LockLayerMethodEnum.EnableAddToSelections, viewpoints.Count == 1 ? MiviTro.Render.RenderSelect.SelectingMode.Pick : MiviTro.Render.RenderSelect.SelectingMode.Window,viewpoints.Count == 1, (object)sel_viewPoints, false, false, out selectionList);
                 mPointCloud.digitQuality = digitQuality;
 
                 if (selectionList != null)

@@ -12,7 +12,7 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdCollections;
 namespace MiviTro.Professional.vdFigures
 {
-	[System.Runtime.InteropServices.ComVisible(true), System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None), System.Runtime.InteropServices.ComDefaultInterface(typeof(MiviTro.Professional.Interfaces.IvdPolyhatch)), System.Runtime.InteropServices.Guid("CED53D3C-EDA2-4D16-A163-33CDAB9C2497")]public class vdPolyhatch : vdFigure, IvdHatchFigure, IvdPolyhatch
+	[System.Runtime.InteropServices.ComVisible(true), System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None), System.Runtime.InteropServices.ComDefaultInterface(typeof(IvdPolyhatch)), System.Runtime.InteropServices.Guid("CED53D3C-EDA2-4D16-A163-33CDAB9C2497")]public class vdPolyhatch : vdFigure, IvdHatchFigure, IvdPolyhatch
 	{
 		[IgnoreFromObjectWalker]
 		 private MiviTro.Professional.vdObjects.vdHatchProperties mHatchProperties;
@@ -209,7 +209,7 @@ namespace MiviTro.Professional.vdFigures
 					}
 				}
 			}
-			if (HatchProperties != null && HatchProperties.FillMode != VdConstFill.VdFillModeNon) {
+			if (HatchProperties != null && HatchProperties.FillMode != VdConstFill.VdFillModeNone) {
 				this.HatchProperties.Explode(this.ECSMatrix, ents);
 			}
 			if (Document != null) {
@@ -244,7 +244,7 @@ namespace MiviTro.Professional.vdFigures
 		{
 			if (!base.InternalsetDocumentDefaults())
 				return false;
-			if (Document.ActiveHatchProperties.FillMode != VdConstFill.VdFillModeNon)
+			if (Document.ActiveHatchProperties.FillMode != VdConstFill.VdFillModeNone)
 				this.HatchProperties = Document.ActiveHatchProperties;
 			Thickness = Document.ActiveThickness;
 			foreach (vdCurves curves in PolyCurves) {
@@ -476,7 +476,7 @@ namespace MiviTro.Professional.vdFigures
 			vdPline.VertexList = vertexList;
 			vdCurves vdCurves = new vdCurves();
 			vdHatch.PolyCurves.AddItem(vdCurves);
-			vdCurves.Operation = MiviTro.Geometry.GpcWrapper.ClippingOperation.UNION;
+			vdCurves.Operation = MiviTro.Geometry.GpcWrapper.ClippingOperation.Union;
 			// The polyline is moved into the ECS of the computed extrusion, so it lies in the
 			// figure's own plane.
 			vdPline.Transformby(ecs);
@@ -505,7 +505,7 @@ namespace MiviTro.Professional.vdFigures
 				if (ListStart(render))
 					return render.StatusDraw;
 				vdRender.DrawStatus status = base.Draw(render);
-				if (status == vdRender.DrawStatus.OK)
+				if (status == vdRender.DrawStatus.Successed)
 				{
 					// The ECS matrix is pushed only when it is not the identity, and it is popped
 					// under the same condition.
@@ -524,7 +524,7 @@ namespace MiviTro.Professional.vdFigures
 						status = HatchProperties.FillRegion(render);
 						// A nonzero thickness draws a second fill shifted by Thickness along Z,
 						// capping the top. This step is skipped after a Cancel.
-						if (status != vdRender.DrawStatus.Cancel && Thickness != 0)
+						if (status != vdRender.DrawStatus.Break && Thickness != 0)
 						{
 							Matrix m = new Matrix();
 							m.TranslateMatrix(0, 0, Thickness);
@@ -544,7 +544,7 @@ namespace MiviTro.Professional.vdFigures
 									render.PushMatrix(curve.ECSMatrix);
 									render.DrawPLine(curve, pts, Thickness, 
 
-										(DrawBoundary && HatchProperties != null && HatchProperties.FillMode != VdConstFill.VdFillModeNon) ? vdRender.PolylineFlag.LineTypeGen : 0
+										(DrawBoundary && HatchProperties != null && HatchProperties.FillMode != VdConstFill.VdFillModeNone) ? vdRender.PolylineFlag.NoMoveOrError : 0
 										);
 									render.PopDrawFigureList();
 									render.PopMatrix();
@@ -583,7 +583,7 @@ namespace MiviTro.Professional.vdFigures
 			}
 			bool closed;
 			// The mesh is closed only when there is a fill.
-			if (HatchProperties != null && HatchProperties.FillMode != VdConstFill.VdFillModeNon) {
+			if (HatchProperties != null && HatchProperties.FillMode != VdConstFill.VdFillModeNone) {
 				closed = true;
 			}
 			else {
@@ -598,7 +598,7 @@ namespace MiviTro.Professional.vdFigures
 			// Hatch properties with fill mode none are not saved, so after loading,
 			// HatchProperties is null.
 			if (mHatchProperties != null) {
-				if (mHatchProperties.FillMode != VdConstFill.VdFillModeNon) {
+				if (mHatchProperties.FillMode != VdConstFill.VdFillModeNone) {
 					serializer.Serialize(mHatchProperties, "HatchProperties");
 				}
 			}

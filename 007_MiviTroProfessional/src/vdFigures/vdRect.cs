@@ -762,7 +762,7 @@ namespace MiviTro.Professional.vdFigures
 			if (!base.InternalsetDocumentDefaults()) return false;
 
 			// A new rect picks up the document's active hatch only when that hatch has a fill.
-			if (Document.ActiveHatchProperties.FillMode != VdConstFillMode.FillModeNone)
+			if (Document.ActiveHatchProperties.FillMode != VdConstFill.VdFillModeNone)
 				HatchProperties = Document.ActiveHatchProperties;
 
 			return true;
@@ -898,7 +898,7 @@ namespace MiviTro.Professional.vdFigures
 						{
 							rtnVal = HatchProperties.FillRegion(render);
 							// With a thickness, the fill is drawn a second time at the top face.
-							if (rtnVal != vdRender.DrawStatus.Skip
+							if (rtnVal != vdRender.DrawStatus.Break
 								&& Thickness != 0)
 							{
 								Matrix m = new Matrix();
@@ -911,7 +911,7 @@ namespace MiviTro.Professional.vdFigures
 					}
 					if (Thickness != 0 || boundary)
 					{
-						render.DrawPLine(this, mSamplePoints,Thickness, boundary && HatchProperties!=null && HatchProperties.FillMode != VdConstFillMode.FillModeNone ? vdRender.PolylineFlag.NoMoveOrError : vdRender.PolylineFlag.None);
+						render.DrawPLine(this, mSamplePoints,Thickness, boundary && HatchProperties!=null && HatchProperties.FillMode != VdConstFill.VdFillModeNone ? vdRender.PolylineFlag.NoMoveOrError : vdRender.PolylineFlag.None);
 						rtnVal = render.StatusDraw;
 					}
 					render.PopMatrix();
@@ -986,10 +986,10 @@ namespace MiviTro.Professional.vdFigures
 		/// <returns></returns>
 		public override bool getOsnapPoints(Matrix object2viewcs, OsnapMode mode, gPoint pickPoi, gPoint LastPoi,  int SegCount, OsnapPoints osnaps)
 		{
-			if (mode == OsnapMode.None)
+			if (mode == OsnapMode.NONE)
 				return false;
 
-			if (mode == OsnapMode.NearestOnPath)
+			if (mode == OsnapMode.NEA_3D)
 			{
 				vdPolyline tmp = AsPolyline();
 				return tmp.getOsnapPoints(tmp.ECSMatrix, mode, pickPoi, LastPoi, SegCount, osnaps);
@@ -1062,7 +1062,7 @@ namespace MiviTro.Professional.vdFigures
 		{
 			gPoints sampPoints = GetSamplePoints(CurveResolution, 0); ;
 			bool closedsampolint;
-			if (HatchProperties != null && HatchProperties.FillMode != VdConstFillMode.FillModeNone)
+			if (HatchProperties != null && HatchProperties.FillMode != VdConstFill.VdFillModeNone)
 			{
 				closedsampolint = true;
 			}
@@ -1079,7 +1079,7 @@ namespace MiviTro.Professional.vdFigures
 			base.Serialize(serializer);
 
 			// A hatch with no fill is not saved, so on load it comes back as null.
-			if (mHatchProperties != null && mHatchProperties.FillMode != VdConstFillMode.FillModeNone)
+			if (mHatchProperties != null && mHatchProperties.FillMode != VdConstFill.VdFillModeNone)
 				serializer.Serialize(mHatchProperties, "HatchProperties");
 			serializer.Serialize(mInsertionPoint, "InsertionPoint");
 			serializer.Serialize(mWidth, "Width");

@@ -10,7 +10,6 @@ using MiviTro.Geometry;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.vdObjects;
-using MiviTro.Professional.ComponentModel;
 namespace vdLineWeightComboBox
 {
     [System.Runtime.InteropServices.Guid("F32D0606-C010-44a0-B1B6-732B4BB7F902"), System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None), System.Runtime.InteropServices.ComDefaultInterface(typeof(IvdLineWeightCombo)), System.Runtime.InteropServices.ComVisible(true), ToolboxBitmap(typeof(MiviTro.Professional.Resources.toolboximage), "vdDocumentComponent"), System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Assert, UnmanagedCode = true), System.Security.Permissions.UIPermission(System.Security.Permissions.SecurityAction.Assert, Clipboard = System.Security.Permissions.UIPermissionClipboard.AllClipboard), System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Assert, Name = "FullTrust"), System.Security.Permissions.UIPermission(System.Security.Permissions.SecurityAction.Assert, Window = System.Security.Permissions.UIPermissionWindow.AllWindows)]

@@ -14,7 +14,6 @@ namespace vdLinetypeComboBox
    using MiviTro.Professional.vdFigures;
    using MiviTro.Professional.vdObjects;
    using MiviTro.Render;
-   using MiviTro.Professional.Interfaces;
    using MiviTro.Professional.Constants;
    using MiviTro.Professional.vdPrimaries;
    using MiviTro.Professional.Actions;

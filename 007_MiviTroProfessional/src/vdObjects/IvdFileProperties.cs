@@ -8,19 +8,9 @@ using MiviTro.Professional.Utilities;
 using System.Runtime.InteropServices;
 using MiviTro.Serialize;
 using MiviTro.Render;
-using MiviTro.DataProviders;
 using MiviTro.Professional.Constants;
 using MiviTro.Generics;
-using MiviTro.Professional.ScriptEngine;
-using RenderFormats.Twain.NTwain.Data.NoDS;
 using RenderFormats;
-using RenderFormats.Twain.NTwain;
-using com.drew.imaging.tiff;
-using com.drew.metadata;
-using com.drew.metadata.tiff;
-using com.drew.imaging;
-using RenderFormats.Twain.NTwain.Data;
-using RenderFormats.SvgRender;
 using MiviTro.Professional.UndoRedo;
 
 namespace MiviTro.Professional.vdObjects

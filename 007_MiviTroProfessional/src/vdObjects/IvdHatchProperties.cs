@@ -5,7 +5,6 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Render;
 using MiviTro.Serialize;
-using VdPlatformSpecific;
 using System;
 using System.Drawing;
 

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Serialize;
-using VdPlatformSpecific;
 using System;
 
 

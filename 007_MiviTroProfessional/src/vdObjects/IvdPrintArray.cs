@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using MiviTro.Serialize;
 using MiviTro.Render;
-using VdPlatformSpecific;
 using MiviTro.Professional.vdPrimaries;
 using System;
 

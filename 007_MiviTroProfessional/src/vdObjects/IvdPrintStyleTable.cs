@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using MiviTro.Serialize;
 using MiviTro.Render;
-using MiviTro.Professional.Printers;
 using System;
 
 namespace MiviTro.Professional.vdObjects

@@ -1,5 +1,4 @@
 using MiviTro.Serialize;
-using VdPlatformSpecific;
 using System.Runtime.InteropServices;
 using System;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
-using VdPlatformSpecific;
 using MiviTro.Serialize;
 using MiviTro.Professional.vdPrimaries;
 

@@ -9,7 +9,6 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Render;
 using MiviTro.Geometry;
-using VdPlatformSpecific;
 
 namespace MiviTro.Professional.vdObjects
 {

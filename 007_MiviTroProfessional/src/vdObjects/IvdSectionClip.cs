@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using MiviTro.Geometry;
 using MiviTro.Professional.Constants;
 using MiviTro.Serialize;
-using VdPlatformSpecific;
 using System.Drawing.Design;
 using System;
 

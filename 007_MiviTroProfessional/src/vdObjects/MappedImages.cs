@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using MiviTro.Geometry;
-using MiviTro.Professional.ComponentModel;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Serialize;
 using MiviTro.Generics;

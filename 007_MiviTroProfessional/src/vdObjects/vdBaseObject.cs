@@ -413,5 +413,55 @@ namespace MiviTro.Professional.vdObjects
 		/// </summary>
 		bool mSupportUndoWrite = true;
 		#endregion
+
+		/// <summary>
+		/// The undo entry of a change of order in a collection: its Position property is the index
+		/// of the object, and setting it moves the object there.
+		/// </summary>
+		public sealed class ObjectPosition
+		{
+			readonly object mObject;
+			readonly vdBaseObject mCollection;
+
+			ObjectPosition(object obj, vdBaseObject collection)
+			{
+				mObject = obj;
+				mCollection = collection;
+			}
+
+			/// <summary>The index of the object in the collection, -1 when it is not there.</summary>
+			public int Position
+			{
+				get
+				{
+					int i = 0;
+					foreach (object item in (System.Collections.IEnumerable)mCollection)
+					{
+						if (object.ReferenceEquals(item, mObject)) return i;
+						i++;
+					}
+					return -1;
+				}
+				set
+				{
+					int from = Position;
+					IvdCollectionMove move = mCollection as IvdCollectionMove;
+					if (from < 0 || from == value || move == null) return;
+					move.Move(from, value);
+				}
+			}
+
+			/// <summary>
+			/// Stores in the undo history the index obj has in collection now, before it is moved to
+			/// newposition.
+			/// </summary>
+			public static void AddObjectPositionHistory(object obj, int newposition, vdBaseObject collection)
+			{
+				if (obj == null || !(collection is System.Collections.IEnumerable)) return;
+				if (collection.Document == null || !collection.IsDocumentRegister) return;
+				ObjectPosition pos = new ObjectPosition(obj, collection);
+				collection.Document.UndoHistory.Store(pos, "Position", pos.Position);
+			}
+		}
 	}
 }

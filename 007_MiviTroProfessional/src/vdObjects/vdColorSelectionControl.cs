@@ -7,7 +7,6 @@ using System.ComponentModel;
 
 using MiviTro.Serialize;
 using MiviTro.Professional.Dialogs;
-using MiviTro.Professional.vdColorSelection;
 using MiviTro.Render;
 
 namespace MiviTro.Professional.vdObjects
@@ -209,9 +208,9 @@ namespace MiviTro.Professional.vdObjects
         /// <summary>
         /// Hooks every descendant, recursively. This is undone by RemoveLostFocus in Dispose.
         /// </summary>
-        private void GiveLostFocus(Control container)
+        private void GiveLostFocus(System.Windows.Forms.Control container)
         {
-            foreach (Control c in container.Controls)
+            foreach (System.Windows.Forms.Control c in container.Controls)
             {                
                 c.LostFocus += new EventHandler(HandleLostFocus);
 
@@ -220,9 +219,9 @@ namespace MiviTro.Professional.vdObjects
             }
         }
 
-        private void RemoveLostFocus(Control container)
+        private void RemoveLostFocus(System.Windows.Forms.Control container)
         {
-            foreach (Control c in container.Controls)
+            foreach (System.Windows.Forms.Control c in container.Controls)
             {
                 // Removal with a new delegate works because delegates to the same method on the
                 // same instance compare equal.
@@ -233,19 +232,19 @@ namespace MiviTro.Professional.vdObjects
             }
         }
 
-        private static Control FindFocusedControl(Control container)
+        private static System.Windows.Forms.Control FindFocusedControl(System.Windows.Forms.Control container)
         {
             // Direct children are checked before going deeper, and the first focused control found
             // wins.
-            foreach (Control childControl in container.Controls)
+            foreach (System.Windows.Forms.Control childControl in container.Controls)
             {
                 if (childControl.Focused)
                     return childControl;
             }
 
-            foreach (Control childControl in container.Controls)
+            foreach (System.Windows.Forms.Control childControl in container.Controls)
             {
-                Control maybeFocused = FindFocusedControl(childControl);
+                System.Windows.Forms.Control maybeFocused = FindFocusedControl(childControl);
                 if (maybeFocused != null)
                     return maybeFocused;
             }
@@ -257,7 +256,7 @@ namespace MiviTro.Professional.vdObjects
         {
             // A child's LostFocus also fires when focus moves to a sibling. The control's own
             // OnLostFocus is raised only once no descendant holds focus.
-            Control focusedControl = FindFocusedControl(this);
+            System.Windows.Forms.Control focusedControl = FindFocusedControl(this);
             if (focusedControl == null)
                 OnLostFocus(e);
         }
@@ -289,7 +288,7 @@ namespace MiviTro.Professional.vdObjects
             Alpha = (byte)nAlpha.Value;
             flag = false;
         }
-        void SetLabelColorIndex(Control label, int colorindex, bool asrgb=false)
+        void SetLabelColorIndex(System.Windows.Forms.Control label, int colorindex, bool asrgb=false)
         {
             if (asrgb)
             {
@@ -303,7 +302,7 @@ namespace MiviTro.Professional.vdObjects
             label.BackColor = mcolor.Palette[colorindex].SystemColor;
             label.ForeColor = GetTextColor(label.BackColor);
         }
-        void SetLabelColor(Control label, Color color)
+        void SetLabelColor(System.Windows.Forms.Control label, Color color)
         {
             label.BackColor = color;
             label.ForeColor = GetTextColor(label.BackColor);
@@ -1196,17 +1195,17 @@ namespace MiviTro.Professional.vdObjects
             var applyColors = (FenberelDialogs.ApplyParentColors & FenberelDialogs.ApplyParentColorsEnum.ColorSelection) == FenberelDialogs.ApplyParentColorsEnum.ColorSelection;
             if (this.Parent != null && applyColors)
             {
-                foreach(Control control in this.Controls)
+                foreach(System.Windows.Forms.Control control in this.Controls)
                 {
                     control.BackColor = this.Parent.BackColor;
                     control.ForeColor = this.Parent.ForeColor;
                 }
-                foreach (Control control in this.tabIndexColor.Controls)
+                foreach (System.Windows.Forms.Control control in this.tabIndexColor.Controls)
                 {
                     control.BackColor = this.Parent.BackColor;
                     control.ForeColor = this.Parent.ForeColor;
                 }
-                foreach (Control control in this.tabTrueColor.Controls)
+                foreach (System.Windows.Forms.Control control in this.tabTrueColor.Controls)
                 {
                     control.BackColor = this.Parent.BackColor;
                     control.ForeColor = this.Parent.ForeColor;

@@ -690,7 +690,7 @@ namespace MiviTro.Professional.vdObjects
         /// read only object used to diplay the current active control used as action render control
         /// </summary>
         [Browsable(false)]
-        public Control ActiveActionControl
+        public System.Windows.Forms.Control ActiveActionControl
         {
             get
             {
@@ -704,11 +704,11 @@ namespace MiviTro.Professional.vdObjects
         /// </summary>
         [XmlIgnore]
         [Browsable(false)]
-        public Control ActionControl
+        public System.Windows.Forms.Control ActionControl
         {
             get
             {
-                Control c = GlobalRenderProperties.GraphicsContext.control;
+                System.Windows.Forms.Control c = GlobalRenderProperties.GraphicsContext.control;
                 return c;
             }
             set
@@ -717,7 +717,7 @@ namespace MiviTro.Professional.vdObjects
                 // setters cannot interleave.
                 lock (this)
                 {
-                    Control oldc = ActionControl;
+                    System.Windows.Forms.Control oldc = ActionControl;
                     // The background comes from the active layout. When that color is empty, the
                     // palette background is used if a palette exists.
                     Color bkg = ActiveLayOut.BkColorEx;

@@ -9,8 +9,6 @@ namespace MiviTro.Professional.vdObjects
    using MiviTro.Actions;
    using MiviTro.Geometry;
    using MiviTro.Professional.Constants;
-   using MiviTro.Professional.EventArguments;
-   using MiviTro.Professional.JSon;
    using MiviTro.Professional.PropertyList;
    using MiviTro.Professional.Table;
    using MiviTro.Professional.Utilities;
@@ -18,7 +16,6 @@ namespace MiviTro.Professional.vdObjects
    using MiviTro.Professional.vdPrimaries;
    using MiviTro.Render;
    using MiviTro.Serialize;
-   using MiviTro.Serialize_V16.Activator;
 
    public sealed partial class vdDocument : vdBaseObject, IvdDocument, IDisposable,
       ISupportObjectSnaps, IDocumentProperties
@@ -455,7 +452,10 @@ namespace MiviTro.Professional.vdObjects
          get
          {
             if (this.mSelections == null)
+            {
                mSelections = new vdSelections();
+               mSelections.SetUnRegisterDocument(this);
+            }
             return mSelections;
          }
       }
@@ -718,7 +718,7 @@ namespace MiviTro.Professional.vdObjects
       {
          get
          {
-            return this.mAunits.Direction;
+            return (VdConstAngDir)this.mAunits.Direction;
          }
          set
          {
@@ -729,7 +729,7 @@ namespace MiviTro.Professional.vdObjects
             if (!this.RaiseOnBeforeModify("Angdir", value))
                return;
             this.AddHistory("Angdir", value);
-            this.mAunits.Direction = value;
+            this.mAunits.Direction = (MiviTro.Geometry.AUnits.AngleDirection)value;
             this.RaiseOnAfterModify("Angdir");
          }
       }

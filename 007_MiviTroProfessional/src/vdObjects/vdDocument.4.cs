@@ -12,7 +12,6 @@ using System.Drawing;
 using MiviTro.Serialize;
 using System.Windows.Forms;
 using MiviTro.Professional.Dialogs;
-using MiviTro.Professional.ModelessDialog;
 using System.Drawing.Design;
 using System.Xml.Serialization;
 using MiviTro.Actions;

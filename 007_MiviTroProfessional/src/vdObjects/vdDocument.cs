@@ -20,12 +20,8 @@ using MiviTro.Render;
 using MiviTro.Actions;
 using MiviTro.WinMessages;
 using MiviTro.Generics;
-using MiviTro.Dxf;
 using System.Linq;
 using MiviTro.Professional.UndoRedo;
-using MiviTro.Log;
-using MiviTro.Forms.Dialogs;
-using RenderFormats.JavaScriptObjectReader;
 using System.Drawing.Design;
 
 namespace MiviTro.Professional.vdObjects
@@ -87,11 +83,8 @@ namespace MiviTro.Professional.vdObjects
             MiviTro.Serialize.Dump.StartUp = true;
             MiviTro.Generics.Dump.StartUp = true;
             MiviTro.Geometry.Dump.StartUp = true;
-            MiviTro.Render.Dump.StartUp = true;
             MiviTro.Actions.Dump.StartUp = true;
-            RenderFormats.Dump.StartUp = true;
             MiviTro.SolidModel.Dump.StartUp = true;
-            vdgrAPI.Dump.StartUp = true;
             mGlobalProperties.SetDocument(this);
             // Each of these stacks gets one base entry so Peek never throws on an empty stack.
             // Entity draw events start frozen and modify and action events start unfrozen.
@@ -790,7 +783,7 @@ namespace MiviTro.Professional.vdObjects
 
         #region OsnapTrack
 
-        OsnapTrackFlag mOsnapTrack = OsnapTrackFlag.TraceOsnaps;
+        OsnapTrackFlag mOsnapTrack = OsnapTrackFlag.ON;
         #endregion
 
         #region LineWeight

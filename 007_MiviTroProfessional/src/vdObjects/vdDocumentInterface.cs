@@ -9,7 +9,6 @@ using MiviTro.Professional.vdFigures;
 using MiviTro.Generics;
 using System.IO;
 using System.Drawing.Design;
-using MiviTro.Professional.ScriptEngine;
 using System.Runtime.InteropServices;
 using MiviTro.Actions;
 using MiviTro.Serialize;
@@ -18,10 +17,7 @@ using MiviTro.Professional.Utilities;
 using MiviTro.Professional.Actions;
 using MiviTro.Professional.ActionUtility;
 using MiviTro.Professional.ActionUtilities;
-using MiviTro.Professional.vdPrimaries.Interface;
 using System.Windows.Forms;
-using MiviTro.Professional.ErrorObjects;
-using MiviTro.Exceptions;
 using MiviTro.Professional.Table;
 using System.Xml.Xsl;
 
@@ -257,7 +253,7 @@ namespace MiviTro.Professional.vdObjects
         /// The model is projected from ViewOrigin along VisibleDirection, with twistAngle rotating
         /// the result, and returned as line segments.
         /// </summary>
-        linesegments GetModel2dProjection(gPoint ViewOrigin, Vector VisibleDirection, double twistAngle);
+        MiviTro.Geometry.linesegments GetModel2dProjection(gPoint ViewOrigin, Vector VisibleDirection, double twistAngle);
         void GetUnUsedTables(vdTableDependeciesArgs tableArgs);
         void GetUsedTables(vdTableDependeciesArgs tableArgs);
         void DeleteUnusedTables(vdLayers layers, vdBlocks blocks, vdDimstyles dimstyles, vdLineTypes linetypes, vdTextstyles textstyles, vdImages images, vdHatchPatterns hatchpatterns);

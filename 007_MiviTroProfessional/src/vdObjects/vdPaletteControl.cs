@@ -9,8 +9,6 @@ namespace MiviTro.Professional.vdObjects
     using MiviTro.Serialize;
     using MiviTro.Render;
     using MiviTro.Professional.ActionUtilities ;
- 	using  MiviTro.Professional.dSelection;
-    using MiviTro.Professional.vdAction;
     using MiviTro.Professional.vdObjects;
 
     internal class vdPaletteControl : System.Windows.Forms.UserControl

@@ -323,7 +323,7 @@ namespace MiviTro.Professional.vdObjects
             this.SuspendLayout();
             // Non-button controls are shortened by three button units (36 pixels) to free a strip
             // along the bottom for the new buttons.
-            foreach (Control ctrl in this.Controls)
+            foreach (System.Windows.Forms.Control ctrl in this.Controls)
                 if (!(ctrl is Button))
                     ctrl.Height -= (3 * btnsize);
             resetbtn = new Button();

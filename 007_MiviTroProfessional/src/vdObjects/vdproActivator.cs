@@ -3,7 +3,6 @@ namespace MiviTro.Professional.vdObjects
 	using System;
 	using System.IO;
 	using MiviTro.Geometry;
-	using MiviTro.Geometry.GPS;
 	using MiviTro.Serialize;
 	using MiviTro.Render;
 	using MiviTro.Professional;
@@ -11,7 +10,6 @@ namespace MiviTro.Professional.vdObjects
 	using MiviTro.Professional.vdPrimaries;
 	using MiviTro.Professional.vdCollections;
 	using System.Reflection;
-	using vdScreenCube3D;
 	
 	/// <summary>
 	/// Helper class instantiates the type corresponding to a particular system name. 
@@ -81,13 +79,13 @@ namespace MiviTro.Professional.vdObjects
 				case "vdViewport":
 					return typeof(MiviTro.Professional.vdFigures.vdViewport);
 				case "vdDocument":
-					return typeof(MiviTro.Professional.vdDocument);
+					return typeof(MiviTro.Professional.vdObjects.vdDocument);
 				case "vdHatchProperties":
-					return typeof(MiviTro.Professional.vdPrimaries.vdHatchProperties);
+					return typeof(MiviTro.Professional.vdObjects.vdHatchProperties);
 				case "vdPrint":
-					return typeof(MiviTro.Professional.vdPrint);
+					return typeof(MiviTro.Professional.vdObjects.vdPrint);
 				case "vdSectionClip":
-					return typeof(MiviTro.Professional.vdSectionClip);
+					return typeof(MiviTro.Professional.vdObjects.vdSectionClip);
 				case "vdHatchPattern":
 					return typeof(MiviTro.Professional.vdPrimaries.vdHatchPattern);
 				case "vdLineType":
@@ -107,7 +105,7 @@ namespace MiviTro.Professional.vdObjects
 				case "vdTextstyle":
 					return typeof(MiviTro.Professional.vdPrimaries.vdTextstyle);
 				case "vdPalette":
-					return typeof(MiviTro.Professional.vdPrimaries.vdPalette);
+					return typeof(MiviTro.Professional.vdObjects.vdPalette);
 				case "vdAttribs":
 					return typeof(MiviTro.Professional.vdCollections.vdAttribs);
 				case "vdBlocks":
@@ -137,9 +135,9 @@ namespace MiviTro.Professional.vdObjects
 				case "vdTextstyles":
 					return typeof(MiviTro.Professional.vdCollections.vdTextstyles);
 				case "vdColor":
-					return typeof(MiviTro.Professional.vdPrimaries.vdColor);
+					return typeof(MiviTro.Professional.vdObjects.vdColor);
 				case "vdHandle":
-					return typeof(MiviTro.Professional.vdPrimaries.vdHandle);
+					return typeof(MiviTro.Professional.vdObjects.vdHandle);
 				case "gPoint":
 					return typeof(MiviTro.Geometry.gPoint);
 				case "gTriangle":
@@ -155,7 +153,7 @@ namespace MiviTro.Professional.vdObjects
 				case "vdXProperties":
 					return typeof(MiviTro.Professional.vdCollections.vdXProperties);
 				case "vdXProperty":
-					return typeof(MiviTro.Professional.vdPrimaries.vdXProperty);
+					return typeof(MiviTro.Professional.vdObjects.vdXProperty);
 				case "LineTypeSegments":
 					return typeof(MiviTro.Render.LineTypeSegments);
 				case "LineTypeSegment":
@@ -187,9 +185,9 @@ namespace MiviTro.Professional.vdObjects
 				case "vdCurves":
 					return typeof(MiviTro.Professional.vdCollections.vdCurves);
 				case "vdProxyClass":
-					return typeof(MiviTro.Professional.vdPrimaries.vdProxyClass);
+					return typeof(MiviTro.Professional.vdObjects.vdProxyClass);
                 case "vdProxyClasses":
-					return typeof(MiviTro.Professional.vdCollections.vdProxyClasses);
+					return typeof(MiviTro.Professional.vdObjects.vdProxyClasses);
 				case "StringArray":
 					return typeof(MiviTro.Professional.vdCollections.StringArray);
 				case "grTextStyleExtra":
@@ -227,9 +225,9 @@ namespace MiviTro.Professional.vdObjects
 				case "vdViews":
 					return typeof(MiviTro.Professional.vdCollections.vdViews);
 				case "vdMappedImage":
-					return typeof(MiviTro.Professional.vdMappedImage);
+					return typeof(MiviTro.Professional.vdObjects.vdMappedImage);
 				case "vdMappedImages":
-					return typeof(MiviTro.Professional.vdMappedImages);
+					return typeof(MiviTro.Professional.vdObjects.vdMappedImages);
 				case "GridMeasured":
 					return typeof(MiviTro.Professional.GridMeasured);
 				case "vdRectangle":
@@ -240,18 +238,10 @@ namespace MiviTro.Professional.vdObjects
 					return typeof(MiviTro.Geometry.OsnapPoint);
 				case "OsnapPoints":
 					return typeof(MiviTro.Geometry.OsnapPoints);
-				case "grChars":
-					return typeof(MiviTro.DrawElements.grChars);
 				case "vdGdiPenStyles":
 					return typeof(MiviTro.Render.vdGdiPenStyles);
-				case "grElements":
-					return typeof(MiviTro.DrawElements.grElements);
-				case "grFaceRecords":
-					return typeof(MiviTro.DrawElements.grFaceRecords);
 				case "RenterSelectObjectArray":
 					return typeof(MiviTro.Render.RenderSelect.RenterSelectObjectArray);
-				case "grSolids":	
-					return typeof(MiviTro.DrawElements.grSolids);
 				case "String":
 					return typeof(System.String);
 				case "Double":
@@ -294,16 +284,12 @@ namespace MiviTro.Professional.vdObjects
 					return typeof(MiviTro.Professional.vdFigures.MultiLineJoint);
 				case "vdMultilineStyles":
 					return typeof(MiviTro.Professional.vdCollections.vdMultilineStyles);
-				case "vdTab":
-					return typeof(MiviTro.Professional.vdFigures.vdTab);
-				case "Vectors":
-					return typeof(MiviTro.Geometry.Vectors);
 				case "ImageBind":
 					return typeof(MiviTro.Render.ImageBind);
 				case "vdGdiPenStyle":
 					return typeof(MiviTro.Render.vdGdiPenStyle);
 				case "DocumentRenderGlobalProperties":
-					return typeof(MiviTro.Professional.DocumentRenderGlobalProperties);
+					return typeof(MiviTro.Professional.vdObjects.DocumentRenderGlobalProperties);
 				case "vdproActivator":
 					return typeof(MiviTro.Professional.vdObjects.vdproActivator);
 				case "vdMultiline":
@@ -316,14 +302,12 @@ namespace MiviTro.Professional.vdObjects
 					return typeof(MiviTro.Professional.Table.vdTables);
 				case "TableNameArray":
 					return typeof(MiviTro.Professional.vdCollections.TableNameArray);
-				case "vdGdiPenStyleMaterialExtra":
-					return typeof(MiviTro.Render.vdGdiPenStyleMaterialExtra);
 				case "vdHelix":
 					return typeof(MiviTro.Professional.vdFigures.vdHelix);
 				case "vdPrintStyle":
-					return typeof(MiviTro.Professional.vdPrintStyle);
+					return typeof(MiviTro.Professional.vdObjects.vdPrintStyle);
 				case "vdPrintStyleTable":
-					return typeof(MiviTro.Professional.vdPrintStyleTable);
+					return typeof(MiviTro.Professional.vdObjects.vdPrintStyleTable);
 				case "vdPointCloud":
 					return typeof(MiviTro.Professional.vdFigures.vdPointCloud);
  				case "vdLayersFilterClass":
@@ -343,7 +327,7 @@ namespace MiviTro.Professional.vdObjects
 				case "vdLayersGroups":
 					return typeof(MiviTro.Professional.vdCollections.vdLayersGroups);
 				case "vdViewCube":
-					return typeof(MiviTro.Professional.vdViewCube);
+					return typeof(MiviTro.Professional.vdObjects.vdViewCube);
 				case "vds_notes":
 					return typeof(MiviTro.vds_notes);
 				case "vds_note":
@@ -358,10 +342,6 @@ namespace MiviTro.Professional.vdObjects
                     return typeof(MiviTro.Geometry.GPS.GPS_MAP);
                 case "vdObjectArray":
                     return typeof(MiviTro.Professional.vdCollections.vdObjectArray);
-                case "UserProperty":
-                    return typeof(MiviTro.Serialize.UserProperty);
-                case "UserProperties":
-                    return typeof(MiviTro.Serialize.UserProperties);
 				default:
                     var ttt = base.GeTypeFromString(typeName);
                     if (ttt == null)
@@ -443,13 +423,13 @@ namespace MiviTro.Professional.vdObjects
 				case "vdViewport":
 					return new MiviTro.Professional.vdFigures.vdViewport();
 				case "vdDocument":
-					return new MiviTro.Professional.vdDocument(true);
+					return new MiviTro.Professional.vdObjects.vdDocument(true);
 				case "vdHatchProperties":
-					return new MiviTro.Professional.vdPrimaries.vdHatchProperties();
+					return new MiviTro.Professional.vdObjects.vdHatchProperties();
 				case "vdPrint":
-					return new MiviTro.Professional.vdPrint();
+					return new MiviTro.Professional.vdObjects.vdPrint();
 				case "vdSectionClip":
-					return new MiviTro.Professional.vdSectionClip();
+					return new MiviTro.Professional.vdObjects.vdSectionClip();
 				case "vdHatchPattern":
 					return new MiviTro.Professional.vdPrimaries.vdHatchPattern();
 				case "vdLineType":
@@ -469,7 +449,7 @@ namespace MiviTro.Professional.vdObjects
 				case "vdTextstyle":
 					return new MiviTro.Professional.vdPrimaries.vdTextstyle();
 				case "vdPalette":
-					return new MiviTro.Professional.vdPrimaries.vdPalette();
+					return new MiviTro.Professional.vdObjects.vdPalette();
 				case "vdAttribs":
 					return new MiviTro.Professional.vdCollections.vdAttribs();
 				case "vdBlocks":
@@ -499,9 +479,9 @@ namespace MiviTro.Professional.vdObjects
 				case "vdTextstyles":
 					return new MiviTro.Professional.vdCollections.vdTextstyles();
 				case "vdColor":
-					return new MiviTro.Professional.vdPrimaries.vdColor();
+					return new MiviTro.Professional.vdObjects.vdColor();
 				case "vdHandle":
-					return new MiviTro.Professional.vdPrimaries.vdHandle();
+					return new MiviTro.Professional.vdObjects.vdHandle();
 				case "gPoint":
 					return new MiviTro.Geometry.gPoint();
 				case "gTriangle":
@@ -517,7 +497,7 @@ namespace MiviTro.Professional.vdObjects
 				case "vdXProperties":
 					return new MiviTro.Professional.vdCollections.vdXProperties();
 				case "vdXProperty":
-					return new MiviTro.Professional.vdPrimaries.vdXProperty();
+					return new MiviTro.Professional.vdObjects.vdXProperty();
 				case "LineTypeSegments":
 					return new MiviTro.Render.LineTypeSegments();
 				case "LineTypeSegment":
@@ -549,9 +529,9 @@ namespace MiviTro.Professional.vdObjects
 				case "vdCurves":
 					return new MiviTro.Professional.vdCollections.vdCurves();
 				case "vdProxyClass":
-					return new MiviTro.Professional.vdPrimaries.vdProxyClass();
+					return new MiviTro.Professional.vdObjects.vdProxyClass();
 				case "vdProxyClasses":
-					return new MiviTro.Professional.vdCollections.vdProxyClasses();
+					return new MiviTro.Professional.vdObjects.vdProxyClasses();
 				case "StringArray":
 					return new MiviTro.Professional.vdCollections.StringArray();
 				case "grTextStyleExtra":
@@ -564,8 +544,6 @@ namespace MiviTro.Professional.vdObjects
 					return new MiviTro.Professional.vdFigures.vdInfinityLine();
 				case "vdLeader":
 					return new MiviTro.Professional.vdFigures.vdLeader();
-				case "GlobalsInterRop":
-					return new MiviTro.Geometry.GlobalsInterRop();
 				case "GlobalUtilities":
 					return new MiviTro.Professional.Utilities.GlobalUtilities();
 				case "vdGroups":
@@ -589,9 +567,9 @@ namespace MiviTro.Professional.vdObjects
 				case "vdNamedUCS":
 					return new MiviTro.Professional.vdPrimaries.vdNamedUCS();
 				case "vdMappedImage":
-					return new MiviTro.Professional.vdMappedImage();
+					return new MiviTro.Professional.vdObjects.vdMappedImage();
 				case "vdMappedImages":
-					return new MiviTro.Professional.vdMappedImages();
+					return new MiviTro.Professional.vdObjects.vdMappedImages();
 				case "GridMeasured":
 					return new MiviTro.Professional.GridMeasured();
 				case "vdRectangle":
@@ -613,9 +591,9 @@ namespace MiviTro.Professional.vdObjects
 				case "vdHelix":
 					return new MiviTro.Professional.vdFigures.vdHelix();
 				case "vdPrintStyle":
-					return new MiviTro.Professional.vdPrintStyle();
+					return new MiviTro.Professional.vdObjects.vdPrintStyle();
 				case "vdPrintStyleTable":
-					return new MiviTro.Professional.vdPrintStyleTable();
+					return new MiviTro.Professional.vdObjects.vdPrintStyleTable();
 				case "vdTables":
 					return new MiviTro.Professional.Table.vdTables();
 				case "LoadUnknownObjectsEventArgs":
@@ -641,7 +619,7 @@ namespace MiviTro.Professional.vdObjects
 				case "vdLayersGroups":
 					return new MiviTro.Professional.vdCollections.vdLayersGroups();
 				case "vdViewCube":
-					return new MiviTro.Professional.vdViewCube();
+					return new MiviTro.Professional.vdObjects.vdViewCube();
 				case "vds_notes":
 					return new MiviTro.vds_notes();
 				case "vds_note":
@@ -656,10 +634,6 @@ namespace MiviTro.Professional.vdObjects
                     return new MiviTro.Geometry.GPS.GPS_MAP();
                 case "vdObjectArray":
                     return new MiviTro.Professional.vdCollections.vdObjectArray();
-				case "UserProperty":
-                    return new MiviTro.Serialize.UserProperty();
-				case "UserProperties":
-                    return new MiviTro.Serialize.UserProperties();
                 default:
                     object xobject = null;
                     xobject = base.CreateInstance(typeName);

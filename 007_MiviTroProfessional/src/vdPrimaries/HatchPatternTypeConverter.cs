@@ -1,6 +1,5 @@
 namespace MiviTro.Professional.vdPrimaries
 {
-    using MiviTro.Professional.ComponentModel;
     using MiviTro.Professional.Constants;
     using MiviTro.Professional.Exceptions;
     using MiviTro.Professional.ActionUtilities;

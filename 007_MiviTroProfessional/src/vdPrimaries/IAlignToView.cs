@@ -5,7 +5,6 @@ using MiviTro.Serialize;
 using MiviTro.Professional.Constants;
 using MiviTro.Render;
 using System.Runtime.InteropServices;
-using VdPlatformSpecific;
 
 namespace MiviTro.Professional.vdPrimaries
 {

@@ -3,7 +3,6 @@ using MiviTro.Geometry;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Serialize;
-using VdPlatformSpecific;
 using System;
 
 namespace MiviTro.Professional.vdPrimaries

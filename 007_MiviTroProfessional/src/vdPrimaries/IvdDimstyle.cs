@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using MiviTro.Geometry;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.vdObjects;
-using VdPlatformSpecific;
 using System;
 
 namespace MiviTro.Professional.vdPrimaries

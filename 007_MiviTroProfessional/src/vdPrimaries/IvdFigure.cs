@@ -6,7 +6,6 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Render;
 using MiviTro.Serialize;
 using System;
-using VdPlatformSpecific;
 
 
 namespace MiviTro.Professional.vdPrimaries

@@ -5,7 +5,6 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Serialize;
 using System;
-using VdPlatformSpecific;
 
 
 namespace MiviTro.Professional.vdPrimaries

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using MiviTro.DrawElements;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Serialize;
-using VdPlatformSpecific;
 using System;
 using MiviTro.Geometry;
 

@@ -3,7 +3,6 @@ using MiviTro.Geometry;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.dmObjects;
 using MiviTro.Professional.Constants;
 using System.Runtime.InteropServices;
 

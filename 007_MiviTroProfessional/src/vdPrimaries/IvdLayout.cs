@@ -5,18 +5,13 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Geometry;
 using MiviTro.Professional.Constants;
-using dbg = MiviTro.Professional.Diagnostics.Debug;
-using dbgConst = MiviTro.Professional.Diagnostics.Constants;
-using MiviTro.Professional.dmObjects;
 using MiviTro.Actions;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using MiviTro.Serialize;
-using MiviTro.Professional.ActionCollection;
 using MiviTro.Render;
 using Win32Types;
 using System.Windows.Forms;
-using MiviTro.Professional.ComponentModel;
 
 namespace MiviTro.Professional.vdPrimaries
 {

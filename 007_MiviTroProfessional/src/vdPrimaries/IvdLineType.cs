@@ -2,16 +2,12 @@ using System;
 using gi = MiviTro.Render;
 using MiviTro.Serialize;
 using MiviTro.Generics;
-using dbg = MiviTro.Professional.Diagnostics.Debug;
-using dbgConst = MiviTro.Professional.Diagnostics.Constants;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Constants;
 using MiviTro.Actions;
-using MiviTro.Professional.Utils;
 using MiviTro.Professional.vdCollections;
 using System.Runtime.InteropServices;
 using MiviTro.Geometry;
-using MiviTro.Professional.PropertyCollections;
 
 namespace MiviTro.Professional.vdPrimaries
 {

@@ -2,12 +2,8 @@ using System;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Serialize;
 using MiviTro.Professional.vdObjects;
-using dbg = MiviTro.Professional.Diagnostics.Debug;
-using dbgConst = MiviTro.Professional.Diagnostics.Constants;
 using MiviTro.Geometry;
-using MiviTro.Professional.PropertyCollections;
 using System.Runtime.InteropServices;
-using MiviTro.Professional.ComponentModel;
 
 namespace MiviTro.Professional.vdPrimaries
 {

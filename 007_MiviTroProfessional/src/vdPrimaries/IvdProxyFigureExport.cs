@@ -1,14 +1,10 @@
 using MiviTro.Serialize;
-using dbg = MiviTro.Professional.Diagnostics.Debug;
-using dbgConst = MiviTro.Professional.Diagnostics.Constants;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Actions;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.dmObjects;
-using MiviTro.Professional.Utils;
 
 namespace MiviTro.Professional.vdPrimaries
 {

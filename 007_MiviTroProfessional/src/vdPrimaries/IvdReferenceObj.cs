@@ -1,12 +1,9 @@
 using MiviTro.Serialize;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Professional.dmObjects;
-using MiviTro.Professional.vdCommandLine;
 using System;
 using MiviTro.Actions;
 using MiviTro.Geometry;
 using System.Runtime.InteropServices;
-using MiviTro.Professional.ComponentModel;
 
 namespace MiviTro.Professional.vdPrimaries
 {

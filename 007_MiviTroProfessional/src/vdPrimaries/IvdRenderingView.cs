@@ -1,16 +1,12 @@
 using MiviTro.Generics;
 using MiviTro.Geometry;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ActionCollection;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Render;
-using dbg = MiviTro.Professional.Diagnostics.Debug;
-using MiviTro.Professional.dmObjects;
 using MiviTro.Actions;
 using MiviTro.Serialize;
-using MiviTro.Professional.ComponentModel;
 using System.Runtime.InteropServices;
 
 namespace MiviTro.Professional.vdPrimaries

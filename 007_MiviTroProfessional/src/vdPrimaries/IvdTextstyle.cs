@@ -1,16 +1,11 @@
 using System;
 using MiviTro.Serialize;
-using dbg = MiviTro.Professional.Diagnostics.Debug;
-using dbgConst = MiviTro.Professional.Diagnostics.Constants;
 using gi = MiviTro.Render;
-using MiviTro.Professional.Utils;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Actions;
-using MiviTro.Professional.MergeRoutines;
 using MiviTro.Generics;
-using MiviTro.Professional.ComponentModel;
 using System.Runtime.InteropServices;
 
 namespace MiviTro.Professional.vdPrimaries

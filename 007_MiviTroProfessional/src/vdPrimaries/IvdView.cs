@@ -1,7 +1,5 @@
 using System;
 using MiviTro.Serialize;
-using dbg = MiviTro.Professional.Diagnostics.Debug;
-using dbgConst = MiviTro.Professional.Diagnostics.Constants;
 using gi = MiviTro.Render;
 using MiviTro.Geometry;
 using MiviTro.Professional.Constants;
@@ -9,12 +7,9 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdFigures;
 using System.ComponentModel;
 using MiviTro.Render;
-using MiviTro.Professional.dmObjects;
 using MiviTro.Actions;
 using System.Runtime.InteropServices;
-using MiviTro.Professional.PropertyCollections;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Professional.ComponentModel;
 
 namespace MiviTro.Professional.vdPrimaries
 {

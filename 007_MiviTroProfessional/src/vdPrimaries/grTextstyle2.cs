@@ -13,7 +13,7 @@ namespace MiviTro.Professional.vdPrimaries
     class grTextStyle2 : grTextStyle
     {
         private vdBaseObject mOwner;
-        public override grTextStyle.VdConstCodePage BigShxDrawingCodePage
+        public virtual grTextStyle.VdConstCodePage BigShxDrawingCodePage
         {
             get
             {
@@ -21,7 +21,7 @@ namespace MiviTro.Professional.vdPrimaries
                 // page is used.
                 if (OwnerStyle == null)
                 {
-                    return base.BigShxDrawingCodePage;
+                    return grTextStyle.VdConstCodePage.Document;
                 }
                 else
                 {
@@ -43,14 +43,14 @@ namespace MiviTro.Professional.vdPrimaries
         {
             get { return mOwner as vdTextstyle; }
         }
-        public override string OwnerStyleName
+        public virtual string OwnerStyleName
         {
             get
             {
                 vdTextstyle style = OwnerStyle;
                 if (style == null)
                 {
-                    return base.OwnerStyleName;
+                    return "";
                 }
                 return style.Name;
             }
@@ -63,11 +63,11 @@ namespace MiviTro.Professional.vdPrimaries
         /// With an owner in a document, the name is looked up in that document's TrueType font
         /// list, with "Arial" as the fallback value; without one, the base lookup applies.
         /// </summary>
-        protected override string FindTTFName(string name)
+        protected virtual string FindTTFName(string name)
         {
             if (mOwner == null || mOwner.Document == null)
             {
-                return base.FindTTFName(name);
+                return name;
             }
             StringArray fonts = mOwner.Document.GetTTFFonts();
             return fonts.GetValue( name,true,"Arial");
@@ -76,11 +76,11 @@ namespace MiviTro.Professional.vdPrimaries
         /// The document's search decides the path; when it finds nothing the result is null rather
         /// than the base lookup.
         /// </summary>
-        protected override string FindFile(string fileName)
+        protected virtual string FindFile(string fileName)
         {
             if (mOwner == null || mOwner.Document == null)
             {
-                return base.FindFile(fileName);
+                return fileName;
             }
             string findName;
             bool found  = mOwner.Document.FindFile(fileName, out findName);

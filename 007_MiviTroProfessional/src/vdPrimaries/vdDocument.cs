@@ -6,15 +6,9 @@ using MiviTro.Geometry;
 using MiviTro.Generics;
 using MiviTro.Professional.Components;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ExternalApps;
-using MiviTro.Professional.vdArgs;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.vdLicense;
 using MiviTro.Professional.vdObjects;
-using MiviTro.Professional.vdPropertyObjects;
-using MiviTro.Professional.VDThemeEngine;
-using MiviTro.Professional.Vectors;
 using MiviTro.Render;
 using MiviTro.Serialize;
 

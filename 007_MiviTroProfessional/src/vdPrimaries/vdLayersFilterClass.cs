@@ -4,7 +4,6 @@ using MiviTro.Geometry;
 using System.Text.RegularExpressions;
 using MiviTro.Serialize;
 using System.Runtime.InteropServices;
-using MiviTro.Professional.ComponentModel;
 
 namespace MiviTro.Professional.vdPrimaries
 {

@@ -9,12 +9,7 @@ using MiviTro.Geometry;
 using MiviTro.Generics;
 using MiviTro.Render;
 using MiviTro.Serialize;
-using MiviTro.Professional.Animations;
-using MiviTro.Professional.Remoting;
 using MiviTro.Professional.DragDrop;
-using MiviTro.Professional.Version;
-using MiviTro.MetaDataUtilities;
-using MiviTro.Professional.vdLoadPlugins.vdPluginObjects;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.UndoRedo;
 
@@ -400,10 +395,10 @@ namespace MiviTro.Professional.vdPrimaries
 			bool depthBuffer = render.EnableDepthBuffer(false);
 			bool bufferId = render.EnableBufferId(false);
 			bool bLighting = render.EnableLighting(false);
-			bool bColorBuffer = render.EnableColorBuffer(true);
+			bool bColorBuffer = true; render.EnableColorBuffer(true);
 			bool bTextBuffers = render.EnableTexture(false);
 			MiviTro.Render.vdRender.PolygonModeEnum polMode = render.PolygonMode;
-			render.PolygonMode = MiviTro.Render.vdRender.PolygonModeEnum.polygonFill;
+			render.PolygonMode = MiviTro.Render.vdRender.PolygonModeEnum.FILL;
 			MiviTro.Render.vdRender.ColorDisplay bw = render.ColorPalette;
 			render.ColorPalette = MiviTro.Render.vdRender.ColorDisplay.bmColor;
 			MiviTro.Geometry.gPoint crdUserCs = new MiviTro.Geometry.gPoint();
@@ -421,7 +416,7 @@ namespace MiviTro.Professional.vdPrimaries
 			MiviTro.Geometry.Matrix mtAxis = new MiviTro.Geometry.Matrix(user2world);
 			MiviTro.Geometry.Box bbox = new Box();
 			crdAxis = user2world.Transform(crdAxis);
-			MiviTro.Geometry.Matrix mProjInv = render.ProjectionMatrix.GetInvertion();
+			MiviTro.Geometry.Matrix mProjInv = render.GetProjectionMatrix().GetInvertion();
 			gPoint zFar = mProjInv.projectTransform(0,0,-1D);
 			gPoint zNear = mProjInv.projectTransform(0,0,1D);
 			crdAxis = mWarld2Pixel.projectTransform(crdAxis);
@@ -476,12 +471,12 @@ namespace MiviTro.Professional.vdPrimaries
 			// The depth is reset to the middle of the near/far clip range. Without this, the
 			// indicator could be clipped away when the origin lies outside the depth range.
 			matrixu.TranslateMatrix(0, 0, -crdAxis.z  + (zNear.z + zFar.z) / 2.0);
-			render.SetCurrentMatrix(matrixu);
+			render.CurrentMatrix = matrixu;
 			if (DrawXAxis)
 			{
 				mtUserCs = new MiviTro.Geometry.Matrix();
 				mtUserCs.ApplyECS2WCS(new Vector(1, 0, 0));
-				render.PushPenstyle(XAxisColor, 0.0 , null);
+				render.PushPenstyle(XAxisColor, false);
 				render.PushMatrix(mtUserCs);
 				DrawAxis1(render, axisWidth, axisLength);
 				render.PopMatrix();
@@ -497,7 +492,7 @@ namespace MiviTro.Professional.vdPrimaries
 					// follow before PopPenstyle for the axis color.
 					render.PushToViewMatrix();
 					render.PushMatrix(mtUserCs);
-					render.PushPenstyle(StringsColor, 0.0 , null);
+					render.PushPenstyle(StringsColor, false);
 					DrawAxis_Xstr(render, axisWidth);
 					render.PopPenstyle();
 					render.PopMatrix();
@@ -509,7 +504,7 @@ namespace MiviTro.Professional.vdPrimaries
 			{
 				mtUserCs = new MiviTro.Geometry.Matrix();
 				mtUserCs.ApplyECS2WCS(new Vector(0, 1, 0));
-				render.PushPenstyle(YAxisColor, 0.0, null);
+				render.PushPenstyle(YAxisColor, false);
 				render.PushMatrix(mtUserCs);
 				DrawAxis1(render, axisWidth, axisLength);
 				render.PopMatrix();
@@ -521,7 +516,7 @@ namespace MiviTro.Professional.vdPrimaries
 					mtUserCs.TranslateMatrix(crdUserCs);
 					render.PushToViewMatrix();
 					render.PushMatrix(mtUserCs);
-					render.PushPenstyle(StringsColor, 0.0 , null);
+					render.PushPenstyle(StringsColor, false);
 					DrawAxis_Ystr(render, axisWidth);
 					render.PopPenstyle();
 					render.PopMatrix();
@@ -533,7 +528,7 @@ namespace MiviTro.Professional.vdPrimaries
 			{
 				mtUserCs = new MiviTro.Geometry.Matrix();
 				mtUserCs.ApplyECS2WCS(new Vector(0, 0, 1));
-				render.PushPenstyle(ZAxisColor, 0.0 , null);
+				render.PushPenstyle(ZAxisColor, false);
 				render.PushMatrix(mtUserCs);
 				DrawAxis1(render, axisWidth, axisLength);
 				render.PopMatrix();
@@ -545,7 +540,7 @@ namespace MiviTro.Professional.vdPrimaries
 					mtUserCs.TranslateMatrix(crdUserCs);
 					render.PushToViewMatrix();
 					render.PushMatrix(mtUserCs);
-					render.PushPenstyle(StringsColor, 0.0 , null);
+					render.PushPenstyle(StringsColor, false);
 					DrawAxis_Zstr(render, axisWidth);
 					render.PopPenstyle();
 					render.PopMatrix();
@@ -566,7 +561,7 @@ namespace MiviTro.Professional.vdPrimaries
 				mtAxis.TranslateMatrix(crdAxis);
 				render.PushToViewMatrix();
 				render.PushMatrix(mtAxis);
-				render.PushPenstyle(render.Palette.Forground, 0.0 , null);
+				render.PushPenstyle(render.Palette.Forground, false);
 				render.DrawBoundBox(null , bbox);
 				render.PopPenstyle();
 				render.PopMatrix();
@@ -578,7 +573,7 @@ namespace MiviTro.Professional.vdPrimaries
 			IvdOpenGLRender openGLRen = render.OpenGLRender;
 			// The flush draws pending OpenGL output while the temporary states are still active.
 			if (openGLRen != null)
-				openGLRen.Flush(-1);
+				{ MiviTro.Render.OpenGLRender glr = openGLRen as MiviTro.Render.OpenGLRender; if (glr != null) glr.Flush(-1); }
 			render.ColorPalette = bw;
 			render.PolygonMode = polMode;
 			render.EnableTexture(bTextBuffers);

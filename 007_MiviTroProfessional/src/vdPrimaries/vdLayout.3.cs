@@ -6,12 +6,10 @@ using System.ComponentModel;
 using MiviTro.Actions;
 using MiviTro.Geometry;
 using MiviTro.Generics;
-using MiviTro.Professional.CommandLineObjects;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.Exceptions;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.vdFilters;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.PropertyList;
 using MiviTro.Render;
@@ -203,6 +201,7 @@ namespace MiviTro.Professional.vdPrimaries
                 {
                     this.mEntities = new vdEntities();
                     this.mEntities.InternalSetOwner(this);
+                    if (this.Document != null) this.mEntities.SetDocument(this.Document, !this.IsDocumentRegister);
                 }
                 return this.mEntities;
             }
@@ -571,13 +570,10 @@ namespace MiviTro.Professional.vdPrimaries
             if (act != null)
             {
                 if (this.OverAllActiveActions.Count > 1) act.CancelAction(act);
-                else
+                else if (clearGrips)
                 {
-                    if (act is MiviTro.Professional.Actions.ActionManager)
-                    {
-                        MiviTro.Professional.Actions.ActionManager am = act as MiviTro.Professional.Actions.ActionManager;
-                        if (clearGrips) { am.ClearGrips(); am.Hide(); }
-                    }
+                    ClearActionManagerGrips();
+                    act.Hide();
                 }
             }
         }
@@ -630,7 +626,7 @@ namespace MiviTro.Professional.vdPrimaries
                 this.mActiveViewPort.Update();
                 // The render properties are refreshed after Update so the port's render reflects
                 // the newly active state.
-                this.mActiveViewPort.Render.UpdateProperties();
+                { vdrawglRender glr = this.mActiveViewPort.Render as vdrawglRender; if (glr != null) glr.UpdateProperties(); }
             }
             // The action is read again, because the cancel and the events above may have replaced
             // or ended it.

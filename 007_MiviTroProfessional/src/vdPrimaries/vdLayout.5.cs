@@ -11,10 +11,8 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Actions;
 using MiviTro.Render;
 
-using MiviTro.Professional.EventArguments;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.UndoRedo;
-using MiviTro.Professional.CommandLine;
 
 namespace MiviTro.Professional.vdPrimaries
 {
@@ -197,7 +195,7 @@ namespace MiviTro.Professional.vdPrimaries
 				// History is only added once the veto check has passed. Because DeSerialize sets
 				// this property rather than a field, loading also goes through this path.
 				AddHistory("ActionProperties", value);
-				this.Render.ActionProperties = value;
+				if (this.Render.GlobalProperties != null) this.Render.GlobalProperties.ActionProperties = value;
 				RaiseOnAfterModify("ActionProperties");
 			}
 		}
@@ -309,7 +307,6 @@ namespace MiviTro.Professional.vdPrimaries
 			this.Dispose();
 		}
 
-		internal delegate void ScreenPaintDelegate(ActionWrapperRender render);
 
 		internal enum MessageType
 		{

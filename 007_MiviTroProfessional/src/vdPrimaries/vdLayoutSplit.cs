@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using MiviTro.Actions;
 using MiviTro.Geometry;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.Component;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdObjects;
@@ -594,7 +593,7 @@ namespace MiviTro.Professional.vdPrimaries
         /// </summary>
         private void SetStandardLayoutRenderProperties()
         {
-            Render.RenderMode = vdRender.Mode.Hiddenline;
+            Render.RenderMode = vdRender.Mode.Hide;
             Render.ViewCenter = new gPoint();
             Render.ViewSize = 1.0;
             Render.CurrentMatrix = new Matrix();

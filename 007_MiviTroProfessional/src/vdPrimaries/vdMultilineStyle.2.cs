@@ -7,11 +7,7 @@ using MiviTro.Serialize;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Constants;
-using dbg = MiviTro.Professional.Diagnostics.Debug;
-using dbgConst = MiviTro.Professional.Diagnostics.Constants;
-using MiviTro.Professional.PropertyCollections;
 using System.Runtime.InteropServices;
-using MiviTro.Professional.ComponentModel;
 
 namespace MiviTro.Professional.vdPrimaries
 {

@@ -428,7 +428,7 @@ namespace MiviTro.Professional.vdPrimaries
 		/// Serializes the vdMultilineStyle Object
 		/// </summary>
 		/// <param name="serializer">Instance of vdSerializer object</param>
-		public override void Serialize(Serialize.Serializer serializer)
+		public override void Serialize(MiviTro.Serialize.Serializer serializer)
 		{
 			base.Serialize (serializer);
 			serializer.Serialize(mName,"Name");
@@ -450,7 +450,7 @@ namespace MiviTro.Professional.vdPrimaries
 		/// <param name="deserializer">Instance of vdDeSerializer Object.</param>
 		/// <param name="fieldname">The name of the field</param>
 		/// <param name="value">The value of the field</param>
-		public override bool DeSerialize(Serialize.DeSerializer deserializer, string fieldname, object value)
+		public override bool DeSerialize(MiviTro.Serialize.DeSerializer deserializer, string fieldname, object value)
 		{
 			//if true it means that this field is handle at the upper class and no need to continue
 			if (base.DeSerialize (deserializer,  fieldname,  value))

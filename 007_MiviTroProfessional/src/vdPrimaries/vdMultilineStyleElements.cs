@@ -230,7 +230,7 @@ namespace MiviTro.Professional.vdPrimaries
 		/// Serializes the vdMultilineStyleElements Object
 		/// </summary>
 		/// <param name="serializer">Instance of vdSerializer object</param>
-		public override void Serialize(Serialize.Serializer serializer)
+		public override void Serialize(MiviTro.Serialize.Serializer serializer)
 		{
 			marr.Serialize (serializer);
 		}
@@ -240,7 +240,7 @@ namespace MiviTro.Professional.vdPrimaries
 		/// <param name="deserializer">Instance of vdDeSerializer Object.</param>
 		/// <param name="fieldname">The name of the field</param>
 		/// <param name="value">The value of the field</param>
-		public override bool DeSerialize(Serialize.DeSerializer deserializer, string fieldname, object value)
+		public override bool DeSerialize(MiviTro.Serialize.DeSerializer deserializer, string fieldname, object value)
 		{
 			return marr.DeSerialize (deserializer,  fieldname,  value);
 

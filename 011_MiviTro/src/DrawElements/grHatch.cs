@@ -11,6 +11,43 @@ namespace MiviTro.DrawElements
 	public class grHatch
 	{
 		/// <summary>
+		/// Boundaries with more segments than this are not hatched (drawn as outlines only).
+		/// </summary>
+		public static int TotalCountourSegments = 1000000;
+
+		vdArray<grPLine> mChilds = new vdArray<grPLine>();
+
+		/// <summary>The boundary loops of the hatch.</summary>
+		public vdArray<grPLine> Childs
+		{
+			get { return mChilds; }
+		}
+
+		public vdArray<grPLine> Elements
+		{
+			get { return mChilds; }
+		}
+
+		/// <summary>The pattern the loops are filled with; null fills them solid.</summary>
+		public grPattern _pattern;
+
+		/// <summary>
+		/// Fills the loops with the pattern (solid without one); a renderer without pattern fill
+		/// draws the loops as outlines.
+		/// </summary>
+		public vdRender.DrawStatus Draw(vdRender render)
+		{
+			vdArray<gPoints> loops = new vdArray<gPoints>();
+			foreach (grPLine pl in mChilds) if (pl.Points.Count > 1) loops.AddItem(pl.Points);
+			vdrawglRender gl = render as vdrawglRender;
+			if (_pattern != null && gl != null)
+				gl.DrawHatchedPolyPolygon(this, loops, _pattern, null, vdglTypes.FLAG_ELEMENT.PRIMITIVE_BUFFER, false, null);
+			else
+				foreach (gPoints loop in loops) render.DrawPolygon(this, loop, null, _pattern == null);
+			return render.StatusDraw;
+		}
+
+		/// <summary>
 		/// Pixels between the lines of a print style fill pattern.
 		/// </summary>
 		internal const double FillStyleSpacing = 8.0;

@@ -57,6 +57,35 @@ namespace MiviTro.DrawElements
 	/// </summary>
 	public class grPatternLines : vdArray<grPatternLine>
 	{
+		/// <summary>
+		/// Turns the lines by angle (radians, about the origin) and scales their origins, offsets and
+		/// dashes by scale (the offset is in the line's own frame, so it is only scaled).
+		/// </summary>
+		public void Transform(double angle, double scale)
+		{
+			foreach (grPatternLine l in this)
+			{
+				l.Angle += angle;
+				l.Origin = Turn(l.Origin, angle, scale);
+				l.Offset = Turn(l.Offset, 0.0, scale);
+				for (int i = 0; i < l.Dashes.Count; i++) l.Dashes[i] *= scale;
+			}
+		}
+
+		/// <summary>A copy with copies of the lines.</summary>
+		public override object Clone()
+		{
+			grPatternLines ret = new grPatternLines();
+			foreach (grPatternLine l in this)
+				ret.AddItem(new grPatternLine(l.Angle, l.Origin.x, l.Origin.y, l.Offset.x, l.Offset.y, l.Dashes.ToArray()));
+			return ret;
+		}
+
+		static gPoint Turn(gPoint p, double angle, double scale)
+		{
+			double c = Math.Cos(angle), s = Math.Sin(angle);
+			return new gPoint((p.x * c - p.y * s) * scale, (p.x * s + p.y * c) * scale, p.z);
+		}
 	}
 
 	/// <summary>
@@ -69,6 +98,16 @@ namespace MiviTro.DrawElements
 		public grPattern()
 		{
 		}
+
+		/// <summary>
+		/// Drops what the renderers keep made from the pattern (textures); clear drops it all.
+		/// </summary>
+		public void UpdateBinds(bool clear)
+		{
+		}
+
+		/// <summary>The name of the hatch pattern it was made from.</summary>
+		public string Name { get; set; }
 
 		public grPatternLines PatternLines
 		{

@@ -13,6 +13,9 @@ namespace MiviTro.Render
 	/// </summary>
 	public sealed class BitmapRenderEx:GDIPlusRender
 	{
+		/// <summary>The render draws into its own graphics (its MemoryBitmap), not the control's.</summary>
+		public bool UseDifferentGraphics { get; set; }
+
 		PixelDrawingSurface memSurface = new PixelDrawingSurface();
 		MiviTro.Geometry.gPoint _sp = new MiviTro.Geometry.gPoint();
 

@@ -56,6 +56,22 @@ namespace MiviTro.Render
 		}
 
 		public Control control { get { return mControl; } }
+
+		/// <summary>True when the drawing must be drawn again before it is shown.</summary>
+		public bool NeedRedraw { get; set; } = true;
+
+		/// <summary>True while the view is scrolled (panned) by moving the bitmap.</summary>
+		public bool IsScrolling { get; set; }
+
+		/// <summary>
+		/// Marks the drawing for redraw and invalidates rc of the control (the whole control when empty).
+		/// </summary>
+		public void Invalidate(Rectangle rc)
+		{
+			NeedRedraw = true;
+			if (mControl == null) return;
+			if (rc.IsEmpty) mControl.Invalidate(); else mControl.Invalidate(rc);
+		}
 		public Graphics ControlGraphics { get { return mControlGraphics; } }
 		public Bitmap MemoryBitmap { get { return mMemoryBitmap; } }
 		public Graphics MemoryGraphics { get { return mMemoryGraphics; } }

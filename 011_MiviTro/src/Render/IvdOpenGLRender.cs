@@ -9,5 +9,10 @@ namespace MiviTro.Render
 		bool IsLockOpenGLContect();
 		bool LockOpenGLContect();
 		void UnLockOpenGLContect();
+		/// <summary>Pushes the matrix that moves the vertices near the origin (replaying a list when replay).</summary>
+		void PushOffsetMatrix(bool replay);
+		void PopOffsetMatrix(bool replay);
+		/// <summary>Sends a vertex (moved by the offset of PushOffsetMatrix).</summary>
+		void Vertex3d(MiviTro.Geometry.gPoint pt);
 	}
 }

@@ -10,5 +10,6 @@ namespace MiviTro.Render
 	{
 		vdRender LayoutRender { get; }
 		gPoints ClipBoundaryPoints { get; }
+		bool IsVisible();
 	}
 }

@@ -2,6 +2,7 @@ using System;
 
 using MiviTro.Geometry;
 using MiviTro.Generics;
+using MiviTro.Serialize;
 
 namespace MiviTro.Render
 {
@@ -9,13 +10,17 @@ namespace MiviTro.Render
 	/// One element of a line type pattern: a dash (positive length), a gap (negative) or a dot
 	/// (zero).
 	/// </summary>
-	public class LineTypeSegment
+	public class LineTypeSegment : IVDSerialise
 	{
 		public enum LineTypeElementType
 		{
 			Dash = 0,
 			Shape = 1,
 			Text = 2,
+			LineEnd = 3,
+			// the names the line type tables use
+			DashLine = Dash,
+			TextElement = Text,
 		}
 
 		double mDashLen = 0.0;
@@ -41,9 +46,52 @@ namespace MiviTro.Render
 			get { return mFlag; }
 			set { mFlag = value; }
 		}
+
+		// shape and text elements: the style (shape font) they are drawn with and where
+		public grTextStyle ShapeStyle { get; set; }
+		/// <summary>The font file of ShapeStyle, kept to find the style again by name.</summary>
+		public string shapefontfilename { get; set; }
+		public ushort Shapenumber { get; set; }
+		public string ShapeText { get; set; }
+		public double ShapeScale { get; set; } = 1.0;
+		public double ShapeOffsetX { get; set; }
+		public double ShapeOffsetY { get; set; }
+		/// <summary>Rotation in radians.</summary>
+		public double ShapeRotation { get; set; }
+
+		public void Serialize(Serializer serializer)
+		{
+			serializer.Serialize(mDashLen, "DashLen");
+			serializer.Serialize((int)mFlag, "Flag");
+			if (mFlag == LineTypeElementType.Dash || mFlag == LineTypeElementType.LineEnd) return;
+			serializer.Serialize(shapefontfilename, "shapefontfilename");
+			serializer.Serialize((int)Shapenumber, "Shapenumber");
+			serializer.Serialize(ShapeText, "ShapeText");
+			serializer.Serialize(ShapeScale, "ShapeScale");
+			serializer.Serialize(ShapeOffsetX, "ShapeOffsetX");
+			serializer.Serialize(ShapeOffsetY, "ShapeOffsetY");
+			serializer.Serialize(ShapeRotation, "ShapeRotation");
+		}
+
+		public bool DeSerialize(DeSerializer deserializer, string fieldname, object value)
+		{
+			switch (fieldname)
+			{
+				case "DashLen": mDashLen = (double)value; return true;
+				case "Flag": mFlag = (LineTypeElementType)(int)value; return true;
+				case "shapefontfilename": shapefontfilename = (string)value; return true;
+				case "Shapenumber": Shapenumber = (ushort)(int)value; return true;
+				case "ShapeText": ShapeText = (string)value; return true;
+				case "ShapeScale": ShapeScale = (double)value; return true;
+				case "ShapeOffsetX": ShapeOffsetX = (double)value; return true;
+				case "ShapeOffsetY": ShapeOffsetY = (double)value; return true;
+				case "ShapeRotation": ShapeRotation = (double)value; return true;
+			}
+			return false;
+		}
 	}
 
-	public class LineTypeSegments : vdArray<LineTypeSegment>
+	public class LineTypeSegments : vdArray<LineTypeSegment>, IVDSerialise
 	{
 		/// <summary>
 		/// The length of one repeat of the pattern: the sum of the dash and gap lengths.
@@ -105,6 +153,27 @@ namespace MiviTro.Render
 				}
 				return mDPI_Hidden;
 			}
+		}
+
+		LineTypeDrawMethod mDrawMethod = LineTypeDrawMethod.DPISize;
+		public LineTypeDrawMethod DrawMethod
+		{
+			get { return mDrawMethod; }
+			set { mDrawMethod = value; }
+		}
+
+		/// <summary>
+		/// Called after the segments changed; the pattern is read from the segments each time it is drawn, so nothing is kept to renew.
+		/// </summary>
+		public void Update()
+		{
+		}
+
+		/// <summary>
+		/// Releases what renders keep bound to this line type; the renders here keep nothing.
+		/// </summary>
+		public void UpdateBinds(bool clear)
+		{
 		}
 
 		public LineTypeSegments Segments

@@ -7,6 +7,8 @@ using MiviTro.Serialize;
 
 namespace MiviTro.Render
 {
+    public partial class RenderSelect
+    {
     /// <summary>
     /// One pick hit: the object, a private copy of the transform it was drawn with, the hit segment
     /// and its distance from the view center.
@@ -14,14 +16,39 @@ namespace MiviTro.Render
     public class RenterSelectObject : BaseObject
     {
         public bool Deleted=false; 
-        public object[] mFigStackItem;
+        public FigureStackItem[] mFigStackItem;
         public object obj;
         public Matrix mat;
         public int segmentIndex=-1;
         public double DistFromViewCenter=float.MaxValue;
 
+        /// <summary>
+        /// One part of a hit figure: its segment (or point) index, two user ids, the face it lies
+        /// on and its depth.
+        /// </summary>
+        public struct SEGMENT_ID
+        {
+            public int segmentIndex;
+            public int userId1;
+            public int userId2;
+            public int faceIndex;
+            public double z;
+            public SEGMENT_ID(int segmentIndex, int userId1, int userId2, int faceIndex, double z)
+            {
+                this.segmentIndex = segmentIndex;
+                this.userId1 = userId1;
+                this.userId2 = userId2;
+                this.faceIndex = faceIndex;
+                this.z = z;
+            }
+        }
+
+        /// <summary>The parts of the figure that were hit; one item per hit segment.</summary>
+        public vdArray<SEGMENT_ID> segments = new vdArray<SEGMENT_ID>();
+
         public RenterSelectObject(object _obj, double dist, Matrix _mat,int  segment, Stack<FigureStackItem> FigStackItem)
         {
+            if (segment != -1) segments.AddItem(new SEGMENT_ID(segment, -1, 0, 0, 0.0));
             DistFromViewCenter = dist;
             obj = _obj;
             // Cloned so later changes to the renderer's current matrix do not alter the recorded
@@ -32,6 +59,16 @@ namespace MiviTro.Render
             {
                 mFigStackItem = FigStackItem.ToArray();
             }
+        }
+
+        /// <summary>The user id the figure gave the part that was hit (its segment); -1 for none.</summary>
+        public int UserId { get { return segmentIndex; } }
+
+        /// <summary>The outermost figure of the hit (the one that holds the others); the object when it was drawn on its own.</summary>
+        public object Outer()
+        {
+            if (mFigStackItem == null || mFigStackItem.Length == 0) return obj;
+            return mFigStackItem[mFigStackItem.Length - 1].mFigure;
         }
 
         /// <summary>
@@ -51,6 +88,15 @@ namespace MiviTro.Render
     [System.Runtime.InteropServices.ComVisible(false)]
     public sealed class RenterSelectObjectArray : vdArray<RenterSelectObject>
     {
+        /// <summary>The selection renderer filling this array while it draws.</summary>
+        internal RenderSelect Owner;
+
+        /// <summary>Parts of the figure being drawn that it found hit itself; they go to its hit.</summary>
+        public void Add(vdArray<RenterSelectObject.SEGMENT_ID> segments)
+        {
+            if (Owner != null) Owner.AddSegments(segments);
+        }
+
         Dictionary<int, object> mdictionary = new Dictionary<int, object>();
         Dictionary<int, object> mdictionaryIdWithFalseTest = new Dictionary<int, object>();
 
@@ -147,6 +193,7 @@ namespace MiviTro.Render
                     if (obj != null)
                     {
                         obj.segmentIndex = value.segmentIndex;
+                        obj.segments.AddRange(value.segments);
                         // Keeps the nearer distance, e.g. stored 5.0 and new 3.0 leave 3.0.
                         obj.DistFromViewCenter = Math.Min(obj.DistFromViewCenter, value.DistFromViewCenter);
                     }
@@ -163,4 +210,5 @@ namespace MiviTro.Render
             return false;
         }
     }
+}
 }

@@ -75,6 +75,74 @@ namespace MiviTro.Render
 	public class grTextStyle
 	{
 		/// <summary>
+		/// The Windows code page of a drawing code page: a Windows code page number is kept,
+		/// anything else (unset or a DWG index) gives 1252.
+		/// </summary>
+		public static int asWinCodePage(int drawingCodePage)
+		{
+			return drawingCodePage > 255 ? drawingCodePage : 1252;
+		}
+
+		/// <summary>
+		/// A text with right-to-left letters (Hebrew, Arabic) in display order; other texts as they are.
+		/// </summary>
+		/// <summary>Where the insertion point of a text lies on its box.</summary>
+		public enum textjustflag
+		{
+			BASELINELEFT = 0,
+			BASELINECENTER = 1,
+			BASELINERIGHT = 2,
+			BOTTOMLEFT = 3,
+			BOTTOMCENTER = 4,
+			BOTTOMRIGHT = 5,
+			MIDDLELEFT = 6,
+			MIDDLECENTER = 7,
+			MIDDLERIGHT = 8,
+			TOPLEFT = 9,
+			TOPCENTER = 10,
+			TOPRIGHT = 11,
+		}
+
+		/// <summary>
+		/// Draws str height units high at insertion, justified by just, along xdir (the x axis when
+		/// null or zero) in the plane of extrusion, rotated by rotation; thickness is not drawn. The text is
+		/// drawn with the first of fillPen, textPen and edgePen that is not null (the current pen when none).
+		/// </summary>
+		public void DrawString(object sender, vdRender render, string str, double height, gPoint insertion, textjustflag just, Vector xdir, Vector extrusion, double rotation, double thickness, vdGdiPenStyle fillPen, vdGdiPenStyle edgePen, vdGdiPenStyle textPen)
+		{
+			if (render == null || string.IsNullOrEmpty(str)) return;
+			Box box = GetBaseTextBox(str, Extra);
+			int j = (int)just;
+			double dx = (j % 3 == 0) ? 0.0 : (j % 3 == 1 ? -box.Width / 2.0 : -box.Width);
+			double dy = (j < 3) ? 0.0 : (j < 6 ? -box.Min.y : (j < 9 ? -(box.Min.y + box.Max.y) / 2.0 : -box.Max.y));
+			double ang = rotation;
+			if (xdir != null && (xdir.x != 0.0 || xdir.y != 0.0)) ang += Math.Atan2(xdir.y, xdir.x);
+			MiviTro.Geometry.Matrix m = new MiviTro.Geometry.Matrix();
+			m.TranslateMatrix(dx, dy, 0.0);
+			m.ScaleMatrix(height, height, height);
+			m.RotateZMatrix(ang);
+			if (extrusion != null && extrusion.Length > 0.0) m.ApplyECS2WCS(extrusion);
+			if (insertion != null) m.TranslateMatrix(insertion);
+			vdGdiPenStyle pen = fillPen ?? textPen ?? edgePen;
+			if (pen != null) render.PushPenstyle(pen);
+			render.PushMatrix(m);
+			render.DrawString(sender, this, null, str, null);
+			render.PopMatrix();
+			if (pen != null) render.PopPenstyle();
+		}
+
+		public static string TryAsRightToLeft(string str)
+		{
+			if (string.IsNullOrEmpty(str)) return str;
+			bool rtl = false;
+			foreach (char c in str) if (c >= 0x0590 && c <= 0x08FF) { rtl = true; break; }
+			if (!rtl) return str;
+			char[] a = str.ToCharArray();
+			Array.Reverse(a);
+			return new string(a);
+		}
+
+		/// <summary>
 		/// The code page text is drawn with; Document takes the document's.
 		/// </summary>
 		public enum VdConstCodePage
@@ -101,6 +169,12 @@ namespace MiviTro.Render
 		public grTextStyle(string fontfile)
 		{
 			mFontFile = fontfile;
+		}
+
+		/// <summary>Frees the shared font resources (the default style); they are made again when needed.</summary>
+		public static void DisposeGlobals()
+		{
+			mDefault = null;
 		}
 
 		public static grTextStyle GetDefaultRes()
@@ -244,6 +318,20 @@ namespace MiviTro.Render
 		/// The box the text covers: from the descent below the baseline to the ascent above it,
 		/// from x = 0 to the width of str.
 		/// </summary>
+		public Box GetBaseTextBox(string str)
+		{
+			return GetBaseTextBox(str, Extra);
+		}
+
+		/// <summary>
+		/// The number of the shape named name in the SHX font; there is no SHX shape reader, so false.
+		/// </summary>
+		public bool FindShxShapeNumber(string name, out ushort number)
+		{
+			number = 0;
+			return false;
+		}
+
 		public Box GetBaseTextBox(string str, grTextStyleExtra extra)
 		{
 			double width = 0.0;

@@ -56,6 +56,42 @@ namespace MiviTro.Render
 			mAlphaBlending = alpha;
 		}
 
+		/// <summary>
+		/// A pen of color and alpha; penWidth is in drawing units when widthInWorld, else in pixels.
+		/// </summary>
+		public vdGdiPenStyle(Color color, byte alpha, bool widthInWorld, double penWidth)
+			: this(color, alpha)
+		{
+			mPenWidth = penWidth;
+			mWidthInWorld = widthInWorld;
+		}
+
+		/// <summary>
+		/// The color items are drawn with: an empty color reads as the render's foreground.
+		/// </summary>
+		public Color GetFinalColor(vdRender render)
+		{
+			Color c = color;
+			if (c.IsEmpty) c = (render != null && render.Palette != null) ? render.Palette.Forground : Color.Black;
+			return Color.FromArgb(mAlphaBlending, c.R, c.G, c.B);
+		}
+
+		public vdGdiPenStyle(Color color, byte alpha, bool widthInWorld)
+			: this(color, alpha, widthInWorld, 0.0)
+		{
+		}
+
+		/// <summary>
+		/// A copy of the pen the render draws with.
+		/// </summary>
+		public vdGdiPenStyle(vdRender render)
+		{
+			if (render != null) CopyFrom(render.PenStyle);
+		}
+
+		double mPenWidth = 0.0;
+		bool mWidthInWorld = false;
+
 		public vdGdiPenStyle(Color color, LineType linetype, double linetypescale)
 			: this(color)
 		{
@@ -147,6 +183,7 @@ namespace MiviTro.Render
 		{
 			double dpi = (render != null) ? render.DpiY : 96.0;
 			double w = mLineWeight / 100.0 / 25.4 * dpi;
+			if (mPenWidth > 0.0) w = Math.Max(w, (mWidthInWorld && render != null && render.PixelSize > 0) ? mPenWidth / render.PixelSize : mPenWidth);
 			return (float)Math.Max(1.0, w);
 		}
 
@@ -204,6 +241,8 @@ namespace MiviTro.Render
 			mMaterialBind = obj.mMaterialBind;
 			mMaterialMatrix = obj.mMaterialMatrix;
 			mPrintingExtra = obj.mPrintingExtra;
+			mPenWidth = obj.mPenWidth;
+			mWidthInWorld = obj.mWidthInWorld;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace MiviTro.Render
 	/// World2Pixelmatrix. Lines reach the device through PixelLineDraw; the device renderers
 	/// (GDIPlusRender, vdrawglRender) override the drawing members.
 	/// </summary>
-	public class vdRender : IDisposable
+	public class vdRender : IDisposable, IvdRenderViewProperties
 	{
 		#region enums
 		public enum DrawStatus
@@ -55,6 +55,7 @@ namespace MiviTro.Render
 		{
 			PerspectOFF = 0,
 			PerspectON = 1,
+			Shrink = 2,
 		}
 
 		public enum RenderingQualityMode
@@ -78,17 +79,32 @@ namespace MiviTro.Render
 			AlignToView = 1,
 			vdPushAlignToViewMatrix = 2,
 			vdPushAlignToViewPointRight = 4,
+			NoStretchText = 8,
+			ApplyAlignMent = 16,
+			ApplyStrech = 32,
 		}
 
 		public enum PolygonModeEnum
 		{
 			FILL = 0,
+			LINE = 1,
+			POINT = 2,
 		}
 
 		public enum ShadowLightModeFlag
 		{
 			None = 0,
 			ApplyShadow = 1,
+		}
+
+		/// <summary>
+		/// Which areas of nested boundaries a hatch fills: Normal alternates inward, Outer fills only the outermost area, Ignore fills the outer boundary whole.
+		/// </summary>
+		public enum HatchingMethod
+		{
+			Normal = 0,
+			Outer = 1,
+			Ignore = 2,
 		}
 
 		public enum DisplayMode
@@ -98,6 +114,83 @@ namespace MiviTro.Render
 			HiddenLineRemoved = 2,
 			SCREEN_ACTION = 3,
 			SCREEN_ACTION_HIGHLIGHT = 4,
+			BoundingBox = 5,
+			Selection = 6,
+		}
+
+		/// <summary>How the grips of selected figures are highlighted.</summary>
+		[Flags]
+		public enum GripSelHighlight
+		{
+			None = 0,
+			DynamicResize = 1,
+		}
+
+		public delegate void TimerPassed(object sender);
+
+		public enum ColorDisplay
+		{
+			TrueColor = 0,
+			GrayScale = 1,
+			bmColor = 2,
+		}
+
+		/// <summary>The axes the ortho mode locks to.</summary>
+		[Flags]
+		public enum OrthoModeAxisEnum
+		{
+			X = 1,
+			Y = 2,
+			Z = 4,
+			XY = 3,
+			XYZ = 7,
+			MapZ = 8,
+		}
+
+		public enum GridDrawingStyle
+		{
+			Points = 0,
+			Dots = 1,
+			Lines = 2,
+		}
+
+		public enum VdConstSnapStyle
+		{
+			VdSnapOrthogonal = 0,
+			VdSnapHexagonal = 1,
+		}
+
+		public enum VdConstSnapIso
+		{
+			VdRectangular = 0,
+			VdLeftIso = 1,
+			VdTopIso = 2,
+			VdRightIso = 3,
+		}
+
+		/// <summary>Where snap and grid apply.</summary>
+		[Flags]
+		public enum SnapModeFlags
+		{
+			None = 0,
+			ModelSpace = 1,
+			PaperSpace = 2,
+		}
+
+		/// <summary>How linetypes are scaled inside viewports.</summary>
+		public enum ViewportLTScaleFlag
+		{
+			Default = 0,
+			ByViewportScale = 1,
+		}
+
+		/// <summary>Which figures a renderer draws.</summary>
+		[Flags]
+		public enum RenderingFilterFlag
+		{
+			None = 0,
+			IgnoreHatches = 1,
+			IgnoreTexts = 2,
 		}
 		#endregion
 
@@ -118,6 +211,11 @@ namespace MiviTro.Render
 		double mViewSize = 1.0;
 		Color mBkColor = Color.White;
 		Mode mRenderMode = Mode.Wire2d;
+		DisplayMode mDisplay = DisplayMode.Solid;
+		int mCurveResolution = 0;
+		ColorDisplay mColorPalette = ColorDisplay.TrueColor;
+		Stack<object> mDrawFigureList = new Stack<object>();
+		Stack<HighLightFilter> mHighLightStack = new Stack<HighLightFilter>();
 		bool mStarted = false;
 		bool mIsLock = false;
 		DrawStatus mStatusDraw = DrawStatus.Successed;
@@ -136,6 +234,10 @@ namespace MiviTro.Render
 		/// A renderer made from another takes over its view, its palette and its global
 		/// properties, so it draws the same picture; null starts from a unit view.
 		/// </summary>
+		public vdRender() : this(null)
+		{
+		}
+
 		public vdRender(vdRender OriginalRender)
 		{
 			mOriginalRender = OriginalRender;
@@ -225,14 +327,57 @@ namespace MiviTro.Render
 		/// <summary>
 		/// View units per pixel.
 		/// </summary>
-		public double PixelSize
+		public virtual double PixelSize
 		{
 			get { return (mHeight <= 0) ? mViewSize : mViewSize / mHeight; }
 		}
 
+		/// <summary>
+		/// How the figures are drawn (solid, outline...).
+		/// </summary>
+		public virtual vdRender.DisplayMode Display
+		{
+			get { return mDisplay; }
+			set { mDisplay = value; }
+		}
+
+		/// <summary>
+		/// True when what is drawn inside bound must be clipped; the base renderer does not clip.
+		/// </summary>
+		public virtual bool IsBoundaryClip(Box bound)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Segments of a full circle when curves are sampled; 0 lets each figure use its default.
+		/// </summary>
+		public virtual int CurveResolution
+		{
+			get { return mCurveResolution; }
+			set { mCurveResolution = value; }
+		}
+
+		/// <summary>
+		/// The pixel size curves are sampled for (finer samples are not visible).
+		/// </summary>
+		public virtual double CurveResPixelSize
+		{
+			get { return PixelSize; }
+		}
+
+		/// <summary>
+		/// How colors are output (true colors or gray scale).
+		/// </summary>
+		public virtual ColorDisplay ColorPalette
+		{
+			get { return mColorPalette; }
+			set { mColorPalette = value; }
+		}
+
 		public virtual float DpiY
 		{
-			get { return (float)GlobalProperties.ScreenDPI; }
+			get { return (float)vdRenderGlobalProperties.ScreenDPI; }
 		}
 
 		public virtual vdRender.Mode RenderMode
@@ -324,7 +469,7 @@ namespace MiviTro.Render
 			set { mStatusDraw = value; }
 		}
 
-		public bool Started
+		public virtual bool Started
 		{
 			get { return mStarted; }
 		}
@@ -340,12 +485,322 @@ namespace MiviTro.Render
 		}
 		#endregion
 
+		#region view properties
+		/// <summary>
+		/// The object (a viewport, a layout) the renderer draws for.
+		/// </summary>
+		public object OwnerObject { get; set; }
+
+		public VdConstSnapStyle SnapStyle { get; set; }
+		public VdConstSnapIso SnapIso { get; set; }
+		/// <summary>The rotation of the snap and grid, in radians.</summary>
+		public double SnapAngle { get; set; }
+		public bool ShowUCSAxis { get; set; }
+		public RenderingFilterFlag RenderingFilter { get; set; }
+		/// <summary>The angle of view of the perspective camera, in radians.</summary>
+		public double LensAngle { get; set; } = 60.0 * Math.PI / 180.0;
+		public double FocalLength { get; set; } = 1.0;
+		public VdConstPerspectiveMod PerspectiveMod { get; set; }
+		public double TwistAngle { get; set; }
+		public Color BkGradientColor { get; set; } = Color.Empty;
+		public double BkGradientAngle { get; set; }
+		public bool IsBlackAndWhite { get; set; }
+
+		public bool IsPerspectiveModeOn
+		{
+			get { return PerspectiveMod == VdConstPerspectiveMod.PerspectON; }
+		}
+
+		public virtual bool IsWire2d
+		{
+			get { return RenderMode == vdRender.Mode.Wire2d || RenderMode == vdRender.Mode.Wire2dGdiPlus; }
+		}
+
+		/// <summary>The draw status as a number.</summary>
+		public int Status
+		{
+			get { return (int)StatusDraw; }
+		}
+
+		/// <summary>
+		/// The view direction in world coordinates, from the eye into the drawing.
+		/// </summary>
+		public Vector ViewDir
+		{
+			get
+			{
+				Vector z = View2Worldmatrix.Zdir;
+				double len = z.Length;
+				if (len > 0.0) z = new Vector(z.x / len, z.y / len, z.z / len);
+				return z;
+			}
+		}
+
+		/// <summary>
+		/// The lower left corner of the view in view coordinates.
+		/// </summary>
+		public gPoint GetMinPoint()
+		{
+			double h = ViewSize / 2.0, w = h * ((Height > 0) ? (double)Width / Height : 1.0);
+			return new gPoint(ViewCenter.x - w, ViewCenter.y - h, 0.0);
+		}
+
+		/// <summary>
+		/// The upper right corner of the view in view coordinates.
+		/// </summary>
+		public gPoint GetMaxPoint()
+		{
+			double h = ViewSize / 2.0, w = h * ((Height > 0) ? (double)Width / Height : 1.0);
+			return new gPoint(ViewCenter.x + w, ViewCenter.y + h, 0.0);
+		}
+
+		/// <summary>
+		/// The view rectangle lines are clipped to, in view coordinates.
+		/// </summary>
+		public virtual ClipLineObj ClipBounds
+		{
+			get
+			{
+				gPoint p1 = GetMinPoint(), p2 = GetMaxPoint();
+				return new ClipLineObj(p1.x, p1.y, p2.x, p2.y);
+			}
+		}
+
+		public Matrix Pixel2ViewMatrix
+		{
+			get { return View2PixelMatrix.GetInvertion(); }
+		}
+
+		/// <summary>The world to view matrix of the drawing (the view matrix set at StartDraw).</summary>
+		public Matrix StartedWorldToViewMatrix
+		{
+			get { return World2ViewMatrix; }
+		}
+
+		public Matrix StartedViewToWorldMatrix
+		{
+			get { return World2ViewMatrix.GetInvertion(); }
+		}
+
+		/// <summary>The view point at the pixel.</summary>
+		public gPoint Pixel2View(Point pixel)
+		{
+			return Pixel2ViewMatrix.Transform(new gPoint(pixel.X, pixel.Y, 0.0));
+		}
+
+		/// <summary>The world point of the view point.</summary>
+		public gPoint ViewToRealWorldPoint(gPoint viewpoint)
+		{
+			return View2Worldmatrix.Transform(viewpoint);
+		}
+
+		/// <summary>
+		/// The view size that shows box (world) whole in a drawing area of the current size.
+		/// </summary>
+		public double GetFittingViewSize(Box box)
+		{
+			if (box == null || box.IsEmpty) return ViewSize;
+			Box b = new Box(box);
+			b.TransformBy(World2ViewMatrix);
+			double aspect = (Height > 0) ? (double)Width / Height : 1.0;
+			return Math.Max(b.Height, b.Width / aspect);
+		}
+
+		/// <summary>
+		/// The view center and size that show box (view coordinates) whole in a width by height
+		/// area; false for an empty box.
+		/// </summary>
+		public static bool GetFittingViewSize(Box box, int width, int height, double focalLength, double lensAngle, out gPoint viewCenter, out double viewSize)
+		{
+			viewCenter = null;
+			viewSize = 0.0;
+			if (box == null || box.IsEmpty || width <= 0 || height <= 0) return false;
+			viewCenter = box.MidPoint;
+			viewSize = Math.Max(box.Height, box.Width * height / width);
+			return viewSize > 0.0;
+		}
+
+		/// <summary>
+		/// The distance of two colors in RGB space (0 for equal colors, about 441 for black and white).
+		/// </summary>
+		public static double ColorDistance(Color c1, Color c2)
+		{
+			double r = c1.R - c2.R, g = c1.G - c2.G, b = c1.B - c2.B;
+			return Math.Sqrt(r * r + g * g + b * b);
+		}
+
+		/// <summary>
+		/// The color, or the foreground color when it would not show on the background.
+		/// </summary>
+		public Color GetVisibleColor(Color color)
+		{
+			Color bk = (mPalette != null) ? mPalette.Background : BkColor;
+			if (ColorDistance(color, bk) > 40.0) return color;
+			return (mPalette != null) ? mPalette.Forground : Color.FromArgb(255 - bk.R, 255 - bk.G, 255 - bk.B);
+		}
+		#endregion
+
+		#region view and drawing state
+		ISectionClips mSectionClips = null;
+		Stack<bool> mAlignStack = new Stack<bool>();
+		System.Windows.Forms.Timer mTimer;
+
+		/// <summary>
+		/// The section clips items are cut with; null when none apply.
+		/// </summary>
+		public ISectionClips SectionClips
+		{
+			get { return mSectionClips; }
+		}
+
+		public virtual void ClearAllSectionClips()
+		{
+			mSectionClips = null;
+		}
+
+		public virtual void ApplySectionClips(ISectionClips sections)
+		{
+			mSectionClips = sections;
+		}
+
+		public virtual PolygonModeEnum PolygonMode { get; set; }
+
+		/// <summary>The extents of what was drawn, in world coordinates.</summary>
+		public virtual Box DrawingExtents { get; set; } = new Box();
+
+		/// <summary>Width over height of the drawing area.</summary>
+		public double AspectRatio
+		{
+			get { return (Height > 0) ? (double)Width / Height : 1.0; }
+		}
+
+		public vdRenderGlobalProperties.ActionFlags ActionProperties
+		{
+			get { return (GlobalProperties != null) ? GlobalProperties.ActionProperties : vdRenderGlobalProperties.ActionFlags.None; }
+		}
+
+		/// <summary>The graphics the action draws its attributes (texts) with; null uses the render's.</summary>
+		public Graphics AttributeGraphics { get; set; }
+
+		/// <summary>Marks the drawing to be drawn again and invalidates the control; with now, it is drawn at once.</summary>
+		public virtual void Invalidate(bool now)
+		{
+			BitmapWrapper bw = GraphicsContext;
+			if (bw == null) return;
+			bw.Invalidate(Rectangle.Empty);
+			if (now && bw.control != null) bw.control.Update();
+		}
+
+		public void Invalidate()
+		{
+			Invalidate(false);
+		}
+
+		/// <summary>The view z of what is drawn at the pixel; 0 without a depth buffer.</summary>
+		public virtual double GetDepthAtPixel(int x, int y)
+		{
+			return 0.0;
+		}
+
+		/// <summary>Items drawn after SetBlendDrawMode(true) are blended over the drawing; returns the previous mode.</summary>
+		public virtual bool SetBlendDrawMode(bool on)
+		{
+			bool old = mBlendDraw;
+			mBlendDraw = on;
+			return old;
+		}
+		bool mBlendDraw;
+
+		/// <summary>Turns the correction of large coordinates on or off; returns the previous value.</summary>
+		public virtual bool EnableCoordCorrection(bool on)
+		{
+			bool old = mCoordCorrection;
+			mCoordCorrection = on;
+			return old;
+		}
+		bool mCoordCorrection = true;
+
+		/// <summary>The view point of a pixel point (z is the view depth).</summary>
+		public gPoint UnprojectPixel2View(gPoint pixel)
+		{
+			return Pixel2ViewMatrix.Transform(pixel);
+		}
+
+		/// <summary>The point of the pixel point p through the projection proj (the view to pixel matrix when null); to is not used.</summary>
+		public gPoint UnProjectTransform(gPoint p, Matrix to, Matrix proj)
+		{
+			Matrix m = (proj != null) ? proj : View2PixelMatrix;
+			return m.GetInvertion().Transform(p);
+		}
+
+		/// <summary>The view to pixel projection.</summary>
+		public Matrix GetProjectionMatrix()
+		{
+			return new Matrix(View2PixelMatrix);
+		}
+
+		/// <summary>The pixel of a view point.</summary>
+		public Point View2PixelI(gPoint view)
+		{
+			gPoint p = View2PixelMatrix.Transform(view);
+			return new Point((int)Math.Round(p.x), (int)Math.Round(p.y));
+		}
+
+		/// <summary>The view point of a world point.</summary>
+		public gPoint WorldToView(gPoint world)
+		{
+			return World2ViewMatrix.Transform(world);
+		}
+
+		/// <summary>
+		/// With AlignToView in flag, items drawn until PopAlignToView keep facing the viewer: their
+		/// origin is placed at insertion and their axes are the view axes; false when nothing was pushed.
+		/// </summary>
+		public virtual bool PushAlignToView(MatrixPushFlag flag, gPoint insertion, Vector extrusion, double size, double height, double rotation)
+		{
+			bool push = (flag & (MatrixPushFlag.AlignToView | MatrixPushFlag.vdPushAlignToViewMatrix)) != 0 && insertion != null;
+			if (push)
+			{
+				Matrix inv = CurrentMatrix.GetInvertion();
+				gPoint o = inv.Transform(new gPoint());
+				Matrix m = new Matrix(inv);
+				m.TranslateMatrix(-o.x, -o.y, -o.z);
+				m.TranslateMatrix(insertion.x, insertion.y, insertion.z);
+				Matrix local = new Matrix();
+				local.TranslateMatrix(-insertion.x, -insertion.y, -insertion.z);
+				local.Multiply(m);
+				PushMatrix(local);
+			}
+			mAlignStack.Push(push);
+			return push;
+		}
+
+		public virtual void PopAlignToView()
+		{
+			if (mAlignStack.Count > 0 && mAlignStack.Pop()) PopMatrix();
+		}
+
+		/// <summary>Raised by the timer InitTimer starts, while a long drawing runs.</summary>
+		public event TimerPassed OnTimerPassed;
+
+		/// <summary>Starts (or with false stops) a timer that raises OnTimerPassed while drawing.</summary>
+		public void InitTimer(bool start)
+		{
+			if (mTimer != null) { mTimer.Stop(); mTimer.Dispose(); mTimer = null; }
+			if (!start) return;
+			mTimer = new System.Windows.Forms.Timer();
+			mTimer.Interval = 500;
+			mTimer.Tick += (s, e) => { if (OnTimerPassed != null) OnTimerPassed(this); };
+			mTimer.Start();
+		}
+		#endregion
+
 		#region matrices
 		/// <summary>
 		/// World to view matrix of the drawing: CurrentMatrix under every pushed matrix; the
 		/// identity looks at the xy plane from above.
 		/// </summary>
-		Matrix World2ViewMatrix
+		internal Matrix World2ViewMatrix
 		{
 			get
 			{
@@ -413,7 +868,7 @@ namespace MiviTro.Render
 			get { return World2ViewMatrix.GetInvertion(); }
 		}
 
-		void MatrixViewChanged()
+		public void MatrixViewChanged()
 		{
 			mView2Pixel = null;
 			mWorld2Pixel = null;
@@ -725,6 +1180,431 @@ namespace MiviTro.Render
 		public virtual void DrawSolidPolygon(object sender, gPoints inpoints, vdRender.PolygonType ptype)
 		{
 			DrawPLine(sender, inpoints);
+		}
+
+		/// <summary>
+		/// Draws a line between two pixel points clipped to the drawing area (sender is the figure).
+		/// </summary>
+		public virtual void ClipPixelLineDraw(object sender, gPoint p1, gPoint p2)
+		{
+			PixelLineDraw(p1, p2);
+		}
+
+		/// <summary>
+		/// Draws the closed polygon, filled when FillOn.
+		/// </summary>
+		public virtual void DrawPolygon(object sender, gPoints points, Vector PlaneNormal, bool FillOn)
+		{
+			if (points == null || points.Count < 2) return;
+			if (FillOn) { DrawSolidPolygon(sender, points, PolygonType.polygonNormal); return; }
+			gPoints closed = new gPoints();
+			foreach (gPoint p in points) closed.Add(p);
+			closed.Add(points[0]);
+			DrawPLine(sender, closed);
+		}
+
+		public virtual void DrawImagePolygon(object sender, ImageBind cImage, double angle, Vector scale, gPoints inpoints)
+		{
+			DrawImagePolygon(sender, cImage, angle, scale == null ? 1.0 : scale.x, inpoints);
+		}
+
+		/// <summary>
+		/// Draws the symbol of a light; the base renderer draws nothing.
+		/// </summary>
+		public virtual void DrawLight(object sender, IRenderingLight light)
+		{
+		}
+
+		/// <summary>
+		/// A figure starts drawing: what is drawn until PopDrawFigureList belongs to it.
+		/// </summary>
+		public virtual DrawStatus PushDrawFigureList(object obj)
+		{
+			mDrawFigureList.Push(obj);
+			return StatusDraw;
+		}
+
+		public virtual DrawStatus PopDrawFigureList()
+		{
+			if (mDrawFigureList.Count > 0) mDrawFigureList.Pop();
+			return StatusDraw;
+		}
+
+		/// <summary>
+		/// The figures being drawn, the innermost on top.
+		/// </summary>
+		public Stack<object> DrawFigureList
+		{
+			get { return mDrawFigureList; }
+		}
+
+		public virtual bool EnableDepthBuffer(bool bvalue)
+		{
+			return false;
+		}
+
+		public virtual void EnableDepthBufferWrite(bool bvalue)
+		{
+		}
+
+		public virtual bool EnableLighting(bool bvalue)
+		{
+			return false;
+		}
+
+		public virtual bool EnableTexture(bool bvalue)
+		{
+			return false;
+		}
+
+		/// <summary>Turns the writing of colors on or off; returns whether it was on.</summary>
+		public virtual bool EnableColorBuffer(bool bvalue)
+		{
+			bool old = mColorBuffer;
+			mColorBuffer = bvalue;
+			return old;
+		}
+		bool mColorBuffer = true;
+
+		public void DrawSolidPolygon(object sender, gPoint[] points, PolygonType ptype)
+		{
+			DrawSolidPolygon(sender, new gPoints(points), ptype);
+		}
+
+		/// <summary>Pushes a pen of color penWidth pixels wide.</summary>
+		public void PushPenstyle(Color color, double penWidth)
+		{
+			PushPenstyle(new vdGdiPenStyle(color, 255, false, penWidth));
+		}
+
+		/// <summary>
+		/// Turns the writing of the ids of the items drawn on or off; returns whether it was on.
+		/// </summary>
+		public virtual bool EnableBufferId(bool bvalue)
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Frees the display lists the renderer keeps; the base renderer keeps none.
+		/// </summary>
+		public virtual void ClearDisplayLists(bool bFinalized)
+		{
+		}
+
+		/// <summary>
+		/// Pushes a pen of color; with lockcolor the figures drawn keep that color.
+		/// </summary>
+		public void PushPenstyle(Color color, byte alpha)
+		{
+			PushPenstyle(new vdGdiPenStyle(color, alpha == 0 ? (byte)255 : alpha));
+		}
+
+		public void PushPenstyle(Color color, bool lockcolor)
+		{
+			vdGdiPenStyle pen = new vdGdiPenStyle(color);
+			PushPenstyle(pen);
+			if (lockcolor) LockPenStyle = pen;
+		}
+
+		/// <summary>
+		/// Draws the arc of radius around center from startAng to endAng (radians, counterclockwise).
+		/// </summary>
+		public virtual void DrawArc(object sender, gPoint center, double startAng, double endAng, double radius)
+		{
+			DrawPLine(sender, ArcPoints(center, startAng, endAng, radius));
+		}
+
+		/// <summary>
+		/// Fills the sector of the arc.
+		/// </summary>
+		public virtual void DrawSolidArc(object sender, gPoint center, double startAng, double endAng, double radius)
+		{
+			gPoints pts = ArcPoints(center, startAng, endAng, radius);
+			pts.InsertAt(0, new gPoint(center));
+			DrawSolidPolygon(sender, pts, PolygonType.polygonNormal);
+		}
+
+		gPoints ArcPoints(gPoint center, double startAng, double endAng, double radius)
+		{
+			double sweep = endAng - startAng;
+			while (sweep <= 0) sweep += 2.0 * Math.PI;
+			int n = Math.Max(4, (int)Math.Ceiling(64 * sweep / (2.0 * Math.PI)));
+			gPoints pts = new gPoints(n + 1);
+			for (int i = 0; i <= n; i++) pts.Add(center.Polar(startAng + sweep * i / n, radius));
+			return pts;
+		}
+
+		/// <summary>
+		/// Copies the drawing to gr with its upper left corner at x, y.
+		/// </summary>
+		public virtual void Refresh(Graphics gr, int x, int y)
+		{
+			if (gr == null || MemoryBitmap == null) return;
+			gr.DrawImageUnscaled(MemoryBitmap, x, y);
+		}
+
+		/// <summary>
+		/// Draws the line as the segment-th part of the figure sender (the pick renders record it).
+		/// </summary>
+		public virtual void DrawLine(object sender, gPoint sp, gPoint ep, int segment)
+		{
+			DrawLine(sender, sp, ep);
+		}
+
+		/// <summary>
+		/// True when the edges of shaded faces are drawn too.
+		/// </summary>
+		public virtual bool IsDrawEdgeOn
+		{
+			get { return Display == DisplayMode.Outline || Display == DisplayMode.HiddenLineRemoved; }
+		}
+
+		/// <summary>
+		/// Items drawn until UnLockToPixelMatrix are in pixel coordinates.
+		/// </summary>
+		public virtual void LockToPixelMatrix()
+		{
+			Matrix m = World2Pixelmatrix;
+			PushMatrix(m.GetInvertion());
+		}
+
+		public virtual void UnLockToPixelMatrix()
+		{
+			PopMatrix();
+		}
+
+		/// <summary>
+		/// Sets how the items drawn until PopHighLightFilter are highlighted.
+		/// </summary>
+		public void PushHighLightFilter(HighLightFilter filter)
+		{
+			mHighLightStack.Push(highLightFilter);
+			highLightFilter = filter;
+		}
+
+		public void PopHighLightFilter()
+		{
+			if (mHighLightStack.Count > 0) highLightFilter = mHighLightStack.Pop();
+		}
+
+		public Matrix Pixel2Worldmatrix
+		{
+			get { return World2Pixelmatrix.GetInvertion(); }
+		}
+
+		/// <summary>
+		/// The view to pixel projection of a width by height area showing viewsize around viewcenter;
+		/// nearFar gets the view z of the nearest (x) and farthest (y) side of viewbbox. The view is
+		/// projected in parallel (perspective, world, clip, lensAngle and focalLength are not applied).
+		/// </summary>
+		public static Matrix _GetProjectionMatrix(VdConstPerspectiveMod perspective, int width, int height, double viewsize, gPoint viewcenter, Box viewbbox, Matrix world, object clip, double lensAngle, double focalLength, out Vector nearFar)
+		{
+			nearFar = (viewbbox != null && !viewbbox.IsEmpty) ? new Vector(viewbbox.ZMax, viewbbox.ZMin, 0.0) : new Vector(0.0, 0.0, 0.0);
+			double scale = (height > 0 && viewsize > 0) ? height / viewsize : 1.0;
+			gPoint c = viewcenter ?? new gPoint();
+			Matrix m = new Matrix();
+			m.TranslateMatrix(-c.x, -c.y, 0.0);
+			m.ScaleMatrix(scale, -scale, scale);
+			m.TranslateMatrix(width / 2.0, height / 2.0, 0.0);
+			return m;
+		}
+
+		/// <summary>The projection of view to pixels.</summary>
+		public Matrix ProjectionMatrix
+		{
+			get { return View2PixelMatrix; }
+		}
+
+		public void SetCurrentMatrix(Matrix m)
+		{
+			CurrentMatrix = m;
+		}
+
+		/// <summary>The angle of view across the width, in degrees.</summary>
+		public double HorizontalLensAngle
+		{
+			get { return Globals.RadiansToDegrees(2.0 * Math.Atan(Math.Tan(LensAngle / 2.0) * AspectRatio)); }
+		}
+
+		/// <summary>The pixel of a view point, with its view z.</summary>
+		public gPoint View2PixelD(gPoint view)
+		{
+			return View2PixelMatrix.Transform(view);
+		}
+
+		/// <summary>pt through world (world to view) and then proj (view to pixels; View2PixelMatrix when null).</summary>
+		public gPoint ProjectTransform(gPoint pt, Matrix world, Matrix proj)
+		{
+			gPoint p = (world != null) ? world.Transform(pt) : new gPoint(pt);
+			return ((proj != null) ? proj : View2PixelMatrix).Transform(p);
+		}
+
+		/// <summary>The view point under the pixel, at the depth of what is drawn there (size is not used).</summary>
+		public gPoint GetPixel3dProjection(Point pixel, int size)
+		{
+			gPoint p = Pixel2View(pixel);
+			p.z = GetDepthAtPixel(pixel.X, pixel.Y);
+			return p;
+		}
+
+		/// <summary>As GetPixel3dProjection (the base renderer has no depth to search near the pixel).</summary>
+		public gPoint GetNearestPixel3dProjection(Point pixel, int size, bool onlyDrawn)
+		{
+			return GetPixel3dProjection(pixel, size);
+		}
+
+		/// <summary>The nearest drawn point around pixel within size pixels; null without a depth buffer.</summary>
+		public virtual gPoint GetNearestDepthAtPixel(Point pixel, int size, MiviTro.WinMessages.MessageManager.BreakMessageMethod breakMethod, ref DrawStatus status)
+		{
+			return null;
+		}
+
+		/// <summary>The id of the item drawn at the pixel; 0 without an id buffer.</summary>
+		public virtual uint GetIdAtPixel(int x, int y)
+		{
+			return 0;
+		}
+
+		/// <summary>The view z of the nearest (x) and farthest (y) drawn extents; z is the view size.</summary>
+		public gPoint GetNearFarHeight()
+		{
+			Box b = new Box(DrawingExtents);
+			if (b.IsEmpty) return new gPoint(0.0, 0.0, ViewSize);
+			b.TransformBy(World2ViewMatrix);
+			return new gPoint(b.ZMax, b.ZMin, ViewSize);
+		}
+
+		public virtual bool StartBlendingRender()
+		{
+			return false;
+		}
+
+		public virtual void StopBlendingRender()
+		{
+		}
+
+		public virtual bool StartEdgeRender()
+		{
+			return false;
+		}
+
+		public virtual void StopEdgeRender()
+		{
+		}
+
+		/// <summary>Sends the current settings (pen) to the device.</summary>
+		public virtual void UpdateProperties()
+		{
+		}
+
+		/// <summary>Ends a polygon batch the device keeps open (so the next items start their own).</summary>
+		public virtual void CloseOpenPolygon()
+		{
+		}
+
+		/// <summary>Applies ColorPalette (gray scale) to the palette the items are drawn with; the base renderer keeps the colors.</summary>
+		public virtual void ApplyColorPalette()
+		{
+		}
+
+		/// <summary>True when the drawing may show its progress in the document's progress meter.</summary>
+		public virtual bool CanUseProgressMeter
+		{
+			get { return GraphicsContext != null; }
+		}
+
+		/// <summary>Draws the scene (the figures of a layout).</summary>
+		public virtual DrawStatus DrawScene(IDrawScene scene)
+		{
+			return (scene != null) ? scene.Draw() : StatusDraw;
+		}
+
+		int mBreakTicks;
+
+		/// <summary>Starts counting the time for IsBreakCount.</summary>
+		public void StartBreak()
+		{
+			mBreakTicks = Environment.TickCount;
+		}
+
+		public void EndBreak()
+		{
+			mBreakTicks = 0;
+		}
+
+		/// <summary>True when the time since StartBreak passed TimerBreakForDraw and a message waits (the drawing should stop).</summary>
+		public bool IsBreakCount()
+		{
+			if (mBreakTicks == 0 || Environment.TickCount - mBreakTicks < vdRenderGlobalProperties.mTimerBreakForDraw) return false;
+			return !IsMessageQueEmpty();
+		}
+
+		public virtual void DrawPLine(object sender, gPoints points, double thickness)
+		{
+			DrawPLine(sender, points, thickness, vdRender.PolylineFlag.None);
+		}
+
+		/// <summary>
+		/// Draws the polyline and, with a thickness, its copy raised along z by the thickness
+		/// joined to it at every vertex.
+		/// </summary>
+		public virtual void DrawPLine(object sender, gPoints points, double thickness, vdRender.PolylineFlag plineFlag)
+		{
+			DrawPLine(sender, points);
+			if (points == null || Globals.AreEqual(thickness, 0, Globals.DefaultLinearEquality)) return;
+			gPoints top = new gPoints();
+			foreach (gPoint p in points)
+			{
+				gPoint t = new gPoint(p);
+				t.z += thickness;
+				top.Add(t);
+				DrawLine(sender, p, t);
+			}
+			DrawPLine(sender, top);
+		}
+
+		/// <summary>
+		/// Draws a line through basept along direction to the edges of the view; a ray starts at
+		/// basept.
+		/// </summary>
+		public virtual void DrawInfinityLine(object sender, gPoint basept, Vector direction, bool isRay)
+		{
+			if (direction == null || direction.Length == 0.0) return;
+			double scale = Math.Max(1e-12, Math.Abs(CurrentMatrix.Properties.Scales.x));
+			double viewlen = ViewSize * (1.0 + ((Height > 0) ? (double)Width / Height : 1.0));
+			double len = (viewlen + ViewCenter.Distance3D(CurrentMatrix.Transform(basept))) / scale;
+			double f = len / direction.Length;
+			gPoint p2 = new gPoint(basept.x + direction.x * f, basept.y + direction.y * f, basept.z + direction.z * f);
+			gPoint p1 = isRay ? basept : new gPoint(basept.x - direction.x * f, basept.y - direction.y * f, basept.z - direction.z * f);
+			DrawLine(sender, p1, p2);
+		}
+
+		/// <summary>
+		/// Draws a quadrilateral; an edge whose visible flag is false (it starts at that vertex)
+		/// is not drawn.
+		/// </summary>
+		public virtual void DrawFace4(object sender, gPoint p1, gPoint p2, gPoint p3, gPoint p4, bool visible1, bool visible2, bool visible3, bool visible4)
+		{
+			if (visible1) DrawLine(sender, p1, p2);
+			if (visible2) DrawLine(sender, p2, p3);
+			if (visible3) DrawLine(sender, p3, p4);
+			if (visible4) DrawLine(sender, p4, p1);
+		}
+
+		/// <summary>
+		/// Draws the faces of FaceList (four 1-based vertex indexes and a style per face, a
+		/// negative index hiding the edge that starts at it) with DrawFace4.
+		/// </summary>
+		public virtual vdRender.DrawStatus DrawPolyface(object sender, Int32Array FaceList, gPoints VertexList)
+		{
+			for (int i = 0; i + 4 < FaceList.Count; i += 5)
+			{
+				if (StatusDraw == DrawStatus.Break) break;
+				int v1 = FaceList[i], v2 = FaceList[i + 1], v3 = FaceList[i + 2], v4 = FaceList[i + 3];
+				DrawFace4(sender, VertexList[Math.Abs(v1) - 1], VertexList[Math.Abs(v2) - 1], VertexList[Math.Abs(v3) - 1], VertexList[Math.Abs(v4) - 1], v1 > 0, v2 > 0, v3 > 0, v4 > 0);
+			}
+			return StatusDraw;
 		}
 
 		public virtual void DrawPoint(object sender, gPoint sp)

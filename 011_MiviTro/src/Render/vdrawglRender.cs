@@ -29,7 +29,6 @@ namespace MiviTro.Render
 		bool mHideMode = false;
 		PropertyValues mPolygonMode = 0;
 		vdRender.DisplayMode mDisplay = vdRender.DisplayMode.Solid;
-		ISectionClips mSectionClips = null;
 		Stack<System.Drawing.Region> mClipStack = new Stack<System.Drawing.Region>();
 		byte mBlendingSave = 0;
 		bool mIsBlendingOn = false;
@@ -143,7 +142,7 @@ namespace MiviTro.Render
 		/// <summary>
 		/// Sends the current pen to the context.
 		/// </summary>
-		internal void UpdateProperties()
+		public override void UpdateProperties()
 		{
 			PenStyleChanged(null);
 		}
@@ -170,12 +169,12 @@ namespace MiviTro.Render
 		/// <summary>
 		/// Turns depth testing on or off; returns whether it was on.
 		/// </summary>
-		public virtual bool EnableDepthBuffer(bool bvalue)
+		public override bool EnableDepthBuffer(bool bvalue)
 		{
 			return EnableProperty(PropertyType.PROP_ENABLE_DEPTHBUFFER, PropertyTypeGet.PROP_ENABLE_DEPTHBUFFER, bvalue);
 		}
 
-		public virtual void EnableDepthBufferWrite(bool bvalue)
+		public override void EnableDepthBufferWrite(bool bvalue)
 		{
 			vdgl.SetPropertyValue(vdContext, PropertyType.PROP_ENABLE_DEPTHBUFFER_WRITE, new double[] { bvalue ? 1 : 0 });
 		}
@@ -183,7 +182,7 @@ namespace MiviTro.Render
 		/// <summary>
 		/// Turns lighting on or off; returns whether it was on.
 		/// </summary>
-		public virtual bool EnableLighting(bool bvalue)
+		public override bool EnableLighting(bool bvalue)
 		{
 			return EnableProperty(PropertyType.PROP_ENABLE_LIGHTING, PropertyTypeGet.PROP_ENABLE_LIGHTING, bvalue);
 		}
@@ -191,19 +190,24 @@ namespace MiviTro.Render
 		/// <summary>
 		/// Turns textures on or off; returns whether they were on.
 		/// </summary>
-		public virtual bool EnableTexture(bool bvalue)
+		public override bool EnableTexture(bool bvalue)
 		{
 			return EnableProperty(PropertyType.PROP_ENABLE_TEXTURE, PropertyTypeGet.PROP_ENABLE_TEXTURE, bvalue);
 		}
 
-		public virtual void EnableColorBuffer(bool bvalue)
+		public override bool EnableColorBuffer(bool bvalue)
 		{
 			vdgl.SetPropertyValue(vdContext, PropertyType.PROP_ENABLE_COLORBUFFER, new double[] { bvalue ? 1 : 0 });
+			return base.EnableColorBuffer(bvalue);
 		}
 
-		public virtual void EnableBufferId(bool bvalue)
+		bool mBufferIdEnabled = true;
+		public override bool EnableBufferId(bool bvalue)
 		{
+			bool old = mBufferIdEnabled;
+			mBufferIdEnabled = bvalue;
 			vdgl.SetPropertyValue(vdContext, PropertyType.PROP_ENABLE_BUFFERID, new double[] { bvalue ? 1 : 0 });
+			return old;
 		}
 
 		public override bool IsDepthBufferEnable
@@ -253,16 +257,8 @@ namespace MiviTro.Render
 			get { return mDrawingExtents; }
 		}
 
-		/// <summary>
-		/// The object (a viewport, a layout) the renderer draws for.
-		/// </summary>
-		public object OwnerObject
-		{
-			get { return mOwnerObject; }
-			set { mOwnerObject = value; }
-		}
 
-		public virtual ColorDisplay ColorPalette
+		public override ColorDisplay ColorPalette
 		{
 			get { return mColorPalette; }
 			set { mColorPalette = value; }
@@ -283,7 +279,7 @@ namespace MiviTro.Render
 			set { mPolygonMode = value; }
 		}
 
-		public virtual vdRender.DisplayMode Display
+		public override vdRender.DisplayMode Display
 		{
 			get { return mDisplay; }
 			set { mDisplay = value; }
@@ -320,7 +316,7 @@ namespace MiviTro.Render
 			get { return !IsWire2d; }
 		}
 
-		public virtual bool IsWire2d
+		public override bool IsWire2d
 		{
 			get { return RenderMode == vdRender.Mode.Wire2d || RenderMode == vdRender.Mode.Wire2dGdiPlus; }
 		}
@@ -354,59 +350,10 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// The view direction in world coordinates, from the eye into the drawing.
-		/// </summary>
-		public Vector ViewDir
-		{
-			get
-			{
-				Vector z = View2Worldmatrix.Zdir;
-				double len = z.Length;
-				if (len > 0.0) z = new Vector(z.x / len, z.y / len, z.z / len);
-				return z;
-			}
-		}
-
-		public Matrix Pixel2Worldmatrix
-		{
-			get { return World2Pixelmatrix.GetInvertion(); }
-		}
-
-		/// <summary>
-		/// The lower left corner of the view in view coordinates.
-		/// </summary>
-		public gPoint GetMinPoint()
-		{
-			double h = ViewSize / 2.0, w = h * ((Height > 0) ? (double)Width / Height : 1.0);
-			return new gPoint(ViewCenter.x - w, ViewCenter.y - h, 0.0);
-		}
-
-		/// <summary>
-		/// The upper right corner of the view in view coordinates.
-		/// </summary>
-		public gPoint GetMaxPoint()
-		{
-			double h = ViewSize / 2.0, w = h * ((Height > 0) ? (double)Width / Height : 1.0);
-			return new gPoint(ViewCenter.x + w, ViewCenter.y + h, 0.0);
-		}
-
-		/// <summary>
-		/// The view rectangle lines are clipped to, in view coordinates.
-		/// </summary>
-		public virtual ClipLineObj ClipBounds
-		{
-			get
-			{
-				gPoint p1 = GetMinPoint(), p2 = GetMaxPoint();
-				return new ClipLineObj(p1.x, p1.y, p2.x, p2.y);
-			}
-		}
-
-		/// <summary>
 		/// True when the bound is not wholly inside the drawing area, so what is drawn of it must
 		/// be clipped.
 		/// </summary>
-		public virtual bool IsBoundaryClip(Box bound)
+		public override bool IsBoundaryClip(Box bound)
 		{
 			if (bound == null || bound.IsEmpty) return false;
 			Matrix w2p = World2Pixelmatrix;
@@ -565,28 +512,10 @@ namespace MiviTro.Render
 
 		#region section clips, blending
 		/// <summary>
-		/// The section clips items are cut with; null when none apply.
-		/// </summary>
-		public ISectionClips SectionClips
-		{
-			get { return mSectionClips; }
-		}
-
-		public virtual void ClearAllSectionClips()
-		{
-			mSectionClips = null;
-		}
-
-		public virtual void ApplySectionClips(ISectionClips sections)
-		{
-			mSectionClips = sections;
-		}
-
-		/// <summary>
 		/// Starts drawing transparent items, blended over what is drawn; false when the renderer
 		/// does not blend.
 		/// </summary>
-		public virtual bool StartBlendingRender()
+		public override bool StartBlendingRender()
 		{
 			if (!SupportAlphaBlending) return false;
 			double mix = 0;
@@ -597,7 +526,7 @@ namespace MiviTro.Render
 			return true;
 		}
 
-		public virtual void StopBlendingRender()
+		public override void StopBlendingRender()
 		{
 			vdgl.SetPropertyValue(vdContext, PropertyType.VGL_COLOR_MIX_MODE, new double[] { mBlendingSave });
 			mIsBlendingOn = false;
@@ -614,14 +543,14 @@ namespace MiviTro.Render
 		/// <summary>
 		/// Starts drawing the edges of faces in EdgeColor; false when there is no edge color.
 		/// </summary>
-		public virtual bool StartEdgeRender()
+		public override bool StartEdgeRender()
 		{
 			if (vdRender.IsColorEmpty(EdgeColor)) return false;
 			PushPenstyle(new vdGdiPenStyle(EdgeColor));
 			return true;
 		}
 
-		public virtual void StopEdgeRender()
+		public override void StopEdgeRender()
 		{
 			PopPenstyle();
 		}
@@ -659,7 +588,7 @@ namespace MiviTro.Render
 		/// Frees what the context holds of the items drawn; a new context is made by the next
 		/// drawing.
 		/// </summary>
-		public virtual void ClearDisplayLists(bool bFinalized)
+		public override void ClearDisplayLists(bool bFinalized)
 		{
 			DestroyPtrs(bFinalized);
 		}
@@ -810,7 +739,7 @@ namespace MiviTro.Render
 			TestTimerEvent();
 		}
 
-		public virtual void DrawPLine(object sender, gPoints points, double thickness)
+		public override void DrawPLine(object sender, gPoints points, double thickness)
 		{
 			DrawPLine(sender, points, thickness, vdRender.PolylineFlag.None);
 		}
@@ -819,7 +748,7 @@ namespace MiviTro.Render
 		/// Draws the polyline and, with a thickness, its copy raised along z by the thickness
 		/// joined to it at every vertex.
 		/// </summary>
-		public virtual void DrawPLine(object sender, gPoints points, double thickness, vdRender.PolylineFlag plineFlag)
+		public override void DrawPLine(object sender, gPoints points, double thickness, vdRender.PolylineFlag plineFlag)
 		{
 			DrawPLine(sender, points);
 			if (points == null || Globals.AreEqual(thickness, 0, Globals.DefaultLinearEquality)) return;
@@ -838,7 +767,7 @@ namespace MiviTro.Render
 		/// Draws a line through basept along direction to the edges of the view; a ray starts at
 		/// basept.
 		/// </summary>
-		public virtual void DrawInfinityLine(object sender, gPoint basept, Vector direction, bool isRay)
+		public override void DrawInfinityLine(object sender, gPoint basept, Vector direction, bool isRay)
 		{
 			if (TestDrawBreak() || direction == null || direction.Length == 0.0) return;
 			// longer than the view diagonal from anywhere in it, in the coordinates drawn
@@ -916,7 +845,7 @@ namespace MiviTro.Render
 		/// Draws a quadrilateral; an edge whose visible flag is false (it starts at that vertex)
 		/// is not drawn.
 		/// </summary>
-		public virtual void DrawFace4(object sender, gPoint p1, gPoint p2, gPoint p3, gPoint p4, bool visible1, bool visible2, bool visible3, bool visible4)
+		public override void DrawFace4(object sender, gPoint p1, gPoint p2, gPoint p3, gPoint p4, bool visible1, bool visible2, bool visible3, bool visible4)
 		{
 			if (TestDrawBreak()) return;
 			IntPtr pElement = ElementInit(sender, FLAG_ELEMENT.PRIMITIVE_QUADS, -1);
@@ -938,7 +867,7 @@ namespace MiviTro.Render
 			TestTimerEvent();
 		}
 
-		public virtual vdRender.DrawStatus DrawPolyface(object sender, Int32Array FaceList, gPoints VertexList)
+		public override vdRender.DrawStatus DrawPolyface(object sender, Int32Array FaceList, gPoints VertexList)
 		{
 			if (TestDrawBreak()) return StatusDraw;
 			return SimpleDrawPolyface(sender, FaceList, VertexList, false);

@@ -15,6 +15,19 @@ namespace vdShader
     /// </summary>
     internal class vdrawglRender_opengl_2 : vdrawglRender, IvdOpenGLRender
     {
+        public void PushOffsetMatrix(bool replay)
+        {
+        }
+
+        public void PopOffsetMatrix(bool replay)
+        {
+        }
+
+        public void Vertex3d(MiviTro.Geometry.gPoint pt)
+        {
+            MiviTro.Render.OpenGL.OpenGLImports.glVertex3d(pt.x, pt.y, pt.z);
+        }
+
         /// <summary>
         /// The lists of the renderer: the draw buffer lists, the lists of GL state replayed with
         /// every buffer, and the display list of each item's DrawingList.
@@ -205,10 +218,11 @@ namespace vdShader
             get { return (ShadowSupported && LManager.ShaowLights.Count > 0) ? vdRender.ShadowLightModeFlag.ApplyShadow : vdRender.ShadowLightModeFlag.None; }
         }
 
-        public override void EnableColorBuffer(bool bvalue)
+        public override bool EnableColorBuffer(bool bvalue)
         {
-            base.EnableColorBuffer(bvalue);
+            bool old = base.EnableColorBuffer(bvalue);
             mColorBufferOn = bvalue;
+            return old;
         }
 
         /// <summary>

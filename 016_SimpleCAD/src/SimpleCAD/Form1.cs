@@ -12,7 +12,6 @@ using System.IO;
 using MiviTro.Geometry;
 using MiviTro.Render;
 
-using MiviTro.Render.ImageBind;
 using MiviTro.Professional;
 using MiviTro.Professional.Dialogs;
 using MiviTro.Professional.ActionUtilities;
@@ -34,7 +33,6 @@ using MiviTro.Generics;
 using MiviTro.Serialize;
 using MiviTro.Professional.vdCommandLine;
 using MiviTro.Professional.UndoRedo;
-using MiviTro.Geometry.GPS;
 
 
 namespace SimpleCAD
@@ -112,8 +110,8 @@ namespace SimpleCAD
             doc.ActionParse += new vdDocument.ActionParseEventHandler(doc_ActionParse);
             doc.GenericError += new vdDocument.GenericErrorEventHandler(doc_GenericError);
             vdFramedControl.BaseControl.vdMouseDown += new MouseDownEventHandler(BaseControl_vdMouseDown);
-            doc.OnAfterNewDocument += new vdDocument.AfterNewDocument(doc_OnAfterNewDocument);
-            doc.OnAfterOpenDocument += new vdDocument.AfterOpenDocument(doc_OnAfterOpenDocument);
+            doc.OnAfterNewDocument += new vdDocument.DocumentEventHandler(doc_OnAfterNewDocument);
+            doc.OnAfterOpenDocument += new vdDocument.DocumentEventHandler(doc_OnAfterOpenDocument);
             doc.OnExportedExtraFiles += new vdDocument.ExportedExtraFilesEventHandler(doc_OnExportedExtraFiles);
 
             doc.OnThreadFinished += new vdDocument.ThreadFinishedDelegate(doc_OnThreadFinished);
@@ -591,9 +589,8 @@ namespace SimpleCAD
             {
                 success = true;
 
-                // Toggles the accepted points between None and Grid, and turns any other value
-                // into None.
-                BaseAction.AcceptedPoints = BaseAction.AcceptedPoints == AcceptedPointsFlag.None ? AcceptedPointsFlag.Grid : AcceptedPointsFlag.None;
+                // Toggles the accepted points between All and OsnapsOnly.
+                BaseAction.AcceptedPoints = BaseAction.AcceptedPoints == AcceptedPointsFlag.All ? AcceptedPointsFlag.OsnapsOnly : AcceptedPointsFlag.All;
                 doc.Prompt("\r\n AcceptedPoints = " + BaseAction.AcceptedPoints.ToString());
                 doc.Prompt(null);
                 return;
@@ -712,7 +709,7 @@ namespace SimpleCAD
                 // The result holds two arrays. Index 0 holds the roof faces, and only those with
                 // exactly four points become 3D faces. Index 1 holds the outlines, which become
                 // polylines.
-                MiviTro.Generics.vdArray<gPoints>[] offsetPoints = MiviTro.Geometry.Offset.OffsetLines.test("roof", crv.GetSamplePoints(0, 0)) as vdArray<gPoints>[];
+                MiviTro.Generics.vdArray<gPoints>[] offsetPoints = RoofFaces(crv.GetSamplePoints(0, 0));
 
                 // The undo group wraps every entity added by this command, so one undo removes
                 // them all.
@@ -783,7 +780,9 @@ namespace SimpleCAD
 
                 // Offset results with fewer than two points are skipped below. The rest are moved
                 // into world space with the curve's ECS matrix.
-                MiviTro.Generics.vdArray<gPoints> offsetPoints = MiviTro.Geometry.Offset.OffsetLines.test("all_offset_lines", new object[] { crv.GetSamplePoints(0, 0), dbldist }) as vdArray<gPoints>;
+                MiviTro.Generics.vdArray<gPoints> offsetPoints = new vdArray<gPoints>();
+                vdArray<Vertexes> offsets = MiviTro.Geometry.Offset.OffsetStatic.Offset(new Vertexes(crv.GetSamplePoints(0, 0)), dbldist);
+                if (offsets != null) foreach (Vertexes v in offsets) offsetPoints.AddItem(new gPoints(v));
 
                 doc.UndoHistory.StoreUndoGroup(true,"OFFSET");
                 foreach (gPoints p in offsetPoints)
@@ -842,7 +841,7 @@ namespace SimpleCAD
                 // The paper rectangle is given as 1169 by 1654 with zero margins.
                 printerTool.paperSize = new Rectangle(0, 0, 1169, 1654);
 
-                printerTool.margins = new MiviTro.Professional.vdObjects.MARGINS(0, 0, 0, 0);
+                printerTool.margins = new MiviTro.Professional.MARGINS(0, 0, 0, 0);
                 printerTool.PrintAsAPIWhenPossible = true;
                 printerTool.LandScape = true;
 
@@ -876,7 +875,7 @@ namespace SimpleCAD
             {
                 success = true;
                 StringArray files = new StringArray();
-                doc.ExportDistributionFiles(ref files, Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\test", ".vdml", "", RasterImageType.PNG, true);
+                doc.ExportDistributionFiles(ref files, Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\test", ".vdml", "", true);
                 return;
             }
 
@@ -1041,7 +1040,9 @@ namespace SimpleCAD
             else if (string.Compare(commandname, "magnifier", true) == 0)
             {
                 success = true;
-                doc.ActionUtility.StartUserMagnifier(doc, 3, 210, 16);
+                // The library has no magnifier action (Utility.StartUserMagnifier); the command says so.
+                doc.Prompt("\r\nMagnifier is not available");
+                doc.Prompt(null);
 
             }
             else if (string.Compare(commandname, "send", true) == 0)
@@ -1426,7 +1427,7 @@ namespace SimpleCAD
 
                 vdImage userImage = new vdImage(doc, img, new gPoint(), 1.0, 0);
                 // Pixels of the transparency color set on the definition are drawn as transparent.
-                userImage.Display = VdConstImg.IMG_Show | VdConstImg.IMG_TransparentColor;
+                userImage.Display = VdConstImg.VdImageShowAll | VdConstImg.VdImageTransparent;
 
                 doc.Model.Entities.AddItem(userImage);
                 doc.CommandAction.Zoom("E", 0, 0);
@@ -1529,18 +1530,9 @@ namespace SimpleCAD
             else if (string.Compare(commandname, "mv", true) == 0)
             {
                 success = true;
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.Top3Left2Right3rd.ToString(), vdLayoutSplit.SplitStyleEnum.Top3Left2Right3rd));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.LeftLeftRightRight.ToString(), vdLayoutSplit.SplitStyleEnum.LeftLeftRightRight));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopRightBottom3Left3.ToString(), vdLayoutSplit.SplitStyleEnum.TopRightBottom3Left3));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.LeftRightToall.ToString(), vdLayoutSplit.SplitStyleEnum.LeftRightToall));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopRightBottom3.ToString(), vdLayoutSplit.SplitStyleEnum.TopRightBottom3));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopRightToall.ToString(), vdLayoutSplit.SplitStyleEnum.TopRightToall));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.Top3Left2.ToString(), vdLayoutSplit.SplitStyleEnum.Top3Left2));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.Top3Right2.ToString(), vdLayoutSplit.SplitStyleEnum.Top3Right2));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopAllLeftRight.ToString(), vdLayoutSplit.SplitStyleEnum.TopAllLeftRight));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopLeftToall.ToString(), vdLayoutSplit.SplitStyleEnum.TopLeftToall));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopLeftBottom3.ToString(), vdLayoutSplit.SplitStyleEnum.TopLeftBottom3));
-                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.Top3Left3.ToString(), vdLayoutSplit.SplitStyleEnum.Top3Left3));
+                // One split layout for each split style.
+                foreach (vdLayoutSplit.SplitStyleEnum style in Enum.GetValues(typeof(vdLayoutSplit.SplitStyleEnum)))
+                    doc.LayOuts.AddItem(new vdLayoutSplit(doc, style.ToString(), style));
 
                 return;
             }
@@ -1574,7 +1566,7 @@ namespace SimpleCAD
             else if (string.Compare(commandname, "cmd", true) == 0)
             {
                 success = true;
-                CommandAsyncTest.test(doc);
+                CommandAsyncTest.test(doc, commandname);
                 return;
             }
             else if (string.Compare(commandname, "undoset", true) == 0)
@@ -1708,6 +1700,34 @@ namespace SimpleCAD
             fig.GetGripPoints();
         }
 
+        /// <summary>
+        /// A hip roof over a closed outline: rings offset inward and raised by the same step (45 degrees)
+        /// until a ring loses a corner; [0] the four-point faces between rings, [1] the rings.
+        /// </summary>
+        static vdArray<gPoints>[] RoofFaces(gPoints outline)
+        {
+            vdArray<gPoints> faces = new vdArray<gPoints>();
+            vdArray<gPoints> rings = new vdArray<gPoints>();
+            gPoints ring = new gPoints(outline);
+            if (!ring.IsClosed()) ring.Add(new gPoint(ring[0]));
+            Box box = ring.GetBox();
+            double step = Math.Min(box.Width, box.Height) / 20.0;
+            double offset = ring.Area() > 0 ? step : -step;
+            rings.AddItem(ring);
+            for (int n = 0; n < 100 && step > 0; n++)
+            {
+                vdArray<Vertexes> next = MiviTro.Geometry.Offset.OffsetStatic.Offset(new Vertexes(ring), offset);
+                if (next == null || next.Count != 1 || next[0].Count != ring.Count) break;
+                gPoints upper = new gPoints();
+                foreach (Vertex v in next[0]) upper.Add(new gPoint(v.x, v.y, ring[0].z + step));
+                for (int i = 0; i < ring.Count - 1; i++)
+                    faces.AddItem(new gPoints(new gPoint[] { ring[i], ring[i + 1], upper[i + 1], upper[i] }));
+                rings.AddItem(upper);
+                ring = upper;
+            }
+            return new vdArray<gPoints>[] { faces, rings };
+        }
+
         void StopGPSReceiver()
         {
             // Removing a new delegate instance works because delegates compare equal when target
@@ -1749,7 +1769,7 @@ namespace SimpleCAD
                 gPoint pt = action.OsnapOrthoMouseLocation;
                 MiviTro.Geometry.GPS.GPS_POSITION gpsPt=doc.FileProperties.Gps_Map.GPS_AtPoint(pt);
 
-                if (vdFramedControl.DisplayPolarCoord && action.WaitingPoint && (action.ValueTypeProp & ValueTypesEnum.AngleValue) == ValueTypesEnum.AngleValue && action.ReferencePoint != null)
+                if (vdFramedControl.DisplayPolarCoord && action.WaitingPoint && (action.ValueTypeProp & BaseAction.valueType.ANGLE) == BaseAction.valueType.ANGLE && action.ReferencePoint != null)
                 {
                     MiviTro.Geometry.GPS.GPS_POSITION extGpsPos = doc.FileProperties.Gps_Map.GPS_AtPoint(action.ExtensionReferencePoint);
                     Vector v=doc.FileProperties.Gps_Map.GetPolar(extGpsPos, gpsPt);

@@ -10,7 +10,6 @@ using MiviTro.Serialize;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.vdTables;
 using MiviTro.Actions;
 using MiviTro.Render.OpenGL;
 

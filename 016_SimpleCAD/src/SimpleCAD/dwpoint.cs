@@ -17,8 +17,8 @@ namespace SimpleCAD
         public dwPoint()
         {
             // ByBlock colour lets the inner point take its colour from the owning figure.
-            pt.PenColor = new vdColor(vdColor.ColorType.ccByBlock);
-            pt.Draw3DFlag = Draw3DFlagEnum.Both;
+            pt.PenColor = new vdColor(vdColor.ColorType.ByBlock);
+            pt.Draw3DFlag = Draw3DFlagEnum.Default;
         }
 
         bool mAlignToview = false;
@@ -45,7 +45,7 @@ namespace SimpleCAD
 
             doc.Model.Entities.AddItem(pl);
 
-            doc.CommandAction.Zoom("e", null);
+            doc.CommandAction.Zoom("e", null, null);
         }
         protected override void OnDocumentSelected(vdDocument document)
         {
@@ -67,14 +67,14 @@ namespace SimpleCAD
         }
 
         /// <summary>
-        /// Always reports Both whatever was set, so the figure draws in both 2D and 3D modes.
+        /// Always reports Default whatever was set, so the figure draws in both 2D and 3D modes.
         /// </summary>
         public override Draw3DFlagEnum Draw3DFlag
         {
             get
             {
 
-                return Draw3DFlagEnum.Both;
+                return Draw3DFlagEnum.Default;
             }
             set
             {

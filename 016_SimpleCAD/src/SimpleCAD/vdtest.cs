@@ -40,17 +40,18 @@ namespace SimpleCAD
             ps[2] = new Vertex(12, 2, 0);
             ps[3] = new Vertex(10, 2, 0);
 
-            Vertexes list = new Vertexes(ps);
+            Vertexes list = new Vertexes();
+            list.AddRange(ps);
             tr.Transform(list);
 
             pl.VertexList = list;
             // Closed flag makes the fourth vertex join back to the first.
-            pl.Flag = MiviTro.Professional.Constants.VdConstPlineFlag.Closed;
+            pl.Flag = MiviTro.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
 
             doc.Model.Entities.AddItem(pl);
 
             // Zoom extents so the 2 by 2 square fills the view.
-            doc.CommandAction.Zoom("e", null);
+            doc.CommandAction.Zoom("e", null, null);
         }
 
         public override Draw3DFlagEnum Draw3DFlag
@@ -89,15 +90,15 @@ namespace SimpleCAD
             {
                 vdText txt = new vdText(Document);
                 txt.MatchProperties(this, Document);
-                txt.Draw3DFlag = Draw3DFlagEnum.Render3D;
+                txt.Draw3DFlag = Draw3DFlagEnum.Default;
 
                 gPoint pt = new gPoint(pts[i]);
 
                 txt.InsertionPoint = pt;
                 // Labels start at 0, matching sample point order.
                 txt.TextString = i.ToString();
-                txt.HorJustify = VdConstHorJust.JUST_LEFT;
-                txt.VerJustify = VdConstVerJust.JUST_BOTTOM;
+                txt.HorJustify = VdConstHorJust.VdTextHorLeft;
+                txt.VerJustify = VdConstVerJust.VdTextVerBottom;
 
 
                 // Size is set before alignment so the text keeps a fixed screen size of 10
@@ -130,10 +131,10 @@ namespace SimpleCAD
                 // after each change rebuilds them before drawing.
                 vdPoint pt = new vdPoint(Document);
                 pt.MatchProperties(this, Document);
-                pt.Draw3DFlag = Draw3DFlagEnum.Render3D;
+                pt.Draw3DFlag = Draw3DFlagEnum.Default;
                 vdText txt = new vdText(Document);
                 txt.MatchProperties(this, Document);
-                txt.Draw3DFlag = Draw3DFlagEnum.Render3D;
+                txt.Draw3DFlag = Draw3DFlagEnum.Default;
 
                 for (int i = 0; i < pts.Count; i++)
                 {
@@ -149,8 +150,8 @@ namespace SimpleCAD
 
                     txt.InsertionPoint = pt1;
                     txt.TextString = i.ToString();
-                    txt.HorJustify = VdConstHorJust.JUST_LEFT;
-                    txt.VerJustify = VdConstVerJust.JUST_BOTTOM;
+                    txt.HorJustify = VdConstHorJust.VdTextHorLeft;
+                    txt.VerJustify = VdConstVerJust.VdTextVerBottom;
 
 
                     txt.AlignToViewSize = 10;

@@ -23,18 +23,19 @@ namespace SimpleCAD
             pl.setDocumentDefaults();
 
 
-            pl.VertexList = new Vertexes(new Vertex[]
+            pl.VertexList = new Vertexes();
+            pl.VertexList.AddRange(new Vertex[]
             {
             new Vertex(10,0,0),
             new Vertex(12,0,0),
             new Vertex(12,2,0),
             new Vertex(10,2,0)
             });
-            pl.Flag = MiviTro.Professional.Constants.VdConstPlineFlag.Closed;
+            pl.Flag = MiviTro.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
 
             doc.Model.Entities.AddItem(pl);
 
-            doc.CommandAction.Zoom("e", null);
+            doc.CommandAction.Zoom("e", null, null);
         }
         /// <summary>
         /// Any geometry change sets the flag so the next draw recompiles the list.

@@ -185,7 +185,25 @@ namespace MiviTro.WinMessages
     {
       None = 0,
       All = 0x2,
-      ActionDraw = 0x4
+      ActionDraw = 0x4,
+      // the ways the actions and renders name when a pending message breaks a drawing: all of
+      // them break on any message as All does, UserUnBreak breaks on none as None does
+      UserUnBreak = None,
+      MessageQue = 0x8,
+      AnyMessage = 0x10,
+      PostMessage = 0x20,
+      UserBreak = 0x40,
+      FromStartDraw = 0x80,
+      FromEndDraw = 0x100,
+      Gdi = 0x200,
+      Gfx = 0x400,
+      Both = Gdi | Gfx,
+      OnPanZoom = 0x800,
+      OnPeakPaintMessage = 0x1000,
+      OnPaint = 0x2000,
+      eHandle = 0x4000,
+      CUSTOM_MESSAGE_HANDLING = 0x8000,
+      THROW_VDEXCEPTION2 = 0x10000,
     }
     public enum OperatingSystemEnum
     {

@@ -135,7 +135,7 @@ namespace MiviTro.Render
             {
                 // Wireframe and 2D outline modes never use per-entity lists and fall back to the
                 // base renderer.
-                if (RenderMode == vdRender.Mode.WireframeStyle || RenderMode == vdRender.Mode.Outline2d)
+                if (RenderMode == vdRender.Mode.Wire3d || RenderMode == vdRender.Mode.Wire2d)
                     return false;
                 if (!mIgnoreControlWindowSelectedForValidation)
                     return mIsvalid && GL.IsControlWindowSelected;
@@ -360,10 +360,10 @@ namespace MiviTro.Render
                     OpenGLImports.FrontFaceDirection frontFaceDir = GetFrontFaceDir();
                     bool oldlight = EnableLighting(false);
                     OnDrawItem();
-                    double pubFontSize = style.FamilyAscent + style.FamilyDescent;
+                    double pubFontSize = style.Ascent + style.Descent;
 
 
-                    double[] gl_matrix = OpenGLRender.GetGLMatrix(this.CurrentMatrix);
+                    double[] gl_matrix = MiviTro.Render.OpenGLRender.GetGLMatrix(this.CurrentMatrix);
                     int strLength = str.Length;
                     // With the highlight filter on, the string is drawn a second time between the
                     // filled-highlight push and pop.
@@ -373,7 +373,7 @@ namespace MiviTro.Render
                             PushFilledHighlight();
                         OpenGLImports.glPushMatrix();
                         OpenGLImports.glMultMatrixd(gl_matrix);
-                        OpenGLImports.glTranslated(style.TopLeftOffsetX, -style.FamilyAscent, 0);
+                        OpenGLImports.glTranslated(0.0, -style.Ascent, 0);
 
                         // The negative z scale applies the style thickness as extrusion depth on
                         // the glyph lists.
@@ -455,7 +455,7 @@ namespace MiviTro.Render
                 return;
             // Linetypes that use TrueType text still draw during the table pass so their font
             // lists get created.
-            if (mIsCalculatingListsOnSelect && !PenStyle.LineType.UsesTTF_TEXT())
+            if (mIsCalculatingListsOnSelect)
                 return;
             base.DrawLine(sender, sp, ep);
         }
@@ -466,7 +466,7 @@ namespace MiviTro.Render
         {
             if (IsPrepareListsOn)
                 return;
-            if (mIsCalculatingListsOnSelect && !PenStyle.LineType.UsesTTF_TEXT())
+            if (mIsCalculatingListsOnSelect)
                 return;
             base.DrawPLine(sender, points);
         }
@@ -477,7 +477,7 @@ namespace MiviTro.Render
         {
             if (IsPrepareListsOn)
                 return;
-            if (mIsCalculatingListsOnSelect && !PenStyle.LineType.UsesTTF_TEXT())
+            if (mIsCalculatingListsOnSelect)
                 return;
             base.DrawPLine(sender, points, thickness);
         }
@@ -499,14 +499,14 @@ namespace MiviTro.Render
         {
             if( !IsSetSelectingMode && Isvalid && mIsPureDrawEntities)
             {
-                if ((RenderMode == Mode.SolidMappedImages || RenderMode == Mode.OutlineMappedImages) && sender is ISupportdMappedImages)
+                if ((RenderMode == Mode.Render || RenderMode == Mode.RenderOn) && sender is ISupportdMappedImages)
                 {
                     ISupportdMappedImages sup = sender as ISupportdMappedImages;
                     IBindMappedImage[] binds = sup.GetMappedImages();
                     if (mIsCalculatingListsOnSelect)
                     {
                         BindMappedImages(binds);
-                        return DrawStatus.Completted;
+                        return DrawStatus.Successed;
                     }
                     // A mapped-image polyface gets its own list during the prepare pass. In the
                     // real compile that single id is passed on to DrawPolyfaceMappedImages, which
@@ -517,9 +517,9 @@ namespace MiviTro.Render
                         preperalists.AddItem((int)ecxlist);
                         NewList(ecxlist, OpenGLImports.ListMode.Compiled);
                         if (TestTransparent)
-                            base.DrawPolyface(sender, FaceList, VertexList, false, false, false);
+                            base.DrawPolyface(sender, FaceList, VertexList);
                         EndList();
-                        return DrawStatus.Completted;
+                        return DrawStatus.Successed;
                     }
                     if (preperalists != null && preperalists.Count == 1)
                     {
@@ -531,9 +531,9 @@ namespace MiviTro.Render
             }
             
             if (IsPrepareListsOn)
-                return DrawStatus.Completted;
+                return DrawStatus.Successed;
             if (mIsCalculatingListsOnSelect)
-                return DrawStatus.Completted;
+                return DrawStatus.Successed;
             return base.DrawPolyface(sender, FaceList, VertexList);
         }
         /// <summary>
@@ -583,13 +583,13 @@ namespace MiviTro.Render
         /// <summary>
         /// See <see cref="MiviTro.Render.vdRender.TestTimerEvent()"/>
         /// </summary>
-        public override void TestTimerEvent()
+        public override bool TestTimerEvent()
         {
             // Timer callbacks are suppressed during the first full list build, when mOverAllList
             // is still 0, so no partial frame is presented midway through compilation.
             if (Isvalid && mOverAllList == 0 && mIsPureDrawEntities)
-                return;
-            base.TestTimerEvent();
+                return false;
+            return base.TestTimerEvent();
         }
 
         #endregion
@@ -680,7 +680,7 @@ namespace MiviTro.Render
                 if (align.AlignToView || align.AlignToViewSize != 0)
                     return false;
             }
-            if ((obj.Draw3DFlag & Figure3D.Draw3DNever) != 0)
+            if ((obj.Draw3DFlag & Draw3DFlagEnum.ExcludeFrom3DList) != 0)
                 return false; // ecclude from the draw at all            
             return true;
         }
@@ -734,7 +734,7 @@ namespace MiviTro.Render
             // The inverse of OffsetMat undoes the translation baked into every compiled list, so
             // lists built around the old view centre still land at the right place under the
             // current view.
-            double[] gl_matrix = OpenGLRender.GetGLMatrix(OffsetMat.GetInvertion() * this.CurrentMatrix );
+            double[] gl_matrix = MiviTro.Render.OpenGLRender.GetGLMatrix(OffsetMat.GetInvertion() * this.CurrentMatrix );
             OpenGLImports.glMatrixMode(OpenGLImports.MatrixMode.ModelView);
             OpenGLImports.glPushMatrix();
             OpenGLImports.glLoadIdentity();
@@ -1031,7 +1031,7 @@ namespace MiviTro.Render
                 // BreakOnMessage is cleared while lists are compiled so a pending window message
                 // cannot abort a half-built list. It is restored after the matrices are popped.
                 MessageManager.BreakMessageMethod breakmsg = BreakOnMessage;
-                BreakOnMessage = null;
+                BreakOnMessage = MessageManager.BreakMessageMethod.None;
                 // OffsetMat is recomputed only on a full rebuild. It moves the view centre to the
                 // origin so list vertices stay near zero, which keeps precision on large drawings.
                 // Later repairs must reuse the same offset, or rebuilt lists would not line up

@@ -9,6 +9,8 @@ using MiviTro.Generics;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.Utilities;
+using linesegment = MiviTro.Geometry.linesegment;
+using linesegments = MiviTro.Geometry.linesegments;
 
 namespace MiviTro.Render
 {
@@ -147,7 +149,7 @@ namespace MiviTro.Render
             /// <param name="primitives"></param>
             public RenderProperties(MiviTro.Professional.vdPrimaries.vdView view, RenderFormats.PrimitiveRender3d.PrimitivesRender primitives)
             {
-                mIsPerspective = (view.ViewPerspectiveMod == vdRender.VdConstPerspectiveMod.Perspective);
+                mIsPerspective = (view.ViewPerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON);
                 mFocalLength = view.ViewFocalLength;
                 mLensAngle = view.ViewLensAngle;
                 mViewSize = view.ViewSize;
@@ -472,10 +474,10 @@ namespace MiviTro.Render
                     if (renderer != null)
                     {
                         renderer.GlobalProperties = mglobalRenderProperties;
-                        renderer.RenderMode = vdRender.Mode.MiviTroRender;
+                        renderer.RenderMode = vdRender.Mode.Render;
                         // The local isPerspective is false here, so this expression always selects
                         // Parallel.
-                        renderer.PerspectiveMod = (isPerspective && IsPerspective) ? vdRender.VdConstPerspectiveMod.Perspective : vdRender.VdConstPerspectiveMod.Parallel;
+                        renderer.PerspectiveMod = (isPerspective && IsPerspective) ? vdRender.VdConstPerspectiveMod.PerspectON : vdRender.VdConstPerspectiveMod.PerspectOFF;
                         renderer.Width = RENDERING_WIDTH; renderer.Height = RENDERING_HEIGHT;
                         renderer.MemoryBitmap = bmp; renderer.graphics = gr;
                         renderer.ViewSize = viewsize;                        
@@ -529,7 +531,7 @@ namespace MiviTro.Render
                         OpenGL.OpenGLImports.glMatrixMode(OpenGL.OpenGLImports.MatrixMode.GL_PROJECTION);
                         OpenGL.OpenGLImports.glLoadIdentity();
                         Vector _movectorGL;
-                        Matrix projectionMatrix = vdRender._GetProjectionMatrix((isPerspective && IsPerspective) ? vdRender.VdConstPerspectiveMod.Perspective : vdRender.VdConstPerspectiveMod.Parallel,          //perspectivemod
+                        Matrix projectionMatrix = vdRender._GetProjectionMatrix((isPerspective && IsPerspective) ? vdRender.VdConstPerspectiveMod.PerspectON : vdRender.VdConstPerspectiveMod.PerspectOFF,          //perspectivemod
                         RENDERING_WIDTH, RENDERING_HEIGHT, viewsize, new gPoint(),
                         viewbbox, new Matrix(), null, LensAngle, FocalLength, out _movectorGL);
                         EyeNearest = _movectorGL.x;
@@ -942,7 +944,7 @@ namespace MiviTro.Render
                     mp1.z = 0.0;
                     mp2.z = 0.0;
                     Vector lineDir = new Vector(mp1, mp2);
-                    double clippedlength = gPoint.Distance3D(mp1, mp2);
+                    double clippedlength = mp1.Distance3D(mp2);
                     // divide that line to pixels and ask for visibility.
                     gPoint ipt = mp1;
                     double t = 0;

@@ -2,8 +2,6 @@ using MiviTro.Geometry;
 using MiviTro.Professional;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdCollections;
-using MiviTro.Professional.vdLineTypes;
-using MiviTro.TrueType;
 
 using MiviTro.Serialize;
 using MiviTro.Professional.Constants;

@@ -3,7 +3,6 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Render;
-using MiviTro.Professional.PrimaryObjects;
 using MiviTro.Geometry;
 using System.Drawing;
 

@@ -8,7 +8,7 @@ namespace MiviTro.Generics
 	/// <summary>
 	/// A growing array of T items. The backing array (ArrayItems) can be longer than Count.
 	/// </summary>
-	public class vdArray<T> : IEnumerable<T>, ICloneable
+	public class vdArray<T> : IEnumerable<T>, ICloneable, IListPosition
 	{
 		T[] mItems;
 		int mCount;
@@ -220,6 +220,28 @@ namespace MiviTro.Generics
 			ClearIndexDictionary();
 		}
 
+		/// <summary>
+		/// Sorts the items by the given real keys (one key per item), smallest first.
+		/// </summary>
+		public void SortByKeys(double[] keys)
+		{
+			double[] k = new double[mCount];
+			Array.Copy(keys, k, mCount);
+			Array.Sort(k, mItems, 0, mCount);
+			ClearIndexDictionary();
+		}
+
+		/// <summary>
+		/// Sorts the items by the given text keys (one key per item), in ordinal order.
+		/// </summary>
+		public void SortByKeys(string[] keys)
+		{
+			string[] k = new string[mCount];
+			Array.Copy(keys, k, mCount);
+			Array.Sort(k, mItems, 0, mCount, StringComparer.Ordinal);
+			ClearIndexDictionary();
+		}
+
 		public void Reverse()
 		{
 			Array.Reverse(mItems, 0, mCount);
@@ -297,5 +319,25 @@ namespace MiviTro.Generics
 			}
 			return false;
 		}
+
+		#region IListPosition
+		// a cursor over the items, for the collections that expose their list as IListPosition
+		int mCurrentIndex = -1;
+		object IListPosition.Current { get { return (mCurrentIndex >= 0 && mCurrentIndex < mCount) ? (object)mItems[mCurrentIndex] : null; } }
+		int IListPosition.CurrentIndex { get { return mCurrentIndex; } }
+		void IListPosition.SetCurrentIndex(int index) { mCurrentIndex = index; }
+		object IListPosition.Start() { mCurrentIndex = 0; return ((IListPosition)this).Current; }
+		object IListPosition.Last() { mCurrentIndex = mCount - 1; return ((IListPosition)this).Current; }
+		object IListPosition.Next() { if (mCurrentIndex < mCount) mCurrentIndex++; return ((IListPosition)this).Current; }
+		object IListPosition.Previous() { if (mCurrentIndex >= 0) mCurrentIndex--; return ((IListPosition)this).Current; }
+		bool IListPosition.SetPosition(object entity)
+		{
+			if (!(entity is T)) return false;
+			int i = GetObjectRealPosition((T)entity);
+			if (i < 0) return false;
+			mCurrentIndex = i;
+			return true;
+		}
+		#endregion
 	}
 }

@@ -1,0 +1,42 @@
+using System.Runtime.InteropServices;
+using MiviTro.Geometry;
+using MiviTro.Professional.Actions;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdPrimaries;
+
+namespace MiviTro.Professional.CommandActions
+{
+	/// <summary>
+	/// Preview action for the next vertex of a polyline: the vertexes given so far and a last
+	/// vertex that follows the cursor.
+	/// </summary>
+	[ComVisible(true)]
+	[ClassInterface(ClassInterfaceType.None)]
+	[ComDefaultInterface(typeof(MiviTro.Actions.IBaseAction))]
+	[Guid("7A3D51C2-8E64-4B19-9F0A-2C6B8D4E1F57")]
+	public class ActionPolyLine : ActionEntity
+	{
+		/// <summary>The previewed polyline: the given vertexes, then the one under the cursor.</summary>
+		protected vdPolyline pline;
+
+		public ActionPolyLine(gPoint reference, Vertexes vertexes, vdLayout layout)
+			: base(reference, layout)
+		{
+			pline = new vdPolyline();
+			pline.SetUnRegisterDocument(layout.Document);
+			pline.setDocumentDefaults();
+			if (vertexes != null)
+				foreach (Vertex v in vertexes) pline.VertexList.Add(new Vertex(v));
+			pline.VertexList.Add(new Vertex(reference != null ? reference : new gPoint()));
+		}
+
+		public override vdFigure Entity { get { return pline; } }
+
+		public override bool HideRubberLine { get { return true; } }
+
+		protected override void OnMyPositionChanged(gPoint newPosition)
+		{
+			pline.VertexList[pline.VertexList.Count - 1].CopyFrom(newPosition);
+		}
+	}
+}

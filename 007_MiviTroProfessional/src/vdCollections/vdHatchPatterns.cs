@@ -1,0 +1,626 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Runtime.InteropServices;
+using MiviTro.Professional.vdObjects;
+using MiviTro.Professional.Exceptions;
+using MiviTro.Professional.vdPrimaries;
+using MiviTro.Serialize;
+using MiviTro.Generics;
+using MiviTro.Geometry;
+using MiviTro.DrawElements;
+
+namespace MiviTro.Professional.vdCollections
+{
+    /// <summary>
+    /// Represents the collection of the hatch patterns of a document.
+    /// </summary>
+    [GlobalizedCategory("Collections")]
+    [TypeConverter(typeof(CollectionConverter))]
+    [Editor(typeof(vdCollectionDialogEditor), typeof(UITypeEditor))]
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    [Guid("7A2D9C14-5B3E-4F81-A6C0-1E8B4D2F9A35"), ComDefaultInterface(typeof(IvdHatchPatterns))]
+    public sealed class vdHatchPatterns : vdBaseObject, System.Collections.IEnumerable, IvdObjectCollection, IvdObjectCollectionAddItem, IItemTypeCollection, IvdHatchPatterns, IvdCollectionMove
+    {
+        vdHatchPattern mSolid = null;
+        vdHatchPattern mInvisible = null;
+        vdHatchPattern mHorizontal = null;
+        vdHatchPattern mVertical = null;
+        vdHatchPattern mFDiagonal = null;
+        vdHatchPattern mBDiagonal = null;
+        vdHatchPattern mCross = null;
+        vdHatchPattern mDiagCross = null;
+        vdHatchPattern mSingle = null;
+        vdHatchPattern mDouble = null;
+        Dictionary<string, object> mdictionary = new Dictionary<string, object>(new vdStringEqualityComparer());
+        Dictionary<int, object> mdictionaryid = new Dictionary<int, object>();
+        vdArray<vdHatchPattern> mList = new vdArray<vdHatchPattern>();
+
+        public vdHatchPatterns()
+        {
+        }
+
+        [Browsable(false)]
+        public Type ItemType
+        {
+            get { return typeof(vdHatchPattern); }
+        }
+
+        internal void DictRename(vdHatchPattern obj, string oldname, string newName)
+        {
+            mdictionary.Remove(oldname);
+            mdictionary.Add(newName, obj);
+        }
+        void DictAdd(vdHatchPattern obj)
+        {
+            mdictionary.Add(obj.Name, obj);
+            mdictionaryid.Add(obj.Id, obj);
+        }
+        void DictRemove(vdHatchPattern obj)
+        {
+            mdictionary.Remove(obj.Name);
+            mdictionaryid.Remove(obj.Id);
+        }
+
+        public string getUniqueTableName(string prefix)
+        {
+            string strGuid = System.Guid.NewGuid().ToString();
+            int i = 0;
+            string TableName = null;
+            do
+            {
+                i++;
+                TableName = prefix + i.ToString() + "_" + strGuid;
+            } while (FindName(TableName) != null);
+            return TableName;
+        }
+
+        public Array GetNotDeletedItemsAndVisibleOnForms()
+        {
+            List<vdHatchPattern> list = new List<vdHatchPattern>();
+            foreach (vdHatchPattern obj in this)
+                if (!obj.Deleted && obj.VisibleOnForms) list.Add(obj);
+            return list.ToArray();
+        }
+        public Array GetNotDeletedItems()
+        {
+            List<vdHatchPattern> list = new List<vdHatchPattern>();
+            foreach (vdHatchPattern obj in this)
+                if (!obj.Deleted) list.Add(obj);
+            return list.ToArray();
+        }
+
+        public vdHatchPattern Solid
+        {
+            get
+            {
+                EnsureDefault(ref mSolid, "SOLID");
+                return mSolid;
+            }
+        }
+        public vdHatchPattern Invisible
+        {
+            get
+            {
+                EnsureDefault(ref mInvisible, "INVISIBLE");
+                return mInvisible;
+            }
+        }
+        public vdHatchPattern Horizontal
+        {
+            get
+            {
+                EnsureDefault(ref mHorizontal, "HORIZONTAL");
+                return mHorizontal;
+            }
+        }
+        public vdHatchPattern Vertical
+        {
+            get
+            {
+                EnsureDefault(ref mVertical, "VERTICAL");
+                return mVertical;
+            }
+        }
+        public vdHatchPattern FDiagonal
+        {
+            get
+            {
+                EnsureDefault(ref mFDiagonal, "FDIAGONAL");
+                return mFDiagonal;
+            }
+        }
+        public vdHatchPattern BDiagonal
+        {
+            get
+            {
+                EnsureDefault(ref mBDiagonal, "BDIAGONAL");
+                return mBDiagonal;
+            }
+        }
+        public vdHatchPattern Cross
+        {
+            get
+            {
+                EnsureDefault(ref mCross, "CROSS");
+                return mCross;
+            }
+        }
+        public vdHatchPattern DiagCross
+        {
+            get
+            {
+                EnsureDefault(ref mDiagCross, "DIAGCROSS");
+                return mDiagCross;
+            }
+        }
+        public vdHatchPattern Single
+        {
+            get
+            {
+                EnsureDefault(ref mSingle, "SINGLE");
+                return mSingle;
+            }
+        }
+        public vdHatchPattern Double
+        {
+            get
+            {
+                EnsureDefault(ref mDouble, "DOUBLE");
+                return mDouble;
+            }
+        }
+        public bool IsDefault(vdPrimary obj)
+        {
+            return obj != null && (obj == mSolid || obj == mInvisible || obj == mHorizontal || obj == mVertical || obj == mFDiagonal ||
+                obj == mBDiagonal || obj == mCross || obj == mDiagCross || obj == mSingle || obj == mDouble);
+        }
+        /// <summary>
+        /// The built-in patterns. The hatch styles of the fill modes are given in pixels (8 apart) and are scaled to the view when drawn;
+        /// SINGLE and DOUBLE are one unit apart and follow the hatch scale.
+        /// </summary>
+        void EnsureDefault(ref vdHatchPattern item, string name)
+        {
+            if (item != null && item.Owner == this && FindItem(item))
+            {
+                if (item.Deleted) item.Deleted = false;
+                return;
+            }
+            vdHatchPattern found = FindName(name);
+            if (found == null)
+            {
+                found = new vdHatchPattern();
+                found.SetUnRegisterDocument(Document);
+                found.setDocumentDefaults();
+                found.Name = name;
+                found.VisibleOnForms = false;
+                double d = 8.0;
+                switch (name)
+                {
+                    case "INVISIBLE":
+                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, d, new double[] { -d }));
+                        break;
+                    case "HORIZONTAL":
+                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, d, new double[0]));
+                        break;
+                    case "VERTICAL":
+                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, d, new double[0]));
+                        break;
+                    case "FDIAGONAL":
+                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
+                        break;
+                    case "BDIAGONAL":
+                        found.PatternLines.AddItem(new grPatternLine(3.0 * Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
+                        break;
+                    case "CROSS":
+                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, d, new double[0]));
+                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, d, new double[0]));
+                        break;
+                    case "DIAGCROSS":
+                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
+                        found.PatternLines.AddItem(new grPatternLine(3.0 * Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
+                        break;
+                    case "SINGLE":
+                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
+                        break;
+                    case "DOUBLE":
+                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
+                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
+                        break;
+                }
+                found.SetByDpi(name != "SOLID" && name != "SINGLE" && name != "DOUBLE");
+                AddItem(found);
+            }
+            item = found;
+            if (item.Deleted) item.Deleted = false;
+        }
+        public void EnsureDefaults()
+        {
+            EnsureDefault(ref mSolid, "SOLID");
+            EnsureDefault(ref mInvisible, "INVISIBLE");
+            EnsureDefault(ref mHorizontal, "HORIZONTAL");
+            EnsureDefault(ref mVertical, "VERTICAL");
+            EnsureDefault(ref mFDiagonal, "FDIAGONAL");
+            EnsureDefault(ref mBDiagonal, "BDIAGONAL");
+            EnsureDefault(ref mCross, "CROSS");
+            EnsureDefault(ref mDiagCross, "DIAGCROSS");
+            EnsureDefault(ref mSingle, "SINGLE");
+            EnsureDefault(ref mDouble, "DOUBLE");
+        }
+        /// <summary>Adds the built-in patterns.</summary>
+        public void AddDefaults()
+        {
+            EnsureDefaults();
+        }
+        /// <summary>Adds the standard named patterns (ANSI31..ANSI37, BRICK, NET, DOTS, GRASS) that are missing.</summary>
+        public void AddStandards()
+        {
+            EnsureDefaults();
+            Load(new System.IO.MemoryStream(System.Text.Encoding.ASCII.GetBytes(StandardPatterns)), false);
+        }
+        const string StandardPatterns =
+            "*ANSI31, ANSI Iron, Brick, Stone masonry\n45, 0,0, 0,.125\n" +
+            "*ANSI32, ANSI Steel\n45, 0,0, 0,.375\n45, .176776695,0, 0,.375\n" +
+            "*ANSI33, ANSI Bronze, Brass, Copper\n45, 0,0, 0,.25\n45, .176776695,0, 0,.25, .125,-.0625\n" +
+            "*ANSI34, ANSI Plastic, Rubber\n45, 0,0, 0,.75\n45, .176776695,0, 0,.75\n45, .353553391,0, 0,.75\n45, .530330086,0, 0,.75\n" +
+            "*ANSI35, ANSI Fire brick, Refractory material\n45, 0,0, 0,.25\n45, .176776695,0, 0,.25, .3125,-.0625,0,-.0625\n" +
+            "*ANSI36, ANSI Marble, Slate, Glass\n45, 0,0, .21875,.125, .3125,-.0625,0,-.0625\n" +
+            "*ANSI37, ANSI Lead, Zinc, Magnesium, Sound/Heat/Elec Insulation\n45, 0,0, 0,.125\n135, 0,0, 0,.125\n" +
+            "*BRICK, Brick or masonry-type surface\n0, 0,0, 0,.25\n90, 0,0, 0,.5, .25,-.25\n90, .25,0, 0,.5, -.25,.25\n" +
+            "*NET, Horizontal / vertical grid\n0, 0,0, 0,.125\n90, 0,0, 0,.125\n" +
+            "*DOTS, A series of dots\n0, 0,0, .03125,.0625, 0,-.0625\n" +
+            "*GRASS, Grass area\n90, 0,0, .707106781,.707106781, .1875,-1.226713563\n45, 0,0, 0,1, .1875,-.8125\n135, 0,0, 0,1, .1875,-.8125\n";
+
+        public bool Load(string Filename, bool redefineIfExist)
+        {
+            if (Document == null)
+                return false;
+            if (!MiviTro.Serialize.Activator.IsExtensionOf(Filename, ".pat"))
+            {
+                Document.RaiseGenericError("vdHatchPatterns.Load", "Unsupported File Format");
+                return false;
+            }
+            string file = Filename;
+            if (!Document.FindFile(Filename, out file))
+            {
+                Document.RaiseGenericError("vdHatchPatterns.Load", "File not found");
+                return false;
+            }
+            System.IO.FileStream stream = null;
+            try
+            {
+                stream = System.IO.File.Open(file, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
+            }
+            catch { }
+            if (stream == null)
+                return false;
+            bool ret = Load(stream, redefineIfExist);
+            stream.Close();
+            return ret;
+        }
+        /// <summary>
+        /// Reads patterns of the .pat format: "*NAME, description" and then one line per family:
+        /// angle (degrees), x-origin, y-origin, delta-x, delta-y [, dash lengths].
+        /// </summary>
+        public bool Load(System.IO.Stream stream, bool redefineIfExist)
+        {
+            if (stream == null)
+                return false;
+            System.IO.StreamReader sr = new System.IO.StreamReader(stream, System.Text.Encoding.Default);
+            vdHatchPattern current = null;
+            System.Collections.Generic.List<vdHatchPattern> read = new System.Collections.Generic.List<vdHatchPattern>();
+            string line;
+            while ((line = sr.ReadLine()) != null)
+            {
+                int comment = line.IndexOf(';');
+                if (comment >= 0) line = line.Substring(0, comment);
+                line = line.Trim();
+                if (line.Length == 0) continue;
+                if (line[0] == '*')
+                {
+                    string[] head = line.Substring(1).Split(new char[] { ',' }, 2);
+                    current = new vdHatchPattern();
+                    current.SetUnRegisterDocument(Document);
+                    current.setDocumentDefaults();
+                    current.Name = head[0].Trim().ToUpperInvariant();
+                    if (head.Length > 1) current.Description = head[1].Trim();
+                    read.Add(current);
+                    continue;
+                }
+                if (current == null) continue;
+                string[] parts = line.Split(',');
+                if (parts.Length < 5) continue;
+                double[] v = new double[parts.Length];
+                bool ok = true;
+                for (int i = 0; i < parts.Length && ok; i++)
+                    ok = double.TryParse(parts[i].Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v[i]);
+                if (!ok) continue;
+                double[] dashes = new double[parts.Length - 5];
+                Array.Copy(v, 5, dashes, 0, dashes.Length);
+                current.PatternLines.AddItem(new grPatternLine(Globals.DegreesToRadians(v[0]), v[1], v[2], v[3], v[4], dashes));
+            }
+            if (Document != null) Document.UndoHistory.StoreUndoGroup(true);
+            foreach (vdHatchPattern pat in read)
+            {
+                vdHatchPattern old = FindName(pat.Name);
+                if (old == null)
+                    AddItem(pat);
+                else if (redefineIfExist && !IsDefault(old))
+                    old.MatchProperties(pat, Document);
+            }
+            if (Document != null) Document.UndoHistory.StoreUndoGroup(false);
+            return read.Count > 0;
+        }
+        public override string ToString()
+        {
+            int c = 0;
+            foreach (vdHatchPattern obj in this)
+                if (obj.VisibleOnForms && !obj.Deleted) c++;
+            return c.ToString() + " Items";
+        }
+        public override void Dispose()
+        {
+            base.Dispose();
+            if (Owner != null)
+                return;
+            RemoveAll();
+        }
+        internal override bool SetDocument(vdDocument document, bool isDocumentUnregister)
+        {
+            base.SetDocument(document, isDocumentUnregister);
+            for (int i = 0; i < Count; i++)
+                this[i].SetDocument(document, isDocumentUnregister);
+            return true;
+        }
+        public int Purge()
+        {
+            int PurgedObjects = 0;
+            vdTableDependeciesArgs tableArgs = new vdTableDependeciesArgs(null, vdTableDependeciesArgs.TableTypes.HatchPatterns);
+            Document.GetUnUsedTables(tableArgs);
+            foreach (vdPrimary prim in tableArgs.HatchPatterns)
+            {
+                prim.InternalDeleteNoCheck();
+                PurgedObjects++;
+            }
+            tableArgs.Dispose();
+            return PurgedObjects;
+        }
+
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return mList.GetEnumerator();
+        }
+        public IListPosition ListPosition
+        {
+            get { return mList; }
+        }
+        public vdHatchPattern this[int index]
+        {
+            get { return (vdHatchPattern)mList[index]; }
+        }
+        [Browsable(false)]
+        public vdHatchPattern Last
+        {
+            get { return Count == 0 ? null : this[Count - 1]; }
+        }
+        public int Count
+        {
+            get { return mList.Count; }
+        }
+        public bool FindItem(vdHatchPattern item)
+        {
+            if (item == null)
+                return false;
+            return mdictionaryid.ContainsKey(item.Id);
+        }
+        public vdHatchPattern FindName(string Name)
+        {
+            if (Name != null && mdictionary.ContainsKey(Name))
+                return mdictionary[Name] as vdHatchPattern;
+            return null;
+        }
+        public override void InternalSetOwner(vdBaseObject owner)
+        {
+            base.InternalSetOwner(owner);
+            vdBaseObject own = owner == null ? null : this;
+            foreach (vdPrimary it in this)
+                it.InternalSetOwner(own);
+        }
+        private bool IsDocumentDefaultTable { get { return Document != null && this == Document.HatchPatterns; } }
+        public void AddItem(vdHatchPattern value)
+        {
+            if (value == null)
+                return;
+            vdHatchPattern AlreadyDefined = FindName(value.Name);
+            if (AlreadyDefined != null)
+            {
+                if (IsDocumentDefaultTable && AlreadyDefined != value)
+                    AlreadyDefined.MatchProperties(value, Document);
+                if (AlreadyDefined.Deleted)
+                    AlreadyDefined.Deleted = false;
+                return;
+            }
+            if (FindItem(value))
+            {
+                DublicateItemInCollection.Execute(value, Document);
+                return;
+            }
+            if (Document != null && IsDocumentRegister && !Document.RaiseOnAddItem(value))
+                return;
+            DictAdd(value);
+            mList.AddItem(value);
+            if (Owner != null)
+                value.InternalSetOwner(this);
+            if (Document != null)
+                value.SetDocument(Document, !IsDocumentRegister);
+            if (Document != null)
+                value.AddHistoryEx("Deleted", true);
+            if (Document != null && IsDocumentRegister)
+                Document.RaiseOnAfterAddItem(value);
+        }
+        public vdHatchPattern Add(string Name)
+        {
+            vdHatchPattern item = FindName(Name);
+            if (item != null)
+                return item;
+            item = new vdHatchPattern();
+            item.SetUnRegisterDocument(Document);
+            item.setDocumentDefaults();
+            item.Name = Name;
+            AddItem(item);
+            return item;
+        }
+        public void Add(object item)
+        {
+            AddItem(item as vdHatchPattern);
+        }
+        public void RemoveAll()
+        {
+            foreach (vdPrimary ent in this)
+            {
+                if (ent.Owner == this)
+                {
+                    ent.InternalSetOwner(null);
+                    ent.Handle.InternalSetValue(0);
+                }
+            }
+            mdictionary.Clear();
+            mdictionaryid.Clear();
+            mList.RemoveAll();
+            mSolid = null;
+            mInvisible = null;
+            mHorizontal = null;
+            mVertical = null;
+            mFDiagonal = null;
+            mBDiagonal = null;
+            mCross = null;
+            mDiagCross = null;
+            mSingle = null;
+            mDouble = null;
+        }
+        public bool RemoveItem(vdHatchPattern Object)
+        {
+            if (!FindItem(Object))
+                return false;
+            DictRemove(Object);
+            bool retVal = mList.RemoveItem(Object);
+            if (retVal && Object.Owner == this)
+                Object.InternalSetOwner(null);
+            return retVal;
+        }
+        public void RemoveAt(int Index)
+        {
+            if (!mList.IsValidRemoveIndex(Index))
+                throw new ArgumentOutOfRangeException("vdArray:((index < 0) || (index >= this._size))");
+            vdHatchPattern rem = this[Index];
+            DictRemove(rem);
+            if (rem.Owner == this)
+                rem.InternalSetOwner(null);
+            mList.RemoveAt(Index);
+        }
+        bool IvdCollectionMove.Move(int from, int to)
+        {
+            if (!mList.IsValidIndex(from) || !mList.IsValidIndex(to))
+                return false;
+            vdHatchPattern rem = this[from];
+            mList.RemoveAt(from);
+            mList.InsertAt(to, rem);
+            return true;
+        }
+        public void ChangeOrder(vdHatchPattern Object, bool ToBack)
+        {
+            ObjectPosition.AddObjectPositionHistory(Object, ToBack ? 0 : Count - 1, this);
+            mList.ChangeOrder(Object, ToBack);
+        }
+        public void MakeIndexDictionary()
+        {
+            mList.MakeIndexDictionary();
+        }
+        public void ClearIndexDictionary()
+        {
+            mList.ClearIndexDictionary();
+        }
+        public bool swap(vdHatchPattern Object1, vdHatchPattern Object2)
+        {
+            return mList.Swap(Object1, Object2);
+        }
+        public void InsertAt(int Index, vdHatchPattern Object)
+        {
+            if (!mList.IsValidInsertIndex(Index))
+                throw new ArgumentOutOfRangeException("vdArray:((index < 0) || (index > this._size))");
+            if (FindItem(Object))
+                return;
+            DictAdd(Object);
+            mList.InsertAt(Index, Object);
+            if (Owner != null)
+                Object.InternalSetOwner(this);
+            if (Document != null)
+                Object.SetDocument(Document, !IsDocumentRegister);
+        }
+        /// <summary>Returns the pattern of this collection with the name of obj, adding a copy of obj when missing.</summary>
+        public vdHatchPattern InsertCopyOf(vdHatchPattern obj)
+        {
+            if (obj == null)
+                return null;
+            vdHatchPattern ret = FindName(obj.Name);
+            if (ret != null)
+                return ret;
+            ret = Add(obj.Name);
+            ret.MatchProperties(obj, Document);
+            return ret;
+        }
+
+        #region Serialization
+        public override void Serialize(Serializer serializer)
+        {
+            base.Serialize(serializer);
+            int count = 0;
+            foreach (vdPrimary item in this)
+                if (!item.Deleted) count++;
+            serializer.Serialize(count, "_Count");
+            foreach (vdPrimary item in this)
+                if (!item.Deleted) serializer.Serialize(item, "_Item");
+        }
+        public override bool DeSerialize(DeSerializer deserializer, string fieldname, object value)
+        {
+            if (base.DeSerialize(deserializer, fieldname, value))
+                return true;
+            if (fieldname == "_Item" && value != null)
+            {
+                AddItem((vdHatchPattern)value);
+                return true;
+            }
+            return mList.DeSerialize(deserializer, fieldname, value);
+        }
+        #endregion
+
+        #region IvdObjectCollection
+        public bool RemoveItem(object item)
+        {
+            return RemoveItem(item as vdHatchPattern);
+        }
+        public void AddItem(object value)
+        {
+            AddItem(value as vdHatchPattern);
+        }
+        public bool FindItem(object item)
+        {
+            return FindItem(item as vdHatchPattern);
+        }
+        object IvdObjectCollection.Item(int Index)
+        {
+            return this[Index];
+        }
+        public int GetObjectRealPosition(object item)
+        {
+            return mList.GetObjectRealPosition(item as vdHatchPattern);
+        }
+        public void InsertAt(int index, object item)
+        {
+            InsertAt(index, item as vdHatchPattern);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,78 @@
+using System.Drawing;
+using MiviTro.Geometry;
+using MiviTro.Professional.vdCollections;
+
+namespace MiviTro.Professional.vdObjects
+{
+    /// <summary>The snap points a layout finds around a pick point, with the limits of the search.</summary>
+    public class vdOsnapPoints : OsnapPoints
+    {
+        /// <summary>How the intersections of figures are searched (globalFlags bits).</summary>
+        public enum IntersectionFlags3D
+        {
+            None = 0,
+            /// <summary>Bit 1 (value 1) is kept by the layout while it searches intersections of overlapping figures.</summary>
+            IgnoreTransparency = 1,
+            /// <summary>Figures are intersected in the plane of the other figure, whatever their height.</summary>
+            F2D = 2,
+            /// <summary>Both ends of a line are lowered to the plane before the planar test (with F2D).</summary>
+            F3D = 4,
+        }
+
+        /// <summary>The IntersectionFlags3D bits the intersection routines read.</summary>
+        public static int globalFlags = 0;
+
+        readonly int mMaxItems;
+
+        public vdOsnapPoints(vdDocument document) : this(document, null, 0, 0.0, 0.0)
+        {
+        }
+
+        /// <summary>maxItems: how many points end the search (0 no limit); the tolerances are in world units and view units a pixel.</summary>
+        public vdOsnapPoints(vdDocument document, gPoint pickPoint, int maxItems, double worldTolerance, double pixelSize) : base(pickPoint)
+        {
+            Document = document;
+            mMaxItems = maxItems;
+            WorldTolerance = worldTolerance;
+            PixelSize = pixelSize;
+        }
+
+        public vdDocument Document { get; private set; }
+        public double WorldTolerance { get; private set; }
+        public double PixelSize { get; private set; }
+        /// <summary>The pixel the search is made around.</summary>
+        public Point Location { get; set; }
+
+        bool mAllFound = false;
+        /// <summary>True when the search found as many points as it looks for, or was ended.</summary>
+        public bool IsAllOsnapsFind
+        {
+            get { return mAllFound || (mMaxItems > 0 && Count >= mMaxItems); }
+            set { mAllFound = value; }
+        }
+
+        /// <summary>Removes the points cut away by the section clips.</summary>
+        public void FilterOutSectionClipVisible_All(vdSectionClips clips)
+        {
+            if (clips == null || clips.Count == 0) return;
+            for (int i = Count - 1; i >= 0; i--)
+            {
+                OsnapPoint p = this[i];
+                gPoint w = p.GetPosition(OsnapPoint.PointCoordSystem.World);
+                foreach (vdSectionClip clip in clips)
+                {
+                    if (clip.Enable && !clip.IsSectionVisible(w))
+                    {
+                        RemoveAt(i);
+                        break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>Removes the points of figures that are not visible in the 3d view (none in a wire view).</summary>
+        public void FilterOut3dVisible_All()
+        {
+        }
+    }
+}

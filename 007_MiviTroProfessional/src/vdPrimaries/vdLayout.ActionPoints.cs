@@ -1,0 +1,27 @@
+using MiviTro.Actions;
+using MiviTro.Geometry;
+
+namespace MiviTro.Professional.vdPrimaries
+{
+    public partial class vdLayout
+    {
+        /// <summary>The cursor of an action on the grid snap, and its ortho or polar tracking point.</summary>
+        partial void FixActionPoint(BaseAction action, ref gPoint cursor, ref gPoint ortho)
+        {
+            cursor = GetMouseGridPos(cursor);
+            ortho = new gPoint(cursor);
+            if (action == null || action.ReferencePoint == null) return;
+            bool isFixed;
+            gPoint p = GetMouseOrthoPoint(action, cursor, action.ReferencePoint, out isFixed);
+            action.IsOrthoPointFixed = isFixed;
+            if (!isFixed)
+            {
+                bool tracked;
+                gPoint q = FixPolarTrackPoint(action, cursor, action.ReferencePoint, out tracked);
+                action.IsPolarTrackOn = tracked;
+                if (tracked && q != null) p = q;
+            }
+            if (p != null) ortho = p;
+        }
+    }
+}

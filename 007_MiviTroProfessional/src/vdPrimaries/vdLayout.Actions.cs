@@ -1,0 +1,402 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using MiviTro.Actions;
+using MiviTro.Geometry;
+using MiviTro.Render;
+using MiviTro.Professional.vdCollections;
+using MiviTro.Professional.vdObjects;
+
+namespace MiviTro.Professional.vdPrimaries
+{
+    /// <summary>
+    /// The actions of a layout: a stack whose first item is the startup action (the one that
+    /// runs while no command runs); the window messages of the control go to the top one.
+    /// </summary>
+    public partial class vdLayout
+    {
+        ActionCollection mActions = new ActionCollection();
+        ActionWrapperRender mActionRender;
+        MiviTro.Professional.ActionUtility.Utility mActionUtility;
+
+        // Implemented beside the parts of the layout they use (vdLayout.ActionSupport.cs).
+        partial void CreateStartUpAction(ref BaseAction action);
+        partial void FixActionPoint(BaseAction action, ref gPoint cursor, ref gPoint ortho);
+        partial void GetActionOsnaps(BaseAction action, Point location, gPoint cursor, ref OsnapPoints points);
+
+        void EnsureStartUpAction()
+        {
+            if (mActions.Count > 0) return;
+            BaseAction startup = null;
+            CreateStartUpAction(ref startup);
+            if (startup == null) return;
+            startup.IsStartUpAction = true;
+            AddActionToStack(startup);
+        }
+
+        /// <summary>The actions running, the startup action first.</summary>
+        public ActionCollection OverAllActiveActions
+        {
+            get { EnsureStartUpAction(); return mActions; }
+        }
+
+        /// <summary>The action the messages of the control go to: the last added.</summary>
+        public BaseAction OverAllActiveAction
+        {
+            get
+            {
+                ActionCollection actions = OverAllActiveActions;
+                return actions.Count == 0 ? null : actions[actions.Count - 1];
+            }
+        }
+
+        public BaseAction ActiveAction { get { return OverAllActiveAction; } }
+
+        /// <summary>The render the layout draws with: the one of its active viewport when the viewport is being worked in.</summary>
+        public vdRender ActiveRender
+        {
+            get
+            {
+                // the layout draws on the control of its document, through the document's global render properties
+                vdRender r = Render;
+                if (Document != null && r.GlobalProperties != Document.GlobalRenderProperties) r.GlobalProperties = Document.GlobalRenderProperties;
+                return r;
+            }
+        }
+
+        /// <summary>The render the actions draw their rubber graphics with, over the drawing of ActiveRender.</summary>
+        public ActionWrapperRender ActiveActionRender
+        {
+            get
+            {
+                vdRender active = ActiveRender;
+                if (mActionRender == null || mActionRender.LayoutRender != active)
+                {
+                    mActionRender = new ActionWrapperRender(active);
+                    foreach (BaseAction a in mActions) a.Render = mActionRender;
+                }
+                return mActionRender;
+            }
+        }
+
+        /// <summary>The action render takes the view and the size of the render it draws over (they change with zooms and resizes).</summary>
+        void SyncActionRender()
+        {
+            ActionWrapperRender ar = ActiveActionRender;
+            vdRender r = ar.LayoutRender;
+            if (r == null) return;
+            ar.UpperLeft = r.UpperLeft;
+            ar.Width = r.Width;
+            ar.Height = r.Height;
+            ar.ViewCenter = r.ViewCenter;
+            ar.ViewSize = r.ViewSize;
+            ar.CurrentMatrix = r.CurrentMatrix;
+            ar.GlobalProperties = r.GlobalProperties;
+        }
+
+        /// <summary>The methods that ask the user for points, distances, entities and strings.</summary>
+        public MiviTro.Professional.ActionUtility.Utility ActionUtility
+        {
+            get
+            {
+                if (mActionUtility == null) mActionUtility = new MiviTro.Professional.ActionUtility.Utility(this);
+                return mActionUtility;
+            }
+        }
+
+        void AddActionToStack(BaseAction action)
+        {
+            action.Owner = this;
+            action.Render = ActiveActionRender;
+            if (Document != null) action.SetUnits(Document.lunits, Document.aunits);
+            action.OnWorldToUserMatrix += action_OnWorldToUserMatrix;
+            action.OnGetOsnapPoints += action_OnGetOsnapPoints;
+            action.OnMouseLeave += action_OnMouseLeave;
+            action.OnFinish += action_Ended;
+            action.OnCancel += action_Ended;
+            mActions.Add(action);
+            action.Start();
+        }
+
+        /// <summary>Puts action over the running ones and starts it.</summary>
+        public void ActionAdd(BaseAction action)
+        {
+            if (action == null) return;
+            EnsureStartUpAction();
+            BaseAction top = OverAllActiveAction;
+            if (top != null)
+            {
+                if (!top.AllowDeactivateFromAction(action)) return;
+                top.DeActivated();
+            }
+            AddActionToStack(action);
+        }
+
+        void action_Ended(BaseAction action)
+        {
+            RemoveAction(action);
+        }
+
+        void RemoveAction(BaseAction action)
+        {
+            int index = mActions.IndexOf(action);
+            if (index < 0) return;
+            action.OnWorldToUserMatrix -= action_OnWorldToUserMatrix;
+            action.OnGetOsnapPoints -= action_OnGetOsnapPoints;
+            action.OnMouseLeave -= action_OnMouseLeave;
+            action.OnFinish -= action_Ended;
+            action.OnCancel -= action_Ended;
+            mActions.RemoveAt(index);
+            if (index == mActions.Count && mActions.Count > 0) mActions[mActions.Count - 1].Activated();
+        }
+
+        /// <summary>Removes the last added action; cancels it first unless finalize is false.</summary>
+        public void ActionRemoveLast(bool finalize = true)
+        {
+            if (mActions.Count == 0) return;
+            BaseAction last = mActions[mActions.Count - 1];
+            if (last.IsStartUpAction) return;
+            if (finalize && !last.IsFinish) last.CancelAction(last);
+            RemoveAction(last);
+        }
+
+        /// <summary>Cancels every action over the startup action; with clearGrips the grips of the startup action go too.</summary>
+        public void ActionRemoveAll(bool clearGrips, bool redraw)
+        {
+            while (mActions.Count > 0 && !mActions[mActions.Count - 1].IsStartUpAction)
+                ActionRemoveLast(true);
+            if (clearGrips) ClearActionManagerGrips();
+            if (redraw) Redraw(true);
+        }
+
+        partial void ClearStartUpGrips();
+        partial void GetStartUpGripSelection(ref vdSelection selection);
+
+        /// <summary>Clears the grips the startup action shows.</summary>
+        public void ClearActionManagerGrips()
+        {
+            ClearStartUpGrips();
+        }
+
+        /// <summary>The figures the startup action shows grips on.</summary>
+        public vdSelection GetGripSelection()
+        {
+            vdSelection sel = null;
+            GetStartUpGripSelection(ref sel);
+            return sel;
+        }
+
+        /// <summary>Waits until action ends, running the messages of the application; returns how it ended.</summary>
+        public StatusCode ActionWaitToFinish(BaseAction action)
+        {
+            if (action == null) return StatusCode.Cancel;
+            while (!action.IsFinish && action.IsStarted)
+            {
+                Application.DoEvents();
+                action.OnIdle();
+                System.Threading.Thread.Sleep(1);
+            }
+            return action.Status;
+        }
+
+        void action_OnWorldToUserMatrix(BaseAction sender, ref Matrix world2user)
+        {
+            world2user = new Matrix(World2UserMatrix);
+        }
+
+        void action_OnGetOsnapPoints(BaseAction sender, Point location, gPoint cursor, ref OsnapPoints points)
+        {
+            GetActionOsnaps(sender, location, cursor, ref points);
+        }
+
+        internal virtual void action_OnMouseLeave(BaseAction.BaseActionMouseEventArgs args)
+        {
+        }
+
+        #region window messages
+        /// <summary>The action a window message goes to; null when the layout has no action or no render.</summary>
+        internal BaseAction GetActionForWindowMessage(object sender, MessageType msgType, EventArgs args)
+        {
+            BaseAction action = OverAllActiveAction;
+            if (action == null) return null;
+            if (action.Render == null) action.Render = ActiveActionRender;
+            SyncActionRender();
+            return action;
+        }
+
+        /// <summary>Gives a mouse down to the startup action before another action takes it.</summary>
+        internal void PreMouseDownAction(object sender, BaseAction action, MouseEventArgs e)
+        {
+            BaseAction startup = mActions.Count > 0 ? mActions[0] : null;
+            if (startup != null && startup != action) startup.MouseDown(e);
+        }
+
+        /// <summary>Sets the cursor of the control; null the default cursor.</summary>
+        public void ShowCursor(Cursor cursor)
+        {
+            System.Windows.Forms.Control control = ActiveActionRender.control;
+            if (control == null) return;
+            control.Cursor = cursor != null ? cursor : Cursors.Default;
+        }
+
+        /// <summary>Shows the finished drawing and the actions on control again.</summary>
+        public void RefreshGraphicsControl(System.Windows.Forms.Control control)
+        {
+            if (control == null || control.IsDisposed) return;
+            control.Invalidate();
+            control.Update();
+        }
+
+        /// <summary>The control the layout draws on changed: the actions draw on the new one.</summary>
+        public void UpdateActionControl(System.Windows.Forms.Control control)
+        {
+            mActionRender = null;
+            foreach (BaseAction a in mActions) a.Render = ActiveActionRender;
+        }
+
+        /// <summary>Sets the render of the layout up for a drawing on its control: the size of the control and the view of the layout.</summary>
+        internal virtual void PrepareRenderStartDraw()
+        {
+            vdRender r = ActiveRender;
+            BitmapWrapper context = r.GraphicsContext;
+            System.Windows.Forms.Control control = context != null ? context.control : null;
+            if (control != null)
+            {
+                r.UpperLeft = new Point(0, 0);
+                r.Width = control.ClientSize.Width;
+                r.Height = control.ClientSize.Height;
+            }
+            r.ViewCenter = ViewCenter;
+            r.ViewSize = ViewSize;
+            r.CurrentMatrix = World2ViewMatrix;
+            r.BkColor = BkColorEx;
+        }
+
+        /// <summary>The world point under a pixel of the control, as the action would take it.</summary>
+        internal bool GetActiveActionMousePotionInWcs(BaseAction action, Point location, ref gPoint mainPoint, ref gPoint wcs)
+        {
+            if (action == null) return false;
+            mainPoint = action.PixelToWorld(location);
+            wcs = new gPoint(mainPoint);
+            gPoint ortho = new gPoint(mainPoint);
+            FixActionPoint(action, ref wcs, ref ortho);
+            return true;
+        }
+
+        /// <summary>Zooms by a wheel step around the point under the mouse.</summary>
+        public void DoMouseWheelZoom(MouseEventArgs e)
+        {
+            BaseAction action = OverAllActiveAction;
+            if (action == null || e.Delta == 0) return;
+            double factor = e.Delta > 0 ? 1.0 / 1.25 : 1.25;
+            gPoint view = ActiveActionRender.View2PixelMatrix.GetInvertion().Transform(new gPoint(e.X, e.Y, 0.0));
+            gPoint center = ViewCenter;
+            ViewCenter = new gPoint(view.x + (center.x - view.x) * factor, view.y + (center.y - view.y) * factor, center.z);
+            ViewSize = ViewSize * factor;
+            Redraw(true);
+        }
+
+        public virtual void MouseMove(object sender, MouseEventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseMove, e);
+            if (action == null) return;
+            gPoint cursor = action.PixelToWorld(new Point(e.X, e.Y));
+            gPoint ortho = new gPoint(cursor);
+            FixActionPoint(action, ref cursor, ref ortho);
+            action.MouseMove(e, cursor, ortho);
+        }
+
+        public virtual void MouseDown(object sender, MouseEventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseDown, e);
+            if (action != null) action.MouseDown(e);
+        }
+
+        public virtual void MouseUp(object sender, MouseEventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseUp, e);
+            if (action != null) action.MouseUp(e);
+        }
+
+        public virtual void MouseWheel(object sender, MouseEventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseWheel, e);
+            if (action == null) return;
+            action.MouseWheel(e);
+            DoMouseWheelZoom(e);
+        }
+
+        public virtual void MouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseDoubleClick, e);
+            if (action != null) action.MouseDoubleClick(e);
+        }
+
+        public virtual void MouseEnter(object sender, EventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseEnter, e);
+            if (action != null) action.MouseEnter();
+        }
+
+        public virtual void MouseLeave(object sender, EventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseLeave, e);
+            if (action != null) action.MouseLeave();
+        }
+
+        public virtual void KeyDown(object sender, KeyEventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyDown, e);
+            if (action != null && action.SendKeyEvents) action.KeyDown(e);
+        }
+
+        public virtual void KeyUp(object sender, KeyEventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyUp, e);
+            if (action != null && action.SendKeyEvents) action.KeyUp(e);
+        }
+
+        public virtual void KeyPress(object sender, KeyPressEventArgs e)
+        {
+            BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyPress, e);
+            if (action != null && action.SendKeyEvents) action.KeyPress(e);
+        }
+
+        /// <summary>Draws the layout on the memory image of its control, shows it, then the actions over it.</summary>
+        public virtual void Paint(object sender, PaintEventArgs e)
+        {
+            vdRender r = ActiveRender;
+            BitmapWrapper context = r.GraphicsContext;
+            if (context == null || context.MemoryBitmap == null)
+                return;
+            PrepareRenderStartDraw();
+            r.graphics = context.MemoryGraphics;
+            r.MemoryBitmap = context.MemoryBitmap;
+            r.StartDraw(true);
+            if (r.Started)
+            {
+                r.Clear(r.BkColor);
+                vdEntities entities = Entities;
+                if (entities != null)
+                    foreach (vdFigure fig in entities)
+                    {
+                        if (fig.Deleted || !fig.IsVisible()) continue;
+                        fig.Draw(r);
+                    }
+                r.EndDraw();
+            }
+            r.graphics = null;
+            r.MemoryBitmap = null;
+            e.Graphics.DrawImageUnscaled(context.MemoryBitmap, 0, 0);
+            SyncActionRender();
+            BaseAction action = OverAllActiveAction;
+            if (action != null && action.ShowOnPaint) action.Draw();
+        }
+
+        public virtual void SizeChanged(object sender, EventArgs e)
+        {
+            foreach (BaseAction a in mActions) a.Resize();
+        }
+        #endregion
+    }
+}

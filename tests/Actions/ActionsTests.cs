@@ -1,0 +1,209 @@
+using System.Drawing;
+using MiviTro.Actions;
+using MiviTro.Geometry;
+using MiviTro.Render;
+using MiviTro.Professional.vdCollections;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdObjects;
+using MiviTro.Professional.vdPrimaries;
+using Xunit;
+
+namespace Tests.Actions
+{
+    public class ActionsTests
+    {
+        // a 200 x 100 pixel view of world x 0..200, y 0..100, one unit a pixel, y upwards
+        static void SetView(vdRender r)
+        {
+            r.Width = 200;
+            r.Height = 100;
+            r.ViewCenter = new gPoint(100, 50);
+            r.ViewSize = 100;
+            r.Init();
+        }
+
+        static RenderSelect Pick(RenderSelect.SelectingMode mode, gPoints viewPoints, object[] items, gPoint[][] lines)
+        {
+            vdRender view = new vdRender(null);
+            SetView(view);
+            RenderSelect sel = new RenderSelect(view);
+            sel.Init();
+            sel.SetSelectionProperties(true, mode, PickEntityMode.Auto, viewPoints, vdglTypes.ScanFlag.NoMode, false);
+            sel.StartDraw(true);
+            for (int i = 0; i < items.Length; i++)
+            {
+                sel.PushDrawFigureList(items[i]);
+                sel.DrawLine(items[i], lines[i][0], lines[i][1]);
+                sel.PopDrawFigureList();
+            }
+            sel.EndDraw();
+            sel.Finish();
+            return sel;
+        }
+
+        [Fact]
+        public void PickTakesTheLineUnderThePointAndWindowOnlyTheLineWhollyInside()
+        {
+            object a = "a", b = "b";
+            gPoint[][] lines = { new[] { new gPoint(10, 10), new gPoint(90, 10) }, new[] { new gPoint(50, 20), new gPoint(150, 80) } };
+
+            gPoints pt = new gPoints();
+            pt.Add(new gPoint(40, 12));
+            RenderSelect pick = Pick(RenderSelect.SelectingMode.Pick, pt, new[] { a, b }, lines);
+            Assert.Equal(1, pick.SelectedObjects.Count);
+            Assert.Same(a, pick.SelectedObjects[0].obj);
+
+            gPoints window = new gPoints();
+            window.AddRange(new Box(new gPoint(0, 0), new gPoint(100, 60)));
+            RenderSelect win = Pick(RenderSelect.SelectingMode.WINDOW, window, new[] { a, b }, lines);
+            Assert.Equal(1, win.SelectedObjects.Count);
+            Assert.Same(a, win.SelectedObjects[0].obj);
+
+            RenderSelect cross = Pick(RenderSelect.SelectingMode.CROSSINGWINDOW, window, new[] { a, b }, lines);
+            Assert.Equal(2, cross.SelectedObjects.Count);
+        }
+
+        [Fact]
+        public void TypedPointAndKeyWordFinishAPointAction()
+        {
+            vdRender view = new vdRender(null);
+            SetView(view);
+            ActionGetPoint action = new ActionGetPoint();
+            action.Render = new ActionWrapperRender(view);
+            bool finished = false;
+            action.OnFinish += delegate (BaseAction sender) { finished = true; };
+            action.Start();
+            Assert.True(action.Parse("3,4", new Matrix(), new LUnits(), new AUnits()));
+            Assert.True(finished);
+            gPoint p = action.Value as gPoint;
+            Assert.Equal(3.0, p.x, 9);
+            Assert.Equal(4.0, p.y, 9);
+
+            ActionGetPoint keyword = new ActionGetPoint();
+            keyword.Render = new ActionWrapperRender(view);
+            keyword.SetAcceptedStringValues(new string[] { "Close;C;c" }, null);
+            keyword.Start();
+            Assert.True(keyword.Parse("c", new Matrix(), new LUnits(), new AUnits()));
+            Assert.Equal("Close", keyword.Value);
+            Assert.Equal(StatusCode.Success, keyword.Status);
+        }
+
+        [Fact]
+        public void ALayoutRunsTheActionAddedLastAndDropsItWhenItEnds()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdLayout layout = doc.ActiveLayOut;
+            int running = layout.OverAllActiveActions.Count;
+            ActionGetPoint action = new ActionGetPoint();
+            layout.ActionAdd(action);
+            Assert.Same(action, layout.OverAllActiveAction);
+            Assert.Same(layout, action.Owner);
+            Assert.True(action.Parse("3,4", doc.User2WorldMatrix, doc.lunits, doc.aunits));
+            Assert.Equal(running, layout.OverAllActiveActions.Count);
+            Assert.NotSame(action, layout.OverAllActiveAction);
+        }
+
+        [Fact]
+        public void TheCommandLineGivesTypedValuesToTheWaitingAction()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            ActionGetPoint action = new ActionGetPoint();
+            doc.ActionAdd(action);
+            using (MiviTro.Professional.vdCommandLine.vdCommandLine cmd = new MiviTro.Professional.vdCommandLine.vdCommandLine())
+            {
+                cmd.SelectDocument(doc);
+                Assert.True(cmd.ExecuteCommand("5,6"));
+            }
+            Assert.Equal(StatusCode.Success, action.Status);
+            gPoint p = action.Value as gPoint;
+            Assert.Equal(5.0, p.x, 9);
+            Assert.Equal(6.0, p.y, 9);
+        }
+
+        [Fact]
+        public void ASelectionTakesTheEntitiesOfTheActiveLayoutUnderAPick()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdLayout layout = doc.ActiveLayOut;
+            vdLine near = new vdLine(doc, new gPoint(10, 10, 0), new gPoint(90, 10, 0));
+            vdLine far = new vdLine(doc, new gPoint(50, 60, 0), new gPoint(150, 90, 0));
+            layout.Entities.AddItem(near);
+            layout.Entities.AddItem(far);
+            SetView(layout.Render);
+            vdSelection sel = new vdSelection("picked");
+            sel.SetUnRegisterDocument(doc);
+            gPoints pt = new gPoints();
+            pt.Add(new gPoint(40, 12));
+            Assert.True(sel.Select(RenderSelect.SelectingMode.Pick, pt));
+            Assert.Equal(1, sel.Count);
+            Assert.Same(near, sel[0]);
+            Assert.True(sel.Select(RenderSelect.SelectingMode.ALL, null));
+            Assert.Equal(2, sel.Count);
+        }
+
+        [Fact]
+        public void AClickOnAnEntityShowsItsGripsAndEscapeHidesThem()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdLayout layout = doc.ActiveLayOut;
+            vdLine line = new vdLine(doc, new gPoint(10, 10, 0), new gPoint(90, 10, 0));
+            layout.Entities.AddItem(line);
+            SetView(layout.Render);
+            layout.MouseMove(null, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 40, 90, 0));
+            layout.MouseDown(null, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 40, 90, 0));
+            vdSelection grips = layout.GetGripSelection();
+            Assert.NotNull(grips);
+            Assert.True(grips.FindItem(line));
+            Assert.True(line.ShowGrips);
+            layout.KeyDown(null, new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Escape));
+            Assert.Equal(0, layout.GetGripSelection().Count);
+        }
+
+        [Fact]
+        public void TheLayoutPaintsItsEntitiesAndTheActionsDrawOverThem()
+        {
+            using (System.Windows.Forms.Control control = new System.Windows.Forms.Control())
+            {
+                control.ClientSize = new Size(200, 100);
+                vdDocument doc = new vdDocument();
+                doc.New();
+                doc.ActionControl = control;
+                vdLayout layout = doc.ActiveLayOut;
+                layout.Entities.AddItem(new vdLine(doc, new gPoint(-50, 0, 0), new gPoint(50, 0, 0)));
+                layout.ViewCenter = new gPoint(0, 0, 0);
+                layout.ViewSize = 100;
+                using (Bitmap screen = new Bitmap(200, 100))
+                using (Graphics gr = Graphics.FromImage(screen))
+                {
+                    layout.Paint(control, new System.Windows.Forms.PaintEventArgs(gr, new Rectangle(0, 0, 200, 100)));
+                    Color bk = screen.GetPixel(5, 5);
+                    Assert.NotEqual(bk.ToArgb(), screen.GetPixel(100, 50).ToArgb());
+                }
+                ActionGetPoint action = new ActionGetPoint();
+                layout.ActionAdd(action);
+                layout.MouseMove(control, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 150, 20, 0));
+                Assert.True(action.IsVisible);
+                gPoint p = action.MouseLocation;
+                Assert.Equal(50.0, p.x, 6);
+                Assert.Equal(30.0, p.y, 6);
+                layout.MouseDown(control, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 150, 20, 0));
+                Assert.Equal(StatusCode.Success, action.Status);
+                doc.ActionControl = null;
+            }
+        }
+
+        [Fact]
+        public void EscapeCancelsAnActionWithoutValue()
+        {
+            ActionGetPoint action = new ActionGetPoint();
+            action.Start();
+            action.KeyDown(new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Escape));
+            Assert.True(action.Cancelled);
+            Assert.Equal(StatusCode.Cancel, action.Status);
+        }
+    }
+}

@@ -1,0 +1,224 @@
+using System;
+using System.IO;
+using System.Text;
+using MiviTro.Geometry;
+using MiviTro.Professional.vdCollections;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdObjects;
+using MiviTro.Professional.vdPrimaries;
+using Xunit;
+
+namespace Tests.Tables
+{
+    public class TablesTests
+    {
+        static vdDocument NewDocument()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            return doc;
+        }
+
+        [Fact]
+        public void LayersAddFindRenameAndKeepTheDefault()
+        {
+            vdDocument doc = NewDocument();
+            vdLayer walls = doc.Layers.Add("Walls");
+            Assert.Same(walls, doc.Layers.FindName("walls"));
+            Assert.Same(walls, doc.Layers.Add("Walls"));
+            walls.Name = "Doors";
+            Assert.Null(doc.Layers.FindName("Walls"));
+            Assert.Same(walls, doc.Layers.FindName("Doors"));
+            Assert.Equal("0", doc.Layers.Standard.Name);
+            Assert.True(doc.Layers.IsDefault(doc.Layers.Standard));
+            Assert.ThrowsAny<Exception>(() => doc.Layers.Standard.Deleted = true);
+        }
+
+        [Fact]
+        public void HatchPatternsLoadThePatFormat()
+        {
+            vdDocument doc = NewDocument();
+            string pat = "*MYLINES, two families\n45, 0,0, 0,.125\n135, 0,0, 0,.125, .25,-.125\n";
+            Assert.True(doc.HatchPatterns.Load(new MemoryStream(Encoding.ASCII.GetBytes(pat)), false));
+            vdHatchPattern p = doc.HatchPatterns.FindName("MYLINES");
+            Assert.NotNull(p);
+            Assert.Equal(2, p.PatternLines.Count);
+            Assert.Equal(Math.PI / 4.0, p.PatternLines[0].Angle, 9);
+            Assert.Equal(2, p.PatternLines[1].Dashes.Count);
+            Assert.True(doc.HatchPatterns.Solid.IsSolid());
+        }
+
+        [Fact]
+        public void SectionClipHidesTheBackSideAndCutsLines()
+        {
+            vdSectionClip clip = new vdSectionClip();
+            clip.OriginPoint = new gPoint(0, 0, 0);
+            clip.Direction = new Vector(1, 0, 0);
+            Assert.True(clip.IsSectionVisible(new gPoint(1, 5, 0)));
+            Assert.False(clip.IsSectionVisible(new gPoint(-1, 5, 0)));
+            gPoint a = new gPoint(), b = new gPoint();
+            Assert.True(clip.ClipLine(new gPoint(-2, 0, 0), new gPoint(2, 0, 0), ref a, ref b));
+            Assert.Equal(0.0, a.x, 9);
+            Assert.Equal(2.0, b.x, 9);
+            Assert.False(clip.ClipLine(new gPoint(-2, 0, 0), new gPoint(-1, 0, 0), ref a, ref b));
+        }
+
+        [Fact]
+        public void ImageDefRotatesItsBitmap()
+        {
+            vdImageDef img = new vdImageDef();
+            img.Image.SelectImage(new System.Drawing.Bitmap(4, 2));
+            img.ApplyRotationFlip(MiviTro.Render.vdRotateFlipTypeEnum.Rotate90FlipNone);
+            Assert.Equal(2, img.Width);
+            Assert.Equal(4, img.Height);
+            Assert.True(img.IsEmbedded);
+        }
+
+        [Fact]
+        public void ViewportMapsTheViewCenterToItsCenter()
+        {
+            vdViewport vp = new vdViewport();
+            vp.Center = new gPoint(10, 20, 0);
+            vp.Width = 40;
+            vp.Height = 30;
+            vp.ViewCenter = new gPoint(100, 100, 0);
+            vp.ViewSize = 300;
+            Matrix m = vp.Model2PaperMatrix;
+            Assert.True(m.Transform(new gPoint(100, 100, 0)).AreEqual(new gPoint(10, 20, 0), 1e-9));
+            Assert.True(m.Transform(new gPoint(100, 250, 0)).AreEqual(new gPoint(10, 35, 0), 1e-9));
+        }
+
+        [Fact]
+        public void PrimariesListKeepsEachObjectOnce()
+        {
+            vdPrimariesList list = new vdPrimariesList();
+            vdLayer lay = new vdLayer();
+            list.AddItem(lay);
+            list.AddItem(lay);
+            Assert.Equal(1, list.Count);
+            Assert.True(list.RemoveItem(lay));
+            Assert.Equal(0, list.Count);
+        }
+
+        [Fact]
+        public void TablesComeBackFromAVdmlFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "tables_roundtrip_" + Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                vdDocument doc = NewDocument();
+                vdLayer walls = doc.Layers.Add("Walls");
+                walls.Frozen = true;
+                walls.Plot = false;
+                doc.HatchPatterns.Load(new MemoryStream(Encoding.ASCII.GetBytes("*MYLINES\n45, 0,0, 0,.125, .25,-.125\n")), false);
+                vdSectionClip clip = new vdSectionClip();
+                clip.Name = "Cut";
+                clip.Direction = new Vector(0, 1, 0);
+                doc.Model.Sections.AddItem(clip);
+                Assert.True(doc.SaveAs(file));
+
+                vdDocument doc2 = new vdDocument();
+                Assert.True(doc2.Open(file));
+                vdLayer walls2 = doc2.Layers.FindName("Walls");
+                Assert.NotNull(walls2);
+                Assert.True(walls2.Frozen);
+                Assert.False(walls2.Plot);
+                vdHatchPattern p = doc2.HatchPatterns.FindName("MYLINES");
+                Assert.NotNull(p);
+                Assert.Equal(2, p.PatternLines[0].Dashes.Count);
+                Assert.Equal(1, doc2.Model.Sections.Count);
+                Assert.Equal(1.0, doc2.Model.Sections[0].Direction.y, 9);
+            }
+            finally
+            {
+                if (File.Exists(file)) File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void HatchPropertiesFillSolidAndWithPatternLines()
+        {
+            vdDocument doc = NewDocument();
+            vdRect solid = new vdRect(doc, new gPoint(10, 10), 30, 30, 0);
+            vdHatchProperties hp = new vdHatchProperties(MiviTro.Professional.Constants.VdConstFill.VdFillModeSolid);
+            hp.FillColor = new vdColor(System.Drawing.Color.Red);
+            solid.HatchProperties = hp;
+            doc.Model.Entities.AddItem(solid);
+
+            doc.HatchPatterns.Load(new MemoryStream(Encoding.ASCII.GetBytes("*ROWS\n0, 0,0, 0,10\n")), false);
+            vdRect lined = new vdRect(doc, new gPoint(60, 10), 30, 30, 0);
+            vdHatchProperties hp2 = new vdHatchProperties(MiviTro.Professional.Constants.VdConstFill.VdFillModePattern);
+            hp2.FillColor = new vdColor(System.Drawing.Color.Blue);
+            hp2.HatchPattern = doc.HatchPatterns.FindName("ROWS");
+            hp2.HatchOrigin = new gPoint(0, 5);
+            lined.HatchProperties = hp2;
+            doc.Model.Entities.AddItem(lined);
+
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(100, 50, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            MiviTro.Render.BitmapRenderEx r = new MiviTro.Render.BitmapRenderEx(null);
+            r.MemoryBitmap = bmp;
+            r.graphics = System.Drawing.Graphics.FromImage(bmp);
+            r.Width = 100;
+            r.Height = 50;
+            r.ViewCenter = new gPoint(50, 25);
+            r.ViewSize = 50;
+            r.Init();
+            r.StartDraw(false);
+            r.Clear(System.Drawing.Color.White, false);
+            solid.Draw(r);
+            lined.Draw(r);
+            r.EndDraw();
+            r.graphics.Dispose();
+
+            // world (25,25) is pixel (25,25): inside the solid square
+            System.Drawing.Color c = bmp.GetPixel(25, 25);
+            Assert.True(c.R > 200 && c.G < 60 && c.B < 60, c.ToString());
+            // the pattern draws rows at world y 15, 25, 35 (pixel rows 35, 25, 15) inside x 60..90 and leaves the rows between white
+            int blueRows = 0, whiteRows = 0;
+            for (int y = 12; y <= 38; y++)
+            {
+                System.Drawing.Color p = bmp.GetPixel(75, y);
+                if (p.B > 200 && p.R < 60) blueRows++;
+                else if (p.R > 200 && p.G > 200 && p.B > 200) whiteRows++;
+            }
+            Assert.InRange(blueRows, 3, 6);
+            Assert.True(whiteRows > 15, "white rows " + whiteRows);
+        }
+
+        [Fact]
+        public void ViewportDrawsTheModelInsideItsFrameOnly()
+        {
+            vdDocument doc = NewDocument();
+            vdLine line = new vdLine(doc, new gPoint(-100, 0, 0), new gPoint(200, 0, 0));
+            line.PenColor = new vdColor(System.Drawing.Color.Red);
+            doc.Model.Entities.AddItem(line);
+            vdViewport vp = new vdViewport(doc);
+            vp.Center = new gPoint(50, 25);
+            vp.Width = 40;
+            vp.Height = 20;
+            vp.ViewCenter = new gPoint(0, 0);
+            vp.ViewSize = 20;
+
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(100, 50, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            MiviTro.Render.GDIPlusRender r = new MiviTro.Render.GDIPlusRender(null);
+            r.MemoryBitmap = bmp;
+            r.graphics = System.Drawing.Graphics.FromImage(bmp);
+            r.Width = 100;
+            r.Height = 50;
+            r.ViewCenter = new gPoint(50, 25);
+            r.ViewSize = 50;
+            r.Init();
+            r.StartDraw(false);
+            r.Clear(System.Drawing.Color.White, false);
+            vp.Draw(r);
+            r.EndDraw();
+            r.graphics.Dispose();
+
+            // the model x axis crosses the viewport (paper x 30..70) at paper y 25, pixel row 25
+            System.Drawing.Color inside = bmp.GetPixel(50, 25);
+            Assert.True(inside.R > 200 && inside.G < 60, inside.ToString());
+            System.Drawing.Color outside = bmp.GetPixel(10, 25);
+            Assert.True(outside.R > 200 && outside.G > 200, outside.ToString());
+        }
+    }
+}

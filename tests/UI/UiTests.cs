@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing.Design;
+using MiviTro.Generics;
+using MiviTro.Professional;
+using MiviTro.Professional.Dialogs;
+using MiviTro.Professional.PropertyList;
+using Xunit;
+
+namespace Tests.UI
+{
+    public class UiTests
+    {
+        [Fact]
+        public void MarginsReadBackWhatTheyWrite()
+        {
+            MARGINS m = new MARGINS(10, 20, 30, 40);
+            MARGINS back = new MARGINS();
+            back.FromString(m.ToString());
+            Assert.Equal("10,20,30,40", m.ToString());
+            Assert.Equal(10, back.Left);
+            Assert.Equal(20, back.Top);
+            Assert.Equal(30, back.Right);
+            Assert.Equal(40, back.Bottom);
+        }
+
+        [Fact]
+        public void GridMeasuredCopiesItsSettings()
+        {
+            GridMeasured grid = new GridMeasured();
+            grid.Visible = true;
+            grid.TextSize = 14;
+            grid.Placement = GridMeasured.GridMeasuredValuesPlacementFlag.Top;
+            grid.SetMeasuredSpaceParameters(new double[] { 1.0, 5.0 }, 4.0);
+            GridMeasured copy = new GridMeasured();
+            copy.CopyFrom(grid);
+            Assert.True(copy.Visible);
+            Assert.Equal((ushort)14, copy.TextSize);
+            Assert.Equal(GridMeasured.GridMeasuredValuesPlacementFlag.Top, copy.Placement);
+            Assert.Equal(new double[] { 1.0, 5.0 }, copy.MinumLogicalSpaces);
+            Assert.Equal(4.0, copy.SpaceMultiplier);
+        }
+
+        [Fact]
+        public void CollectionConverterShowsOneEntryPerItem()
+        {
+            vdCollectionTypeConverter conv = new vdCollectionTypeConverter();
+            PropertyDescriptorCollection props = conv.GetProperties(null, new List<string> { "a", "b", "c" }, null);
+            Assert.Equal(3, props.Count);
+            Assert.Equal("b", props[1].GetValue(null));
+        }
+
+        [Fact]
+        public void EditorsWithoutDocumentDoNotOpen()
+        {
+            Assert.Equal(UITypeEditorEditStyle.DropDown, new vdShortcutKeysEditor().GetEditStyle(null));
+            Assert.Equal(UITypeEditorEditStyle.None, new vdDialogEditor().GetEditStyle(null));
+            object value = 2.5;
+            Assert.Equal(value, new vdShortcutKeysEditor().EditValue(null, null, value));
+        }
+    }
+}
