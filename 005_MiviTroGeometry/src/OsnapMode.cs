@@ -133,6 +133,10 @@ namespace MiviTro.Geometry
         /// <summary>
         /// Tracking points are permitted, according to the string input in the 'TraceSnaps' parameter.
         /// </summary>
-        ON = 1 << 0
+        ON = 1 << 0,
+        /// <summary>
+        /// The tracking points of the object snaps (the same as ON).
+        /// </summary>
+        TraceOsnaps = ON
     }
 }

@@ -231,7 +231,7 @@ namespace vdDXF
                         polygon.VertexList.Add(new gPoint(reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble()));
                         readbytes += 24;
                     }
-                    polygon.Flag = VdConstPlineFlag.PlFlagCLOSE;
+                    polygon.Flag = VdConstPlineFlag.VdFlagClosed;
                     fillFigureProperties(polygon, document, matstack, currentColor, currentlayerName, currentLineTypeName, currentlayer, currentLineType, cuurentFillOn, currentLineWeight, currentLtScale, currentThickness);
                     ents.AddItem(polygon);
                     break;

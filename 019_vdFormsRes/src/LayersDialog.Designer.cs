@@ -47,31 +47,31 @@ namespace vdFormsRes
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
-            this.imageList1.Images.SetKeyName(0, "DeleteHS.png");
-            this.imageList1.Images.SetKeyName(1, "LineColorHS.png");
-            this.imageList1.Images.SetKeyName(2, "OK.bmp");
-            this.imageList1.Images.SetKeyName(3, "304.bmp");
-            this.imageList1.Images.SetKeyName(4, "305.bmp");
-            this.imageList1.Images.SetKeyName(5, "306.bmp");
-            this.imageList1.Images.SetKeyName(6, "307.bmp");
-            this.imageList1.Images.SetKeyName(7, "DocumentHS-on.png");
-            this.imageList1.Images.SetKeyName(8, "DocumentHS-off.png");
-            this.imageList1.Images.SetKeyName(9, "ok.png");
-            this.imageList1.Images.SetKeyName(10, "On.png");
-            this.imageList1.Images.SetKeyName(11, "Off.png");
-            this.imageList1.Images.SetKeyName(12, "blue_snow.ico");
-            this.imageList1.Images.SetKeyName(13, "lamp_active.ico");
-            this.imageList1.Images.SetKeyName(14, "lamp_inactive.ico");
-            this.imageList1.Images.SetKeyName(15, "Lock Lock-01.ico");
-            this.imageList1.Images.SetKeyName(16, "Lock Unlock-01.ico");
-            this.imageList1.Images.SetKeyName(17, "sun.ico");
-            this.imageList1.Images.SetKeyName(18, "cancel.png");
-            this.imageList1.Images.SetKeyName(19, "layers_filter_01.png");
-            this.imageList1.Images.SetKeyName(20, "layers_filter_02.png");
-            this.imageList1.Images.SetKeyName(21, "layers_filter_03.png");
-            this.imageList1.Images.SetKeyName(22, "printer.ico");
-            this.imageList1.Images.SetKeyName(23, "printer-not.ico");
+            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "imageList1.ImageStream")));
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 0, "DeleteHS.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 1, "LineColorHS.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 2, "OK.bmp");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 3, "304.bmp");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 4, "305.bmp");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 5, "306.bmp");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 6, "307.bmp");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 7, "DocumentHS-on.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 8, "DocumentHS-off.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 9, "ok.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 10, "On.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 11, "Off.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 12, "blue_snow.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 13, "lamp_active.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 14, "lamp_inactive.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 15, "Lock Lock-01.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 16, "Lock Unlock-01.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 17, "sun.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 18, "cancel.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 19, "layers_filter_01.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 20, "layers_filter_02.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 21, "layers_filter_03.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 22, "printer.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 23, "printer-not.ico");
             // 
             // Delete
             // 

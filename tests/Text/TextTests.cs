@@ -116,6 +116,44 @@ namespace Tests.Text
         }
 
         [Fact]
+        public void SaveAndOpenKeepsTextsBlocksInsertsAndDimensions()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "text_roundtrip_" + System.Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                vdDocument doc = NewDocument();
+                doc.Model.Entities.AddItem(new vdText(doc, "Label", new gPoint(1, 2, 0), 0.5));
+                doc.Model.Entities.AddItem(new vdMText(doc, "a\\Pb", new gPoint(0, 5, 0), 0.25));
+                vdBlock block = doc.Blocks.Add("Box");
+                block.Entities.AddItem(new vdLine(doc, new gPoint(0, 0, 0), new gPoint(1, 1, 0)));
+                doc.Model.Entities.AddItem(new vdInsert(doc, block, new gPoint(3, 3, 0), 0.0, 1.0, 1.0, 1.0));
+                vdDimension dim = new vdDimension(doc);
+                dim.DefPoint1 = new gPoint(0, 0, 0);
+                dim.DefPoint2 = new gPoint(4, 0, 0);
+                dim.LinePosition = new gPoint(0, -1, 0);
+                doc.Model.Entities.AddItem(dim);
+                Assert.True(doc.SaveAs(file));
+
+                vdDocument doc2 = new vdDocument();
+                Assert.True(doc2.Open(file));
+                Assert.Equal(4, doc2.Model.Entities.Count);
+                vdText txt = Assert.IsType<vdText>(doc2.Model.Entities[0]);
+                Assert.Equal("Label", txt.TextString);
+                Assert.Equal(0.5, txt.Height, 9);
+                Assert.NotNull(txt.Style);
+                Assert.Equal("a\\Pb", Assert.IsType<vdMText>(doc2.Model.Entities[1]).TextString);
+                vdInsert ins = Assert.IsType<vdInsert>(doc2.Model.Entities[2]);
+                Assert.Same(doc2.Blocks.FindName("Box"), ins.Block);
+                Assert.Equal(1, ins.Block.Entities.Count);
+                Assert.Equal(4.0, Assert.IsType<vdDimension>(doc2.Model.Entities[3]).DimLength, 9);
+            }
+            finally
+            {
+                if (System.IO.File.Exists(file)) System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void RotatedDimensionMeasuresAlongItsRotation()
         {
             vdDocument doc = NewDocument();

@@ -6,6 +6,7 @@ using MiviTro.Professional;
 using MiviTro.Professional.Dialogs;
 using MiviTro.Professional.PropertyList;
 using Xunit;
+using vdControls;
 
 namespace Tests.UI
 {
@@ -57,6 +58,31 @@ namespace Tests.UI
             Assert.Equal(UITypeEditorEditStyle.None, new vdDialogEditor().GetEditStyle(null));
             object value = 2.5;
             Assert.Equal(value, new vdShortcutKeysEditor().EditValue(null, null, value));
+        }
+    
+        [Fact]
+        public void FramedControlShowsANewDrawing()
+        {
+            using (vdFramedControl framed = new vdFramedControl())
+            {
+                framed.PropertyGridWidth = 0;
+                framed.ScrollableControl.RulerObject.Visible = true;
+                Assert.NotNull(framed.BaseControl.ActiveDocument);
+                Assert.NotNull(framed.BaseControl.ActiveDocument.Model);
+                Assert.Equal(0u, framed.PropertyGridWidth);
+                Assert.True(framed.ScrollableControl.RulerObject.Visible);
+                Assert.Same(framed.BaseControl, framed.ScrollableControl.BaseControl);
+            }
+        }
+
+        [Fact]
+        public void DialogsAreMadeByType()
+        {
+            using (System.Windows.Forms.Form dlg = FenberelDialogs.getDialogRes(typeof(frmInputText), null) as System.Windows.Forms.Form)
+                Assert.IsAssignableFrom<frmInputText>(dlg);
+            // made without the designer images of the first commit: placeholders stand in for them
+            using (LayersDialog dlg = FenberelDialogs.getDialogRes(typeof(LayersDialog), null) as LayersDialog)
+                Assert.NotNull(dlg);
         }
     }
 }

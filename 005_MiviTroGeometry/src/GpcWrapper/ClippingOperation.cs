@@ -23,7 +23,9 @@ namespace MiviTro.Geometry.GpcWrapper
         Difference = 0,
         Intersection = 1,
         XOr = 2,
-        Union = 3
+        Union = 3,
+        // the name vdCurves and vdPolyCurves use
+        UNION = Union
     }
     #endregion
 }

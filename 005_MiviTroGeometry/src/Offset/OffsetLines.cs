@@ -8,7 +8,7 @@ namespace MiviTro.Geometry.Offset
     /// (to its right for a negative offset) and neighbours are joined where their lines meet.
     /// Segments that turn back after the move (swallowed by a tight corner) are dropped.
     /// </summary>
-    internal static class OffsetLines
+    public static partial class OffsetLines
     {
         private class seg
         {

@@ -516,6 +516,8 @@ namespace MiviTro.Professional.Constants
         VdTextHorFit = 105,
         VdTextHorLeft = 0,
         VdTextHorRight = 2,
+        /// <summary>Other name of VdTextHorLeft.</summary>
+        JUST_LEFT = VdTextHorLeft,
     }
 
     [TypeConverter(typeof(EnumTypeConverter))]
@@ -545,6 +547,9 @@ namespace MiviTro.Professional.Constants
         VdImageWithClip = 5,
         VdImageWithClipAndTransparent = 13,
         VdImageWithClipNoBorder = 21,
+        /// <summary>Other names of VdImageShowAll and VdImageTransparent.</summary>
+        IMG_Show = VdImageShowAll,
+        IMG_TransparentColor = VdImageTransparent,
     }
 
     [ComVisible(true)]
@@ -643,6 +648,9 @@ namespace MiviTro.Professional.Constants
     {
         PlFlagCLOSE = 1,
         PlFlagOPEN = 0,
+        /// <summary>Other names of PlFlagCLOSE, as SimpleCAD and vdDXF call it.</summary>
+        Closed = PlFlagCLOSE,
+        VdFlagClosed = PlFlagCLOSE,
     }
 
     [TypeConverter(typeof(EnumTypeConverter))]
@@ -701,6 +709,8 @@ namespace MiviTro.Professional.Constants
         VdTextVerBottom = 8,
         VdTextVerCen = 100,
         VdTextVerTop = 0,
+        /// <summary>Other name of VdTextVerBottom.</summary>
+        JUST_BOTTOM = VdTextVerBottom,
     }
 
     /// <summary>

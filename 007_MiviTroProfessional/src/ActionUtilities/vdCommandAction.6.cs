@@ -760,8 +760,8 @@ namespace MiviTro.Professional.ActionUtilities
 							vdBaseObject[] objs = blk.GetReferenceObjects();
 							foreach ( vdBaseObject spBaseObject in objs )
 							{
-								(spBaseObject as vdPrimary)?.Update();
-								(spBaseObject as vdFigure)?.Invalidate();
+								spBaseObject.Update();
+								spBaseObject.Invalidate();
 							}
 						}
 					}
@@ -829,8 +829,8 @@ namespace MiviTro.Professional.ActionUtilities
 							vdBaseObject[] objs = blk.GetReferenceObjects();
 							foreach ( vdBaseObject spBaseObject in objs )
 							{
-								(spBaseObject as vdPrimary)?.Update();
-								(spBaseObject as vdFigure)?.Invalidate();
+								spBaseObject.Update();
+								spBaseObject.Invalidate();
 							}
 						}
 					}

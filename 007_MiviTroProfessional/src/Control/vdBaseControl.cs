@@ -56,8 +56,8 @@ namespace MiviTro.Professional.Control
 		{
 			mDocument = new vdDocument();
 			mDocument.New();
-			mDocument.OnAfterNewDocument += new vdDocument.DocumentEventHandler(doc_OnAfterNewDocument);
-			mDocument.OnAfterOpenDocument += new vdDocument.DocumentEventHandler(doc_OnAfterOpenDocument);
+			mDocument.OnAfterNewDocument += new vdDocument.AfterNewDocument(doc_OnAfterNewDocument);
+			mDocument.OnAfterOpenDocument += new vdDocument.AfterOpenDocument(doc_OnAfterOpenDocument);
 			mDocument.OnProgress += new MiviTro.Professional.Utilities.ProgressEventHandler(doc_OnProgress);
 			mDocument.GripSelectionModified += new vdDocument.GripSelectionModifiedEventHandler(doc_GripSelectionModified);
 			mDocument.ActionLayoutActivated += new vdDocument.ActionLayoutActivatedEventHandler(doc_ActionLayoutActivated);

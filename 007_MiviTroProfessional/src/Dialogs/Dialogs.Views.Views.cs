@@ -561,7 +561,7 @@ namespace MiviTro.Professional.Dialogs
             this.Controls.Add(this.mGroupProperties);
             this.Controls.Add(this.mItemCount);
             this.Controls.Add(this.mViewList);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(709, 462);

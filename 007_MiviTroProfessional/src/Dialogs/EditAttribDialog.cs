@@ -381,7 +381,7 @@ namespace MiviTro.Professional.Dialogs
             this.Controls.Add(this.bReset);
             this.Controls.Add(this.bCancel);
             this.Controls.Add(this.bOK);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(325, 280);
             this.Name = "EditAttribDialog";

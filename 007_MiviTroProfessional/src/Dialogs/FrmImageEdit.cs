@@ -850,7 +850,7 @@ namespace MiviTro.Professional.Dialogs
             // 
             // butFlipVertical
             // 
-            this.butFlipVertical.Image = ((System.Drawing.Image)(resources.GetObject("butFlipVertical.Image")));
+            this.butFlipVertical.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butFlipVertical.Image")));
             this.butFlipVertical.Location = new System.Drawing.Point(37, 15);
             this.butFlipVertical.Name = "butFlipVertical";
             this.butFlipVertical.Size = new System.Drawing.Size(24, 24);
@@ -861,7 +861,7 @@ namespace MiviTro.Professional.Dialogs
             // 
             // butFlipHorizontal
             // 
-            this.butFlipHorizontal.Image = ((System.Drawing.Image)(resources.GetObject("butFlipHorizontal.Image")));
+            this.butFlipHorizontal.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butFlipHorizontal.Image")));
             this.butFlipHorizontal.Location = new System.Drawing.Point(7, 15);
             this.butFlipHorizontal.Name = "butFlipHorizontal";
             this.butFlipHorizontal.Size = new System.Drawing.Size(24, 24);
@@ -886,7 +886,7 @@ namespace MiviTro.Professional.Dialogs
             // 
             // butRotate180
             // 
-            this.butRotate180.Image = ((System.Drawing.Image)(resources.GetObject("butRotate180.Image")));
+            this.butRotate180.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butRotate180.Image")));
             this.butRotate180.Location = new System.Drawing.Point(72, 15);
             this.butRotate180.Name = "butRotate180";
             this.butRotate180.Size = new System.Drawing.Size(24, 24);
@@ -897,7 +897,7 @@ namespace MiviTro.Professional.Dialogs
             // 
             // butRotateCounterClockWise
             // 
-            this.butRotateCounterClockWise.Image = ((System.Drawing.Image)(resources.GetObject("butRotateCounterClockWise.Image")));
+            this.butRotateCounterClockWise.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butRotateCounterClockWise.Image")));
             this.butRotateCounterClockWise.Location = new System.Drawing.Point(39, 15);
             this.butRotateCounterClockWise.Name = "butRotateCounterClockWise";
             this.butRotateCounterClockWise.Size = new System.Drawing.Size(24, 24);
@@ -908,7 +908,7 @@ namespace MiviTro.Professional.Dialogs
             // 
             // butRotate90clockwize
             // 
-            this.butRotate90clockwize.Image = ((System.Drawing.Image)(resources.GetObject("butRotate90clockwize.Image")));
+            this.butRotate90clockwize.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butRotate90clockwize.Image")));
             this.butRotate90clockwize.Location = new System.Drawing.Point(6, 15);
             this.butRotate90clockwize.Name = "butRotate90clockwize";
             this.butRotate90clockwize.Size = new System.Drawing.Size(24, 24);
@@ -1434,7 +1434,7 @@ namespace MiviTro.Professional.Dialogs
             this.Controls.Add(this.checkSepia);
             this.Controls.Add(this.checkGrayScale);
             this.Controls.Add(this.pictureBox1);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(506, 587);
             this.Name = "FrmImageEdit";

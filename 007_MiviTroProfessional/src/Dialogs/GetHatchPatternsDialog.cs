@@ -416,7 +416,7 @@ namespace MiviTro.Professional.Dialogs
             // 
             this.butImport.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
             this.butImport.AutoSize = true;
-            this.butImport.Image = ((System.Drawing.Image)(resources.GetObject("butImport.Image")));
+            this.butImport.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butImport.Image")));
             this.butImport.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.butImport.Location = new System.Drawing.Point(12, 478);
             this.butImport.Name = "butImport";
@@ -441,7 +441,7 @@ namespace MiviTro.Professional.Dialogs
             this.Controls.Add(this.Ok);
             this.Controls.Add(this.Cancel);
             this.DoubleBuffered = true;
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(325, 280);
             this.Name = "GetHatchPatternsDialog";

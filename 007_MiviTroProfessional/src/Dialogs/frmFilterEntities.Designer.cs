@@ -394,7 +394,7 @@ namespace MiviTro.Professional.Dialogs
             // butRemoveItem
             // 
             this.butRemoveItem.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.butRemoveItem.Image = ((System.Drawing.Image)(resources.GetObject("butRemoveItem.Image")));
+            this.butRemoveItem.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butRemoveItem.Image")));
             this.butRemoveItem.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.butRemoveItem.Location = new System.Drawing.Point(292, 215);
             this.butRemoveItem.Name = "butRemoveItem";
@@ -464,7 +464,7 @@ namespace MiviTro.Professional.Dialogs
             // butRemoveFilter
             // 
             this.butRemoveFilter.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.butRemoveFilter.Image = ((System.Drawing.Image)(resources.GetObject("butRemoveFilter.Image")));
+            this.butRemoveFilter.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butRemoveFilter.Image")));
             this.butRemoveFilter.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.butRemoveFilter.Location = new System.Drawing.Point(9, 64);
             this.butRemoveFilter.Name = "butRemoveFilter";
@@ -534,7 +534,7 @@ namespace MiviTro.Professional.Dialogs
             this.Controls.Add(this.butSelection);
             this.Controls.Add(this.labSelection);
             this.Controls.Add(this.label1);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.MinimumSize = new System.Drawing.Size(521, 419);
             this.Name = "frmFilterEntities";
             this.Text = "Filter Entities";

@@ -163,7 +163,7 @@ namespace MiviTro.Professional.Dialogs
             // 
             // butLeft
             // 
-            this.butLeft.Image = ((System.Drawing.Image)(resources.GetObject("butLeft.Image")));
+            this.butLeft.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butLeft.Image")));
             this.butLeft.Location = new System.Drawing.Point(11, 44);
             this.butLeft.Margin = new System.Windows.Forms.Padding(5, 6, 5, 6);
             this.butLeft.Name = "butLeft";
@@ -175,7 +175,7 @@ namespace MiviTro.Professional.Dialogs
             // 
             // butRight
             // 
-            this.butRight.Image = ((System.Drawing.Image)(resources.GetObject("butRight.Image")));
+            this.butRight.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "butRight.Image")));
             this.butRight.Location = new System.Drawing.Point(296, 46);
             this.butRight.Margin = new System.Windows.Forms.Padding(5, 6, 5, 6);
             this.butRight.Name = "butRight";
@@ -250,7 +250,7 @@ namespace MiviTro.Professional.Dialogs
             this.ClientSize = new System.Drawing.Size(1235, 831);
             this.Controls.Add(this.panel2);
             this.Controls.Add(this.panel1);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.Margin = new System.Windows.Forms.Padding(5, 6, 5, 6);
             this.MinimizeBox = false;
             this.Name = "frmLayoutPrintManager";

@@ -349,7 +349,7 @@ namespace MiviTro.Professional.Dialogs
             this.Controls.Add(this.butOk);
             this.Controls.Add(this.butRemove);
             this.Controls.Add(this.butAdd);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(550, 350);
             this.Name = "frmLightManager";

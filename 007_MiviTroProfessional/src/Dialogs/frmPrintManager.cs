@@ -2384,7 +2384,7 @@ namespace MiviTro.Professional.Dialogs
             this.Controls.Add(this.butExit);
             this.Controls.Add(this.picPreview);
             this.Controls.Add(this.groupBox4);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(997, 1100);

@@ -625,11 +625,11 @@ namespace MiviTro.Professional.Dialogs
 			// 
 			// imageList1
 			// 
-			this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+			this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "imageList1.ImageStream")));
 			this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
-			this.imageList1.Images.SetKeyName(0, "");
-			this.imageList1.Images.SetKeyName(1, "");
-			this.imageList1.Images.SetKeyName(2, "");
+			MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 0, "");
+			MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 1, "");
+			MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 2, "");
 			// 
 			// groupBox2
 			// 
@@ -905,7 +905,7 @@ namespace MiviTro.Professional.Dialogs
 			this.Controls.Add(this.groupBox2);
 			this.Controls.Add(this.groupBox1);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+			this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
 			this.Name = "frmTextStyle";

@@ -265,7 +265,7 @@ namespace MiviTro.Professional.Dialogs {
             this.Controls.Add(this.textName);
             this.Controls.Add(this.label1);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.Icon = ((global::System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((global::System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "frmVPortsLayoutSplit";

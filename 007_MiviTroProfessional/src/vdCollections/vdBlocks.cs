@@ -163,6 +163,10 @@ namespace MiviTro.Professional.vdCollections
             return null;
         }
 
+        public bool FindItem(vdPrimary item)
+        {
+            return FindItem(item as vdBlock);
+        }
         public bool FindItem(vdBlock item)
         {
             if (item == null)

@@ -11,6 +11,7 @@ using MiviTro.Professional.Exceptions;
 using MiviTro.Professional.Constants;
 using MiviTro.DrawElements;
 
+using GpcWrapper = MiviTro.Geometry.GpcWrapper;
 namespace MiviTro.Professional.vdCollections
 {
 	/// <summary>
@@ -31,7 +32,7 @@ namespace MiviTro.Professional.vdCollections
         /// <summary>
         /// The clipping operation of this collection.
         /// </summary>
-        private MiviTro.Geometry.GpcWrapper.ClippingOperation operation = MiviTro.Geometry.GpcWrapper.ClippingOperation.Union;
+        private GpcWrapper.ClippingOperation operation = GpcWrapper.ClippingOperation.UNION;
 
         /// <summary>
         /// The number of curve depend figures (hatch boundary) contain by this collection. 
@@ -92,9 +93,9 @@ namespace MiviTro.Professional.vdCollections
 		GlobalizedCategory("Misc"),
 		GlobalizedDisplayName("Operation"),
 		GlobalizedDescription("Get/Set the Clipping type for the vdCurves object."),
-		ScriptSerialize(MiviTro.Geometry.GpcWrapper.ClippingOperation.Union)
+		ScriptSerialize(GpcWrapper.ClippingOperation.UNION)
 		]
-		public MiviTro.Geometry.GpcWrapper.ClippingOperation Operation{
+		public GpcWrapper.ClippingOperation Operation{
 			get{
 				return this.operation;
 			}
@@ -529,7 +530,7 @@ namespace MiviTro.Professional.vdCollections
                 return true;
             if (fieldname == "operation")
             {
-                operation = (MiviTro.Geometry.GpcWrapper.ClippingOperation)value;
+                operation = (GpcWrapper.ClippingOperation)value;
                 return true;
             }
             if (fieldname == "_Item")
@@ -616,7 +617,7 @@ namespace MiviTro.Professional.vdCollections
             // The tolerances are restored even if JoinEntities throws.
             try
             {
-                withUnion = newPl.JoinEntities(EntityList, equality, true);
+                withUnion = newPl.JoinEntities(EntityList, equality, true, false);
             }
             finally
             {

@@ -162,6 +162,10 @@ namespace MiviTro.Professional.vdCollections
             return null;
         }
 
+        public bool FindItem(vdPrimary item)
+        {
+            return FindItem(item as vdDimstyle);
+        }
         public bool FindItem(vdDimstyle item)
         {
             if (item == null)

@@ -957,7 +957,12 @@ System.Runtime.InteropServices.ComVisible(true)
         {
             mList.SortByKeys(keys.ToStringArray());
         }
+        /// <summary>Removes the deleted figures (IvdClearEraseItems).</summary>
         public void ClearEraseItems()
+        {
+            ((IvdClearEraseItems)this).ClearEraseItems();
+        }
+        void IvdClearEraseItems.ClearEraseItems()
 		{
 			if( Lock ) return;
 			// Items that are kept are added again in their original order without the duplicate
@@ -1149,7 +1154,7 @@ System.Runtime.InteropServices.ComVisible(true)
 
 		private MiviTro.Render.vdRender.DrawStatus PureDraw(MiviTro.Render.vdRender render, bool FireMeterProgress)
 		{
-			MiviTro.Render.vdRender.DrawStatus DrawReport = MiviTro.Render.vdRender.DrawStatus.Successed;
+			MiviTro.Render.vdRender.DrawStatus DrawReport = MiviTro.Render.vdRender.DrawStatus.Done;
 
 			// The render can turn the meter on even when the caller passes false.
 			FireMeterProgress |= render.CanUseProgressMeter;
@@ -1189,10 +1194,10 @@ System.Runtime.InteropServices.ComVisible(true)
 							// Drawing stops as soon as a pending window message is found, and the
 							// status becomes Interrupt so the caller can redraw later. Figures
 							// already queued are still drawn by the edge and blend passes below.
-							if (DrawReport == MiviTro.Render.vdRender.DrawStatus.Break 
+							if (DrawReport == MiviTro.Render.vdRender.DrawStatus.Interrupt 
 								||!render.IsMessageQueEmpty() )
 							{
-								DrawReport = MiviTro.Render.vdRender.DrawStatus.Break;
+								DrawReport = MiviTro.Render.vdRender.DrawStatus.Interrupt;
 								break;
 							}
 
@@ -1215,10 +1220,10 @@ System.Runtime.InteropServices.ComVisible(true)
 					for (int i = 0; i < mysections.Count; i++)
 					{
 						vdObjects.vdSectionClip mysc = mysections[i];
-						if (DrawReport == MiviTro.Render.vdRender.DrawStatus.Break
+						if (DrawReport == MiviTro.Render.vdRender.DrawStatus.Interrupt
 							|| !render.IsMessageQueEmpty())
 						{
-							DrawReport = MiviTro.Render.vdRender.DrawStatus.Break;
+							DrawReport = MiviTro.Render.vdRender.DrawStatus.Interrupt;
 							break;
 						}
 						mysc.DrawCoverFaces(render);
@@ -1398,7 +1403,7 @@ System.Runtime.InteropServices.ComVisible(true)
 			PureDraw(vdObjects.vdDocument document, vdSectionClips sections,
 				vdLights lights, vdEntities collection, vdRender render, bool FireMeterProgress)
 		{
-			MiviTro.Render.vdRender.DrawStatus DrawReport = MiviTro.Render.vdRender.DrawStatus.Successed;
+			MiviTro.Render.vdRender.DrawStatus DrawReport = MiviTro.Render.vdRender.DrawStatus.Done;
             // OpenGL errors are checked at each stage and tagged with a stage name, so a reported
             // error points to the step where it appeared.
             CheckOpenGLError("DrawScene 1", render, document);
@@ -1430,7 +1435,7 @@ System.Runtime.InteropServices.ComVisible(true)
         public MiviTro.Render.vdRender.DrawStatus
             Draw(vdRender render, vdSectionClips sections, vdLights lights, bool FireMeterProgress)
         {
-            MiviTro.Render.vdRender.DrawStatus DrawReport = MiviTro.Render.vdRender.DrawStatus.Break;
+            MiviTro.Render.vdRender.DrawStatus DrawReport = MiviTro.Render.vdRender.DrawStatus.Failed;
             if (render == null)
                 return DrawReport;
 

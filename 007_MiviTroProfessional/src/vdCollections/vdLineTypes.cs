@@ -22,7 +22,7 @@ namespace MiviTro.Professional.vdCollections
     /// Represents a collection of LineTypes.
     /// </summary>
     [GlobalizedCategory("Collections")]
-    [TypeConverter(typeof(CollectionConverter))]
+    [TypeConverter(typeof(MiviTro.Professional.TypeConverters.CollectionConverter))]
     [Editor(typeof(vdCollectionDialogEditor), typeof(UITypeEditor))]
 	[ComVisible(true)]
 	[ClassInterface(ClassInterfaceType.None)]

@@ -13,6 +13,7 @@ using MiviTro.Professional.Constants;
 using MiviTro.DrawElements;
 
 
+using GpcWrapper = MiviTro.Geometry.GpcWrapper;
 namespace MiviTro.Professional.vdCollections
 {
 	/// <summary>
@@ -61,7 +62,7 @@ namespace MiviTro.Professional.vdCollections
         [System.ComponentModel.Browsable(false)]
         public  Type ItemType { get { return typeof(vdCurves); } }
         /// <summary>
-        /// Determines if the set of curves equvalent to more complex clipping operation than that of <see cref="MiviTro.Geometry.GpcWrapper.ClippingOperation.Union">UNION</see>, e.g. DIFFERENCE.
+        /// Determines if the set of curves equvalent to more complex clipping operation than that of <see cref="GpcWrapper.ClippingOperation.UNION">UNION</see>, e.g. DIFFERENCE.
         /// When true the <see cref="GpcWrapper.ClippingOperation"/> is not exported by the Saver. 
         /// </summary>
         /// <returns></returns>
@@ -77,7 +78,7 @@ namespace MiviTro.Professional.vdCollections
             {
                 foreach (vdCurves Curves in this)
                 {
-                    if (Curves.Operation != MiviTro.Geometry.GpcWrapper.ClippingOperation.Union)
+                    if (Curves.Operation != GpcWrapper.ClippingOperation.UNION)
                         return true;
                 }
             }
@@ -702,7 +703,7 @@ namespace MiviTro.Professional.vdCollections
                         do
                         {
                             vdPolyline newPline = new vdPolyline();
-                            zOut = newPline.JoinEntities(EntityList, equality, true);
+                            zOut = newPline.JoinEntities(EntityList, equality,true,false);
                             if(zOut.Count==0)
                                 break;
                             newPline.VertexList.RemoveEqualPoints();

@@ -38,9 +38,9 @@ namespace MiviTro.Professional.vdCollections
 			{
 				// A pending window message also ends the loop so the UI stays responsive; the
 				// result is reported as UserBreak.
-				if (ret== vdRender.DrawStatus.Break || !render.IsMessageQueEmpty())
+				if (ret== vdRender.DrawStatus.UserBreak || !render.IsMessageQueEmpty())
 				{
-					ret=vdRender.DrawStatus.Break;
+					ret=vdRender.DrawStatus.UserBreak;
 					break; 
 				}
 				// Disabled clips are skipped without changing the returned status.
@@ -574,10 +574,10 @@ namespace MiviTro.Professional.vdCollections
 				if (i >= 5) break;
 				i++;
 			}
-			// When both flags appear the result is reported as InVisible alone.
-			if (ret == (ClipTestFlag.InVisible | ClipTestFlag.PartialVisible))
+			// When both flags appear the result is reported as ExteriorClip alone.
+			if (ret == (ClipTestFlag.InteriorClip|ClipTestFlag.ExteriorClip))
             {
-				ret = ClipTestFlag.InVisible;
+				ret = ClipTestFlag.ExteriorClip;
             }
 			return ret;
 		}
@@ -592,9 +592,9 @@ namespace MiviTro.Professional.vdCollections
                 if (i >= 5) break;
                 i++;
             }
-            if (ret == (ClipTestFlag.InVisible | ClipTestFlag.PartialVisible))
+            if (ret == (ClipTestFlag.InteriorClip | ClipTestFlag.ExteriorClip))
             {
-                ret = ClipTestFlag.InVisible;
+                ret = ClipTestFlag.ExteriorClip;
             }
             return ret;
         }

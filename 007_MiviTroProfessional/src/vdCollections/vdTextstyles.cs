@@ -162,6 +162,10 @@ namespace MiviTro.Professional.vdCollections
             return null;
         }
 
+        public bool FindItem(vdPrimary item)
+        {
+            return FindItem(item as vdTextstyle);
+        }
         public bool FindItem(vdTextstyle item)
         {
             if (item == null)

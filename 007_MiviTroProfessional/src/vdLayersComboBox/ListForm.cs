@@ -515,20 +515,20 @@ namespace vdLayersComboBox
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "imageList1.ImageStream")));
             this.imageList1.TransparentColor = System.Drawing.Color.Black;
-            this.imageList1.Images.SetKeyName(0, "thaw.bmp");
-            this.imageList1.Images.SetKeyName(1, "freeze.bmp");
-            this.imageList1.Images.SetKeyName(2, "unlock.bmp");
-            this.imageList1.Images.SetKeyName(3, "lock.bmp");
-            this.imageList1.Images.SetKeyName(4, "On.png");
-            this.imageList1.Images.SetKeyName(5, "Off.png");
-            this.imageList1.Images.SetKeyName(6, "blue_snow.ico");
-            this.imageList1.Images.SetKeyName(7, "lamp_active.ico");
-            this.imageList1.Images.SetKeyName(8, "lamp_inactive.ico");
-            this.imageList1.Images.SetKeyName(9, "Lock Lock-01.ico");
-            this.imageList1.Images.SetKeyName(10, "Lock Unlock-01.ico");
-            this.imageList1.Images.SetKeyName(11, "sun.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 0, "thaw.bmp");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 1, "freeze.bmp");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 2, "unlock.bmp");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 3, "lock.bmp");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 4, "On.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 5, "Off.png");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 6, "blue_snow.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 7, "lamp_active.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 8, "lamp_inactive.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 9, "Lock Lock-01.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 10, "Lock Unlock-01.ico");
+            MiviTro.Serialize.vdResourceManager.SetImageKey(this.imageList1, 11, "sun.ico");
             // 
             // ListForm
             // 

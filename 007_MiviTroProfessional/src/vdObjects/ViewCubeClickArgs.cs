@@ -58,7 +58,7 @@ namespace MiviTro.Professional.vdObjects
         {
             get
             {
-                if (PickItemType == CubePickItemTypeFlag.Cube)
+                if (PickItemType == CubePickItemTypeFlag.CubeSide)
                     return this.sender.screencube.Cube.ViewPick(this.PickId);
                 else
                     return this.sender.screencube.Compass.ViewPick(this.PickId);

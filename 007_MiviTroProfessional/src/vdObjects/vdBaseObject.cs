@@ -246,6 +246,16 @@ namespace MiviTro.Professional.vdObjects
 		}
 		#endregion
 		
+		/// <summary>Recalculates the data that depend on the properties of the object.</summary>
+		public virtual void Update()
+		{
+		}
+
+		/// <summary>Drops the cached drawing data of the object so that it is built again.</summary>
+		public virtual void Invalidate()
+		{
+		}
+
 		protected virtual void OnOwnerChanged()
 		{
 		}

@@ -31,6 +31,7 @@ namespace MiviTro.Professional.vdObjects
 			ByColorIndex = 3,
 			Background = 4,
 			Foreground = 5,
+			ccByBlock = ByBlock,
 		}
 
 		static vdPalette mDefaultPalette;

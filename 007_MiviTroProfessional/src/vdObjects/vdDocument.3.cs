@@ -372,7 +372,10 @@ namespace MiviTro.Professional.vdObjects
          get
          {
             if (this.mXrefs == null)
+            {
                mXrefs = new vdDocuments();
+               mXrefs.SetDocument(this, false);
+            }
             return mXrefs;
          }
       }

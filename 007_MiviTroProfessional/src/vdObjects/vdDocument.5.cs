@@ -198,6 +198,8 @@ namespace MiviTro.Professional.vdObjects
         public delegate void AfterAddItemEventHandler(object item);
         public delegate void EraseObjectEventHandler(object obj, ref bool cancel);
         public delegate void DocumentEventHandler(object sender);
+        public delegate void AfterNewDocument(object sender);
+        public delegate void AfterOpenDocument(object sender);
         public delegate void UndoStoreValueEventHandler(object sender, bool isRedo, object propObject, string propName, object value, ref bool Cancel);
         public delegate void AfterUndoStoreValueEventHandler(object sender, bool isRedo, object propObject, string propName, object value);
         public delegate void ScrollEventHandler(object sender, ref double cx, ref double cy, ref bool cancel);
@@ -228,8 +230,8 @@ namespace MiviTro.Professional.vdObjects
         public delegate void GetSaveFileFilterFormatEventHandler(ref string saveFilter);
         public delegate void GetOpenFileFilterFormatEventHandler(ref string openFilter);
         public delegate void ExportedExtraFilesEventHandler(object sender, string ParentFileName, string[] ExtraFiles);
-        public delegate void LoadUnknownFileNameEventHandler(object sender, string fileName, out bool success);
-        public delegate void SaveUnknownFileNameEventHandler(object sender, string fileName, out bool success);
+        public delegate void LoadUnknownFileName(object sender, string fileName, out bool success);
+        public delegate void SaveUnknownFileName(object sender, string fileName, out bool success);
         public delegate void IsValidOpenFormatEventHandler(object sender, string extension, ref bool success);
         public delegate void GetPassWordEventHandler(object sender, string drawingname, ref string password, ref bool cancel);
         public delegate void ViewCubeClickEventHandler(object sender, IViewCubeClickArgs args);
@@ -242,9 +244,9 @@ namespace MiviTro.Professional.vdObjects
         public event AddItemEventHandler OnAddItem;
         public event AfterAddItemEventHandler OnAfterAddItem;
         public event EraseObjectEventHandler OnEraseObject;
-        public event DocumentEventHandler OnAfterOpenDocument;
+        public event AfterOpenDocument OnAfterOpenDocument;
         public event DocumentEventHandler OnBeforeOpenDocument;
-        public event DocumentEventHandler OnAfterNewDocument;
+        public event AfterNewDocument OnAfterNewDocument;
         public event BeforeDocumentClearEventHandler OnBeforeDocumentClear;
         public event UndoStoreValueEventHandler OnUndoStoreValue;
         public event AfterUndoStoreValueEventHandler OnAfterUndoStoreValue;
@@ -281,8 +283,8 @@ namespace MiviTro.Professional.vdObjects
         public event GetSaveFileFilterFormatEventHandler OnGetSaveFileFilterFormat;
         public event GetOpenFileFilterFormatEventHandler OnGetOpenFileFilterFormat;
         public event ExportedExtraFilesEventHandler OnExportedExtraFiles;
-        public event LoadUnknownFileNameEventHandler OnLoadUnknownFileName;
-        public event SaveUnknownFileNameEventHandler OnSaveUnknownFileName;
+        public event LoadUnknownFileName OnLoadUnknownFileName;
+        public event SaveUnknownFileName OnSaveUnknownFileName;
         public event IsValidOpenFormatEventHandler OnIsValidOpenFormat;
         public event GetPassWordEventHandler GetPassWord;
         public event ViewCubeClickEventHandler OnViewCubeClick;
@@ -1008,12 +1010,21 @@ namespace MiviTro.Professional.vdObjects
         }
         IvdDocumentComInterops mComInterops;
 
+        ToolTip mToolTip;
+        /// <summary>Shows ToolTipText at the cursor over the active control (or hides it).</summary>
         public void ShowToolTip(bool bShow)
         {
-            if (mModel == null) return;
-            System.Windows.Forms.Control c = ActiveActionControl;
-            if (c == null) return;
-            if (!bShow) c.Text = "";
+            if (mModel == null || !EnableToolTips) return;
+            System.Windows.Forms.Control c = ActionControl;
+            if (c == null || c.IsDisposed) return;
+            if (mToolTip == null) mToolTip = new ToolTip();
+            if (!bShow || string.IsNullOrEmpty(ToolTipText))
+            {
+                mToolTip.Hide(c);
+                return;
+            }
+            Point p = c.PointToClient(Cursor.Position);
+            mToolTip.Show(ToolTipText, c, p.X + 16, p.Y + 16);
         }
 
         /// <summary>Gives the string to the running action of the active layout (as typed by the user); false when no action takes it.</summary>
@@ -1096,7 +1107,6 @@ namespace MiviTro.Professional.vdObjects
         public vdInsert XrefAttach(string filename, gPoint insertionpoint, vdEntities EntitiesCollectionToAdd)
         {
             if (string.IsNullOrEmpty(filename)) return null;
-            if (ExternalReferences.Document != this) ExternalReferences.SetDocument(this, false);
             vdDocument xref = ExternalReferences.Add(filename, false);
             if (xref == null) return null;
             string name = Path.GetFileNameWithoutExtension(filename);
@@ -1158,9 +1168,40 @@ namespace MiviTro.Professional.vdObjects
             return RenderFormats.PrinterRender.ExportMultiPagePDF(new RenderFormats.PdfRender(pdfA, true), this, arr, filename);
         }
 
+        /// <summary>ExportDistributionFiles; the image files of the drawing keep their own format (imageType is not used).</summary>
+        public void ExportDistributionFiles(ref StringArray retFiles, string FolderName, string FileExtension, string version, RasterImageType imageType, bool OverWriteExisting)
+        {
+            ExportDistributionFiles(ref retFiles, FolderName, FileExtension, version, OverWriteExisting);
+        }
+
+        /// <summary>Writes the drawing and its external references (.vdml/.vdcl, FileExtension) into FolderName; retFiles gets the files written.</summary>
         public void ExportDistributionFiles(ref StringArray retFiles, string FolderName, string FileExtension, string version, bool OverWriteExisting)
         {
             if (retFiles == null) retFiles = new StringArray();
+            if (string.IsNullOrEmpty(FolderName)) return;
+            string ext = string.IsNullOrEmpty(FileExtension) ? ".vdml" : (FileExtension.StartsWith(".") ? FileExtension : "." + FileExtension);
+            if (!IsVdmlFile("x" + ext)) { RaiseGenericError("ExportDistributionFiles", "Unknown file format: " + ext); return; }
+            Directory.CreateDirectory(FolderName);
+            string name = string.IsNullOrEmpty(mFileName) ? "drawing" : Path.GetFileNameWithoutExtension(mFileName);
+            string target = Path.Combine(FolderName, name + ext);
+            if (retFiles.Contains(target)) return;
+            if (OverWriteExisting || !File.Exists(target))
+            {
+                if (!string.IsNullOrEmpty(version)) FileProperties.ExternalFileVersion = version;
+                using (Serializer serializer = new Serializer(target)) WriteTo(serializer);
+            }
+            retFiles.AddItem(target);
+            List<string> extras = new List<string>();
+            if (mXrefs != null)
+            {
+                foreach (vdDocument xref in mXrefs)
+                {
+                    int before = retFiles.Count;
+                    xref.ExportDistributionFiles(ref retFiles, FolderName, FileExtension, version, OverWriteExisting);
+                    for (int i = before; i < retFiles.Count; i++) extras.Add(retFiles[i]);
+                }
+            }
+            if (OnExportedExtraFiles != null && extras.Count > 0) OnExportedExtraFiles(this, target, extras.ToArray());
         }
 
         /// <summary>
@@ -1714,12 +1755,18 @@ namespace MiviTro.Professional.vdObjects
             return SaveAs(fileName, PreviewImage, null);
         }
 
+        /// <summary>The drawing as .vdml text in memory (gzip compressed when compress).</summary>
         public MemoryStream ToStream(bool compress)
         {
             MemoryStream ms = new MemoryStream();
             using (Serializer serializer = new Serializer(ms)) WriteTo(serializer);
             ms.Position = 0;
-            return ms;
+            if (!compress) return ms;
+            MemoryStream zipped = new MemoryStream();
+            using (System.IO.Compression.GZipStream gz = new System.IO.Compression.GZipStream(zipped, System.IO.Compression.CompressionMode.Compress, true))
+                ms.CopyTo(gz);
+            zipped.Position = 0;
+            return zipped;
         }
 
         public MemoryStream ToStream()
@@ -1732,6 +1779,14 @@ namespace MiviTro.Professional.vdObjects
             if (stream == null) return false;
             try
             {
+                if (iscompressed)
+                {
+                    MemoryStream plain = new MemoryStream();
+                    using (System.IO.Compression.GZipStream gz = new System.IO.Compression.GZipStream(stream, System.IO.Compression.CompressionMode.Decompress, true))
+                        gz.CopyTo(plain);
+                    plain.Position = 0;
+                    stream = plain;
+                }
                 return ReadFrom(act => new DeSerializer(stream, act));
             }
             catch (Exception ex)

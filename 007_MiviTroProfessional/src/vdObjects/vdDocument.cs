@@ -83,8 +83,11 @@ namespace MiviTro.Professional.vdObjects
             MiviTro.Serialize.Dump.StartUp = true;
             MiviTro.Generics.Dump.StartUp = true;
             MiviTro.Geometry.Dump.StartUp = true;
+            MiviTro.Render.Dump.StartUp = true;
             MiviTro.Actions.Dump.StartUp = true;
+            RenderFormats.Dump.StartUp = true;
             MiviTro.SolidModel.Dump.StartUp = true;
+            vdgrAPI.Dump.StartUp = true;
             mGlobalProperties.SetDocument(this);
             // Each of these stacks gets one base entry so Peek never throws on an empty stack.
             // Entity draw events start frozen and modify and action events start unfrozen.
@@ -783,7 +786,7 @@ namespace MiviTro.Professional.vdObjects
 
         #region OsnapTrack
 
-        OsnapTrackFlag mOsnapTrack = OsnapTrackFlag.ON;
+        OsnapTrackFlag mOsnapTrack = OsnapTrackFlag.TraceOsnaps;
         #endregion
 
         #region LineWeight

@@ -546,6 +546,7 @@ namespace MiviTro.Professional.vdObjects
                             render.DrawImagePolygon(sender, mHatchImage.Image, mHatchAngle, mHatchScale, loop);
                     break;
                 case VdConstFill.VdFillModeHatchBlock:
+                    DrawBlockFill(render, loops);
                     break;
                 default:
                     {
@@ -575,6 +576,64 @@ namespace MiviTro.Professional.vdObjects
             }
             return render.StatusDraw;
         }
+        /// <summary>True when pt lies inside the loops (even-odd).</summary>
+        static bool InsideLoops(vdArray<gPoints> loops, gPoint pt)
+        {
+            bool inside = false;
+            foreach (gPoints loop in loops)
+            {
+                int n = loop.Count;
+                for (int i = 0, j = n - 1; i < n; j = i++)
+                {
+                    gPoint a = loop[i], b = loop[j];
+                    if ((a.y > pt.y) != (b.y > pt.y) && pt.x < (b.x - a.x) * (pt.y - a.y) / (b.y - a.y) + a.x)
+                        inside = !inside;
+                }
+            }
+            return inside;
+        }
+
+        /// <summary>
+        /// Repeats HatchBlock over the area: a grid BlockOffsetXdir by BlockOffsetYdir (times HatchScale) turned by HatchAngle
+        /// through HatchOrigin; each block whose base point lies inside the boundary is drawn.
+        /// </summary>
+        void DrawBlockFill(vdRender render, vdArray<gPoints> loops)
+        {
+            if (mHatchBlock == null || mHatchBlock.Entities.Count == 0) return;
+            double dx = Math.Abs(mBlockOffsetXdir * mHatchScale), dy = Math.Abs(mBlockOffsetYdir * mHatchScale);
+            if (dx <= 0.0 || dy <= 0.0) return;
+            double c = Math.Cos(mHatchAngle), sn = Math.Sin(mHatchAngle);
+            Box box = new Box();
+            foreach (gPoints loop in loops)
+                foreach (gPoint p in loop)
+                {
+                    // the boundary in the grid's own (unturned) frame
+                    double x = p.x - mHatchOrigin.x, y = p.y - mHatchOrigin.y;
+                    box.AddPoint(new gPoint(x * c + y * sn, -x * sn + y * c, 0.0));
+                }
+            if (box.IsEmpty) return;
+            long i0 = (long)Math.Floor(box.Min.x / dx), i1 = (long)Math.Ceiling(box.Max.x / dx);
+            long j0 = (long)Math.Floor(box.Min.y / dy), j1 = (long)Math.Ceiling(box.Max.y / dy);
+            if ((i1 - i0 + 1) * (j1 - j0 + 1) > 10000) return;
+            for (long i = i0; i <= i1; i++)
+                for (long j = j0; j <= j1; j++)
+                {
+                    double gx = i * dx, gy = j * dy;
+                    gPoint at = new gPoint(mHatchOrigin.x + gx * c - gy * sn, mHatchOrigin.y + gx * sn + gy * c, 0.0);
+                    if (!InsideLoops(loops, at)) continue;
+                    Matrix m = new Matrix();
+                    m.TranslateMatrix(-mHatchBlock.Origin.x, -mHatchBlock.Origin.y, -mHatchBlock.Origin.z);
+                    m.ScaleMatrix(mHatchScale, mHatchScale, mHatchScale);
+                    m.RotateZMatrix(mHatchAngle);
+                    m.TranslateMatrix(at.x, at.y, 0.0);
+                    render.PushMatrix(m);
+                    foreach (vdFigure fig in mHatchBlock.Entities)
+                        if (fig != null && fig.IsVisible()) fig.Draw(render);
+                    render.PopMatrix();
+                    if (render.StatusDraw == vdRender.DrawStatus.Break) return;
+                }
+        }
+
         /// <summary>The current pen with the given color; ByLayer and ByBlock keep the pen color of the figure.</summary>
         static vdGdiPenStyle FillPen(vdRender render, vdColor color)
         {

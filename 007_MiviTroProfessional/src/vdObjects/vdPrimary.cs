@@ -156,10 +156,7 @@ namespace MiviTro.Professional.vdObjects
 			return Document != null;
 		}
 
-		/// <summary>
-		/// Recalculates the data that depend on the properties of the object.
-		/// </summary>
-		public virtual void Update()
+		public override void Update()
 		{
 		}
 

@@ -9,11 +9,12 @@ using MiviTro .Generics ;
 using MiviTro .Render ;
 using MiviTro .Professional .vdFigures ;
 using MiviTro.Professional.vdPrimaries;
+using MiviTro.Professional.ActionUtility;
 using System.Windows.Forms;
 
 namespace MiviTro.Professional.vdObjects
 {
-	partial class vdScreenCube3D : vdScreenBlock 
+	class vdScreenCube3D : vdScreenBlock 
 	{
 		private int SizePixel 
 		{
@@ -53,7 +54,7 @@ namespace MiviTro.Professional.vdObjects
 		
 		public vdScreenCube3D(object owner)
 		{
-			this.PerspectiveMod = vdRender.VdConstPerspectiveMod.PerspectOFF;
+			this.PerspectiveMod = vdRender.VdConstPerspectiveMod.Orthogonalized;
 			this.LensAngle = 20;
 			this.UseAction = true;
 			this.AlphaBlending = 127;
@@ -108,7 +109,7 @@ namespace MiviTro.Professional.vdObjects
 		
 		public override vdRender.Mode Rendermode
 		{
-			get {return vdRender.Mode.OpenGLRender;}
+			get {return vdRender.Mode.OpenGL;}
 		}
 		
 		public  override	LocationFlag Location
@@ -404,6 +405,63 @@ namespace MiviTro.Professional.vdObjects
 		}
 		#endregion
 
+		internal override BaseAction SetLayoutAction(vdLayout layout,BaseAction activeAction,vdLayout.MessageType msgType, System.EventArgs args)
+		{
+			int pressedButton = 0;
+			if (args is MouseEventArgs)
+				pressedButton = ((MouseEventArgs)args).Button.GetHashCode () + BaseAction.PressedKeyCode.GetHashCode ();
+			if (this.IsActionValid() == false || (activeAction.Render != null && ((vdRender)activeAction.Render).IsLock == true))
+			{
+				DeActivated();
+				return activeAction;
+			}
+			if ((activeAction.ValueTypeProp & BaseAction.ValueTypeFlag.DisableAllAction) == BaseAction.ValueTypeFlag.DisableAllAction)
+			{
+				DeActivated();
+				return activeAction;
+			}
+			// A drag with the pan button hands control to a pan action, fed the same event so it
+			// starts at the current point.
+			if (msgType == vdLayout.MessageType.MouseMove && pressedButton == this.Document .PanMouseButton.GetHashCode() )
+			{
+				DeActivated();
+				Point pt= new Point (((MouseEventArgs)args).X,((MouseEventArgs)args).Y);
+				ActionPan act = new ActionPan(pt,layout );
+				layout.ActionAdd(act);
+				if (act.IsStarted)
+					act.MouseDown((MouseEventArgs)args);
+				return act;
+			}
+			if (msgType == vdLayout.MessageType.MouseMove && ((MouseEventArgs) args).Button  == MouseButtons.Left)
+			{
+
+				Point scPoint= new Point (((MouseEventArgs)args).X,((MouseEventArgs)args).Y);
+				// A left drag rotates in cube mode when the cube is shown, or in compass mode when
+				// the cursor is over the compass. Otherwise the method falls through and this
+				// block stays the action.
+				ActionUserDynamicRot.RotationTypeFlag type = ActionUserDynamicRot.RotationTypeFlag.Default ;
+				if (this.Cube .visibility == vdFigure.VisibilityEnum.Visible)
+					type = ActionUserDynamicRot.RotationTypeFlag.cube ;
+				RenderSelect.RenterSelectObjectArray entities = this.HitTestEx2(this.Document, scPoint);
+				if (entities != null)
+				{
+					vdFigure outer = entities[0].Outer() as vdFigure;
+					if (outer as compass != null)
+						type = ActionUserDynamicRot.RotationTypeFlag.compass ;
+				}
+				if (type != ActionUserDynamicRot.RotationTypeFlag.Default )
+				{
+				DeActivated();
+				ActionDynamicRotScreenCube act = new ActionDynamicRotScreenCube(scPoint,layout,type );
+				layout.ActionAdd(act);
+				if (act.IsStarted)
+					act.MouseDown((MouseEventArgs)args);
+				return act;
+				}
+			}
+			activeAction.DeActivated ();
+			return this;
+			}
 
 		private static grTextStyle textstyle;
 		private static grTextStyle ts
@@ -543,16 +601,15 @@ namespace MiviTro.Professional.vdObjects
 					RenderSelect rendersel = render as RenderSelect;
 					MiviTro.Render.vdRender.DrawStatus bRet=  render.StatusDraw ;
 					bRet = render.PushDrawFigureList(this);
-					if (bRet == MiviTro.Render.vdRender.DrawStatus.Successed)
+					if (bRet == MiviTro.Render.vdRender.DrawStatus.Success)
 					{
 						// Depth writes are off while the translucent ring and the highlighted
 						// letter draw, and are restored before the plain letters.
-						bool depth = true;
-						render.EnableDepthBufferWrite(false);
+						bool depth = render.EnableDepthBufferWrite(false);
 						if (rendersel == null && this.selectedUserId ==4)
-							render.PushPenstyle(new vdGdiPenStyle(faceselectcolor, transparency));
+							render.PushPenstyle(faceselectcolor,true,transparency);
 						else
-							render.PushPenstyle(new vdGdiPenStyle(FixColor(render), transparency));
+							render.PushPenstyle(FixColor(render), true, transparency);
 						// In hit testing, the ring reports id 4 and each letter reports its own
 						// index 0..3.
 						if (rendersel !=null)
@@ -798,12 +855,12 @@ namespace MiviTro.Professional.vdObjects
 				}
 				if (rendersel == null)
 				{
-					render.PushPenstyle(new vdGdiPenStyle(facecolor, facecolor.A));
+					render.PushPenstyle(facecolor, true, facecolor.A);
 					gPoint center = new gPoint(-halfboxsize,-halfboxsize );
 					Box region = new Box (center ,center + new gPoint(boxsize , boxsize ));
 					render.DrawFace4(this, region.Min, region.LowerRight, region.Max, region.UpperLeft, false, false, false, false);
 					render.PopPenstyle();
-					render.PushPenstyle(new vdGdiPenStyle(edgecolor, edgecolor.A));
+					render.PushPenstyle(edgecolor, true, edgecolor.A);
 					render.DrawBoundBox(this, new Box(new gPoint(-halfboxsize, -halfboxsize), new gPoint(halfboxsize, halfboxsize)));
 					render.PopPenstyle();
 
@@ -840,13 +897,13 @@ namespace MiviTro.Professional.vdObjects
 									// The overlay is lifted half the text thickness above the face
 									// so it is not hidden by the face it covers.
 									region.Offset(0, 0, this.textthick*0.5);
-									render.PushPenstyle(new vdGdiPenStyle(inneredgecolor, inneredgecolor.A));
+									render.PushPenstyle(inneredgecolor, true, inneredgecolor.A);
 									render.DrawBoundBox(this, region);
 									render.PopPenstyle();
 									if (selected)
-										render.PushPenstyle(new vdGdiPenStyle(faceselectcolor, faceselectcolor.A));
+										render.PushPenstyle(faceselectcolor, true, faceselectcolor.A);
 									else  if (view)
-										render.PushPenstyle(new vdGdiPenStyle(faceviewdircolor, faceviewdircolor.A));
+										render.PushPenstyle(faceviewdircolor, true, faceviewdircolor.A);
 									render.DrawFace4(this, region.Min, region.LowerRight, region.Max, region.UpperLeft, false, false, false, false);
 									if (selected | view)
 										render.PopPenstyle();
@@ -893,7 +950,7 @@ namespace MiviTro.Professional.vdObjects
 					vdRender.DrawStatus bRet = render.StatusDraw;
 					
 					bRet = render.PushDrawFigureList(this);
-					if (bRet == MiviTro.Render.vdRender.DrawStatus.Successed)
+					if (bRet == MiviTro.Render.vdRender.DrawStatus.Success)
 					{
 						// userid starts at -1 because drawface increments before it uses the
 						// value, so the first cell is 0.

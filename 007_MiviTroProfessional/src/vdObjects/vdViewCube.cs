@@ -19,6 +19,7 @@ namespace MiviTro.Professional.vdObjects
     {
         Cube = 0,
         Compass = 1,
+        CubeSide = Cube,
     }
 
     [ComVisible(true), Guid("1F9CFE35-F24B-48a8-8027-2CDE0EE67071")]

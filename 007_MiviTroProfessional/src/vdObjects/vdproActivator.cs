@@ -238,10 +238,18 @@ namespace MiviTro.Professional.vdObjects
 					return typeof(MiviTro.Geometry.OsnapPoint);
 				case "OsnapPoints":
 					return typeof(MiviTro.Geometry.OsnapPoints);
+				case "grChars":
+					return typeof(MiviTro.DrawElements.grChars);
 				case "vdGdiPenStyles":
 					return typeof(MiviTro.Render.vdGdiPenStyles);
+				case "grElements":
+					return typeof(MiviTro.DrawElements.grElements);
+				case "grFaceRecords":
+					return typeof(MiviTro.DrawElements.grFaceRecords);
 				case "RenterSelectObjectArray":
 					return typeof(MiviTro.Render.RenderSelect.RenterSelectObjectArray);
+				case "grSolids":	
+					return typeof(MiviTro.DrawElements.grSolids);
 				case "String":
 					return typeof(System.String);
 				case "Double":
@@ -284,6 +292,10 @@ namespace MiviTro.Professional.vdObjects
 					return typeof(MiviTro.Professional.vdFigures.MultiLineJoint);
 				case "vdMultilineStyles":
 					return typeof(MiviTro.Professional.vdCollections.vdMultilineStyles);
+				case "vdTab":
+					return typeof(MiviTro.Professional.vdFigures.vdTab);
+				case "Vectors":
+					return typeof(MiviTro.Geometry.Vectors);
 				case "ImageBind":
 					return typeof(MiviTro.Render.ImageBind);
 				case "vdGdiPenStyle":
@@ -302,6 +314,8 @@ namespace MiviTro.Professional.vdObjects
 					return typeof(MiviTro.Professional.Table.vdTables);
 				case "TableNameArray":
 					return typeof(MiviTro.Professional.vdCollections.TableNameArray);
+				case "vdGdiPenStyleMaterialExtra":
+					return typeof(MiviTro.Render.vdGdiPenStyleMaterialExtra);
 				case "vdHelix":
 					return typeof(MiviTro.Professional.vdFigures.vdHelix);
 				case "vdPrintStyle":
@@ -342,6 +356,10 @@ namespace MiviTro.Professional.vdObjects
                     return typeof(MiviTro.Geometry.GPS.GPS_MAP);
                 case "vdObjectArray":
                     return typeof(MiviTro.Professional.vdCollections.vdObjectArray);
+                case "UserProperty":
+                    return typeof(MiviTro.Serialize.UserProperty);
+                case "UserProperties":
+                    return typeof(MiviTro.Serialize.UserProperties);
 				default:
                     var ttt = base.GeTypeFromString(typeName);
                     if (ttt == null)
@@ -544,6 +562,8 @@ namespace MiviTro.Professional.vdObjects
 					return new MiviTro.Professional.vdFigures.vdInfinityLine();
 				case "vdLeader":
 					return new MiviTro.Professional.vdFigures.vdLeader();
+				case "GlobalsInterRop":
+					return new MiviTro.Geometry.GlobalsInterRop();
 				case "GlobalUtilities":
 					return new MiviTro.Professional.Utilities.GlobalUtilities();
 				case "vdGroups":
@@ -634,6 +654,10 @@ namespace MiviTro.Professional.vdObjects
                     return new MiviTro.Geometry.GPS.GPS_MAP();
                 case "vdObjectArray":
                     return new MiviTro.Professional.vdCollections.vdObjectArray();
+				case "UserProperty":
+                    return new MiviTro.Serialize.UserProperty();
+				case "UserProperties":
+                    return new MiviTro.Serialize.UserProperties();
                 default:
                     object xobject = null;
                     xobject = base.CreateInstance(typeName);

@@ -395,7 +395,7 @@ namespace MiviTro.Professional.vdPrimaries
 			bool depthBuffer = render.EnableDepthBuffer(false);
 			bool bufferId = render.EnableBufferId(false);
 			bool bLighting = render.EnableLighting(false);
-			bool bColorBuffer = true; render.EnableColorBuffer(true);
+			bool bColorBuffer = render.EnableColorBuffer(true);
 			bool bTextBuffers = render.EnableTexture(false);
 			MiviTro.Render.vdRender.PolygonModeEnum polMode = render.PolygonMode;
 			render.PolygonMode = MiviTro.Render.vdRender.PolygonModeEnum.FILL;
@@ -416,7 +416,7 @@ namespace MiviTro.Professional.vdPrimaries
 			MiviTro.Geometry.Matrix mtAxis = new MiviTro.Geometry.Matrix(user2world);
 			MiviTro.Geometry.Box bbox = new Box();
 			crdAxis = user2world.Transform(crdAxis);
-			MiviTro.Geometry.Matrix mProjInv = render.GetProjectionMatrix().GetInvertion();
+			MiviTro.Geometry.Matrix mProjInv = render.ProjectionMatrix.GetInvertion();
 			gPoint zFar = mProjInv.projectTransform(0,0,-1D);
 			gPoint zNear = mProjInv.projectTransform(0,0,1D);
 			crdAxis = mWarld2Pixel.projectTransform(crdAxis);
@@ -471,7 +471,7 @@ namespace MiviTro.Professional.vdPrimaries
 			// The depth is reset to the middle of the near/far clip range. Without this, the
 			// indicator could be clipped away when the origin lies outside the depth range.
 			matrixu.TranslateMatrix(0, 0, -crdAxis.z  + (zNear.z + zFar.z) / 2.0);
-			render.CurrentMatrix = matrixu;
+			render.SetCurrentMatrix(matrixu);
 			if (DrawXAxis)
 			{
 				mtUserCs = new MiviTro.Geometry.Matrix();

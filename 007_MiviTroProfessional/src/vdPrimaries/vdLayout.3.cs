@@ -570,10 +570,13 @@ namespace MiviTro.Professional.vdPrimaries
             if (act != null)
             {
                 if (this.OverAllActiveActions.Count > 1) act.CancelAction(act);
-                else if (clearGrips)
+                else
                 {
-                    ClearActionManagerGrips();
-                    act.Hide();
+                    if (act is MiviTro.Professional.Actions.ActionManager)
+                    {
+                        MiviTro.Professional.Actions.ActionManager am = act as MiviTro.Professional.Actions.ActionManager;
+                        if (clearGrips) { am.ClearGrips(); am.Hide(); }
+                    }
                 }
             }
         }
@@ -626,7 +629,7 @@ namespace MiviTro.Professional.vdPrimaries
                 this.mActiveViewPort.Update();
                 // The render properties are refreshed after Update so the port's render reflects
                 // the newly active state.
-                { vdrawglRender glr = this.mActiveViewPort.Render as vdrawglRender; if (glr != null) glr.UpdateProperties(); }
+                this.mActiveViewPort.Render.UpdateProperties();
             }
             // The action is read again, because the cancel and the events above may have replaced
             // or ended it.

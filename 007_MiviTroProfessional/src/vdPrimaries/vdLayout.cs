@@ -185,7 +185,7 @@ namespace MiviTro.Professional.vdPrimaries
 
             bool old_buffId = render.EnableBufferId(false);
             bool olfLigth = render.EnableLighting(false);
-            bool old_col = true; render.EnableColorBuffer(true);
+            bool old_col = render.EnableColorBuffer(true);
             vdRender.ColorDisplay old_color = render.ColorPalette;
             render.ColorPalette = vdRender.ColorDisplay.TrueColor;
 

@@ -1114,7 +1114,20 @@ namespace MiviTro.Professional.vdPrimaries
             Three_Horizontal = 8,
             Four_Equal = 9,
             Four_Right = 10,
-            Four_Left = 11
+            Four_Left = 11,
+            // the names of the "mv" command of SimpleCAD; they keep the four viewports as they are
+            Top3Left2Right3rd = 12,
+            LeftLeftRightRight = 13,
+            TopRightBottom3Left3 = 14,
+            LeftRightToall = 15,
+            TopRightBottom3 = 16,
+            TopRightToall = 17,
+            Top3Left2 = 18,
+            Top3Right2 = 19,
+            TopAllLeftRight = 20,
+            TopLeftToall = 21,
+            TopLeftBottom3 = 22,
+            Top3Left3 = 23
         }
     }
 }

@@ -35,7 +35,7 @@ namespace MiviTro.Professional.vdPrimaries
         }
         public vdLineType ElementLineType
         {
-            get { return mElementLineType; }
+            get { if (mElementLineType == null && Document != null) mElementLineType = Document.LineTypes.ByLayer; return mElementLineType; }
             set { if (!RaiseOnBeforeModify("ElementLineType", value)) return; AddHistory("ElementLineType", value); mElementLineType = value; RaiseOnAfterModify("ElementLineType"); }
         }
         public VdConstLineWeight ElementLineWeight
@@ -55,6 +55,7 @@ namespace MiviTro.Professional.vdPrimaries
         internal override bool SetDocument(vdDocument document, bool isDocumentUnregister)
         {
             if (!base.SetDocument(document, isDocumentUnregister)) return false;
+            if (mElementLineType == null && Document != null) mElementLineType = Document.LineTypes.ByLayer;
             if (mElementLineType != null && Document != null && mElementLineType.Document != Document) mElementLineType = Document.LineTypes.InsertCopyOf(mElementLineType);
             return true;
         }

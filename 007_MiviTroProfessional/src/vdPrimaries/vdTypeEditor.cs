@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Serialize;
 using MiviTro.Professional.Utilities;
-using MiviTro.Professional.Constants;
+using MiviTro.Professional.vdSerialize;
 
 namespace MiviTro.Professional.vdPrimaries 
 {

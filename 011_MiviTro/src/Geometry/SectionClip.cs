@@ -21,6 +21,9 @@ namespace MiviTro.Geometry
         CompletelyVisible=0,
         InVisible=1,
         PartialVisible=2,
+        // the names vdSectionClips uses: part of the points cut away, all of them cut away
+        InteriorClip=PartialVisible,
+        ExteriorClip=InVisible,
     }
 
     /// <summary>

@@ -21,6 +21,12 @@ namespace MiviTro.Render
 			Break = 1,
 			Clipped = 2,
 			Drawn = 3,
+			// the names the collections and the view cube use
+			Success = Successed,
+			Done = Successed,
+			Failed = Break,
+			Interrupt = Break,
+			UserBreak = Break,
 		}
 
 		public enum Mode
@@ -34,6 +40,7 @@ namespace MiviTro.Render
 			OpenGLRender = 6,
 			ShadeOn = 7,
 			Wire2dGdiPlus = 8,
+			OpenGL = OpenGLRender,
 		}
 
 		public enum PolygonType
@@ -56,6 +63,8 @@ namespace MiviTro.Render
 			PerspectOFF = 0,
 			PerspectON = 1,
 			Shrink = 2,
+			// a parallel (not perspective) view, as the view cube is shown
+			Orthogonalized = PerspectOFF,
 		}
 
 		public enum RenderingQualityMode
@@ -1243,8 +1252,12 @@ namespace MiviTro.Render
 			return false;
 		}
 
-		public virtual void EnableDepthBufferWrite(bool bvalue)
+		/// <summary>
+		/// Turns the writing of depth values on or off; returns whether it was on.
+		/// </summary>
+		public virtual bool EnableDepthBufferWrite(bool bvalue)
 		{
+			return true;
 		}
 
 		public virtual bool EnableLighting(bool bvalue)
@@ -1298,6 +1311,16 @@ namespace MiviTro.Render
 		public void PushPenstyle(Color color, byte alpha)
 		{
 			PushPenstyle(new vdGdiPenStyle(color, alpha == 0 ? (byte)255 : alpha));
+		}
+
+		/// <summary>
+		/// Pushes a pen of color with the given alpha; with lockcolor the figures drawn keep that color.
+		/// </summary>
+		public void PushPenstyle(Color color, bool lockcolor, byte alpha)
+		{
+			vdGdiPenStyle pen = new vdGdiPenStyle(color, alpha == 0 ? (byte)255 : alpha);
+			PushPenstyle(pen);
+			if (lockcolor) LockPenStyle = pen;
 		}
 
 		public void PushPenstyle(Color color, bool lockcolor)

@@ -174,10 +174,14 @@ namespace MiviTro.Render
 			return EnableProperty(PropertyType.PROP_ENABLE_DEPTHBUFFER, PropertyTypeGet.PROP_ENABLE_DEPTHBUFFER, bvalue);
 		}
 
-		public override void EnableDepthBufferWrite(bool bvalue)
+		public override bool EnableDepthBufferWrite(bool bvalue)
 		{
+			bool was = mDepthBufferWrite;
+			mDepthBufferWrite = bvalue;
 			vdgl.SetPropertyValue(vdContext, PropertyType.PROP_ENABLE_DEPTHBUFFER_WRITE, new double[] { bvalue ? 1 : 0 });
+			return was;
 		}
+		bool mDepthBufferWrite = true;
 
 		/// <summary>
 		/// Turns lighting on or off; returns whether it was on.

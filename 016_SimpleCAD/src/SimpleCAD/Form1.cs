@@ -12,6 +12,7 @@ using System.IO;
 using MiviTro.Geometry;
 using MiviTro.Render;
 
+using static MiviTro.Render.ImageBind;
 using MiviTro.Professional;
 using MiviTro.Professional.Dialogs;
 using MiviTro.Professional.ActionUtilities;
@@ -33,6 +34,7 @@ using MiviTro.Generics;
 using MiviTro.Serialize;
 using MiviTro.Professional.vdCommandLine;
 using MiviTro.Professional.UndoRedo;
+using static MiviTro.Geometry.GPS;
 
 
 namespace SimpleCAD
@@ -709,7 +711,7 @@ namespace SimpleCAD
                 // The result holds two arrays. Index 0 holds the roof faces, and only those with
                 // exactly four points become 3D faces. Index 1 holds the outlines, which become
                 // polylines.
-                MiviTro.Generics.vdArray<gPoints>[] offsetPoints = RoofFaces(crv.GetSamplePoints(0, 0));
+                MiviTro.Generics.vdArray<gPoints>[] offsetPoints = MiviTro.Geometry.Offset.OffsetLines.test("roof", crv.GetSamplePoints(0, 0)) as vdArray<gPoints>[];
 
                 // The undo group wraps every entity added by this command, so one undo removes
                 // them all.
@@ -780,9 +782,7 @@ namespace SimpleCAD
 
                 // Offset results with fewer than two points are skipped below. The rest are moved
                 // into world space with the curve's ECS matrix.
-                MiviTro.Generics.vdArray<gPoints> offsetPoints = new vdArray<gPoints>();
-                vdArray<Vertexes> offsets = MiviTro.Geometry.Offset.OffsetStatic.Offset(new Vertexes(crv.GetSamplePoints(0, 0)), dbldist);
-                if (offsets != null) foreach (Vertexes v in offsets) offsetPoints.AddItem(new gPoints(v));
+                MiviTro.Generics.vdArray<gPoints> offsetPoints = MiviTro.Geometry.Offset.OffsetLines.test("all_offset_lines", new object[] { crv.GetSamplePoints(0, 0), dbldist }) as vdArray<gPoints>;
 
                 doc.UndoHistory.StoreUndoGroup(true,"OFFSET");
                 foreach (gPoints p in offsetPoints)
@@ -1040,9 +1040,7 @@ namespace SimpleCAD
             else if (string.Compare(commandname, "magnifier", true) == 0)
             {
                 success = true;
-                // The library has no magnifier action (Utility.StartUserMagnifier); the command says so.
-                doc.Prompt("\r\nMagnifier is not available");
-                doc.Prompt(null);
+                doc.ActionUtility.StartUserMagnifier(doc, 3, 210, 16);
 
             }
             else if (string.Compare(commandname, "send", true) == 0)
@@ -1427,7 +1425,7 @@ namespace SimpleCAD
 
                 vdImage userImage = new vdImage(doc, img, new gPoint(), 1.0, 0);
                 // Pixels of the transparency color set on the definition are drawn as transparent.
-                userImage.Display = VdConstImg.VdImageShowAll | VdConstImg.VdImageTransparent;
+                userImage.Display = VdConstImg.IMG_Show | VdConstImg.IMG_TransparentColor;
 
                 doc.Model.Entities.AddItem(userImage);
                 doc.CommandAction.Zoom("E", 0, 0);
@@ -1698,34 +1696,6 @@ namespace SimpleCAD
         {
             vdFigure fig = sender as vdFigure;
             fig.GetGripPoints();
-        }
-
-        /// <summary>
-        /// A hip roof over a closed outline: rings offset inward and raised by the same step (45 degrees)
-        /// until a ring loses a corner; [0] the four-point faces between rings, [1] the rings.
-        /// </summary>
-        static vdArray<gPoints>[] RoofFaces(gPoints outline)
-        {
-            vdArray<gPoints> faces = new vdArray<gPoints>();
-            vdArray<gPoints> rings = new vdArray<gPoints>();
-            gPoints ring = new gPoints(outline);
-            if (!ring.IsClosed()) ring.Add(new gPoint(ring[0]));
-            Box box = ring.GetBox();
-            double step = Math.Min(box.Width, box.Height) / 20.0;
-            double offset = ring.Area() > 0 ? step : -step;
-            rings.AddItem(ring);
-            for (int n = 0; n < 100 && step > 0; n++)
-            {
-                vdArray<Vertexes> next = MiviTro.Geometry.Offset.OffsetStatic.Offset(new Vertexes(ring), offset);
-                if (next == null || next.Count != 1 || next[0].Count != ring.Count) break;
-                gPoints upper = new gPoints();
-                foreach (Vertex v in next[0]) upper.Add(new gPoint(v.x, v.y, ring[0].z + step));
-                for (int i = 0; i < ring.Count - 1; i++)
-                    faces.AddItem(new gPoints(new gPoint[] { ring[i], ring[i + 1], upper[i + 1], upper[i] }));
-                rings.AddItem(upper);
-                ring = upper;
-            }
-            return new vdArray<gPoints>[] { faces, rings };
         }
 
         void StopGPSReceiver()

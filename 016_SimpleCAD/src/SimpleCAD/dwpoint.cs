@@ -17,7 +17,7 @@ namespace SimpleCAD
         public dwPoint()
         {
             // ByBlock colour lets the inner point take its colour from the owning figure.
-            pt.PenColor = new vdColor(vdColor.ColorType.ByBlock);
+            pt.PenColor = new vdColor(vdColor.ColorType.ccByBlock);
             pt.Draw3DFlag = Draw3DFlagEnum.Default;
         }
 

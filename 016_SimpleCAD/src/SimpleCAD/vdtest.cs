@@ -46,7 +46,7 @@ namespace SimpleCAD
 
             pl.VertexList = list;
             // Closed flag makes the fourth vertex join back to the first.
-            pl.Flag = MiviTro.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
+            pl.Flag = MiviTro.Professional.Constants.VdConstPlineFlag.Closed;
 
             doc.Model.Entities.AddItem(pl);
 
@@ -97,8 +97,8 @@ namespace SimpleCAD
                 txt.InsertionPoint = pt;
                 // Labels start at 0, matching sample point order.
                 txt.TextString = i.ToString();
-                txt.HorJustify = VdConstHorJust.VdTextHorLeft;
-                txt.VerJustify = VdConstVerJust.VdTextVerBottom;
+                txt.HorJustify = VdConstHorJust.JUST_LEFT;
+                txt.VerJustify = VdConstVerJust.JUST_BOTTOM;
 
 
                 // Size is set before alignment so the text keeps a fixed screen size of 10
@@ -150,8 +150,8 @@ namespace SimpleCAD
 
                     txt.InsertionPoint = pt1;
                     txt.TextString = i.ToString();
-                    txt.HorJustify = VdConstHorJust.VdTextHorLeft;
-                    txt.VerJustify = VdConstVerJust.VdTextVerBottom;
+                    txt.HorJustify = VdConstHorJust.JUST_LEFT;
+                    txt.VerJustify = VdConstVerJust.JUST_BOTTOM;
 
 
                     txt.AlignToViewSize = 10;

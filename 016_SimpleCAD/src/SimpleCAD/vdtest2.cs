@@ -31,7 +31,7 @@ namespace SimpleCAD
             new Vertex(12,2,0),
             new Vertex(10,2,0)
             });
-            pl.Flag = MiviTro.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
+            pl.Flag = MiviTro.Professional.Constants.VdConstPlineFlag.Closed;
 
             doc.Model.Entities.AddItem(pl);
 

@@ -203,5 +203,40 @@ namespace MiviTro.Serialize
 				return null;
 			}
 		}
+
+		/// <summary>The named object (icon, image...) of a form's designer resources, or null when they are not in the assembly.</summary>
+		public static object GetObjectOrNull(System.Resources.ResourceManager resources, string name)
+		{
+			try
+			{
+				return resources.GetObject(name);
+			}
+			catch (System.Resources.MissingManifestResourceException)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Names an image of an image list. When the list's designer images are not in the assembly, a placeholder
+		/// (the first letters of the name on a color of its own) is added for the index first.
+		/// </summary>
+		public static void SetImageKey(System.Windows.Forms.ImageList list, int index, string key)
+		{
+			while (list.Images.Count <= index)
+			{
+				string name = System.IO.Path.GetFileNameWithoutExtension(key);
+				System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(list.ImageSize.Width, list.ImageSize.Height);
+				using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
+				using (System.Drawing.Font font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, System.Math.Max(1, bmp.Height / 3), System.Drawing.GraphicsUnit.Pixel))
+				{
+					int h = name.GetHashCode();
+					g.Clear(System.Drawing.Color.FromArgb(255, 128 + (h & 0x7f), 128 + ((h >> 8) & 0x7f), 128 + ((h >> 16) & 0x7f)));
+					g.DrawString(name.Length > 2 ? name.Substring(0, 2) : name, font, System.Drawing.Brushes.Black, 0, 0);
+				}
+				list.Images.Add(bmp);
+			}
+			list.Images.SetKeyName(index, key);
+		}
 	}
 }

@@ -1,4 +1,4 @@
-namespace MiviTro.Professional.Constants
+namespace MiviTro.Professional.vdSerialize
 {
     /// <summary>
     /// Constants shared by the type converters and lists of the drawing model.
