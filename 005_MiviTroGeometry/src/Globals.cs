@@ -52,12 +52,12 @@ namespace MiviTro.Geometry
 		#endregion
 
 		#region comparisons
-		public static bool AreEqual(double d1, double d2, double equality)
+		public static bool AreEqual(this double d1, double d2, double equality)
 		{
 			return Math.Abs(d1 - d2) <= equality;
 		}
 
-		public static bool AreEqual(double d1, double d2)
+		public static bool AreEqual(this double d1, double d2)
 		{
 			return AreEqual(d1, d2, DefaultLinearEquality);
 		}
@@ -97,7 +97,7 @@ namespace MiviTro.Geometry
 		/// <summary>
 		/// A hash of the point rounded to CompareDecimalPrecision digits, so nearly equal points hash alike.
 		/// </summary>
-		public static int GetCompareHash(gPoint p)
+		public static int GetCompareHash(this gPoint p)
 		{
 			unchecked
 			{
@@ -344,6 +344,18 @@ namespace MiviTro.Geometry
 		public static int GetCompareHash(double value, int decimals)
 		{
 			return Math.Round(value, decimals < 0 ? CompareDecimalPrecision : decimals).GetHashCode();
+		}
+
+		/// <summary>A hash of the value rounded to CompareDecimalPrecision digits.</summary>
+		public static int GetCompareHash(this double value)
+		{
+			return GetCompareHash(value, -1);
+		}
+
+		/// <summary>A hash of the angle made 0..2pi first, so angles that FixAngle treats as the same hash alike.</summary>
+		public static int GetCompareHashAngle(this double angle)
+		{
+			return GetCompareHash(FixAngle(angle), -1);
 		}
 
 		public static gPoint LineNearestTo(gPoint p1, gPoint p2, gPoint pt, bool bounded, bool use2d)

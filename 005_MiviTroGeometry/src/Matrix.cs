@@ -697,6 +697,8 @@ namespace MiviTro.Geometry
 
 		public gPoint Offset { get { return mOffset; } }
 		public Vector Scales { get { return mScales; } }
+		/// <summary>True when the matrix mirrors: angles measured in its plane then turn the other way.</summary>
+		public bool isMirrorAngles() { return mScales.z < 0.0; }
 		public double ShearX { get { return mShearX; } }
 		public double ShearY { get { return mShearY; } }
 		public double Zangle { get { return mZangle; } }

@@ -16,6 +16,9 @@ namespace MiviTro.Geometry
 
 		public Vertexes(int capacity) : base(capacity) { }
 
+		/// <summary>The given vertexes (the same objects).</summary>
+		public Vertexes(Vertex[] items) : base(items) { }
+
 		/// <summary>
 		/// The vertexes of the points, with no bulges.
 		/// </summary>

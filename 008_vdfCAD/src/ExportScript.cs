@@ -232,7 +232,7 @@ namespace vdfCAD
         private void ExportScript_FormClosed(object sender, FormClosedEventArgs e)
         {
             mDoc.OnGetSaveFileFilterFormat -= new MiviTro.Professional.vdObjects.vdDocument.GetSaveFileFilterFormatEventHandler(mDoc_OnGetSaveFileFilterFormat);
-            mDoc.OnSaveUnknownFileName -= new MiviTro.Professional.vdObjects.vdDocument.SaveUnknownFileNameEventHandler(mDoc_OnSaveUnknownFileName);
+            mDoc.OnSaveUnknownFileName -= new MiviTro.Professional.vdObjects.vdDocument.SaveUnknownFileName(mDoc_OnSaveUnknownFileName);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace vdfCAD
             }
             InitializeForm();
             mDoc.OnGetSaveFileFilterFormat += new MiviTro.Professional.vdObjects.vdDocument.GetSaveFileFilterFormatEventHandler(mDoc_OnGetSaveFileFilterFormat);
-            mDoc.OnSaveUnknownFileName += new MiviTro.Professional.vdObjects.vdDocument.SaveUnknownFileNameEventHandler(mDoc_OnSaveUnknownFileName);
+            mDoc.OnSaveUnknownFileName += new MiviTro.Professional.vdObjects.vdDocument.SaveUnknownFileName(mDoc_OnSaveUnknownFileName);
         }
 
         private void mDoc_OnSaveUnknownFileName(object sender, string fileName, out bool success)
@@ -291,7 +291,7 @@ namespace vdfCAD
                 blShowMessage = true;
                 e.NewValue = e.CurrentValue;
             }
-            else if (((strTabName.Contains("Blocks")) && (usedblocks.FindItem(objTemp as vdBlock))) || (mDoc.Blocks.IsDefault(objTemp)))
+            else if (((strTabName.Contains("Blocks")) && (usedblocks.FindItem(objTemp))) || (mDoc.Blocks.IsDefault(objTemp)))
             {
                 blShowMessage = true;
                 e.NewValue = e.CurrentValue;
@@ -306,7 +306,7 @@ namespace vdfCAD
                 blShowMessage = true;
                 e.NewValue = e.CurrentValue;
             }
-            else if (((strTabName.Contains("TextStyles")) && (usedtextstyles.FindItem(objTemp as vdTextstyle))) || (mDoc.TextStyles.IsDefault(objTemp)))
+            else if (((strTabName.Contains("TextStyles")) && (usedtextstyles.FindItem(objTemp))) || (mDoc.TextStyles.IsDefault(objTemp)))
             {
                 blShowMessage = true;
                 e.NewValue = e.CurrentValue;

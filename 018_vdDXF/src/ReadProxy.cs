@@ -13,6 +13,7 @@ using MiviTro.Generics;
 using MiviTro.Serialize;
 using System.IO;
 using System.Runtime.InteropServices;
+using GpcWrapper = MiviTro.Geometry.GpcWrapper;
 
 namespace vdDXF
 {
@@ -317,16 +318,16 @@ namespace vdDXF
                     int fp = 0;
                     int ind = 1;
                     vdArray<gPoints> VertexList = new vdArray<gPoints>();
-                    vdArray<MiviTro.Geometry.GpcWrapper.ClippingOperation> operations = new vdArray<MiviTro.Geometry.GpcWrapper.ClippingOperation>();
+                    vdArray<GpcWrapper.ClippingOperation> operations = new vdArray<GpcWrapper.ClippingOperation>();
                     while (ind < no2s)
                     {
                         Int32 si = reader.ReadInt32();
                         readbytes += 4;
                         ind++;
                         if (si < 0)
-                            operations.AddItem(MiviTro.Geometry.GpcWrapper.ClippingOperation.Difference);
+                            operations.AddItem(GpcWrapper.ClippingOperation.Difference);
                         else
-                            operations.AddItem(MiviTro.Geometry.GpcWrapper.ClippingOperation.Union);
+                            operations.AddItem(GpcWrapper.ClippingOperation.Union);
                         si = Math.Abs(si);
                         gPoints fl = new gPoints();
                         VertexList.AddItem(fl);

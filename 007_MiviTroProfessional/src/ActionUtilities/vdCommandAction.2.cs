@@ -201,6 +201,12 @@ namespace MiviTro.Professional.ActionUtilities
            
         }
 
+        /// <summary>Zoom with no second corner, e.g. Zoom("e", null) zooms to the extents.</summary>
+        public void Zoom(object Type, object FirstCorner)
+        {
+            Zoom(Type, FirstCorner, null);
+        }
+
         public void Zoom(object Type, object FirstCorner, object OtherCorner)
         {
             // A true result from RaiseActionStart vetoes the command, and no end or error event is

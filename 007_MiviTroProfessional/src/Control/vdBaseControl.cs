@@ -65,8 +65,8 @@ namespace MiviTro.Professional.Control
 			if (InitializeDocument != null) InitializeDocument(mDocument);
 		}
 
-		void doc_OnAfterNewDocument(object sender) { if (AfterNewDocument != null) AfterNewDocument(this); }
-		void doc_OnAfterOpenDocument(object sender) { if (AfterOpenDocument != null) AfterOpenDocument(this); }
+		void doc_OnAfterNewDocument(object sender) { if (AfterNewDocument != null) AfterNewDocument(sender); }
+		void doc_OnAfterOpenDocument(object sender) { if (AfterOpenDocument != null) AfterOpenDocument(sender); }
 		void doc_OnProgress(object sender, long percent, string jobDescription) { if (Progress != null) Progress(this, percent, jobDescription); }
 		void doc_GripSelectionModified(object sender, vdLayout layout, vdSelection gripSelection) { if (GripSelectionModified != null) GripSelectionModified(this, layout, gripSelection); }
 		void doc_ActionLayoutActivated(object sender, vdLayout deactivated, vdLayout activated) { if (ActionLayoutActivated != null) ActionLayoutActivated(this, deactivated, activated); }

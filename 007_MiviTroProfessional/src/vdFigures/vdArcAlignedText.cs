@@ -30,7 +30,6 @@ namespace MiviTro.Professional.vdFigures
     private double mThickness;
     private string mTextString;
     private MiviTro.Render.grTextStyleExtra mExtra = new MiviTro.Render.grTextStyleExtra();
-    private double mObliqueAngle;
     private bool mAlignToView;
     private int mAlignToViewSize;
     private double mArcOffset;
@@ -381,11 +380,11 @@ namespace MiviTro.Professional.vdFigures
         double value = mWidthFactor;
         // A zero width factor falls back to the style, and anything still zero or negative reads
         // as 1. The getter therefore never returns 0 or a negative value.
-        if (Globals.AreEqual(value, 0) && this.Style != null)
+        if (value.AreEqual(0) && this.Style != null)
         {
           value = this.Style.WidthFactor;
         }
-        if (Globals.AreEqual(value, 0) || (value < 0))
+        if (value.AreEqual(0) || (value < 0))
         {
           value = 1;
         }
@@ -421,11 +420,11 @@ namespace MiviTro.Professional.vdFigures
       {
         double value = mHeight;
         // Height uses the same fallback chain: own value, then the style height, then 1.
-        if (Globals.AreEqual(value, 0) && this.Style != null)
+        if (value.AreEqual(0) && this.Style != null)
         {
           value = this.Style.Height;
         }
-        if (Globals.AreEqual(value, 0) || (value < 0))
+        if (value.AreEqual(0) || (value < 0))
         {
           value = 1;
         }
@@ -628,7 +627,7 @@ namespace MiviTro.Professional.vdFigures
       {
         if (this.Style == null || (mExtraOveride & vdText.ExtraOverideFlags.Oblique) == vdText.ExtraOverideFlags.Oblique)
         {
-          return this.mObliqueAngle;
+          return this.mExtra.ObliquingAngle;
         }
         else
         {
@@ -643,7 +642,7 @@ namespace MiviTro.Professional.vdFigures
           return;
         AddHistory("ObliqueAngle", value);
         this.mExtraOveride |= vdText.ExtraOverideFlags.Oblique;
-        this.mObliqueAngle = value;
+        this.mExtra.ObliquingAngle = value;
         RaiseOnAfterModify("ObliqueAngle");
       }
     }
@@ -854,7 +853,7 @@ namespace MiviTro.Professional.vdFigures
       }
       set
       {
-        if (Center.AreEqual(value, Globals.DefaultPointEquality))
+        if (Center.AreEqual(value))
           return;
 
         if (!RaiseOnBeforeModify("Center", value))
@@ -1210,8 +1209,8 @@ namespace MiviTro.Professional.vdFigures
       // An aligned-to-view object changes on screen with the view, so the whole document area is
       // invalidated, not only this box.
       if (this.Document != null)
-        if (this.AlignToView || this.AlignToViewSize != 0)
-          this.Document.Invalidate();
+        if (this.BoundingBox.AlignToView)
+          this.Document.Invalidate(new System.Drawing.Rectangle());
     }
     public override void GetTableDependecies(MiviTro.Professional.vdPrimaries.vdTableDependeciesArgs args)
     {
@@ -1571,7 +1570,7 @@ namespace MiviTro.Professional.vdFigures
                 // The side of the drag, relative to the line from Center through the start grip,
                 // decides whether the start offset grows or shrinks. Only the 2D drag distance
                 // counts.
-                if (IsLeft(Center, ptStart, ptStart1) > 0)
+                if (Globals.isLeft(Center, ptStart, ptStart1) > 0)
                 {
                   this.RightOffset += offsetD;
                 }
@@ -1589,7 +1588,7 @@ namespace MiviTro.Professional.vdFigures
 
                 // The signs are the reverse of case 0 because LeftOffset is measured back from
                 // EndAngle.
-                if (IsLeft(Center, ptEnd, ptEnd1) > 0)
+                if (Globals.isLeft(Center, ptEnd, ptEnd1) > 0)
                 {
                   this.LeftOffset -= offsetD;
                 }
@@ -1688,7 +1687,9 @@ namespace MiviTro.Professional.vdFigures
       this.IsClockWise = from.IsClockWise;
       this.Orientation = from.Orientation;
       this.Side = from.Side;
-      this.ReferenceObj = from.ReferenceObj;
+      // The arc link is copied only when PrimaryFlag is 4.
+      if (PrimaryFlag == 4)
+        this.ReferenceObj = from.ReferenceObj;
 
     }
     /// <summary>
@@ -1808,7 +1809,7 @@ namespace MiviTro.Professional.vdFigures
         Vector evr;
         // A mirror reverses the sweep, so start and end swap and reflect. Start 30° and end 90°
         // become start 270° and end 330°.
-        if (mat.Determinant() < 0.0)
+        if (mat.Properties.isMirrorAngles())
         {
           double sa = StartAngle;
           StartAngle = 6.2831853071796 - EndAngle;
@@ -1825,12 +1826,12 @@ namespace MiviTro.Professional.vdFigures
 
       // Only the Y scale changes Height. The absolute value keeps a mirrored text from getting a
       // negative height.
-      if (!(Globals.AreEqual(Scales.y, 1, Globals.DefaultScaleEquality)))
+      if (!((Scales.y).AreEqual(1, Globals.DefaultScaleEquality)))
         Height = Height * System.Math.Abs(Scales.y);
 
       // WidthFactor absorbs the X/Y scale ratio. Scaling X by 2 and Y by 1 doubles the width
       // factor while Height stays the same.
-      if (!(Globals.AreEqual(Scales.y, 1, Globals.DefaultScaleEquality)) || !(Globals.AreEqual(Scales.x, 1, Globals.DefaultScaleEquality)))
+      if (!((Scales.y).AreEqual(1, Globals.DefaultScaleEquality)) || !((Scales.x).AreEqual(1, Globals.DefaultScaleEquality)))
         WidthFactor = WidthFactor * System.Math.Abs(Scales.x / Scales.y);
 
       // Thickness takes the Z scale with its sign.
@@ -1861,7 +1862,7 @@ namespace MiviTro.Professional.vdFigures
       {
         // The box is built once under the lock and is checked again after the lock is taken, so
         // two threads do not both draw it.
-        if (this.mBoundBox.IsEmpty)
+        if (this.mBoundBox.IsEmpty && !this.mBoundBox.IsCalculated)
           lock (this)
           {
             if (this.mBoundBox.IsEmpty)
@@ -1874,6 +1875,9 @@ namespace MiviTro.Professional.vdFigures
                 box.EndDraw();
               }
               this.mBoundBox.CopyFrom(box.BoundigBox);
+              // The box is flagged as view-aligned when AlignToView is set or a screen size is
+              // given. Invalidate reads that flag.
+              this.mBoundBox.AlignToView = this.AlignToView || AlignToViewSize != 0;
             }
             return this.mBoundBox;
           }
@@ -1896,11 +1900,6 @@ namespace MiviTro.Professional.vdFigures
       }
     }
     #endregion
-    /// <summary>Above 0 when p2 is left of the line from p0 through p1 (in XY), below 0 when right.</summary>
-    static double IsLeft(gPoint p0, gPoint p1, gPoint p2)
-    {
-      return (p1.x - p0.x) * (p2.y - p0.y) - (p2.x - p0.x) * (p1.y - p0.y);
-    }
     char getChar(int i)
     {
       // Left and Center draw with decreasing angles, so when IsClockWise is false the string is
@@ -1975,6 +1974,7 @@ namespace MiviTro.Professional.vdFigures
       // drawing units.
       MiviTro.Geometry.Box bb = this.Style.GrTextStyle.GetBaseTextBox(this.TextString.Replace(" ", ""), new grTextStyleExtra());
       double wt = bb.Width * (Height / Style.GrTextStyle.Ascent) * WidthFactor;
+      double space = Style.GrTextStyle.SpaceToNextChar * (Height / Style.GrTextStyle.Ascent * WidthFactor);
       double dang1 = 0;
       double dang2 = 0;
       double ang = 0;
@@ -2113,10 +2113,10 @@ namespace MiviTro.Professional.vdFigures
     }
     internal override bool PushAlignMatrix(MiviTro.Render.vdRender render)
     {
-      if (!AlignToView) return false;
-      MiviTro.Render.vdRender.MatrixPushFlag flag = MiviTro.Render.vdRender.MatrixPushFlag.AlignToView;
-      // The alignment flag is set only when the renderer does not stretch text.
-      if (!render.GlobalProperties.StrechText) flag |= MiviTro.Render.vdRender.MatrixPushFlag.ApplyAlignMent;
+      MiviTro.Render.vdRender.MatrixPushFlag flag = 0;
+      if (AlignToView) flag |= MiviTro.Render.vdRender.MatrixPushFlag.AlignToView;
+      // The Alignement flag is set only when the renderer does not stretch text.
+      if (!render.GlobalProperties.StrechText) flag |= MiviTro.Render.vdRender.MatrixPushFlag.Alignement;
       return render.PushAlignToView(flag, this.Center, this.ExtrusionVector, AlignToViewSize, Height, 0);
     }
     /// <summary>
@@ -2130,10 +2130,10 @@ namespace MiviTro.Professional.vdFigures
         string displaystring = this.GetDisplayString();
         // Empty text or a missing or clear style draws nothing but still reports Drawen, so
         // callers treat it as finished.
-        if (displaystring.Length == 0) return MiviTro.Render.vdRender.DrawStatus.Drawn;
-        if (this.Style == null)
-          return MiviTro.Render.vdRender.DrawStatus.Drawn;
-        MiviTro.Render.vdRender.DrawStatus res = MiviTro.Render.vdRender.DrawStatus.Successed;
+        if (displaystring.Length == 0) return MiviTro.Render.vdRender.DrawStatus.Drawen;
+        if (this.Style == null || this.Style.GrTextStyle.IsClear())
+          return MiviTro.Render.vdRender.DrawStatus.Drawen;
+        MiviTro.Render.vdRender.DrawStatus res = MiviTro.Render.vdRender.DrawStatus.NotDrawen;
         bool pushold = false;
         bool aligned = false;
         // The view alignment is pushed once, either here or inside the list branch. The aligned
@@ -2146,7 +2146,7 @@ namespace MiviTro.Professional.vdFigures
         if (!ListStart(render))
         {
           res = base.Draw(render);
-          if (res == MiviTro.Render.vdRender.DrawStatus.Successed)
+          if (res == MiviTro.Render.vdRender.DrawStatus.NotDrawen)
           {
             if (!aligned)
               pushold = PushAlignMatrix(render);
@@ -2154,7 +2154,7 @@ namespace MiviTro.Professional.vdFigures
             // the extrusion plane.
             render.PushMatrix(this.ECSMatrix);
             foreach (MiviTro.Professional.vdPrimaries.vdFigure fig in Entities)
-              if (fig.Draw(render) == MiviTro.Render.vdRender.DrawStatus.Break)
+              if (fig.Draw(render) == MiviTro.Render.vdRender.DrawStatus.Cancel)
                 break;
             render.PopMatrix();
             // This pops only the alignment pushed inside the list branch. The outer pop at the end
@@ -2492,12 +2492,12 @@ namespace MiviTro.Professional.vdFigures
       hash = hash * 23 + TextString.GetHashCode();
       if (this.Style != null)
         hash = hash * 23 + this.Style.GetCompareHashCode();
-      hash = hash * 23 + this.Height.GetHashCode();
-      hash = hash * 23 + Globals.GetCompareHash(this.Center);
-      hash = hash * 23 + this.Radius.GetHashCode();
+      hash = hash * 23 + this.Height.GetCompareHash();
+      hash = hash * 23 + this.Center.GetCompareHash();
+      hash = hash * 23 + this.Radius.GetCompareHash();
       // Angles use the angular hash, so angles that FixAngle treats as the same compare equal.
-      hash = hash * 23 + Globals.FixAngle(this.StartAngle).GetHashCode();
-      hash = hash * 23 + Globals.FixAngle(this.EndAngle).GetHashCode();
+      hash = hash * 23 + this.StartAngle.GetCompareHashAngle();
+      hash = hash * 23 + this.EndAngle.GetCompareHashAngle();
       return hash;
     }
     #endregion

@@ -117,7 +117,7 @@ namespace MiviTro.Professional.vdFigures
 		{
 			get
 			{
-				if (mBoundBox.IsEmpty)
+				if (mBoundBox.IsEmpty && !mBoundBox.IsCalculated)
 				{
 					lock (this)
 					{
@@ -131,6 +131,7 @@ namespace MiviTro.Professional.vdFigures
 								brender.EndDraw();
 							}
 							mBoundBox.CopyFrom(brender.BoundigBox);
+							mBoundBox.AlignToView = AlignToView || AlignToViewSize != 0;
 						}
 						return mBoundBox;
 					}
@@ -222,7 +223,7 @@ namespace MiviTro.Professional.vdFigures
 				
 				vdText text1 = new vdText(this.Document);
 				text1.MatchProperties(this, Document);
-				text1.Draw3DFlag = MiviTro.Render.Draw3DFlagEnum.ExcludeFromList;
+				text1.Draw3DFlag = MiviTro.Render.Draw3DFlagEnum.PF_3DRESERVED;
 				text1.TextString = ts;
                 text1.WidthFactor = widthfactor;
 
@@ -262,7 +263,7 @@ namespace MiviTro.Professional.vdFigures
 						break;
 				}
 				parameters.Sort();
-				double lparamend = parameters.last;
+				double lparamend = parameters.last();
 				// Every hit lies behind the start, so no room remains ahead. The end goes to the
 				// full curve length and the rest of the string becomes one final piece.
 				if (lparamend < lparam)
@@ -304,9 +305,8 @@ namespace MiviTro.Professional.vdFigures
 				// along x by sin(angle)·Height. For a 30° turn and Height 2 that shift is 1.
 				if (mtexts.Count > 0)
 				{
-					Vector vv = new Vector(mtexts.last.Rotation);
-                    m1.TransformVector(vv);
-                    vv.Normalize();
+					Vector vv = new Vector(mtexts.last().Rotation);
+                    m1.TransformVector(vv, true);
                     double ang1 = Globals.FixAngle(vv.Angle2DDirection() * -1);
                     if (ang1 < Math.PI)
                         offset = Math.Sin(ang1) * this.Height;
@@ -343,12 +343,12 @@ namespace MiviTro.Professional.vdFigures
 					return render.StatusDraw;
 
 				vdRender.DrawStatus stat = PrepareBeforeDraw(render);
-				if (stat == vdRender.DrawStatus.Successed)
+				if (stat == vdRender.DrawStatus.StillDraw)
 				{
 					foreach (vdFigure fig in texts)
 					{
 						stat = fig.Draw(render);
-						if (stat == vdRender.DrawStatus.Break)
+						if (stat == vdRender.DrawStatus.Interrupted)
 							break;
 					}
 				}
@@ -415,8 +415,7 @@ namespace MiviTro.Professional.vdFigures
 			text1.TextString = str;
 			text1.ReferenceObj = fig;
 			doc.Model.Entities.AddItem(text1);
-			doc.Update();
-			doc.Redraw(true);
+			doc.CommandAction.RegenAll();
 		}
     }
 }

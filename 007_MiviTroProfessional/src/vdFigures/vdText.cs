@@ -9,6 +9,7 @@ using System.ComponentModel;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
+using MiviTro.Professional.vdCommandLine;
 
 namespace MiviTro.Professional.vdFigures
 {

@@ -508,6 +508,12 @@ namespace MiviTro.Professional.vdObjects
             ActiveLayOut.Invalidate();
         }
 
+        /// <summary>Redraws the part of the control in the rectangle (pixels); the whole view when it is empty.</summary>
+        public void Invalidate(System.Drawing.Rectangle rect)
+        {
+            Invalidate();
+        }
+
         /// <summary>Redraws the part of the drawing in the box (world coordinates); the whole view when null.</summary>
         public void Invalidate(Box region)
         {

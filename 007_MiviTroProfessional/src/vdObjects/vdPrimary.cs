@@ -103,6 +103,9 @@ namespace MiviTro.Professional.vdObjects
 			return Clone(thisdocument, 0);
 		}
 
+		/// <summary>The cloneflag while Clone copies the properties onto the new object, for MatchProperties overrides; 0 otherwise.</summary>
+		internal byte PrimaryFlag;
+
 		/// <summary>
 		/// Returns a copy of this object made for thisdocument; cloneflag is a
 		/// vdDocument.SerializeTypeEnum (0 clone, 1 deep clone) that overrides can read.
@@ -111,7 +114,9 @@ namespace MiviTro.Professional.vdObjects
 		{
 			vdPrimary ret = (vdPrimary)System.Activator.CreateInstance(this.GetType(), true);
 			ret.SetUnRegisterDocument(thisdocument);
+			ret.PrimaryFlag = cloneflag;
 			ret.MatchProperties(this, thisdocument);
+			ret.PrimaryFlag = 0;
 			return ret;
 		}
 

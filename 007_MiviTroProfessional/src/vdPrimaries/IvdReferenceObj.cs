@@ -1,5 +1,6 @@
 using MiviTro.Serialize;
 using MiviTro.Professional.vdCollections;
+using MiviTro.Professional.vdCommandLine;
 using System;
 using MiviTro.Actions;
 using MiviTro.Geometry;

@@ -13,7 +13,7 @@ namespace MiviTro.Professional.vdPrimaries
     class grTextStyle2 : grTextStyle
     {
         private vdBaseObject mOwner;
-        public virtual grTextStyle.VdConstCodePage BigShxDrawingCodePage
+        public override grTextStyle.VdConstCodePage BigShxDrawingCodePage
         {
             get
             {
@@ -21,7 +21,7 @@ namespace MiviTro.Professional.vdPrimaries
                 // page is used.
                 if (OwnerStyle == null)
                 {
-                    return grTextStyle.VdConstCodePage.Document;
+                    return base.BigShxDrawingCodePage;
                 }
                 else
                 {
@@ -43,14 +43,14 @@ namespace MiviTro.Professional.vdPrimaries
         {
             get { return mOwner as vdTextstyle; }
         }
-        public virtual string OwnerStyleName
+        public override string OwnerStyleName
         {
             get
             {
                 vdTextstyle style = OwnerStyle;
                 if (style == null)
                 {
-                    return "";
+                    return base.OwnerStyleName;
                 }
                 return style.Name;
             }
@@ -63,11 +63,11 @@ namespace MiviTro.Professional.vdPrimaries
         /// With an owner in a document, the name is looked up in that document's TrueType font
         /// list, with "Arial" as the fallback value; without one, the base lookup applies.
         /// </summary>
-        protected virtual string FindTTFName(string name)
+        protected override string FindTTFName(string name)
         {
             if (mOwner == null || mOwner.Document == null)
             {
-                return name;
+                return base.FindTTFName(name);
             }
             StringArray fonts = mOwner.Document.GetTTFFonts();
             return fonts.GetValue( name,true,"Arial");
@@ -76,11 +76,11 @@ namespace MiviTro.Professional.vdPrimaries
         /// The document's search decides the path; when it finds nothing the result is null rather
         /// than the base lookup.
         /// </summary>
-        protected virtual string FindFile(string fileName)
+        protected override string FindFile(string fileName)
         {
             if (mOwner == null || mOwner.Document == null)
             {
-                return fileName;
+                return base.FindFile(fileName);
             }
             string findName;
             bool found  = mOwner.Document.FindFile(fileName, out findName);

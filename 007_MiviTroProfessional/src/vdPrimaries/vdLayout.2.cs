@@ -398,7 +398,7 @@ namespace MiviTro.Professional.vdPrimaries
 			bool bColorBuffer = render.EnableColorBuffer(true);
 			bool bTextBuffers = render.EnableTexture(false);
 			MiviTro.Render.vdRender.PolygonModeEnum polMode = render.PolygonMode;
-			render.PolygonMode = MiviTro.Render.vdRender.PolygonModeEnum.FILL;
+			render.PolygonMode = MiviTro.Render.vdRender.PolygonModeEnum.polygonFill;
 			MiviTro.Render.vdRender.ColorDisplay bw = render.ColorPalette;
 			render.ColorPalette = MiviTro.Render.vdRender.ColorDisplay.bmColor;
 			MiviTro.Geometry.gPoint crdUserCs = new MiviTro.Geometry.gPoint();
@@ -476,7 +476,7 @@ namespace MiviTro.Professional.vdPrimaries
 			{
 				mtUserCs = new MiviTro.Geometry.Matrix();
 				mtUserCs.ApplyECS2WCS(new Vector(1, 0, 0));
-				render.PushPenstyle(XAxisColor, false);
+				render.PushPenstyle(XAxisColor, 0.0 , null);
 				render.PushMatrix(mtUserCs);
 				DrawAxis1(render, axisWidth, axisLength);
 				render.PopMatrix();
@@ -492,7 +492,7 @@ namespace MiviTro.Professional.vdPrimaries
 					// follow before PopPenstyle for the axis color.
 					render.PushToViewMatrix();
 					render.PushMatrix(mtUserCs);
-					render.PushPenstyle(StringsColor, false);
+					render.PushPenstyle(StringsColor, 0.0 , null);
 					DrawAxis_Xstr(render, axisWidth);
 					render.PopPenstyle();
 					render.PopMatrix();
@@ -504,7 +504,7 @@ namespace MiviTro.Professional.vdPrimaries
 			{
 				mtUserCs = new MiviTro.Geometry.Matrix();
 				mtUserCs.ApplyECS2WCS(new Vector(0, 1, 0));
-				render.PushPenstyle(YAxisColor, false);
+				render.PushPenstyle(YAxisColor, 0.0, null);
 				render.PushMatrix(mtUserCs);
 				DrawAxis1(render, axisWidth, axisLength);
 				render.PopMatrix();
@@ -516,7 +516,7 @@ namespace MiviTro.Professional.vdPrimaries
 					mtUserCs.TranslateMatrix(crdUserCs);
 					render.PushToViewMatrix();
 					render.PushMatrix(mtUserCs);
-					render.PushPenstyle(StringsColor, false);
+					render.PushPenstyle(StringsColor, 0.0 , null);
 					DrawAxis_Ystr(render, axisWidth);
 					render.PopPenstyle();
 					render.PopMatrix();
@@ -528,7 +528,7 @@ namespace MiviTro.Professional.vdPrimaries
 			{
 				mtUserCs = new MiviTro.Geometry.Matrix();
 				mtUserCs.ApplyECS2WCS(new Vector(0, 0, 1));
-				render.PushPenstyle(ZAxisColor, false);
+				render.PushPenstyle(ZAxisColor, 0.0 , null);
 				render.PushMatrix(mtUserCs);
 				DrawAxis1(render, axisWidth, axisLength);
 				render.PopMatrix();
@@ -540,7 +540,7 @@ namespace MiviTro.Professional.vdPrimaries
 					mtUserCs.TranslateMatrix(crdUserCs);
 					render.PushToViewMatrix();
 					render.PushMatrix(mtUserCs);
-					render.PushPenstyle(StringsColor, false);
+					render.PushPenstyle(StringsColor, 0.0 , null);
 					DrawAxis_Zstr(render, axisWidth);
 					render.PopPenstyle();
 					render.PopMatrix();
@@ -561,7 +561,7 @@ namespace MiviTro.Professional.vdPrimaries
 				mtAxis.TranslateMatrix(crdAxis);
 				render.PushToViewMatrix();
 				render.PushMatrix(mtAxis);
-				render.PushPenstyle(render.Palette.Forground, false);
+				render.PushPenstyle(render.Palette.Forground, 0.0 , null);
 				render.DrawBoundBox(null , bbox);
 				render.PopPenstyle();
 				render.PopMatrix();
@@ -573,7 +573,7 @@ namespace MiviTro.Professional.vdPrimaries
 			IvdOpenGLRender openGLRen = render.OpenGLRender;
 			// The flush draws pending OpenGL output while the temporary states are still active.
 			if (openGLRen != null)
-				{ MiviTro.Render.OpenGLRender glr = openGLRen as MiviTro.Render.OpenGLRender; if (glr != null) glr.Flush(-1); }
+				openGLRen.Flush(-1);
 			render.ColorPalette = bw;
 			render.PolygonMode = polMode;
 			render.EnableTexture(bTextBuffers);

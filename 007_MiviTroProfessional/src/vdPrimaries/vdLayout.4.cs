@@ -38,8 +38,8 @@ namespace MiviTro.Professional.vdPrimaries
 				return null;
 
 			MiviTro.Render.vdRender r = Document.ActiveRender;
-			vdRender.DrawStatus DrawStatus = vdRender.DrawStatus.Successed;
-			vdRender.DrawStatus status = vdRender.DrawStatus.Successed;
+			vdRender.DrawStatus DrawStatus = vdRender.DrawStatus.Init;
+			vdRender.DrawStatus status = vdRender.DrawStatus.Init;
 			// The maximum number of snaps is DefaultMaximumOsnaps only when BreakOnMessage is set,
 			// otherwise 0. The world tolerance is PixelSize times SelectingSize.
 			vdOsnapPoints osnapPts = new vdOsnapPoints(Document, pickpoi, ( BreakOnMessage ?  OsnapPoints.DefaultMaximumOsnaps: 0), r.PixelSize * SelectingSize,r.PixelSize);
@@ -65,7 +65,7 @@ namespace MiviTro.Professional.vdPrimaries
 			if (SelectType == PickEntityMode.ObjectGeometricThenShaded && (mode & OsnapMode.NearDepthSelection) == OsnapMode.NearDepthSelection)
 			{
 				gPoint nearestDepth = null;
-				gPoint cpoint = r.GetNearestDepthAtPixel(Pt, SelectingSize, BreakOnMessage ? MessageManager.BreakMessageMethod.All : MessageManager.BreakMessageMethod.None, ref status);
+				gPoint cpoint = r.GetNearestDepthAtPixel(Pt, SelectingSize, BreakOnMessage, ref status);
 				// status keeps the break result of the depth pass so it can be merged into the
 				// figure phases further down.
 				DrawStatus = status;
@@ -117,12 +117,12 @@ namespace MiviTro.Professional.vdPrimaries
 				vdRender.DrawStatus drawstatus2 = DrawStatus;
 				// Carries a break from the depth pass into this phase so it is not lost when
 				// DrawStatus is reset.
-				if (drawstatus2 != vdRender.DrawStatus.Break && status == vdRender.DrawStatus.Break)
-					drawstatus2 = vdRender.DrawStatus.Break;
+				if (drawstatus2 != vdRender.DrawStatus.BreakOn && status == vdRender.DrawStatus.BreakOn)
+					drawstatus2 = vdRender.DrawStatus.BreakOn;
 
 				// Each phase resets DrawStatus and the tick count, so each phase gets its own
 				// budget of breakOn milliseconds.
-				DrawStatus = vdRender.DrawStatus.Successed;
+				DrawStatus = vdRender.DrawStatus.Init;
 				int ticks2 = Environment.TickCount;
 				int breakOn = 20;
 				// The value 20 is always replaced by the document's TimerBreakForSelect.
@@ -140,9 +140,9 @@ namespace MiviTro.Professional.vdPrimaries
 						// The search stops when it has already broken, or when the budget has run
 						// out and messages are waiting. A slow search with an empty queue keeps
 						// going.
-						if (DrawStatus == vdRender.DrawStatus.Break || (Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false)
+						if (DrawStatus == vdRender.DrawStatus.BreakOn || (Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false)
 						{
-							DrawStatus = vdRender.DrawStatus.Break;
+							DrawStatus = vdRender.DrawStatus.BreakOn;
 							break;
 						}
 						gPoint respt = null;
@@ -246,17 +246,17 @@ namespace MiviTro.Professional.vdPrimaries
 					// other.
 					for (int i = 0; i < newOnaps.Count - 1; i++)
 					{
-						if (DrawStatus == vdRender.DrawStatus.Break || (Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false)
+						if (DrawStatus == vdRender.DrawStatus.BreakOn || (Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false)
 						{
-							DrawStatus = vdRender.DrawStatus.Break;
+							DrawStatus = vdRender.DrawStatus.BreakOn;
 							break;
 						}
 						OsnapPoint lineosnap = newOnaps[i];
 						for (int j = i + 1; j < newOnaps.Count; j++)
 						{
-							if (DrawStatus == vdRender.DrawStatus.Break || (Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false)
+							if (DrawStatus == vdRender.DrawStatus.BreakOn || (Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false)
 							{
-								DrawStatus = vdRender.DrawStatus.Break;
+								DrawStatus = vdRender.DrawStatus.BreakOn;
 								break;
 							}
 							OsnapPoint osnapExtLineOrArc = newOnaps[j];
@@ -287,9 +287,9 @@ namespace MiviTro.Professional.vdPrimaries
 
 					foreach (OsnapPoint tempOsnap in Action.TemporaryOsnaps)
 					{
-						if (DrawStatus == vdRender.DrawStatus.Break || (Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false)
+						if (DrawStatus == vdRender.DrawStatus.BreakOn || (Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false)
 						{
-							DrawStatus = vdRender.DrawStatus.Break;
+							DrawStatus = vdRender.DrawStatus.BreakOn;
 							break;
 						}
 
@@ -310,12 +310,12 @@ namespace MiviTro.Professional.vdPrimaries
 						}
 					}
 				}
-				if (DrawStatus == vdRender.DrawStatus.Break || drawstatus2 == vdRender.DrawStatus.Break)
-					DrawStatus = vdRender.DrawStatus.Break;
+				if (DrawStatus == vdRender.DrawStatus.BreakOn || drawstatus2 == vdRender.DrawStatus.BreakOn)
+					DrawStatus = vdRender.DrawStatus.BreakOn;
 				// drawstatus2 carries the break state built up across phases.
 				drawstatus2 = DrawStatus;
 
-				DrawStatus = vdRender.DrawStatus.Successed;
+				DrawStatus = vdRender.DrawStatus.Init;
 				ticks2 = Environment.TickCount;
 				if (selectedObjects != null)
 				{
@@ -327,18 +327,18 @@ namespace MiviTro.Professional.vdPrimaries
 						Globals.IntersectionViewMatrix = new Matrix(r.CurrentMatrix);
 						foreach (RenderSelect.RenterSelectObject selecObject in selectedObjects)
 						{
-							if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.Break || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
+							if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.BreakOn || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
 							{
-								DrawStatus = vdRender.DrawStatus.Break;
+								DrawStatus = vdRender.DrawStatus.BreakOn;
 								break;
 							}
 
 							for (int i = 0; i < selecObject.mFigStackItem.Length; i++)
 							{
 
-								if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.Break || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
+								if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.BreakOn || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
 								{
-									DrawStatus = vdRender.DrawStatus.Break;
+									DrawStatus = vdRender.DrawStatus.BreakOn;
 									break;
 								}
 								mparent = selecObject.mFigStackItem[i].mFigure as vdFigure;
@@ -425,9 +425,9 @@ namespace MiviTro.Professional.vdPrimaries
 												}
 												for (int s = 0; s < selecObject.segments.Count; s++)
 												{
-													if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.Break || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
+													if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.BreakOn || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
 													{
-														DrawStatus = vdRender.DrawStatus.Break;
+														DrawStatus = vdRender.DrawStatus.BreakOn;
 														break;
 													}
 													bool isHandled = false;
@@ -533,17 +533,17 @@ namespace MiviTro.Professional.vdPrimaries
 											//get the osnaps of the intersections with figures that stack on top of it.
 											foreach (RenderSelect.RenterSelectObject selecObject2 in selectedObjects)
 											{
-												if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.Break || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
+												if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.BreakOn || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
 												{
-													DrawStatus = vdRender.DrawStatus.Break;
+													DrawStatus = vdRender.DrawStatus.BreakOn;
 													break;
 												}
 												for (int iiTemp = 0; iiTemp < selecObject2.mFigStackItem.Length; iiTemp++)
 												{
 
-													if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.Break || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
+													if (osnapPts.IsAllOsnapsFind || DrawStatus == vdRender.DrawStatus.BreakOn || ((Environment.TickCount - ticks2) > breakOn && MessageManager.IsMessageQueEmpty(controlHandle, breakmethod) == false))
 													{
-														DrawStatus = vdRender.DrawStatus.Break;
+														DrawStatus = vdRender.DrawStatus.BreakOn;
 														break;
 													}
 													vdFigure cfigure = selecObject2.mFigStackItem[iiTemp].mFigure as vdFigure;
@@ -672,8 +672,8 @@ namespace MiviTro.Professional.vdPrimaries
 						Globals.IntersectionViewMatrix = IntMatrix;
 					}
 				}
-				if (DrawStatus == vdRender.DrawStatus.Break || drawstatus2 == vdRender.DrawStatus.Break)
-					DrawStatus = vdRender.DrawStatus.Break;
+				if (DrawStatus == vdRender.DrawStatus.BreakOn || drawstatus2 == vdRender.DrawStatus.BreakOn)
+					DrawStatus = vdRender.DrawStatus.BreakOn;
 
 			
 
@@ -681,7 +681,7 @@ namespace MiviTro.Professional.vdPrimaries
 			}
 
 			// The result counts as complete unless a phase was cut short.
-			if (!osnapPts.IsAllOsnapsFind && DrawStatus != vdRender.DrawStatus.Break)
+			if (!osnapPts.IsAllOsnapsFind && DrawStatus != vdRender.DrawStatus.BreakOn)
 				osnapPts.IsAllOsnapsFind = true;
 
 			// Points hidden by section clips or in 3D are removed before the depth snap is added,
@@ -692,8 +692,8 @@ namespace MiviTro.Professional.vdPrimaries
 				osnapPts.AddItem(nearestDepthOsnap);
 			// Tells the action that the search was cut short, so the status is only raised from
 			// Init.
-			if (Action != null && Action.MouseArgs.EntityDrawStatus == MiviTro.Render.vdRender.DrawStatus.Successed && !osnapPts.IsAllOsnapsFind)
-				Action.MouseArgs.EntityDrawStatus = MiviTro.Render.vdRender.DrawStatus.Break;
+			if (Action != null && Action.MouseArgs.EntityDrawStatus == MiviTro.Render.vdRender.DrawStatus.Init && !osnapPts.IsAllOsnapsFind)
+				Action.MouseArgs.EntityDrawStatus = MiviTro.Render.vdRender.DrawStatus.BreakOn;
 
 			// An incomplete, empty search returns null, which keeps it apart from a completed
 			// search that found nothing.

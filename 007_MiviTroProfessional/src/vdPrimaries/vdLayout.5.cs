@@ -195,7 +195,7 @@ namespace MiviTro.Professional.vdPrimaries
 				// History is only added once the veto check has passed. Because DeSerialize sets
 				// this property rather than a field, loading also goes through this path.
 				AddHistory("ActionProperties", value);
-				if (this.Render.GlobalProperties != null) this.Render.GlobalProperties.ActionProperties = value;
+				this.Render.ActionProperties = value;
 				RaiseOnAfterModify("ActionProperties");
 			}
 		}

@@ -581,6 +581,8 @@ namespace MiviTro.Professional.vdPrimaries
         internal override bool SetDocument(vdDocument document, bool isDocumentUnregister)
         {
             bool ret = base.SetDocument(document, isDocumentUnregister);
+            // the layout draws through the render properties (and the graphics context) of its document
+            if (document != null) Render.GlobalProperties = document.GlobalRenderProperties;
             if (mEntities != null)
             {
                 if (mEntities.Owner == null) mEntities.InternalSetOwner(this);

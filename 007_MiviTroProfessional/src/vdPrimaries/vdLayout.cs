@@ -271,15 +271,15 @@ namespace MiviTro.Professional.vdPrimaries
                     patternBox.AddWidth(render.PixelSize * pixOffset);
 
                     grid.PatternLines.AddItem(new grPatternLine(Globals.DegreesToRadians(angle1), MinPt.x, MinPt.y, P1.x, P1.y,
-                        new double[] { render.PixelSize * pixOffset / 2, -(distX - render.PixelSize * pixOffset), render.PixelSize * pixOffset / 2 }));
+                        new double[] { render.PixelSize * pixOffset / 2, -(distX - render.PixelSize * pixOffset), render.PixelSize * pixOffset / 2 }, false));
                     grid.PatternLines.AddItem(new grPatternLine(Globals.DegreesToRadians(angle2), MinPt.x, MinPt.y, P2.x, P2.y,
-                    new double[] { render.PixelSize * pixOffset / 2, -(distY - render.PixelSize * pixOffset), render.PixelSize * pixOffset / 2 }));
+                    new double[] { render.PixelSize * pixOffset / 2, -(distY - render.PixelSize * pixOffset), render.PixelSize * pixOffset / 2 }, false));
 
                 }
                 else
                 {
-                    grid.PatternLines.AddItem(new grPatternLine(Globals.DegreesToRadians(angle1), MinPt.x, MinPt.y, P1.x, P1.y, new double[0]));
-                    grid.PatternLines.AddItem(new grPatternLine(Globals.DegreesToRadians(angle2), MinPt.x, MinPt.y, P2.x, P2.y, new double[0]));
+                    grid.PatternLines.AddItem(new grPatternLine(Globals.DegreesToRadians(angle1), MinPt.x, MinPt.y, P1.x, P1.y, new double[0], false));
+                    grid.PatternLines.AddItem(new grPatternLine(Globals.DegreesToRadians(angle2), MinPt.x, MinPt.y, P2.x, P2.y, new double[0], false));
                 }
                 Professional.vdFigures.vdRect patRect = new Professional.vdFigures.vdRect();
                 patRect.SetUnRegisterDocument(this.Document);
@@ -319,7 +319,7 @@ namespace MiviTro.Professional.vdPrimaries
 
             MiviTro.Render.IvdOpenGLRender openglrender = render.OpenGLRender;
             if (openglrender != null)
-                { MiviTro.Render.OpenGLRender glr = openglrender as MiviTro.Render.OpenGLRender; if (glr != null) glr.Flush(-1); } //flushing all pending GL lines
+                openglrender.Flush(-1); //flushing all pending GL lines
 
             render.ColorPalette = old_color;
             render.EnableColorBuffer(old_col);

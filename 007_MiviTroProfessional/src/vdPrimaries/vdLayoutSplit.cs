@@ -593,7 +593,7 @@ namespace MiviTro.Professional.vdPrimaries
         /// </summary>
         private void SetStandardLayoutRenderProperties()
         {
-            Render.RenderMode = vdRender.Mode.Hide;
+            Render.RenderMode = vdRender.Mode.Hiddenline;
             Render.ViewCenter = new gPoint();
             Render.ViewSize = 1.0;
             Render.CurrentMatrix = new Matrix();

@@ -20,6 +20,12 @@ namespace MiviTro.DrawElements
 		{
 		}
 
+		/// <summary>The line of the pattern; the last flag (of the grid of the layouts) is not used.</summary>
+		public grPatternLine(double angle, double originX, double originY, double offsetX, double offsetY, double[] dashes, bool flag)
+			: this(angle, originX, originY, offsetX, offsetY, dashes)
+		{
+		}
+
 		public grPatternLine(double angle, double originX, double originY, double offsetX, double offsetY, double[] dashes)
 		{
 			mAngle = angle;

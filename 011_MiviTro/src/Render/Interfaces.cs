@@ -30,6 +30,10 @@ namespace MiviTro.Render
         ExcludeFromList = 4,
         DrawWire = 2,
         ExcludeFrom3DList = 1,
+        PF_3DRESERVED = 8,
+        /// <summary>Other names of Default: the figure draws in 2D and in the 3D render modes.</summary>
+        Both = Default,
+        Render3D = Default,
     }
 
     /// <summary>

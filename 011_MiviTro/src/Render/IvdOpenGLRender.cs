@@ -14,5 +14,7 @@ namespace MiviTro.Render
 		void PopOffsetMatrix(bool replay);
 		/// <summary>Sends a vertex (moved by the offset of PushOffsetMatrix).</summary>
 		void Vertex3d(MiviTro.Geometry.gPoint pt);
+		/// <summary>Sends the OpenGL commands given so far (of the list, -1 all).</summary>
+		void Flush(int list);
 	}
 }

@@ -176,6 +176,14 @@ namespace MiviTro.Render
 		{
 		}
 
+		/// <summary>True when a segment of the pattern is a text (drawn with a TrueType font).</summary>
+		public bool UsesTTF_TEXT()
+		{
+			foreach (LineTypeSegment seg in Segments)
+				if (seg.Flag == LineTypeSegment.LineTypeElementType.Text) return true;
+			return false;
+		}
+
 		public LineTypeSegments Segments
 		{
 			get { return mSegments; }

@@ -23,6 +23,7 @@ namespace MiviTro.Render
 		bool mBold = false;
 		bool mIsItalic = false;
 		TextLineFlags mTextLine = TextLineFlags.None;
+		double mObliquingAngle = 0.0;
 
 		public bool Bold
 		{
@@ -40,6 +41,13 @@ namespace MiviTro.Render
 		{
 			get { return mTextLine; }
 			set { mTextLine = value; }
+		}
+
+		/// <summary>The slant of the characters in degrees.</summary>
+		public double ObliquingAngle
+		{
+			get { return mObliquingAngle; }
+			set { mObliquingAngle = value; }
 		}
 
 		public bool IsUnderLine
@@ -65,6 +73,7 @@ namespace MiviTro.Render
 			mBold = from.mBold;
 			mIsItalic = from.mIsItalic;
 			mTextLine = from.mTextLine;
+			mObliquingAngle = from.mObliquingAngle;
 		}
 	}
 
@@ -189,6 +198,42 @@ namespace MiviTro.Render
 			set { mFontFile = value; mFontFamily = null; mTTF = null; }
 		}
 
+		/// <summary>The code page SHX big fonts are drawn with; derived styles take their owner's.</summary>
+		public virtual VdConstCodePage BigShxDrawingCodePage
+		{
+			get { return VdConstCodePage.Document; }
+		}
+
+		/// <summary>The name of the text style that owns this one; empty for a style on its own.</summary>
+		public virtual string OwnerStyleName
+		{
+			get { return ""; }
+		}
+
+		/// <summary>The font family name for a TrueType font name; derived styles look it up in their document.</summary>
+		protected virtual string FindTTFName(string name)
+		{
+			return name;
+		}
+
+		/// <summary>The full path of a font file; derived styles search their document's folders.</summary>
+		protected virtual string FindFile(string fileName)
+		{
+			return fileName;
+		}
+
+		/// <summary>Extra advance between characters, in the units of the text; the outlines carry their own spacing.</summary>
+		public double SpaceToNextChar
+		{
+			get { return 0.0; }
+		}
+
+		/// <summary>True when there is no font to draw with.</summary>
+		public bool IsClear()
+		{
+			return string.IsNullOrEmpty(mFontFile);
+		}
+
 		public grTextStyleExtra Extra
 		{
 			get { return mExtra; }
@@ -279,6 +324,11 @@ namespace MiviTro.Render
 		/// <summary>
 		/// From the top of the text to its baseline, downwards.
 		/// </summary>
+		/// <summary>The ascent, descent and left offset the OpenGL text lists are placed with.</summary>
+		public double FamilyAscent { get { return Ascent; } }
+		public double FamilyDescent { get { return Descent; } }
+		public double TopLeftOffsetX { get { return 0.0; } }
+
 		public double TopLeftOffsetY
 		{
 			get { return -Ascent; }

@@ -27,6 +27,16 @@ namespace MiviTro.Render
 			Failed = Break,
 			Interrupt = Break,
 			UserBreak = Break,
+			// the names the text figures use
+			Drawen = Drawn,
+			NotDrawen = Successed,
+			StillDraw = Successed,
+			Cancel = Break,
+			Interrupted = Break,
+			// the names the layout uses
+			BreakOn = Break,
+			Init = Successed,
+			Completted = Successed,
 		}
 
 		public enum Mode
@@ -41,6 +51,12 @@ namespace MiviTro.Render
 			ShadeOn = 7,
 			Wire2dGdiPlus = 8,
 			OpenGL = OpenGLRender,
+			// the names the layouts and the OpenGL list render use
+			Hiddenline = Hide,
+			WireframeStyle = Wire3d,
+			Outline2d = Wire2d,
+			SolidMappedImages = Render,
+			OutlineMappedImages = RenderOn,
 		}
 
 		public enum PolygonType
@@ -91,6 +107,7 @@ namespace MiviTro.Render
 			NoStretchText = 8,
 			ApplyAlignMent = 16,
 			ApplyStrech = 32,
+			Alignement = ApplyAlignMent,
 		}
 
 		public enum PolygonModeEnum
@@ -98,6 +115,7 @@ namespace MiviTro.Render
 			FILL = 0,
 			LINE = 1,
 			POINT = 2,
+			polygonFill = FILL,
 		}
 
 		public enum ShadowLightModeFlag
@@ -686,6 +704,7 @@ namespace MiviTro.Render
 		public vdRenderGlobalProperties.ActionFlags ActionProperties
 		{
 			get { return (GlobalProperties != null) ? GlobalProperties.ActionProperties : vdRenderGlobalProperties.ActionFlags.None; }
+			set { if (GlobalProperties != null) GlobalProperties.ActionProperties = value; }
 		}
 
 		/// <summary>The graphics the action draws its attributes (texts) with; null uses the render's.</summary>
@@ -1290,6 +1309,14 @@ namespace MiviTro.Render
 			PushPenstyle(new vdGdiPenStyle(color, 255, false, penWidth));
 		}
 
+		/// <summary>Pushes a pen of the color and width; the linetype is kept when null.</summary>
+		public void PushPenstyle(Color color, double penWidth, LineType linetype)
+		{
+			vdGdiPenStyle pen = new vdGdiPenStyle(color, 255, false, penWidth);
+			if (linetype != null) pen.LineType = linetype;
+			PushPenstyle(pen);
+		}
+
 		/// <summary>
 		/// Turns the writing of the ids of the items drawn on or off; returns whether it was on.
 		/// </summary>
@@ -1478,6 +1505,12 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>The nearest drawn point around pixel within size pixels; null without a depth buffer.</summary>
+		/// <summary>GetNearestDepthAtPixel that breaks on any message when breakOnMessage.</summary>
+		public gPoint GetNearestDepthAtPixel(Point pixel, int size, bool breakOnMessage, ref DrawStatus status)
+		{
+			return GetNearestDepthAtPixel(pixel, size, breakOnMessage ? MiviTro.WinMessages.MessageManager.BreakMessageMethod.All : MiviTro.WinMessages.MessageManager.BreakMessageMethod.None, ref status);
+		}
+
 		public virtual gPoint GetNearestDepthAtPixel(Point pixel, int size, MiviTro.WinMessages.MessageManager.BreakMessageMethod breakMethod, ref DrawStatus status)
 		{
 			return null;
@@ -1619,6 +1652,12 @@ namespace MiviTro.Render
 		/// Draws the faces of FaceList (four 1-based vertex indexes and a style per face, a
 		/// negative index hiding the edge that starts at it) with DrawFace4.
 		/// </summary>
+		/// <summary>DrawPolyface; the three flags of the OpenGL list render (edges, mapped images, list) are not used here.</summary>
+		public virtual vdRender.DrawStatus DrawPolyface(object sender, Int32Array FaceList, gPoints VertexList, bool flag1, bool flag2, bool flag3)
+		{
+			return DrawPolyface(sender, FaceList, VertexList);
+		}
+
 		public virtual vdRender.DrawStatus DrawPolyface(object sender, Int32Array FaceList, gPoints VertexList)
 		{
 			for (int i = 0; i + 4 < FaceList.Count; i += 5)

@@ -871,6 +871,11 @@ namespace MiviTro.Render
 			TestTimerEvent();
 		}
 
+		public override vdRender.DrawStatus DrawPolyface(object sender, Int32Array FaceList, gPoints VertexList, bool flag1, bool flag2, bool flag3)
+		{
+			return SimpleDrawPolyface(sender, FaceList, VertexList, false);
+		}
+
 		public override vdRender.DrawStatus DrawPolyface(object sender, Int32Array FaceList, gPoints VertexList)
 		{
 			if (TestDrawBreak()) return StatusDraw;

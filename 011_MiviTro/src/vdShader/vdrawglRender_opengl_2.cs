@@ -160,6 +160,10 @@ namespace vdShader
             UnLock();
         }
 
+        public void Flush(int list)
+        {
+        }
+
         /// <summary>
         /// Has the engine hand over the draw buffers it holds; only with OpenGL current.
         /// </summary>

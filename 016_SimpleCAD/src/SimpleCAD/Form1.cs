@@ -112,8 +112,8 @@ namespace SimpleCAD
             doc.ActionParse += new vdDocument.ActionParseEventHandler(doc_ActionParse);
             doc.GenericError += new vdDocument.GenericErrorEventHandler(doc_GenericError);
             vdFramedControl.BaseControl.vdMouseDown += new MouseDownEventHandler(BaseControl_vdMouseDown);
-            doc.OnAfterNewDocument += new vdDocument.DocumentEventHandler(doc_OnAfterNewDocument);
-            doc.OnAfterOpenDocument += new vdDocument.DocumentEventHandler(doc_OnAfterOpenDocument);
+            doc.OnAfterNewDocument += new vdDocument.AfterNewDocument(doc_OnAfterNewDocument);
+            doc.OnAfterOpenDocument += new vdDocument.AfterOpenDocument(doc_OnAfterOpenDocument);
             doc.OnExportedExtraFiles += new vdDocument.ExportedExtraFilesEventHandler(doc_OnExportedExtraFiles);
 
             doc.OnThreadFinished += new vdDocument.ThreadFinishedDelegate(doc_OnThreadFinished);
@@ -875,7 +875,7 @@ namespace SimpleCAD
             {
                 success = true;
                 StringArray files = new StringArray();
-                doc.ExportDistributionFiles(ref files, Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\test", ".vdml", "", true);
+                doc.ExportDistributionFiles(ref files, Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\test", ".vdml", "", RasterImageType.PNG, true);
                 return;
             }
 
@@ -1528,9 +1528,18 @@ namespace SimpleCAD
             else if (string.Compare(commandname, "mv", true) == 0)
             {
                 success = true;
-                // One split layout for each split style.
-                foreach (vdLayoutSplit.SplitStyleEnum style in Enum.GetValues(typeof(vdLayoutSplit.SplitStyleEnum)))
-                    doc.LayOuts.AddItem(new vdLayoutSplit(doc, style.ToString(), style));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.Top3Left2Right3rd.ToString(), vdLayoutSplit.SplitStyleEnum.Top3Left2Right3rd));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.LeftLeftRightRight.ToString(), vdLayoutSplit.SplitStyleEnum.LeftLeftRightRight));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopRightBottom3Left3.ToString(), vdLayoutSplit.SplitStyleEnum.TopRightBottom3Left3));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.LeftRightToall.ToString(), vdLayoutSplit.SplitStyleEnum.LeftRightToall));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopRightBottom3.ToString(), vdLayoutSplit.SplitStyleEnum.TopRightBottom3));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopRightToall.ToString(), vdLayoutSplit.SplitStyleEnum.TopRightToall));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.Top3Left2.ToString(), vdLayoutSplit.SplitStyleEnum.Top3Left2));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.Top3Right2.ToString(), vdLayoutSplit.SplitStyleEnum.Top3Right2));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopAllLeftRight.ToString(), vdLayoutSplit.SplitStyleEnum.TopAllLeftRight));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopLeftToall.ToString(), vdLayoutSplit.SplitStyleEnum.TopLeftToall));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.TopLeftBottom3.ToString(), vdLayoutSplit.SplitStyleEnum.TopLeftBottom3));
+                doc.LayOuts.AddItem(new vdLayoutSplit(doc, vdLayoutSplit.SplitStyleEnum.Top3Left3.ToString(), vdLayoutSplit.SplitStyleEnum.Top3Left3));
 
                 return;
             }

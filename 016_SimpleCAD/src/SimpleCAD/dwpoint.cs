@@ -18,7 +18,7 @@ namespace SimpleCAD
         {
             // ByBlock colour lets the inner point take its colour from the owning figure.
             pt.PenColor = new vdColor(vdColor.ColorType.ccByBlock);
-            pt.Draw3DFlag = Draw3DFlagEnum.Default;
+            pt.Draw3DFlag = Draw3DFlagEnum.Both;
         }
 
         bool mAlignToview = false;
@@ -45,7 +45,7 @@ namespace SimpleCAD
 
             doc.Model.Entities.AddItem(pl);
 
-            doc.CommandAction.Zoom("e", null, null);
+            doc.CommandAction.Zoom("e", null);
         }
         protected override void OnDocumentSelected(vdDocument document)
         {
@@ -67,14 +67,14 @@ namespace SimpleCAD
         }
 
         /// <summary>
-        /// Always reports Default whatever was set, so the figure draws in both 2D and 3D modes.
+        /// Always reports Both whatever was set, so the figure draws in both 2D and 3D modes.
         /// </summary>
         public override Draw3DFlagEnum Draw3DFlag
         {
             get
             {
 
-                return Draw3DFlagEnum.Default;
+                return Draw3DFlagEnum.Both;
             }
             set
             {

@@ -40,8 +40,7 @@ namespace SimpleCAD
             ps[2] = new Vertex(12, 2, 0);
             ps[3] = new Vertex(10, 2, 0);
 
-            Vertexes list = new Vertexes();
-            list.AddRange(ps);
+            Vertexes list = new Vertexes(ps);
             tr.Transform(list);
 
             pl.VertexList = list;
@@ -51,7 +50,7 @@ namespace SimpleCAD
             doc.Model.Entities.AddItem(pl);
 
             // Zoom extents so the 2 by 2 square fills the view.
-            doc.CommandAction.Zoom("e", null, null);
+            doc.CommandAction.Zoom("e", null);
         }
 
         public override Draw3DFlagEnum Draw3DFlag
@@ -90,7 +89,7 @@ namespace SimpleCAD
             {
                 vdText txt = new vdText(Document);
                 txt.MatchProperties(this, Document);
-                txt.Draw3DFlag = Draw3DFlagEnum.Default;
+                txt.Draw3DFlag = Draw3DFlagEnum.Render3D;
 
                 gPoint pt = new gPoint(pts[i]);
 
@@ -131,10 +130,10 @@ namespace SimpleCAD
                 // after each change rebuilds them before drawing.
                 vdPoint pt = new vdPoint(Document);
                 pt.MatchProperties(this, Document);
-                pt.Draw3DFlag = Draw3DFlagEnum.Default;
+                pt.Draw3DFlag = Draw3DFlagEnum.Render3D;
                 vdText txt = new vdText(Document);
                 txt.MatchProperties(this, Document);
-                txt.Draw3DFlag = Draw3DFlagEnum.Default;
+                txt.Draw3DFlag = Draw3DFlagEnum.Render3D;
 
                 for (int i = 0; i < pts.Count; i++)
                 {

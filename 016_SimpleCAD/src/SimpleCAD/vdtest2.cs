@@ -23,8 +23,7 @@ namespace SimpleCAD
             pl.setDocumentDefaults();
 
 
-            pl.VertexList = new Vertexes();
-            pl.VertexList.AddRange(new Vertex[]
+            pl.VertexList = new Vertexes(new Vertex[]
             {
             new Vertex(10,0,0),
             new Vertex(12,0,0),
@@ -35,7 +34,7 @@ namespace SimpleCAD
 
             doc.Model.Entities.AddItem(pl);
 
-            doc.CommandAction.Zoom("e", null, null);
+            doc.CommandAction.Zoom("e", null);
         }
         /// <summary>
         /// Any geometry change sets the flag so the next draw recompiles the list.

@@ -135,7 +135,7 @@ namespace MiviTro.Render
             {
                 // Wireframe and 2D outline modes never use per-entity lists and fall back to the
                 // base renderer.
-                if (RenderMode == vdRender.Mode.Wire3d || RenderMode == vdRender.Mode.Wire2d)
+                if (RenderMode == vdRender.Mode.WireframeStyle || RenderMode == vdRender.Mode.Outline2d)
                     return false;
                 if (!mIgnoreControlWindowSelectedForValidation)
                     return mIsvalid && GL.IsControlWindowSelected;
@@ -360,7 +360,7 @@ namespace MiviTro.Render
                     OpenGLImports.FrontFaceDirection frontFaceDir = GetFrontFaceDir();
                     bool oldlight = EnableLighting(false);
                     OnDrawItem();
-                    double pubFontSize = style.Ascent + style.Descent;
+                    double pubFontSize = style.FamilyAscent + style.FamilyDescent;
 
 
                     double[] gl_matrix = MiviTro.Render.OpenGLRender.GetGLMatrix(this.CurrentMatrix);
@@ -373,7 +373,7 @@ namespace MiviTro.Render
                             PushFilledHighlight();
                         OpenGLImports.glPushMatrix();
                         OpenGLImports.glMultMatrixd(gl_matrix);
-                        OpenGLImports.glTranslated(0.0, -style.Ascent, 0);
+                        OpenGLImports.glTranslated(style.TopLeftOffsetX, -style.FamilyAscent, 0);
 
                         // The negative z scale applies the style thickness as extrusion depth on
                         // the glyph lists.
@@ -455,7 +455,7 @@ namespace MiviTro.Render
                 return;
             // Linetypes that use TrueType text still draw during the table pass so their font
             // lists get created.
-            if (mIsCalculatingListsOnSelect)
+            if (mIsCalculatingListsOnSelect && !PenStyle.LineType.UsesTTF_TEXT())
                 return;
             base.DrawLine(sender, sp, ep);
         }
@@ -466,7 +466,7 @@ namespace MiviTro.Render
         {
             if (IsPrepareListsOn)
                 return;
-            if (mIsCalculatingListsOnSelect)
+            if (mIsCalculatingListsOnSelect && !PenStyle.LineType.UsesTTF_TEXT())
                 return;
             base.DrawPLine(sender, points);
         }
@@ -477,7 +477,7 @@ namespace MiviTro.Render
         {
             if (IsPrepareListsOn)
                 return;
-            if (mIsCalculatingListsOnSelect)
+            if (mIsCalculatingListsOnSelect && !PenStyle.LineType.UsesTTF_TEXT())
                 return;
             base.DrawPLine(sender, points, thickness);
         }
@@ -499,14 +499,14 @@ namespace MiviTro.Render
         {
             if( !IsSetSelectingMode && Isvalid && mIsPureDrawEntities)
             {
-                if ((RenderMode == Mode.Render || RenderMode == Mode.RenderOn) && sender is ISupportdMappedImages)
+                if ((RenderMode == Mode.SolidMappedImages || RenderMode == Mode.OutlineMappedImages) && sender is ISupportdMappedImages)
                 {
                     ISupportdMappedImages sup = sender as ISupportdMappedImages;
                     IBindMappedImage[] binds = sup.GetMappedImages();
                     if (mIsCalculatingListsOnSelect)
                     {
                         BindMappedImages(binds);
-                        return DrawStatus.Successed;
+                        return DrawStatus.Completted;
                     }
                     // A mapped-image polyface gets its own list during the prepare pass. In the
                     // real compile that single id is passed on to DrawPolyfaceMappedImages, which
@@ -517,9 +517,9 @@ namespace MiviTro.Render
                         preperalists.AddItem((int)ecxlist);
                         NewList(ecxlist, OpenGLImports.ListMode.Compiled);
                         if (TestTransparent)
-                            base.DrawPolyface(sender, FaceList, VertexList);
+                            base.DrawPolyface(sender, FaceList, VertexList, false, false, false);
                         EndList();
-                        return DrawStatus.Successed;
+                        return DrawStatus.Completted;
                     }
                     if (preperalists != null && preperalists.Count == 1)
                     {
@@ -531,9 +531,9 @@ namespace MiviTro.Render
             }
             
             if (IsPrepareListsOn)
-                return DrawStatus.Successed;
+                return DrawStatus.Completted;
             if (mIsCalculatingListsOnSelect)
-                return DrawStatus.Successed;
+                return DrawStatus.Completted;
             return base.DrawPolyface(sender, FaceList, VertexList);
         }
         /// <summary>
@@ -680,7 +680,7 @@ namespace MiviTro.Render
                 if (align.AlignToView || align.AlignToViewSize != 0)
                     return false;
             }
-            if ((obj.Draw3DFlag & Draw3DFlagEnum.ExcludeFrom3DList) != 0)
+            if ((obj.Draw3DFlag & Figure3D.Draw3DNever) != 0)
                 return false; // ecclude from the draw at all            
             return true;
         }

@@ -192,9 +192,9 @@ namespace MiviTro.Generics
 		/// <summary>
 		/// Gets the last item (default if empty).
 		/// </summary>
-		public T last
+		public T last()
 		{
-			get { return mCount == 0 ? default(T) : mItems[mCount - 1]; }
+			return mCount == 0 ? default(T) : mItems[mCount - 1];
 		}
 
 		public void Sort()
