@@ -112,7 +112,7 @@ namespace MiviTro.Professional.vdObjects
         /// </summary>
         public override vdRender.DrawStatus DrawPolyface(object sender, Int32Array FaceList, gPoints VertexList)
         {
-            return vdRender.DrawStatus.Clipped;
+            return vdRender.DrawStatus.Off;
         }
         public override void DrawPolygon(object sender, gPoints points, Vector PlaneNormal, bool FillOn)
         {

@@ -75,7 +75,7 @@ namespace MiviTro.Professional.vdObjects
         internal static SelectedObjectArray GetTransformedSelectedObjectsEx(RenderSelect.SelectingMode mode, vdEntities entities, gPoints SelectionViewPolygon,
             vdRender RenderingContext, vdSectionClips sectionClips, bool IgnoreLockLayers, bool BreakOnMessage)
         {
-            vdRender.DrawStatus retStatus = vdRender.DrawStatus.Clipped;
+            vdRender.DrawStatus retStatus = vdRender.DrawStatus.Off;
             int count = entities.Count;
             RenderSelect mselection = new RenderSelect(RenderingContext);
             mselection.Init();
@@ -102,9 +102,9 @@ namespace MiviTro.Professional.vdObjects
                     vdFigure fig = entities[i];
                     // Stops the whole loop once a figure draw reports Abort or a message is
                     // waiting in the queue. Hits recorded so far are still returned.
-                    if (retStatus == vdRender.DrawStatus.Break || !mselection.IsMessageQueEmpty())
+                    if (retStatus == vdRender.DrawStatus.Abort || !mselection.IsMessageQueEmpty())
                     {
-                        retStatus = vdRender.DrawStatus.Break;
+                        retStatus = vdRender.DrawStatus.Abort;
                         break;
                     }
                     if (!fig.IsVisible())

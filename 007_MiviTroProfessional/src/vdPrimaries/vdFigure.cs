@@ -542,7 +542,7 @@ namespace MiviTro.Professional.vdPrimaries
         }
 
         /// <summary>Drops the cached box, grips and matrix so they are built again, and redraws the figure's area.</summary>
-        public virtual void Invalidate()
+        public override void Invalidate()
         {
             ClearCaches();
             if (Document != null) Document.Invalidate(mBoundBox);

@@ -37,6 +37,9 @@ namespace MiviTro.Render
 			BreakOn = Break,
 			Init = Successed,
 			Completted = Successed,
+			// the names the selection uses
+			Off = Clipped,
+			Abort = Break,
 		}
 
 		public enum Mode
