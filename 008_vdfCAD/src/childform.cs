@@ -925,6 +925,7 @@ namespace vdfCAD
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Childform));
 			this.vdScrollableControl1 = new vdScrollableControl.vdScrollableControl();
 			this.vdDocumentComponent1 = new MiviTro.Professional.Components.vdDocumentComponent(this.components);
 			this.SuspendLayout();
@@ -945,6 +946,7 @@ namespace vdfCAD
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new Size(784, 413);
 			this.Controls.Add(this.vdScrollableControl1);
+			this.Icon = ((Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "Childform";
 			this.Text = "Childform";
 			this.Load += new System.EventHandler(this.Childform_Load);
