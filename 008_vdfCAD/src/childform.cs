@@ -13,7 +13,6 @@ using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.Components;
 using MiviTro.Professional.CommandActions;
-using MiviTro.Professional.EventArguments;
 using MiviTro.Villa;
 using MiviTro.Professional.Tools.PropertyGrid;
 using MiviTro.Actions;
@@ -174,8 +173,8 @@ namespace vdfCAD
 			{
 				// Polar display needs all of these: polar mode on, more than one active action (a
 				// command is running), the action waiting for a point, a reference point present,
-				// and LastPoint in its value types. Otherwise the text stays x , y , z.
-				if (f.mDisplayPolarCoord && vdScrollableControl1.BaseControl.ActiveDocument.ActiveLayOut.OverAllActiveActions.Count > 1 && action.WaitingPoint && action.ReferencePoint != null && (action.ValueTypeProp & (int)ValueType.LastPoint) == (int)ValueType.LastPoint)
+				// and REFPOINT in its value types. Otherwise the text stays x , y , z.
+				if (f.mDisplayPolarCoord && vdScrollableControl1.BaseControl.ActiveDocument.ActiveLayOut.OverAllActiveActions.Count > 1 && action.WaitingPoint && action.ReferencePoint != null && (action.ValueTypeProp & BaseAction.valueType.REFPOINT) == BaseAction.valueType.REFPOINT)
 				{
 
 					// The reference point is moved into user coordinates so that it matches the

@@ -4,7 +4,6 @@ using System.Text;
 using MiviTro.Geometry;
 using MiviTro.Render;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ConstantList;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
@@ -14,6 +13,7 @@ using MiviTro.Generics;
 using MiviTro.Serialize;
 using System.IO;
 using System.Runtime.InteropServices;
+using GpcWrapper = MiviTro.Geometry.GpcWrapper;
 
 namespace vdDXF
 {

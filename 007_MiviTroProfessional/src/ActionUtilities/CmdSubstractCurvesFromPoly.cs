@@ -291,6 +291,7 @@ namespace MiviTro.Professional.CommandActions
     public enum FollowMode
     {
         None = 0,
+        FreeMovement = None,
         LockOnRegionPoints = 1,
         LockInsideRegionBounding = 2,
         AllowLockOutSideScreen = 4,
@@ -432,6 +433,8 @@ namespace MiviTro.Professional.Constants
         dim_Diameter = 3,
         dim_Radial = 4,
         dim_Rotated = 0,
+        /// <summary>A linear dimension is a rotated one.</summary>
+        dim_Linear = dim_Rotated,
     }
 
     [TypeConverter(typeof(EnumTypeConverter))]
@@ -513,6 +516,8 @@ namespace MiviTro.Professional.Constants
         VdTextHorFit = 105,
         VdTextHorLeft = 0,
         VdTextHorRight = 2,
+        /// <summary>Other name of VdTextHorLeft.</summary>
+        JUST_LEFT = VdTextHorLeft,
     }
 
     [TypeConverter(typeof(EnumTypeConverter))]
@@ -542,6 +547,9 @@ namespace MiviTro.Professional.Constants
         VdImageWithClip = 5,
         VdImageWithClipAndTransparent = 13,
         VdImageWithClipNoBorder = 21,
+        /// <summary>Other names of VdImageShowAll and VdImageTransparent.</summary>
+        IMG_Show = VdImageShowAll,
+        IMG_TransparentColor = VdImageTransparent,
     }
 
     [ComVisible(true)]
@@ -640,6 +648,9 @@ namespace MiviTro.Professional.Constants
     {
         PlFlagCLOSE = 1,
         PlFlagOPEN = 0,
+        /// <summary>Other names of PlFlagCLOSE, as SimpleCAD and vdDXF call it.</summary>
+        Closed = PlFlagCLOSE,
+        VdFlagClosed = PlFlagCLOSE,
     }
 
     [TypeConverter(typeof(EnumTypeConverter))]
@@ -698,6 +709,8 @@ namespace MiviTro.Professional.Constants
         VdTextVerBottom = 8,
         VdTextVerCen = 100,
         VdTextVerTop = 0,
+        /// <summary>Other name of VdTextVerBottom.</summary>
+        JUST_BOTTOM = VdTextVerBottom,
     }
 
     /// <summary>

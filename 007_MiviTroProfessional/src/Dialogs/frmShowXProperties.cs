@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using MiviTro.Professional.vdObjects;
-using MiviTro.Professional.vdPrimaryCollection;
 using MiviTro.Professional.vdFigures;
 
 using MiviTro.Professional.Constants;
@@ -246,7 +245,7 @@ namespace MiviTro.Professional.Dialogs
 			this.Controls.Add(this.butOK);
 			this.Controls.Add(this.butCancel);
 			this.Controls.Add(this.listXprops);
-			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+			this.Icon = ((System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
 			this.MinimizeBox = false;
 			this.MinimumSize = new System.Drawing.Size(192, 210);
 			this.Name = "frmShowXProperties";

@@ -11,12 +11,10 @@ namespace MiviTro.Professional.Dialogs {
     using global::MiviTro.Professional.vdCollections;
     using global::MiviTro.Professional.ActionUtilities;
     using global::MiviTro.Serialize;
-    using global::MiviTro.Professional.ComponentModel;
     using global::MiviTro.Professional.vdPrimaries;
     using global::MiviTro.Professional.vdFigures;
     using global::MiviTro.Professional.vdObjects;
     using global::MiviTro.Professional.Resources;
-    using global::MiviTro.Professional.Interface;
 
 
 
@@ -267,7 +265,7 @@ namespace MiviTro.Professional.Dialogs {
             this.Controls.Add(this.textName);
             this.Controls.Add(this.label1);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.Icon = ((global::System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Icon = ((global::System.Drawing.Icon)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "$this.Icon")));
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "frmVPortsLayoutSplit";

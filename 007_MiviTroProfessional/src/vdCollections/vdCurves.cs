@@ -11,6 +11,7 @@ using MiviTro.Professional.Exceptions;
 using MiviTro.Professional.Constants;
 using MiviTro.DrawElements;
 
+using GpcWrapper = MiviTro.Geometry.GpcWrapper;
 namespace MiviTro.Professional.vdCollections
 {
 	/// <summary>

@@ -957,6 +957,11 @@ System.Runtime.InteropServices.ComVisible(true)
         {
             mList.SortByKeys(keys.ToStringArray());
         }
+        /// <summary>Removes the deleted figures (IvdClearEraseItems).</summary>
+        public void ClearEraseItems()
+        {
+            ((IvdClearEraseItems)this).ClearEraseItems();
+        }
         void IvdClearEraseItems.ClearEraseItems()
 		{
 			if( Lock ) return;

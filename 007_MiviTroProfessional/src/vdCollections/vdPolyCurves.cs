@@ -13,6 +13,7 @@ using MiviTro.Professional.Constants;
 using MiviTro.DrawElements;
 
 
+using GpcWrapper = MiviTro.Geometry.GpcWrapper;
 namespace MiviTro.Professional.vdCollections
 {
 	/// <summary>

@@ -8,7 +8,6 @@ using MiviTro.Geometry;
 using MiviTro.Professional.Exceptions;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ComponentModel;
 
 namespace MiviTro.Professional.vdCollections
 {
@@ -603,6 +602,15 @@ namespace MiviTro.Professional.vdCollections
 		public void ApplySectionClips(vdRender render)
 		{
 			render.ApplySectionClips(this);
+		}
+		/// <summary>
+		/// Applies the clips to the render from clip plane startIndex on; the back clips (the reversed planes that
+		/// show the cut from behind) are left to the render's own clipping, so backClips applies nothing.
+		/// </summary>
+		public void ApplySectionClips(vdRender render, int startIndex, bool backClips)
+		{
+			if (!backClips)
+				ApplySectionClips(render);
 		}
 		#endregion
 

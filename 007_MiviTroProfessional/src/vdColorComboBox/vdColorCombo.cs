@@ -1,12 +1,10 @@
 using System;
-using MiviTro.Professional.PrdComponents;
 using MiviTro.Professional.vdObjects;
 using System.Windows.Forms;
 using System.Drawing;
 using MiviTro.Professional.vdCollections;
 using System.ComponentModel;
 using MiviTro.Serialize;
-using MiviTro.Professional.MenuClasses;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
 using MiviTro.Actions;
@@ -542,7 +540,7 @@ namespace vdColorComboBox
             // 
             // pictureBox1
             // 
-            this.pictureBox1.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox1.Image")));
+            this.pictureBox1.Image = ((System.Drawing.Image)(MiviTro.Serialize.vdResourceManager.GetObjectOrNull(resources, "pictureBox1.Image")));
             this.pictureBox1.Location = new System.Drawing.Point(0, 0);
             this.pictureBox1.Name = "pictureBox1";
             this.pictureBox1.Size = new System.Drawing.Size(25, 21);

@@ -1,7 +1,6 @@
 using System;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Constants;
-using MiviTro.Professional.ComponentModel;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Geometry;
 using MiviTro.Render;

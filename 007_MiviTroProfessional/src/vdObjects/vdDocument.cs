@@ -20,12 +20,8 @@ using MiviTro.Render;
 using MiviTro.Actions;
 using MiviTro.WinMessages;
 using MiviTro.Generics;
-using MiviTro.Dxf;
 using System.Linq;
 using MiviTro.Professional.UndoRedo;
-using MiviTro.Log;
-using MiviTro.Forms.Dialogs;
-using RenderFormats.JavaScriptObjectReader;
 using System.Drawing.Design;
 
 namespace MiviTro.Professional.vdObjects

@@ -9,12 +9,7 @@ using MiviTro.Geometry;
 using MiviTro.Generics;
 using MiviTro.Render;
 using MiviTro.Serialize;
-using MiviTro.Professional.Animations;
-using MiviTro.Professional.Remoting;
 using MiviTro.Professional.DragDrop;
-using MiviTro.Professional.Version;
-using MiviTro.MetaDataUtilities;
-using MiviTro.Professional.vdLoadPlugins.vdPluginObjects;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.UndoRedo;
 

@@ -6,12 +6,10 @@ using System.ComponentModel;
 using MiviTro.Actions;
 using MiviTro.Geometry;
 using MiviTro.Generics;
-using MiviTro.Professional.CommandLineObjects;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.Exceptions;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.vdFilters;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.PropertyList;
 using MiviTro.Render;
@@ -203,6 +201,7 @@ namespace MiviTro.Professional.vdPrimaries
                 {
                     this.mEntities = new vdEntities();
                     this.mEntities.InternalSetOwner(this);
+                    if (this.Document != null) this.mEntities.SetDocument(this.Document, !this.IsDocumentRegister);
                 }
                 return this.mEntities;
             }

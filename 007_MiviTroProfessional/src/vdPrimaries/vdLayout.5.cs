@@ -11,10 +11,8 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Actions;
 using MiviTro.Render;
 
-using MiviTro.Professional.EventArguments;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.UndoRedo;
-using MiviTro.Professional.CommandLine;
 
 namespace MiviTro.Professional.vdPrimaries
 {
@@ -309,7 +307,6 @@ namespace MiviTro.Professional.vdPrimaries
 			this.Dispose();
 		}
 
-		internal delegate void ScreenPaintDelegate(ActionWrapperRender render);
 
 		internal enum MessageType
 		{

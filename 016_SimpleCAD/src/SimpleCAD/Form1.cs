@@ -12,7 +12,7 @@ using System.IO;
 using MiviTro.Geometry;
 using MiviTro.Render;
 
-using MiviTro.Render.ImageBind;
+using static MiviTro.Render.ImageBind;
 using MiviTro.Professional;
 using MiviTro.Professional.Dialogs;
 using MiviTro.Professional.ActionUtilities;
@@ -34,7 +34,7 @@ using MiviTro.Generics;
 using MiviTro.Serialize;
 using MiviTro.Professional.vdCommandLine;
 using MiviTro.Professional.UndoRedo;
-using MiviTro.Geometry.GPS;
+using static MiviTro.Geometry.GPS;
 
 
 namespace SimpleCAD
@@ -591,9 +591,8 @@ namespace SimpleCAD
             {
                 success = true;
 
-                // Toggles the accepted points between None and Grid, and turns any other value
-                // into None.
-                BaseAction.AcceptedPoints = BaseAction.AcceptedPoints == AcceptedPointsFlag.None ? AcceptedPointsFlag.Grid : AcceptedPointsFlag.None;
+                // Toggles the accepted points between All and OsnapsOnly.
+                BaseAction.AcceptedPoints = BaseAction.AcceptedPoints == AcceptedPointsFlag.All ? AcceptedPointsFlag.OsnapsOnly : AcceptedPointsFlag.All;
                 doc.Prompt("\r\n AcceptedPoints = " + BaseAction.AcceptedPoints.ToString());
                 doc.Prompt(null);
                 return;
@@ -842,7 +841,7 @@ namespace SimpleCAD
                 // The paper rectangle is given as 1169 by 1654 with zero margins.
                 printerTool.paperSize = new Rectangle(0, 0, 1169, 1654);
 
-                printerTool.margins = new MiviTro.Professional.vdObjects.MARGINS(0, 0, 0, 0);
+                printerTool.margins = new MiviTro.Professional.MARGINS(0, 0, 0, 0);
                 printerTool.PrintAsAPIWhenPossible = true;
                 printerTool.LandScape = true;
 
@@ -1574,7 +1573,7 @@ namespace SimpleCAD
             else if (string.Compare(commandname, "cmd", true) == 0)
             {
                 success = true;
-                CommandAsyncTest.test(doc);
+                CommandAsyncTest.test(doc, commandname);
                 return;
             }
             else if (string.Compare(commandname, "undoset", true) == 0)
@@ -1749,7 +1748,7 @@ namespace SimpleCAD
                 gPoint pt = action.OsnapOrthoMouseLocation;
                 MiviTro.Geometry.GPS.GPS_POSITION gpsPt=doc.FileProperties.Gps_Map.GPS_AtPoint(pt);
 
-                if (vdFramedControl.DisplayPolarCoord && action.WaitingPoint && (action.ValueTypeProp & ValueTypesEnum.AngleValue) == ValueTypesEnum.AngleValue && action.ReferencePoint != null)
+                if (vdFramedControl.DisplayPolarCoord && action.WaitingPoint && (action.ValueTypeProp & BaseAction.valueType.ANGLE) == BaseAction.valueType.ANGLE && action.ReferencePoint != null)
                 {
                     MiviTro.Geometry.GPS.GPS_POSITION extGpsPos = doc.FileProperties.Gps_Map.GPS_AtPoint(action.ExtensionReferencePoint);
                     Vector v=doc.FileProperties.Gps_Map.GetPolar(extGpsPos, gpsPt);

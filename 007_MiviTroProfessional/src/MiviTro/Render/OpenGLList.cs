@@ -363,7 +363,7 @@ namespace MiviTro.Render
                     double pubFontSize = style.FamilyAscent + style.FamilyDescent;
 
 
-                    double[] gl_matrix = OpenGLRender.GetGLMatrix(this.CurrentMatrix);
+                    double[] gl_matrix = MiviTro.Render.OpenGLRender.GetGLMatrix(this.CurrentMatrix);
                     int strLength = str.Length;
                     // With the highlight filter on, the string is drawn a second time between the
                     // filled-highlight push and pop.
@@ -583,13 +583,13 @@ namespace MiviTro.Render
         /// <summary>
         /// See <see cref="MiviTro.Render.vdRender.TestTimerEvent()"/>
         /// </summary>
-        public override void TestTimerEvent()
+        public override bool TestTimerEvent()
         {
             // Timer callbacks are suppressed during the first full list build, when mOverAllList
             // is still 0, so no partial frame is presented midway through compilation.
             if (Isvalid && mOverAllList == 0 && mIsPureDrawEntities)
-                return;
-            base.TestTimerEvent();
+                return false;
+            return base.TestTimerEvent();
         }
 
         #endregion
@@ -734,7 +734,7 @@ namespace MiviTro.Render
             // The inverse of OffsetMat undoes the translation baked into every compiled list, so
             // lists built around the old view centre still land at the right place under the
             // current view.
-            double[] gl_matrix = OpenGLRender.GetGLMatrix(OffsetMat.GetInvertion() * this.CurrentMatrix );
+            double[] gl_matrix = MiviTro.Render.OpenGLRender.GetGLMatrix(OffsetMat.GetInvertion() * this.CurrentMatrix );
             OpenGLImports.glMatrixMode(OpenGLImports.MatrixMode.ModelView);
             OpenGLImports.glPushMatrix();
             OpenGLImports.glLoadIdentity();
@@ -1031,7 +1031,7 @@ namespace MiviTro.Render
                 // BreakOnMessage is cleared while lists are compiled so a pending window message
                 // cannot abort a half-built list. It is restored after the matrices are popped.
                 MessageManager.BreakMessageMethod breakmsg = BreakOnMessage;
-                BreakOnMessage = null;
+                BreakOnMessage = MessageManager.BreakMessageMethod.None;
                 // OffsetMat is recomputed only on a full rebuild. It moves the view centre to the
                 // origin so list vertices stay near zero, which keeps precision on large drawings.
                 // Later repairs must reuse the same offset, or rebuilt lists would not line up
