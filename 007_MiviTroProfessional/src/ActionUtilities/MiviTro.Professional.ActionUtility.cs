@@ -41,7 +41,7 @@ using MiviTro.Professional.Components;
 
 namespace MiviTro.Professional.ActionUtilities
 {	
-	public sealed partial class vdCommandAction : MiviTro.Serialize.BaseObject 	{
+	public sealed partial class vdCommandAction : MiviTro.Serialize.BaseObject , IvdCommandAction 	{
         #region PDF Imports
         public bool cmdAttachAllPDFPages(object Filename, object InsertionPoint,object Distance, object isHorizontal, object FullView, object Pages)
         {

@@ -32,7 +32,7 @@ namespace MiviTro.Professional.ActionUtilities
     ///All Methods in this class starting with Cmd represents commands that are historied for undo/redo and by default can be added in macros using vdCommandLine.
     ///All other methods are helper functions that return some kind of result to user.
     /// </summary>
-    public sealed partial class vdCommandAction : BaseObject
+    public sealed partial class vdCommandAction : BaseObject,IvdCommandAction
     {
         /// <summary>
         ///  combine two polyface meshes into one using a type of Boolean operation

@@ -19,7 +19,7 @@ namespace MiviTro.Professional.ActionUtilities
 	/// <summary>
 	/// Class implemanting the the mivitro Action interface.
 	/// </summary>
-	public sealed partial class vdCommandAction : BaseObject
+	public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
     {
         #region Extend TrimCmd
         /// <summary>

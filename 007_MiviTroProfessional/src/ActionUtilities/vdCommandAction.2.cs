@@ -15,7 +15,7 @@ namespace MiviTro.Professional.ActionUtilities
     using MiviTro.Professional.vdPrimaries;
     using MiviTro.Render;
 
-    public sealed partial class vdCommandAction : MiviTro.Serialize.BaseObject
+    public sealed partial class vdCommandAction : MiviTro.Serialize.BaseObject, IvdCommandAction
     {
         /// <summary>
         /// Each static helper builds a temporary vdCommandAction on the given document and runs one

@@ -25,7 +25,7 @@ namespace MiviTro.Professional.ActionUtilities
 	/// Helpfull methods : Document.ActionAdd(), document.ActionUtility methods, 
 	/// document.Model.CloneSelectionSet() etc.
 	///</summary>
-	public sealed partial class vdCommandAction : BaseObject
+	public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
 	{
 		/// <summary>
 		/// Assigning this function to an actionMacro button will enable the user to draw 

@@ -23,7 +23,7 @@ namespace MiviTro.Professional.ActionUtilities
    /// <summary>
    /// This command class is supposed to have all the main basic drawing actions that can be executed by the user.
    /// </summary>
-   public sealed partial class vdCommandAction : BaseObject
+   public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
    {
       #region Copy Command
 

@@ -17,7 +17,7 @@ namespace MiviTro.Professional.ActionUtilities
     using MiviTro.Professional.vdPrimaries;
     using MiviTro.Professional.Utilities;
 
-    public sealed partial class vdCommandAction : BaseObject
+    public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
     {
         /// <summary>
         /// Saves either a selection set or a named block's entities to a new drawing file. A

@@ -21,7 +21,7 @@ namespace MiviTro.Professional.ActionUtilities
 	/// <para>If you want to make extentions on an action you should implement the interface IvdCommandAction and then extend this implementation.</para> 
 	/// <para>When you create the vdDocument you must supply  to the CommandAction property an instance of your decesdent implementation.</para> 
 	/// </summary>
-	public sealed partial class vdCommandAction : BaseObject
+	public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
 	{
 		/// <summary>
 		/// Pastes from clipboard to current document.

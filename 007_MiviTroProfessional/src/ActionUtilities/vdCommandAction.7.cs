@@ -16,7 +16,7 @@ namespace MiviTro.Professional.ActionUtilities
 {
 #region vdCommandAction
 
-	public sealed partial class vdCommandAction : BaseObject
+	public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
 	{
 
 /// <summary>Explode command only on selected entities. </summary>

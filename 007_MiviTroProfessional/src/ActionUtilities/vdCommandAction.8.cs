@@ -20,7 +20,7 @@ namespace MiviTro.Professional.ActionUtilities
 		/// <summary>
 		/// Represents a command utility
 		/// </summary>
-		public sealed partial class vdCommandAction : BaseObject
+		public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
 	{
         #region Priv.methods
 

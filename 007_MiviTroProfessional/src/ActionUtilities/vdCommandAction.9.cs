@@ -15,7 +15,7 @@ using MiviTro.Professional.vdObjects;
 
 namespace MiviTro.Professional.ActionUtilities
 {
-    public sealed partial class vdCommandAction : BaseObject
+    public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
 	{
 		/// <summary>
 		/// Splits a curve in place into numSeg pieces at its division points. Each piece is drawn

@@ -17,7 +17,7 @@ using MiviTro.SolidModel;
 
 namespace MiviTro.Professional.ActionUtilities
 {
-    public sealed partial class vdCommandAction : BaseObject
+    public sealed partial class vdCommandAction : BaseObject, IvdCommandAction
     {
 
         #region Modify
