@@ -145,6 +145,34 @@ namespace Tests.Actions
         }
 
         [Fact]
+        public void APickInsideABlockReferenceGivesTheInnerFigureAndItsOwner()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdLayout layout = doc.ActiveLayOut;
+            vdBlock block = doc.Blocks.Add("Door");
+            vdLine inner = new vdLine(doc, new gPoint(0, 0, 0), new gPoint(40, 0, 0));
+            block.Entities.AddItem(inner);
+            vdInsert ins = new vdInsert(doc, block, new gPoint(10, 10, 0), 0.0, 2.0, 2.0, 2.0);
+            layout.Entities.AddItem(ins);
+            SetView(layout.Render);
+            Assert.Same(ins, layout.GetEntityFromPoint(new Point(40, 90), 10, false));
+            Matrix ecsToWorld;
+            vdFigure outermost;
+            Assert.Same(inner, layout.GetInnerEntityFromPoint(out ecsToWorld, out outermost, new Point(40, 90), 10, false));
+            Assert.Same(ins, outermost);
+            gPoint end = ecsToWorld.Transform(inner.EndPoint);
+            Assert.Equal(90.0, end.x, 6);
+            Assert.Equal(10.0, end.y, 6);
+            MiviTro.Generics.vdArray<vdFigure> levels;
+            MiviTro.Generics.vdArray<Matrix> matrices;
+            layout.GetInnerEntitiesListFromPoint(null, new Point(40, 90), 10, out levels, out matrices, false);
+            Assert.Equal(2, levels.Count);
+            Assert.Same(ins, levels[0]);
+            Assert.Same(inner, levels[1]);
+        }
+
+        [Fact]
         public void AClickOnAnEntityShowsItsGripsAndEscapeHidesThem()
         {
             vdDocument doc = new vdDocument();

@@ -35,6 +35,30 @@ namespace Tests.Tables
         }
 
         [Fact]
+        public void TheDocumentsTablesOwnTheirItemsSoARenameReachesTheLookup()
+        {
+            vdDocument doc = NewDocument();
+            vdLineType dash = doc.LineTypes.Add("Dash");
+            Assert.Same(doc.LineTypes, dash.Owner);
+            dash.Name = "Dots";
+            Assert.Null(doc.LineTypes.FindName("Dash"));
+            Assert.Same(dash, doc.LineTypes.FindName("Dots"));
+            Assert.ThrowsAny<Exception>(() => doc.LineTypes.Add("Other").Name = "Dots");
+        }
+
+        [Fact]
+        public void MultilineStyleElementsMadeBareTakeTheByLayerLineType()
+        {
+            vdDocument doc = NewDocument();
+            foreach (vdMultilineStyleElement e in doc.MultilineStyles.Standard.Elements)
+                Assert.Same(doc.LineTypes.ByLayer, e.ElementLineType);
+            vdMultilineStyle wall = doc.MultilineStyles.Add("Wall");
+            vdMultilineStyleElement added = new vdMultilineStyleElement();
+            wall.Elements.Add(added);
+            Assert.Equal(doc.LineTypes.ByLayer.Name, added.ElementLineType.Name);
+        }
+
+        [Fact]
         public void HatchPatternsLoadThePatFormat()
         {
             vdDocument doc = NewDocument();
@@ -46,6 +70,26 @@ namespace Tests.Tables
             Assert.Equal(Math.PI / 4.0, p.PatternLines[0].Angle, 9);
             Assert.Equal(2, p.PatternLines[1].Dashes.Count);
             Assert.True(doc.HatchPatterns.Solid.IsSolid());
+        }
+
+        [Fact]
+        public void APreviewCopyOfAPatternTurnsWithoutTouchingTheDocumentsPattern()
+        {
+            vdDocument doc = NewDocument();
+            string pat = "*STEP, one family\n0, 1,0, 0,.5, .25,-.125\n";
+            Assert.True(doc.HatchPatterns.Load(new MemoryStream(Encoding.ASCII.GetBytes(pat)), false));
+            vdHatchPattern p = doc.HatchPatterns.FindName("STEP");
+            MiviTro.DrawElements.grPatternLines preview = (MiviTro.DrawElements.grPatternLines)p.PatternLines.Clone();
+            preview.Transform(Math.PI / 2.0, 2.0);
+            Assert.Equal(Math.PI / 2.0, preview[0].Angle, 9);
+            Assert.Equal(2.0, preview[0].Origin.y, 9);
+            Assert.Equal(0.0, preview[0].Offset.x, 9);
+            Assert.Equal(1.0, preview[0].Offset.y, 9);
+            Assert.Equal(0.5, preview[0].Dashes[0], 9);
+            Assert.Equal(0.0, p.PatternLines[0].Angle, 9);
+            Assert.Equal(1.0, p.PatternLines[0].Origin.x, 9);
+            Assert.Equal(0.5, p.PatternLines[0].Offset.y, 9);
+            Assert.Equal(0.25, p.PatternLines[0].Dashes[0], 9);
         }
 
         [Fact]

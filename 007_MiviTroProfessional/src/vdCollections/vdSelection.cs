@@ -315,9 +315,7 @@ namespace MiviTro.Professional.vdCollections
             {
                 if (f.Deleted || !f.IsVisible()) continue;
                 if (!sel.IsBoundaryClip(f.BoundingBox)) continue;
-                sel.PushDrawFigureList(f);
                 f.Draw(sel);
-                sel.PopDrawFigureList();
             }
             sel.EndDraw();
             sel.Finish();

@@ -426,6 +426,7 @@ namespace MiviTro.Professional.vdObjects
                 foreach (vdBaseObject coll in new vdBaseObject[] { Layers, LineTypes, TextStyles, DimStyles, Blocks, Images, HatchPatterns, MultilineStyles, LayOuts, Lights, Groups, Views, NamedUCSs })
                 {
                     if (coll.Document != this || !coll.IsDocumentRegister) coll.SetDocument(this, false);
+                    if (coll.Owner != this) coll.InternalSetOwner(this);
                 }
                 Layers.EnsureDefaults();
                 LineTypes.EnsureDefaults();

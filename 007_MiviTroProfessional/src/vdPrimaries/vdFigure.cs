@@ -384,7 +384,7 @@ namespace MiviTro.Professional.vdPrimaries
             return 0.0;
         }
 
-        /// <summary>Starts drawing: returns Successed when the figure is to be drawn, with its pen pushed.</summary>
+        /// <summary>Starts drawing: returns Successed when the figure is to be drawn, with its pen pushed and itself on the render's figure list.</summary>
         public virtual vdRender.DrawStatus Draw(vdRender render)
         {
             return vdFigureDraw(render);
@@ -397,15 +397,17 @@ namespace MiviTro.Professional.vdPrimaries
             if (render.StatusDraw == vdRender.DrawStatus.Break) return vdRender.DrawStatus.Break;
             if (!IsVisible()) return vdRender.DrawStatus.Clipped;
             render.PushPenstyle(GetRenderPenStyle(render));
+            render.PushDrawFigureList(this);
             mPenPushed++;
             return vdRender.DrawStatus.Successed;
         }
 
-        /// <summary>Ends drawing: pops the pen Draw pushed.</summary>
+        /// <summary>Ends drawing: pops the pen and the figure list entry Draw pushed.</summary>
         public virtual void AfterDraw(vdRender render)
         {
             if (mPenPushed <= 0 || render == null) return;
             mPenPushed--;
+            render.PopDrawFigureList();
             render.PopPenstyle();
         }
 

@@ -61,9 +61,7 @@ namespace MiviTro.Professional.vdPrimaries
             {
                 if (fig.Deleted || !fig.IsVisible() || !LockedLayerAllows(fig, lockLayerMethod)) continue;
                 if (!sel.IsBoundaryClip(fig.BoundingBox)) continue;
-                sel.PushDrawFigureList(fig);
                 fig.Draw(sel);
-                sel.PopDrawFigureList();
                 if (BreakOnMessage && !sel.IsMessageQueEmpty())
                 {
                     status = vdRender.DrawStatus.Break;

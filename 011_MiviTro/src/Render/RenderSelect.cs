@@ -301,7 +301,7 @@ namespace MiviTro.Render
                 // the outermost figure is the item taken; the stack keeps its owners for the caller
                 FigureStackItem[] items = mFigureStack.ToArray();
                 obj = items[items.Length - 1].mFigure;
-                stack = new Stack<FigureStackItem>(mFigureStack.ToArray());
+                stack = mFigureStack;
             }
             else obj = mCurrentSender;
             if (obj == null) return null;
