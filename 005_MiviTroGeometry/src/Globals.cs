@@ -95,6 +95,14 @@ namespace MiviTro.Geometry
 		}
 
 		/// <summary>
+		/// True when both pixel points are the same.
+		/// </summary>
+		public static bool AreEqual(System.Drawing.Point p1, System.Drawing.Point p2)
+		{
+			return AreEqual(p1, p2, 0.0);
+		}
+
+		/// <summary>
 		/// A hash of the point rounded to CompareDecimalPrecision digits, so nearly equal points hash alike.
 		/// </summary>
 		public static int GetCompareHash(this gPoint p)

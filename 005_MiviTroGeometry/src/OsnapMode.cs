@@ -99,7 +99,7 @@ namespace MiviTro.Geometry
         // Names the actions and the drawing model (parts 007, 009) use for the same snaps.
         None = NONE, NoOsnap = NONE, End = END, EndPoint = END, Endpoint = END, MidPoint = MID, Midpoint = MID,
         Center = CEN, Centre = CEN, Insert = INS, Insertion = INS, Perpendicular = PER, Perpedicular = PER,
-        Nearest = NEA, NearestTo = NEA, NearestOnPath = NEA, OSnapNearest = NEA, Intersection = INTERS, IntersectionOSnap = INTERS,
+        Nearest = NEA, NearestTo = NEA, NearestOnPath = NEA_3D, OSnapNearest = NEA, Intersection = INTERS, IntersectionOSnap = INTERS,
         Node = NODE, Quadrant = QUA, QuadrantOSnap = QUA, Tangent = TANG, ApparentIntersection = APPARENTINT,
         Extension = EXTENSION, OSnapExtension = EXTENSION, Tracking = TRACK, NONE_OVERRIDE = DISABLE,
         endPerpTangent = END | PER | TANG,
@@ -112,7 +112,7 @@ namespace MiviTro.Geometry
         /// <summary>A one-point snap mode typed for the next point only.</summary>
         TempOsnap = 1 << 19,
         /// <summary>Snaps only on the points of point figures.</summary>
-        OnPointOsnapMode = 1 << 20,
+        OnPointOsnapMode = NODE,
         /// <summary>Snaps on the top face of thick figures.</summary>
         Top = 1 << 21,
     }

@@ -96,6 +96,11 @@ namespace MiviTro.Geometry
 			return p1.Distance3D(p2);
 		}
 
+		public static double Distance3D(gPoint p1, gPoint p2)
+		{
+			return p1.Distance3D(p2);
+		}
+
 		public static double Distance2D(gPoint p1, gPoint p2)
 		{
 			return p1.Distance2D(p2);

@@ -13,7 +13,11 @@ namespace MiviTro.Actions
         /// All is 0 and therefore the default value of this enum.
         /// </summary>
         All,
-        OsnapsOnly
+        OsnapsOnly,
+        /// <summary>The names SimpleCAD's snappoints command toggles: None accepts every point as All does,
+        /// Grid only the snapped ones as OsnapsOnly does.</summary>
+        None = All,
+        Grid = OsnapsOnly
     }
 
 }

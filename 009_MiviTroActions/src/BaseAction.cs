@@ -214,6 +214,8 @@ namespace MiviTro.Actions
         public valueType ValueTypeProp { get { return mValueType; } set { mValueType = value; } }
         public FixPointLocationEnum FixPointLocation { get { return mFixPointLocation; } set { mFixPointLocation = value; } }
         public bool IsStarted { get { return mIsStarted; } }
+        /// <summary>The name the selection and pan actions use for IsStarted.</summary>
+        protected bool m_Started { get { return mIsStarted; } }
         public bool IsFinish { get { return mIsFinished; } }
         public StatusCode Status { get { return mStatus; } }
         public bool IsVisible { get { return m_Visible; } }
@@ -624,16 +626,23 @@ namespace MiviTro.Actions
 
         #region drawing
         /// <summary>Draws the graphics of the action onto its render.</summary>
-        public virtual void Draw()
+        public void Draw()
         {
-            if (mRender == null || !mIsStarted) return;
+            Draw(false);
+        }
+        /// <summary>Hides the graphics of the action when hide, else draws them onto its render; false when nothing was drawn.</summary>
+        public virtual bool Draw(bool hide)
+        {
+            if (hide) { Hide(); return true; }
+            if (mRender == null || !mIsStarted) return false;
             mRender.StartDraw(true);
-            if (!mRender.Started) return;
+            if (!mRender.Started) return false;
             PureDraw();
             mRender.EndDraw();
             // the frame (the drawing with the action over it) goes to the control
             mRender.Refresh();
             m_Visible = true;
+            return true;
         }
         public virtual void Show()
         {

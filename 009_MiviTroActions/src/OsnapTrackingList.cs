@@ -790,9 +790,9 @@ namespace MiviTro.Actions
                                     render.PushPenstyle(newpenstyle);
                                 }
                                 if (tr.op1.isExtension && tr.op1.extlinedir != null)
-                                    render.DrawInfinityLine(obj, tr.op1.basePtWorld, tr.op1.extlinedir, false);
+                                    render.DrawInfinityLine(obj, tr.op1.basePtWorld, tr.op1.extlinedir);
                                 else
-                                    render.DrawInfinityLine(obj, tr.op1.basePtWorld, new Vector(tr.op1.sangle), false);
+                                    render.DrawInfinityLine(obj, tr.op1.basePtWorld, new Vector(tr.op1.sangle));
                                 if (tr.op1.op == action.LockOsnapExtension)
                                 {
                                     render.PopPenstyle();

@@ -250,5 +250,90 @@ namespace Tests.Render
             Assert.True(Is(bmp.GetPixel(50, 33), Color.Black));
             Assert.True(Is(bmp.GetPixel(50, 36), Color.White));
         }
+
+        [Fact]
+        public void AClipPerigramKeepsTheDrawingInsideItUntilPopped()
+        {
+            Bitmap bmp = new Bitmap(100, 100, PixelFormat.Format32bppArgb);
+            BitmapRenderEx r = new BitmapRenderEx(null);
+            r.MemoryBitmap = bmp;
+            r.graphics = Graphics.FromImage(bmp);
+            SetView(r, 100, 100);
+            r.StartDraw(false);
+            r.Clear(Color.White, false);
+            // the world square (20,20)-(60,60), given in its own units of 10 and moved there by toView
+            gPoints perigram = new gPoints();
+            perigram.Add(new gPoint(0, 0)); perigram.Add(new gPoint(4, 0));
+            perigram.Add(new gPoint(4, 4)); perigram.Add(new gPoint(0, 4));
+            Matrix toView = new Matrix();
+            toView.ScaleMatrix(10, 10, 1);
+            toView.TranslateMatrix(20, 20, 0);
+            r.PushClipPerigram(toView, perigram, MiviTro.Geometry.GpcWrapper.ClippingOperation.Intersection);
+            r.PushPenstyle(new vdGdiPenStyle(Color.Red));
+            r.DrawLine(null, new gPoint(0, 40), new gPoint(100, 40));
+            r.PopClipPerigram();
+            r.DrawLine(null, new gPoint(0, 80), new gPoint(100, 80));
+            r.PopPenstyle();
+            r.EndDraw();
+            r.graphics.Dispose();
+
+            // world y 40 is pixel row 60, world y 80 row 20
+            Assert.True(Is(bmp.GetPixel(40, 60), Color.Red));
+            Assert.True(Is(bmp.GetPixel(10, 60), Color.White));
+            Assert.True(Is(bmp.GetPixel(80, 60), Color.White));
+            Assert.True(Is(bmp.GetPixel(10, 20), Color.Red));
+            Assert.True(Is(bmp.GetPixel(80, 20), Color.Red));
+        }
+
+        [Fact]
+        public void TextsThatAreNotStretchedKeepTheirProportionsUnderAStretchingMatrix()
+        {
+            vdRender r = new vdRender();
+            Matrix stretch = new Matrix();
+            stretch.ScaleMatrix(3, 1, 1);
+            r.PushMatrix(stretch);
+            gPoint ins = new gPoint(5, 2, 0);
+
+            // no flag pushes nothing
+            Assert.False(r.PushAlignToView(vdRender.MatrixPushFlag.vdNone, ins, new Vector(0, 0, 1), 0, 1, 0));
+            r.PopAlignToView();
+            Assert.Equal(3.0, r.CurrentMatrix.Properties.Scales.x, 9);
+
+            // ActionEditText asks with NoStretchText, ActionMText2 with ApplyStrech, the arc aligned text with Alignement
+            foreach (vdRender.MatrixPushFlag flag in new[] { vdRender.MatrixPushFlag.NoStretchText, vdRender.MatrixPushFlag.ApplyStrech, vdRender.MatrixPushFlag.Alignement })
+            {
+                Assert.True(r.PushAlignToView(flag, ins, new Vector(0, 0, 1), 0, 1, 0));
+                Vector sc = r.CurrentMatrix.Properties.Scales;
+                Assert.Equal(1.0, sc.x, 9);
+                Assert.Equal(1.0, sc.y, 9);
+                // the insertion point stays where the stretching matrix puts it
+                gPoint p = r.CurrentMatrix.Transform(ins);
+                Assert.Equal(15.0, p.x, 9);
+                Assert.Equal(2.0, p.y, 9);
+                r.PopAlignToView();
+                Assert.Equal(3.0, r.CurrentMatrix.Properties.Scales.x, 9);
+            }
+        }
+
+        [Fact]
+        public void ALongDrawingRaisesTheTimerEventOnceItsIntervalHasPassed()
+        {
+            vdRender r = new vdRender();
+            int raised = 0;
+            r.OnTimerPassed += (s) => raised++;
+            r.TestTimerEvent();
+            Assert.Equal(0, raised);
+            r.InitTimer(true);
+            r.TestTimerEvent();
+            Assert.Equal(0, raised);
+            System.Threading.Thread.Sleep(600);
+            r.TestTimerEvent();
+            r.TestTimerEvent();
+            Assert.Equal(1, raised);
+            r.InitTimer(false);
+            System.Threading.Thread.Sleep(600);
+            r.TestTimerEvent();
+            Assert.Equal(1, raised);
+        }
     }
 }

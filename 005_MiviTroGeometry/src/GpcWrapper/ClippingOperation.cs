@@ -25,7 +25,10 @@ namespace MiviTro.Geometry.GpcWrapper
         XOr = 2,
         Union = 3,
         // the name vdCurves and vdPolyCurves use
-        UNION = Union
+        UNION = Union,
+        // the names vd3pTriangle and the solid model use
+        InclusiveOr = Union,
+        GPC_XOR = XOr
     }
     #endregion
 }

@@ -423,10 +423,10 @@ namespace MiviTro.Professional.ActionUtilities
 
             if (ishighlight)
             {
-                this.Render.PushHighLightFilter(MiviTro.Render.vdRender.HighLightFilter.On);
+                this.Render.PushHighLightFilter(MiviTro.Render.vdRender.HighLightFilter.highlight_gripselection);
             }
 
-            MiviTro.Render.vdRender.DrawStatus ret = MiviTro.Render.vdRender.DrawStatus.Successed;
+            MiviTro.Render.vdRender.DrawStatus ret = MiviTro.Render.vdRender.DrawStatus.Continue;
 
             gPoint referencePt = Layout.Document.World2UserMatrix.Transform(ReferencePoint);
             gPoint valuePointCS = this.Value as gPoint;
@@ -480,13 +480,13 @@ namespace MiviTro.Professional.ActionUtilities
                             clonedFigure.Transformby(changeMatrix);
                             ret = clonedFigure.Draw(this.Render);
                             clonedFigure.Dispose();
-                            if (ret == MiviTro.Render.vdRender.DrawStatus.Break)
+                            if (ret == MiviTro.Render.vdRender.DrawStatus.BreakDraw)
                             {
                                 this.isalldraw = false;
                                 break;
                             }
                         }
-                        if (ret == MiviTro.Render.vdRender.DrawStatus.Break)
+                        if (ret == MiviTro.Render.vdRender.DrawStatus.BreakDraw)
                         {
                             break;
                         }
@@ -520,7 +520,7 @@ namespace MiviTro.Professional.ActionUtilities
                         clonedFigure.Dispose();
                     }
                 }
-                if (ret == MiviTro.Render.vdRender.DrawStatus.Break)
+                if (ret == MiviTro.Render.vdRender.DrawStatus.BreakDraw)
                 {
                     this.isalldraw = false;
                     break;

@@ -560,6 +560,8 @@ namespace MiviTro.Professional.Constants
         VdIntExtendBoth = 3,
         VdIntExtendThis = 1,
         VdIntOnBothOperands = 0,
+        /// <summary>Other name of VdIntOnBothOperands, as vdLine calls it.</summary>
+        VdIntNear = VdIntOnBothOperands,
     }
 
     /// <summary>

@@ -31,7 +31,7 @@ namespace MiviTro.Professional.ActionUtilities
         {
             // A failed result tells Zoom to fall back to the ordinary window zoom. Exit means the
             // user cancelled a pick.
-            if (Document.PerspectiveMod != vdRender.VdConstPerspectiveMod.PerspectON)
+            if (Document.PerspectiveMod != vdRender.VdConstPerspectiveMod.vdConstPerspective)
                 return StatusCode.failed;
             // The perspective path only runs when at least one corner is to be picked
             // interactively. Supplied points go through ZoomWindow instead.

@@ -399,7 +399,7 @@ namespace MiviTro.Professional.ActionUtilities
                         {
                             // A picked point gives the scale as its 3D distance from the insertion
                             // point. For example, picking (3,4,0) from (0,0,0) gives 5.
-                            double distance = gPoint.Distance(pt, (gPoint)scaleAction.Value);
+                            double distance = gPoint.Distance3D(pt, (gPoint)scaleAction.Value);
                             scaleY = distance;
                             scaleX = distance;
                             scaleZ = distance;
@@ -466,7 +466,7 @@ namespace MiviTro.Professional.ActionUtilities
                             }
                             else if (scaleXAction.Value is gPoint)
                             {
-                                scaleX = gPoint.Distance(pt, (gPoint)scaleXAction.Value);
+                                scaleX = gPoint.Distance3D(pt, (gPoint)scaleXAction.Value);
                                 block.InitializeProperties();
                                 block.setDocumentDefaults();
                                 block.InsertionPoint = pt;
@@ -530,7 +530,7 @@ namespace MiviTro.Professional.ActionUtilities
                                 }
                                 else if (scaleYAction.Value is gPoint)
                                 {
-                                    scaleY = gPoint.Distance(pt, (gPoint)scaleYAction.Value);
+                                    scaleY = gPoint.Distance3D(pt, (gPoint)scaleYAction.Value);
                                     block.InitializeProperties();
                                     block.setDocumentDefaults();
                                     block.InsertionPoint = pt;
@@ -593,7 +593,7 @@ namespace MiviTro.Professional.ActionUtilities
                                 }
                                 else if (scaleZAction.Value is gPoint)
                                 {
-                                    scaleZ = gPoint.Distance(pt, (gPoint)scaleZAction.Value);
+                                    scaleZ = gPoint.Distance3D(pt, (gPoint)scaleZAction.Value);
                                     block.InitializeProperties();
                                     block.setDocumentDefaults();
                                     block.InsertionPoint = pt;

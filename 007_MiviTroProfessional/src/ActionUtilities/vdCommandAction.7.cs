@@ -5,6 +5,7 @@ using MiviTro.Render;
 using MiviTro.Actions;
 using MiviTro.Professional.Actions;
 using MiviTro.Professional.Constants;
+using MiviTro.Professional.TypeConverters;
 using MiviTro.Professional.vdCollections;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdObjects;

@@ -91,7 +91,7 @@ namespace MiviTro.Professional.ActionUtility
             }
 
             org = new gPoint(Render.ViewCenter);
-            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
+            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Perspective)
             {
                 Box extents = new Box(Render.DrawingExtents);
                 extents.TransformBy(Render.CurrentMatrix);

@@ -121,7 +121,7 @@ namespace MiviTro.Professional.ActionUtility
         private void StartPan()
         {
             startMat = null;
-            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
+            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Perspective)
             {
                 ZValue = 1;
                 startpt = new System.Drawing.Point((int)this.GdiMouseLocation.X, (int)this.GdiMouseLocation.Y);
@@ -147,7 +147,7 @@ namespace MiviTro.Professional.ActionUtility
             // Screen paint is off while scrolling unless grips are meant to show during actions;
             // the old setting is put back after.
             bool disableScreenPaint = this.mLayout.SetDisableScreenPaint(!this.Render.GlobalProperties.ShowGripsOnActions);
-            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
+            if (Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Perspective)
             {
                 if (startMat != null)
                 {

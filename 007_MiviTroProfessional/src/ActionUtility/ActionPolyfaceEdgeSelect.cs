@@ -285,7 +285,7 @@ namespace MiviTro.Professional.ActionUtility
                 foreach (LineSegmentColorFaceIndex index in mDefaultSelection)
                 {
                     render.DrawLine(this, index.Line.StartPoint, index.Line.EndPoint);
-                    if (render.StatusDraw == vdRender.DrawStatus.Break) break;
+                    if (render.StatusDraw == vdRender.DrawStatus.UserInterrupt) break;
                 }
                 mPolyface.AfterDraw(render);
             }

@@ -120,7 +120,7 @@ namespace MiviTro.Professional.ActionUtility
                     gPoint[] pts = mPolyface.getSegmentPoints(item, false);
                     render.DrawSolidPolygon(this, pts, vdRender.PolygonType.None);
                     pts = null;
-                    if (render.StatusDraw == vdRender.DrawStatus.Break) break;
+                    if (render.StatusDraw == vdRender.DrawStatus.UserInterrupt) break;
                 }
                 mPolyface.AfterDraw(render);
             }

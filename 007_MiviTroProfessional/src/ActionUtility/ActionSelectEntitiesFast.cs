@@ -112,7 +112,7 @@ namespace MiviTro.Professional.ActionUtility
 
 
 			mRender.Refresh(Render.graphics);		
-			if (IsVisible)Draw();
+			if (IsVisible)Draw(false);
 			if(doScreenPaint)mLayout.ScreenPaint(null);
         }
 
@@ -152,7 +152,7 @@ namespace MiviTro.Professional.ActionUtility
 				mRender.BreakOnMessage = MessageManager.BreakMessageMethod.FromStartDraw;
 			}
 			mRender.Refresh(Render.graphics);				
-			if (IsVisible)Draw();			
+			if (IsVisible)Draw(false);			
 			mLayout.ScreenPaint(null);
         }
 
@@ -265,7 +265,7 @@ namespace MiviTro.Professional.ActionUtility
 		/// </summary>
 		public override bool Parse (string value, MiviTro.Geometry.Matrix user2world, LUnits lunits, AUnits aunits)
 		{
-			if (!IsStarted) return false;
+			if (!m_Started) return false;
 			
 			int count =0;
 			
@@ -745,8 +745,8 @@ namespace MiviTro.Professional.ActionUtility
 
 			Matrix m2dMatrix = render.CurrentMatrix;
 
-			render.PushPenstyle(render.GlobalProperties.OsnapColor, false);
-			render.PushHighLightFilter(vdRender.HighLightFilter.None);
+			render.PushPenstyle(render.GlobalProperties.OsnapColor, 0d);
+			render.PushHighLightFilter(vdRender.HighLightFilter.NoHighLight);
 
             foreach (OsnapPoint item in tempOsnaps)
 				DrawOsnap(item, render);
@@ -814,7 +814,7 @@ namespace MiviTro.Professional.ActionUtility
                 // With LessQuality highlighting the render is unlocked for the duration of the
                 // draw and relocked afterwards, so it is left in the lock state it had before.
                 Boolean isLock = true;
-                if (this.Render.GlobalProperties.ActionHighLightQuality == vdRender.RenderingQualityMode.HighSpeed)
+                if (this.Render.GlobalProperties.ActionHighLightQuality == vdRender.RenderingQualityMode.LessQuality)
                 {
                     mRender.UnLock();
                     isLock = false;
@@ -824,10 +824,10 @@ namespace MiviTro.Professional.ActionUtility
                 // draws; it is detached below with the same delegate type so handlers do not pile
                 // up across calls.
                 mRender.OnTimerPassed += new vdRender.TimerPassed(mRender_OnTimerPassed);
-                mRender.PushHighLightFilter(highlight ? vdRender.HighLightFilter.On : vdRender.HighLightFilter.None);
+                mRender.PushHighLightFilter(highlight ? vdRender.HighLightFilter.ItemsVisible : vdRender.HighLightFilter.NoHighLight);
 
                 mLayout.Document.MeterProgress.start("Rendering Selection", selset.Count);
-                vdRender.DrawStatus _status  = vdRender.DrawStatus.Successed ;
+                vdRender.DrawStatus _status  = vdRender.DrawStatus.Completed ;
 
 
                 mLayout.Document.PushLayoutFrozenLayers(mLayout);
@@ -856,7 +856,7 @@ namespace MiviTro.Professional.ActionUtility
 
                 // Any status other than Completed, including a Break from a figure's own Draw,
                 // schedules a repaint from OnIdle.
-                mIsBreakScreenPaint =  !(_status == vdRender.DrawStatus.Successed );
+                mIsBreakScreenPaint =  !(_status == vdRender.DrawStatus.Completed );
 
                 mLayout.Document.MeterProgress.stop();
 
@@ -876,7 +876,7 @@ namespace MiviTro.Professional.ActionUtility
                 mRender.EndDraw();  
                 mRender.Refresh(this.Render.graphics);
                 mRender.GlobalProperties.RenderingQuality = rendQuality;
-                    if (IsVisible)Draw();			
+                    if (IsVisible)Draw(false);			
                  mLayout.ScreenPaint(null);
 
 

@@ -102,7 +102,7 @@ namespace MiviTro.Professional.ActionUtility
         {
             Matrix CurrentMatrix = Render.CurrentMatrix;
             Render.PushPenstyle(Render.GlobalProperties.OsnapColor, 0);
-            Render.PushHighLightFilter(vdRender.HighLightFilter.On);
+            Render.PushHighLightFilter(vdRender.HighLightFilter.eAlways);
             foreach (OsnapPoint osnap in tempOsnaps)
             {
                 DrawOsnap(osnap);

@@ -321,7 +321,7 @@ namespace MiviTro.Professional.ActionUtility
 				org = new gPoint(this.Render.ViewCenter);
 				Box box = new Box(this.Render.DrawingExtents);
 				box.TransformBy(this.Render.CurrentMatrix);
-				if (this.Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectOFF)
+				if (this.Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Off)
 				{
 					if (this.Render.ClipBounds.Contains(box.MidPoint))
 						org = box.MidPoint;
@@ -364,7 +364,7 @@ namespace MiviTro.Professional.ActionUtility
 				org = new gPoint(this.Render.ViewCenter);
 				Box box = new Box(this.Render.DrawingExtents);
 				box.TransformBy(this.Render.CurrentMatrix);
-				if (this.Render.PerspectiveMod != vdRender.VdConstPerspectiveMod.PerspectON)
+				if (this.Render.PerspectiveMod != vdRender.VdConstPerspectiveMod.On)
 				{
 					if (this.Render.ClipBounds.Contains(box.MidPoint)) //if contains mid of visible area
 						org = box.MidPoint;
@@ -387,7 +387,7 @@ namespace MiviTro.Professional.ActionUtility
 		public override void KeyDown(KeyEventArgs e)
 		{
 			Matrix m = null;
-			if (this.Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
+			if (this.Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.On)
 			{
 				if (e.KeyValue == (int)Keys.Up)
 				{
@@ -514,7 +514,7 @@ namespace MiviTro.Professional.ActionUtility
 			}
 			// With no movement since the reference point there is nothing to rotate, and doing
 			// nothing also avoids a zero-length axis.
-			if (mRefpoint == currentp)
+			if (Globals.AreEqual(mRefpoint, currentp))
 				return;
 			double speed = this.Render.GlobalProperties.SceneRotationSpeed;
 			vdRenderGlobalProperties.SceneRotationPropsEnum speedMode = this.Render.GlobalProperties.SceneRotationProps;

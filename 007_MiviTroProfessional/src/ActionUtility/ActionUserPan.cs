@@ -90,8 +90,9 @@ namespace MiviTro.Professional.ActionUtility
         /// </summary>
         /// <param name="hide"></param>
         /// <returns></returns>
-        public override void Draw()
+        public override bool Draw(bool hide)
         {
+            return true;
         }
         /// <summary>
         /// This action will not parse any commandline.
@@ -193,7 +194,7 @@ namespace MiviTro.Professional.ActionUtility
 
             // In perspective non-wire views the view center is folded into the matrix and reset to
             // origin, so later drags only need to add a translation to startMat.
-            if ((Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON) && !mLayout.ActiveRender.IsWire2d)
+            if ((Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Enabled) && !mLayout.ActiveRender.IsWire2d)
             {
                 Matrix m = new Matrix(Render.CurrentMatrix);
                 m.TranslateMatrix(-Render.ViewCenter);
@@ -238,7 +239,7 @@ namespace MiviTro.Professional.ActionUtility
         /// <param name="orthoPoint"></param>
         public override void MouseMove(System.Windows.Forms.MouseEventArgs e, gPoint cursorpos, gPoint orthoPoint)
         {
-            if (!this.IsStarted)
+            if (!this.m_Started)
                 return;
             if (Render == null)
                 return;
@@ -272,7 +273,7 @@ namespace MiviTro.Professional.ActionUtility
                 // Lets a new pan or zoom message break off the redraw already in progress, so the
                 // view keeps up with the mouse.
                 mLayout.ActiveRender.BreakOnMessage = MessageManager.BreakMessageMethod.OnPanZoom;
-                if ((Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON) && !mLayout.ActiveRender.IsWire2d)
+                if ((Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.Enabled) && !mLayout.ActiveRender.IsWire2d)
                 {
                     if (startMat != null)
                     {

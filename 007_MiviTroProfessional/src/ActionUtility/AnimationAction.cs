@@ -248,7 +248,7 @@ namespace MiviTro.Professional.ActionUtility
 			bool color = render.EnableColorBuffer(true);					
 			bool texture = render.EnableTexture(false);
             MiviTro.Render.vdRender.PolygonModeEnum poly = render.PolygonMode;
-            render.PolygonMode = MiviTro.Render.vdRender.PolygonModeEnum.FILL;
+            render.PolygonMode = MiviTro.Render.vdRender.PolygonModeEnum.FillMode;
 
 			MiviTro.Render.vdRender.ColorDisplay colorpal = render.ColorPalette;
 			render.ColorPalette = MiviTro.Render.vdRender.ColorDisplay.TrueColor;

@@ -109,7 +109,7 @@ namespace MiviTro.Professional.ActionUtility
                 mtext.InsertionPoint = new gPoint();
                 mtext.HorJustify = MiviTro.Professional.Constants.VdConstHorJust.VdTextHorLeft;
                 mtext.VerJustify = MiviTro.Professional.Constants.VdConstVerJust.VdTextVerBottom;
-                mtext.Draw3DFlag = Draw3DFlagEnum.Default;
+                mtext.Draw3DFlag = Draw3DFlagEnum.Always;
                 mtext.PenColor = new vdColor(System.Drawing.Color.SkyBlue);
                 mtext.BackGroundMask = true;
                 mtext.BackgroundMaskBorder = true;
@@ -123,7 +123,7 @@ namespace MiviTro.Professional.ActionUtility
         public override void drawoverall(vdRender render, ref bool cancel)
         {
             vdRender.VdConstPerspectiveMod mod = render.PerspectiveMod;
-            render.PerspectiveMod = MiviTro.Render.vdRender.VdConstPerspectiveMod.PerspectOFF;
+            render.PerspectiveMod = MiviTro.Render.vdRender.VdConstPerspectiveMod.Off;
             
             // The FPS label is placed 25 pixels in from the minimum corner of the clip bounds, and
             // given the depth of the drawing center so it is not clipped.

@@ -154,7 +154,7 @@ namespace MiviTro.Professional.ActionUtility
         {
             get
             {
-                return Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON;
+                return Render.PerspectiveMod == vdRender.VdConstPerspectiveMod.ePerspective;
             }
         }
 

@@ -160,7 +160,7 @@ namespace MiviTro.Professional.Actions
             if (Render.control == null) return;
            
             UpdateCursor();
-            if (mLayout.ActiveRender.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
+            if (mLayout.ActiveRender.PerspectiveMod == vdRender.VdConstPerspectiveMod.vdPerspective)
                 return;
             if (mGripOn != null && mLayout.Document.EnableAutoGripOn)
                 mGripOn.MouseMove(e, cursorpos, orthoPoint);
@@ -191,7 +191,7 @@ namespace MiviTro.Professional.Actions
                                 if (Path.GetDirectoryName(FileName) == "")
                                 {
                                     string FName = "";
-                                    if (mLayout.Document.FindFile(mLayout.Document.FileName, out FName))
+                                    if (mLayout.Document.FindFile(mLayout.Document.FileName, true, out FName))
                                     {
                                         inf.WorkingDirectory = Path.GetDirectoryName(FName);
                                     }
@@ -275,7 +275,7 @@ namespace MiviTro.Professional.Actions
         public override void KeyDown(KeyEventArgs e)
         {
             base.KeyDown(e);
-            if (e.KeyValue != 27 && mLayout.ActiveRender.PerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON)
+            if (e.KeyValue != 27 && mLayout.ActiveRender.PerspectiveMod == vdRender.VdConstPerspectiveMod.vdPerspective)
                 return;
             if (mGripOn != null && mLayout.Document.EnableAutoGripOn)
                 mGripOn.KeyDown(e);
@@ -319,7 +319,7 @@ namespace MiviTro.Professional.Actions
                 return res;
             if (mLayout.IsPerspectiveActive)
                 return res;
-            if (mScreenPaintStatus!= vdRender.DrawStatus.Successed)
+            if (mScreenPaintStatus!= vdRender.DrawStatus.OK)
                 return res ;
             if (mLayout.NeedRedraw) return res;
             vdSelection set = GetGripSelection();
@@ -441,12 +441,12 @@ namespace MiviTro.Professional.Actions
         }
         internal vdRender.DrawStatus PureDrawGrips(vdRender render)
         {
-            if (!render.Started) return vdRender.DrawStatus.Successed;
+            if (!render.Started) return vdRender.DrawStatus.OK;
             return PureDrawGrips(render, GetGripSelection());
         }
         vdRender.DrawStatus PureDrawGrips(vdRender render,vdSelection set)
         {
-            vdRender.DrawStatus res = vdRender.DrawStatus.Successed;
+            vdRender.DrawStatus res = vdRender.DrawStatus.OK;
             if (set != null && set.Count > 0)
             {
                 if (mLayout.Document.ActionLayout.OverAllActiveAction == this || render.GlobalProperties.ShowGripsOnActions)
@@ -466,7 +466,10 @@ namespace MiviTro.Professional.Actions
 
                     }
                     mLayout.Document.PushLayoutFrozenLayers(mLayout.ActiveViewPort);
-                    render.PushPenstyle(render.GlobalProperties.GripColor, false);
+                    render.PushPenstyle(
+                        render.GlobalProperties.GripColor,
+                        0,
+                        null);
 
 
                     foreach (vdFigure ent in set)
@@ -484,9 +487,8 @@ namespace MiviTro.Professional.Actions
                                     }
                                 }
                             }
-                            ent.DrawGrips(render);
-                            res = render.StatusDraw;
-                            if (res == vdRender.DrawStatus.Break)
+                            res = ent.PureDrawGrips(render);
+                            if (res == vdRender.DrawStatus.Aborted)
                                 break;
                             render.TestTimerEvent();
                         }
@@ -503,7 +505,7 @@ namespace MiviTro.Professional.Actions
         }
         void DrawGrips(ActionWrapperRender render,vdSelection set)
         {
-            mScreenPaintStatus = vdRender.DrawStatus.Successed;
+            mScreenPaintStatus = vdRender.DrawStatus.OK;
           
             if (set == null || set.Count == 0) return;
             if (render == null) render = Render;
@@ -548,7 +550,7 @@ namespace MiviTro.Professional.Actions
             if (!((vdRender)Render).Contains(gdiPARAMpos))
                 return;
             base.OnIdle();
-            if (mScreenPaintStatus != vdRender.DrawStatus.Successed)
+            if (mScreenPaintStatus != vdRender.DrawStatus.OK)
                 DrawGrips(null);
         }
 

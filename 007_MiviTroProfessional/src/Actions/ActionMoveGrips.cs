@@ -69,7 +69,7 @@ namespace MiviTro.Professional.Actions
 
         public override void ScreenPaint(ActionWrapperRender render)
         {
-            if (!IsStarted) return;
+            if (!m_Started) return;
            base.ScreenPaint(render);
 
             mbase.ScreenPaint();
@@ -112,7 +112,7 @@ namespace MiviTro.Professional.Actions
             fg.MoveGripPointsAt(mIndexes, x, y, z);
             
             //draw tthe figure in highlighted mode
-            Render.PushHighLightFilter(vdRender.HighLightFilter.On);
+            Render.PushHighLightFilter(vdRender.HighLightFilter.Small);
             fg.Draw(Render);
             Render.PopHighLightFilter();
           

@@ -229,7 +229,7 @@ namespace MiviTro.Professional.Actions
                             // For example, points (0,0,0) and (4,0,0) give centre (2,0,0) and
                             // radius 2.
                             CenterPoint = gPoint.MidPoint(points[0], points[1]);
-                            Radius = gPoint.Distance(points[0], points[1]) / 2; 
+                            Radius = gPoint.Distance3D(points[0], points[1]) / 2; 
                         }
                         else
                         {
@@ -243,7 +243,7 @@ namespace MiviTro.Professional.Actions
                             Matrix mtrx = new Matrix();
                             mtrx.ApplyWCS2ECS(extrusion);
                             CenterPoint = mtrx.GetInvertion().Transform(Globals.getCircleCenFrom3Pts(mtrx.Transform(points[0]), mtrx.Transform(points[1]), mtrx.Transform(points[2])));
-                            Radius = gPoint.Distance(CenterPoint as gPoint, points[0]);
+                            Radius = gPoint.Distance3D(CenterPoint as gPoint, points[0]);
                         }
                         Finished(theAction);
                     }

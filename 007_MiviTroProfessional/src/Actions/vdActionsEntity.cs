@@ -85,13 +85,13 @@ namespace MiviTro.Professional.Actions
         return Layout.RealWorldToRealUCSPoint(pt, 0);
     }
 
-    protected virtual vdRender.DrawStatus OnBeforeDrawEntity() { return vdRender.DrawStatus.Successed; }
-    protected virtual vdRender.DrawStatus OnAfterDrawEntity() { return vdRender.DrawStatus.Successed; }
+    protected virtual vdRender.DrawStatus OnBeforeDrawEntity() { return vdRender.DrawStatus.OKAY; }
+    protected virtual vdRender.DrawStatus OnAfterDrawEntity() { return vdRender.DrawStatus.OKAY; }
     protected virtual bool IsEntityInUserCS { get { return true; } }
     protected virtual vdRender.DrawStatus DrawEntity(vdRender vportRender = null)
     {
 
-      vdRender.DrawStatus retCode = vdRender.DrawStatus.Successed;
+      vdRender.DrawStatus retCode = vdRender.DrawStatus.OKAY;
       if ((object)Entity == null)
         return retCode;
 
@@ -107,9 +107,9 @@ namespace MiviTro.Professional.Actions
       if (IsEntityInUserCS)
         Render.PushMatrix(Layout.Document.User2WorldMatrix);
 
-      Draw3DFlagEnum oldflg = Entity.Draw3DFlag;
+      Draw3DFlagEnum oldflg = Entity.mDraw3DFlag;
       // The draw flag is forced to wire for the preview and restored afterwards.
-      Entity.Draw3DFlag = Draw3DFlagEnum.DrawWire;
+      Entity.mDraw3DFlag = Draw3DFlagEnum.AlwaysShoWire;
       // The current drawing extents are kept so they can be restored by the SetDrawEntities(false,
       // ...) call below.
       Box tmpBox = Render.DrawingExtents;
@@ -118,13 +118,13 @@ namespace MiviTro.Professional.Actions
         Layout.Document.ActionApplySectionAndLights(this.Render);
 
       retCode = OnBeforeDrawEntity();
-      if (retCode == vdRender.DrawStatus.Successed)
+      if (retCode == vdRender.DrawStatus.OKAY)
         retCode = tmpEnt.Draw(this.Render);     
       
-      if (retCode == vdRender.DrawStatus.Successed)
+      if (retCode == vdRender.DrawStatus.OKAY)
         retCode = OnAfterDrawEntity();
 
-      Entity.Draw3DFlag = oldflg;
+      Entity.mDraw3DFlag = oldflg;
       if (IsEntityInUserCS)
         Render.PopMatrix();
 
@@ -187,7 +187,7 @@ namespace MiviTro.Professional.Actions
       ActionWrapperRender actRend = action.Render;
       // Other viewports are drawn only when the first pass returned OKAY and the render has both
       // CanDrawInAllOpenViewports and IgnoreClipping set; either flag alone is not enough.
-      if (retCode == vdRender.DrawStatus.Successed &&
+      if (retCode == vdRender.DrawStatus.OKAY &&
           (actRend.ActionProperties & (vdRenderGlobalProperties.ActionFlags.CanDrawInAllOpenViewports | vdRenderGlobalProperties.ActionFlags.IgnoreClipping)) == (vdRenderGlobalProperties.ActionFlags.CanDrawInAllOpenViewports | vdRenderGlobalProperties.ActionFlags.IgnoreClipping)
          )
       {
@@ -213,6 +213,7 @@ namespace MiviTro.Professional.Actions
           if (vprts.Count > 1)
           {
             actRend.PopClipPolygon();
+            ((VportMultiRender)viewportRender.Render).IsDrawable = true;
 
             // The action render is borrowed for each viewport in turn. Its view state is saved
             // here and written back after the loop.
@@ -257,7 +258,7 @@ namespace MiviTro.Professional.Actions
                 actRend.UpdateProperties();
                 // BREAK stops drawing into further viewports, but the saved view state is still
                 // restored below.
-                if (retCode == vdRender.DrawStatus.Break)
+                if (retCode == vdRender.DrawStatus.BREAK)
                   break;
               }
             }
@@ -267,11 +268,12 @@ namespace MiviTro.Professional.Actions
             actRend.PerspectiveMod = oldMod;
             actRend.ViewCenter = oldCent;
             actRend.ViewSize = oldViewSize;
+            ((VportMultiRender)viewportRender.Render).IsDrawable = false;
             actRend.UpdateProperties();
             // This pushes again the clip polygon of the current viewport that was popped before
             // the loop, so the stack ends up as it was on entry.
             pts = viewportRender.ClipBoundaryPoints;
-            (viewportRender.LayoutRender.World2Pixelmatrix * viewportRender.Render.World2Pixelmatrix.GetInvertion()).Transform(pts);
+            (viewportRender.LayoutRender.World2Pixelmatrix * viewportRender.Render.Pixel2Worldmatrix).Transform(pts);
             actRend.PushClipPolygon(pts);
           }
         }

@@ -92,7 +92,7 @@ namespace MiviTro.Professional.CommandActions
 			circle.Center = ecs.GetInvertion().Transform(Globals.getCircleCenFrom3Pts(ecs.Transform(p1), ecs.Transform(p2), ecs.Transform(newPosition)));
 			// Every point on the circle is equally far from the centre, so the distance to p1
 			// gives the radius.
-			circle.Radius = gPoint.Distance(circle.Center, p1);
+			circle.Radius = gPoint.Distance3D(circle.Center, p1);
         }
         public override bool needUpdate
         {

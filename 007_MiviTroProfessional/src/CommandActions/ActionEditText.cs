@@ -152,6 +152,10 @@ namespace MiviTro.Professional.CommandActions
                 {
                     pushflag = (pushflag | vdRender.MatrixPushFlag.AlignToView);
                 }
+                if (!render.GlobalProperties.StrechText)
+                {
+                    pushflag = (pushflag | vdRender.MatrixPushFlag.NoStretchText);
+                }
                 // The caret is drawn under the same align-to-view and ECS transforms as the text,
                 // so it follows the text's rotation and placement; the pops run in reverse order
                 // of the pushes.

@@ -33,7 +33,7 @@ namespace MiviTro.Professional.CommandActions
 			ellipse.Center = center;
 			// A major axis point at (3,4) from the centre gives a major length of 5, with the
 			// angle taken from the same vector.
-			ellipse.MajorLength=gPoint.Distance(center, axis1pos);
+			ellipse.MajorLength=gPoint.Distance3D(center, axis1pos);
 			ellipse.MajorAngle=Globals.GetAngle(center, axis1pos);
 			// The ellipse starts flat until the cursor moves.
 			ellipse.MinorLength = 0;
@@ -56,7 +56,7 @@ namespace MiviTro.Professional.CommandActions
         {
 			// Only the distance counts, not the direction, so the minor axis always stays at right
 			// angles to the major axis.
-			ellipse.MinorLength = gPoint.Distance(ellipse.Center, newPosition);
+			ellipse.MinorLength = gPoint.Distance3D(ellipse.Center, newPosition);
         }
         public override bool needUpdate
         {

@@ -70,7 +70,7 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 					if (base.IsParsed)
 						return this.Layout.Document.World2UserMatrix.Transform(pt) ;
 					else
-						return Layout.RealWorldToRealUCSPoint(pt, 0.0);
+						return Layout.RealWorldToRealUCSPoint(pt);
 				}
 				else
 					return this.Layout.Document.World2UserMatrix.Transform(pt);
@@ -94,7 +94,7 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 		public virtual MiviTro.Geometry.Matrix GetMatrix()
 	{
 		MiviTro.Geometry.gPoint ptMouseReal = Layout.Document.World2UserMatrix.Transform(this.basePt);
-		MiviTro.Geometry.gPoint ptMouse = Layout.RealWorldToRealUCSPoint(this.OrthoPoint, 0.0);
+		MiviTro.Geometry.gPoint ptMouse = Layout.RealWorldToRealUCSPoint(this.OrthoPoint);
 		double dx = ptMouse.x - ptMouseReal.x;
 		double dy = ptMouse.y - ptMouseReal.y;
 		double dz = ptMouse.z - ptMouseReal.z;
@@ -172,10 +172,10 @@ internal class ActionGetPointSelection : MiviTro.Actions.ActionGetPoint
 			base.OnIdle (); 
 			// A second drawing pass runs only while the preview is visible and the last pass was
 			// cut short.
-			if (base.IsVisible && IsStarted && Render!=null && Render.ContainsMouse() && !isalldraw)
+			if (base.IsVisible && m_Started && Render!=null && Render.ContainsMouse() && !isalldraw)
 			{
-				this.Hide();
-				this.Draw();
+				this.Draw(true);
+				this.Draw(false);
 			}
 		}
 

@@ -729,7 +729,11 @@ namespace MiviTro.Professional.CommandActions
                 vdRender.MatrixPushFlag flag = 0;
                 if (EditMText.AlignToView)
                 {
-                    flag |= vdRender.MatrixPushFlag.AlignToView;
+                    flag |= vdRender.MatrixPushFlag.ApplyAlignMent;
+                }
+                if (!render.GlobalProperties.StrechText)
+                {
+                    flag |= vdRender.MatrixPushFlag.ApplyStrech;
                 }
 
                 // The cursor is drawn under the same view alignment and ECS as the mtext, so it

@@ -7,6 +7,7 @@ using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Geometry;
+using MiviTro.Professional.vdCommandLine;
 
 namespace MiviTro.Professional.PropertyList
 {

@@ -9,6 +9,7 @@ namespace MiviTro.Professional.vdFigures
 
 	using System;
 	using MiviTro.Professional.vdObjects;
+	using GpcWrapper = MiviTro.Geometry.GpcWrapper;
 
 	#region vd3pTriangle Class
 	/// <summary>
@@ -869,10 +870,10 @@ namespace MiviTro.Professional.vdFigures
 				else//calculate union
 				{
 					//create clipping op array
-					vdArray<MiviTro.Geometry.GpcWrapper.ClippingOperation> ops = new vdArray<MiviTro.Geometry.GpcWrapper.ClippingOperation>();
+					vdArray<GpcWrapper.ClippingOperation> ops = new vdArray<GpcWrapper.ClippingOperation>();
 					foreach (gPoints lst1 in lsts)
 					{
-						ops.AddItem(MiviTro.Geometry.GpcWrapper.ClippingOperation.XOr);
+						ops.AddItem(GpcWrapper.ClippingOperation.GPC_XOR);
 					}
 					//use polygon clipper to calculate the union of the polygons in polyline array (create a cover for the open part of the shape that must be cut)
 					object gpcpolygon = PolygonClipper.getCountoursPolygonObject(lsts, ops);

@@ -726,7 +726,7 @@ namespace MiviTro.Professional.vdFigures
                             tmp = ipcs.Transform(tmp);
                             var center = ipcs.Transform(BaseCenter);
                             center = center + new gPoint(0, 0, -Height);
-                            TopRadius = tmp.Distance3D(center);
+                            TopRadius = gPoint.Distance3D(tmp, center);
                             break;
                         case 2:
                             var tmp1 = new gPoint(tmpGrips[index]);
@@ -816,7 +816,7 @@ namespace MiviTro.Professional.vdFigures
                     {
                         bool useMatrix = !ECSMatrix.IsUnitMatrix();
                         if (useMatrix) render.PushMatrix(ECSMatrix);
-                        render.DrawPLine(this, mSamplePoints, Thickness, vdRender.PolylineFlag.None);
+                        render.DrawPLine(this, mSamplePoints, Thickness, vdRender.PolylineFlag.Nothing);
                         if (useMatrix) render.PopMatrix();
                         status = render.StatusDraw;
                     }

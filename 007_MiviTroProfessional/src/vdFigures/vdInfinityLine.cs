@@ -600,7 +600,7 @@ namespace MiviTro.Professional.vdFigures
 	    {
 		    // The getter always reports Draw3DIfActive, whatever value the setter passed to the
 		    // base.
-		    get{return Draw3DFlagEnum.ExcludeFrom3DList ;}
+		    get{return Draw3DFlagEnum.Draw3DIfActive ;}
 		    set{base.Draw3DFlag = value ;}
 	    }
 	    public override string ToString()

@@ -683,7 +683,7 @@ namespace MiviTro.Professional.vdFigures
                     }
                     return false;
                 }
-                else if (intersectOption == VdConstInters.VdIntOnBothOperands)
+                else if (intersectOption == VdConstInters.VdIntNear)
                 {
                     if (Globals.PointOnLine3d(line.StartPoint, line.EndPoint, intPoint) && Globals.PointOnLine3d(this.StartPoint, this.EndPoint, intPoint))
                     {
@@ -771,7 +771,7 @@ namespace MiviTro.Professional.vdFigures
                         intPoints.RemoveEqualPoints();
                         return true;
                     }
-                    else if (intersectOption == VdConstInters.VdIntExtendArg || intersectOption == VdConstInters.VdIntOnBothOperands)
+                    else if (intersectOption == VdConstInters.VdIntExtendArg || intersectOption == VdConstInters.VdIntNear)
                     {
                         if (Globals.PointOnLine3d(this.StartPoint, this.EndPoint, thisInt0))
                         {
@@ -846,7 +846,7 @@ namespace MiviTro.Professional.vdFigures
                         intPoints.RemoveEqualPoints();
                         return bRes;
                     }
-                    else if (intersectOption == VdConstInters.VdIntOnBothOperands)
+                    else if (intersectOption == VdConstInters.VdIntNear)
                     {
                         if (Globals.PointOnLine3d(this.StartPoint, this.EndPoint, thisInt0) && Globals.PointOnArc(centerinWcs, arc.Radius, arc.StartAngle, arc.EndAngle, LineToInt0))
                         {
@@ -918,7 +918,7 @@ namespace MiviTro.Professional.vdFigures
                         intPoints.RemoveEqualPoints();
                         return bRes;
                     }
-                    else if (intersectOption == VdConstInters.VdIntOnBothOperands)
+                    else if (intersectOption == VdConstInters.VdIntNear)
                     {
                         if (Globals.PointOnLine3d(this.StartPoint, this.EndPoint, thisInt0) && Globals.PointOnEllipticArc(elli.MajorLength, elli.MinorLength, elli.StartAngle, elli.EndAngle, LineToInt0))
                         {
@@ -1072,20 +1072,20 @@ namespace MiviTro.Professional.vdFigures
 
         public override bool getOsnapPoints(Matrix object2viewcs, MiviTro.Geometry.OsnapMode mode, gPoint pickPoi, gPoint LastPoi, int SegCount, OsnapPoints osnaps)
         {
-            if (mode == MiviTro.Geometry.OsnapMode.NONE)
+            if (mode == MiviTro.Geometry.OsnapMode.None)
             {
                 return false;
             }
             int start = osnaps.Count;
             switch (mode)
             {
-                case Geometry.OsnapMode.CEN:
+                case Geometry.OsnapMode.Centre:
                     {
                         osnaps.AddItem(new OsnapPoint(StartPoint, mode, object2viewcs, ECSMatrix,
                             MiviTro.Geometry.OsnapPoint.PointCoordSystem.ECS, this, osnaps.RenderingObject as IvdRenderViewProperties));
                     }
                     break;
-                case Geometry.OsnapMode.END:
+                case Geometry.OsnapMode.End:
                     {
                         osnaps.AddItem(new OsnapPoint(StartPoint, mode, object2viewcs, ECSMatrix, MiviTro.Geometry.OsnapPoint.PointCoordSystem.ECS, this, osnaps.RenderingObject as IvdRenderViewProperties));
                         osnaps.AddItem(new OsnapPoint(EndPoint, mode, object2viewcs, ECSMatrix, MiviTro.Geometry.OsnapPoint.PointCoordSystem.ECS, this, osnaps.RenderingObject as IvdRenderViewProperties));
@@ -1099,7 +1099,7 @@ namespace MiviTro.Professional.vdFigures
                         }
                     }
                     break;
-                case Geometry.OsnapMode.MID:
+                case Geometry.OsnapMode.Midpoint:
                     {
                         osnaps.AddItem(new OsnapPoint(gPoint.MidPoint(StartPoint, EndPoint), mode, object2viewcs, ECSMatrix, MiviTro.Geometry.OsnapPoint.PointCoordSystem.ECS, this, osnaps.RenderingObject as IvdRenderViewProperties));
                         if (!Globals.AreEqual(this.Thickness, 0, Globals.DefaultLinearEquality))
@@ -1109,8 +1109,8 @@ namespace MiviTro.Professional.vdFigures
 
                     }
                     break;
-                case Geometry.OsnapMode.INTERS:
-                case Geometry.OsnapMode.NEA:
+                case Geometry.OsnapMode.Intersection:
+                case Geometry.OsnapMode.NearestTo:
                     {
                         bool ForceOnLine = true;
                         // Combining the inverse ECS with the view matrix puts the nearest-point
@@ -1136,7 +1136,7 @@ namespace MiviTro.Professional.vdFigures
                         }
                     }
                     break;
-                case Geometry.OsnapMode.PER:
+                case Geometry.OsnapMode.Perpendicular:
                     {
                         if (LastPoi != null)
                         {
@@ -1313,7 +1313,7 @@ namespace MiviTro.Professional.vdFigures
                 }
 
                 vdRender.DrawStatus res = base.Draw(render);
-                if (res == vdRender.DrawStatus.Successed)
+                if (res == vdRender.DrawStatus.Draw_Continue)
                 {
                     // The plain 2D case is a single segment. An extruded or thick line is drawn as
                     // a sampled polyline under its ECS, with thickness.

@@ -746,7 +746,7 @@ namespace MiviTro.Professional.vdFigures
         /// <returns>Returns true if there are points identified</returns>
         public override bool getOsnapPoints(Matrix object2viewcs, OsnapMode mode, gPoint pickPoi, gPoint LastPoi, int SegCount, OsnapPoints osnaps)
         {
-            if (mode == OsnapMode.NONE)
+            if (mode == OsnapMode.None)
                 return false;
 
             int count = osnaps.Count;
@@ -1809,7 +1809,7 @@ namespace MiviTro.Professional.vdFigures
                                     foreach (gPoints rect in mFillpts)
                                     {
                                         render.PushPenstyle(GetFillColor(this.MultilineStyle.FillColor));
-                                        render.DrawSolidPolygon(this, rect, vdRender.PolygonType.polygonNormal);
+                                        render.DrawSolidPolygon(this, rect, vdRender.PolygonType.Filled);
                                         render.PopPenstyle();
                                     }
                                 }

@@ -311,7 +311,7 @@ namespace MiviTro.Professional.vdFigures
         /// <returns>true if it successfully finds grips, else returns false</returns>
         public override bool getOsnapPoints(Matrix object2viewcs, OsnapMode mode, gPoint pickPoi, gPoint LastPoi, int SegCount, OsnapPoints osnaps)
         {
-            if (mode != OsnapMode.NODE)
+            if (mode != OsnapMode.OnPointOsnapMode)
                 return false;
             // SegCount selects which point to snap to; -1 or an index past the end gives no snap
             // point.
@@ -393,7 +393,7 @@ namespace MiviTro.Professional.vdFigures
                 // modes.
                 if (render.Display == vdRender.DisplayMode.Solid && !render.IsDrawEdgeOn)
                 {
-                    if (render.RenderMode == vdRender.Mode.Shade || render.RenderMode == vdRender.Mode.Render || render.RenderMode == vdRender.Mode.RenderOn)
+                    if (render.RenderMode == vdRender.Mode.OpenGLMode || render.RenderMode == vdRender.Mode.RenderingMode || render.RenderMode == vdRender.Mode.GdiMode)
                         return render.StatusDraw;
                 }
                 if (base.Draw(render) == vdRender.DrawStatus.Successed)
@@ -432,7 +432,6 @@ namespace MiviTro.Professional.vdFigures
                     }
 
                 }
-                AfterDraw(render);
 
                 AfterDraw(render);
                 return render.StatusDraw;
@@ -1343,7 +1342,7 @@ namespace MiviTro.Professional.vdFigures
                 // Thinning is turned off while selecting so hidden points in a cell can still be
                 // picked; the value is restored right after.
                 mPointCloud.digitQuality = 0;
-                this.document.ActiveLayOut.Select3d(false, MiviTro.Render.vdglTypes.ScanFlag.NoMode, OsnapMode.NONE,ents, MiviTro.Professional.vdObjects.vdDocument.LockLayerMethodEnum.EnableAddToSelections, viewpoints.Count == 1 ? MiviTro.Render.RenderSelect.SelectingMode.Pick : MiviTro.Render.RenderSelect.SelectingMode.Window,viewpoints.Count == 1, (object)sel_viewPoints, false, false, out selectionList);
+                this.document.ActiveLayOut.Select3d(false, MiviTro.Render.vdglTypes.ScanFlag.NoMode, OsnapMode.None,ents, MiviTro.Professional.vdObjects.vdDocument.LockLayerMethodEnum.EnableAddToSelections, viewpoints.Count == 1 ? MiviTro.Render.RenderSelect.SelectingMode.Pick : MiviTro.Render.RenderSelect.SelectingMode.Window,viewpoints.Count == 1, (object)sel_viewPoints, false, false, out selectionList);
                 mPointCloud.digitQuality = digitQuality;
 
                 if (selectionList != null)

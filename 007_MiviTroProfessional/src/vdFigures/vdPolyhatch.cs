@@ -476,7 +476,7 @@ namespace MiviTro.Professional.vdFigures
 			vdPline.VertexList = vertexList;
 			vdCurves vdCurves = new vdCurves();
 			vdHatch.PolyCurves.AddItem(vdCurves);
-			vdCurves.Operation = MiviTro.Geometry.GpcWrapper.ClippingOperation.Union;
+			vdCurves.Operation = MiviTro.Geometry.GpcWrapper.ClippingOperation.UNION;
 			// The polyline is moved into the ECS of the computed extrusion, so it lies in the
 			// figure's own plane.
 			vdPline.Transformby(ecs);
@@ -505,7 +505,7 @@ namespace MiviTro.Professional.vdFigures
 				if (ListStart(render))
 					return render.StatusDraw;
 				vdRender.DrawStatus status = base.Draw(render);
-				if (status == vdRender.DrawStatus.Successed)
+				if (status == vdRender.DrawStatus.OK)
 				{
 					// The ECS matrix is pushed only when it is not the identity, and it is popped
 					// under the same condition.
@@ -524,7 +524,7 @@ namespace MiviTro.Professional.vdFigures
 						status = HatchProperties.FillRegion(render);
 						// A nonzero thickness draws a second fill shifted by Thickness along Z,
 						// capping the top. This step is skipped after a Cancel.
-						if (status != vdRender.DrawStatus.Break && Thickness != 0)
+						if (status != vdRender.DrawStatus.Cancel && Thickness != 0)
 						{
 							Matrix m = new Matrix();
 							m.TranslateMatrix(0, 0, Thickness);
@@ -544,7 +544,7 @@ namespace MiviTro.Professional.vdFigures
 									render.PushMatrix(curve.ECSMatrix);
 									render.DrawPLine(curve, pts, Thickness, 
 
-										(DrawBoundary && HatchProperties != null && HatchProperties.FillMode != VdConstFill.VdFillModeNone) ? vdRender.PolylineFlag.NoMoveOrError : 0
+										(DrawBoundary && HatchProperties != null && HatchProperties.FillMode != VdConstFill.VdFillModeNone) ? vdRender.PolylineFlag.LineTypeGen : 0
 										);
 									render.PopDrawFigureList();
 									render.PopMatrix();

@@ -898,7 +898,7 @@ namespace MiviTro.Professional.vdFigures
 						{
 							rtnVal = HatchProperties.FillRegion(render);
 							// With a thickness, the fill is drawn a second time at the top face.
-							if (rtnVal != vdRender.DrawStatus.Break
+							if (rtnVal != vdRender.DrawStatus.Skip
 								&& Thickness != 0)
 							{
 								Matrix m = new Matrix();
@@ -986,10 +986,10 @@ namespace MiviTro.Professional.vdFigures
 		/// <returns></returns>
 		public override bool getOsnapPoints(Matrix object2viewcs, OsnapMode mode, gPoint pickPoi, gPoint LastPoi,  int SegCount, OsnapPoints osnaps)
 		{
-			if (mode == OsnapMode.NONE)
+			if (mode == OsnapMode.None)
 				return false;
 
-			if (mode == OsnapMode.NEA_3D)
+			if (mode == OsnapMode.NearestOnPath)
 			{
 				vdPolyline tmp = AsPolyline();
 				return tmp.getOsnapPoints(tmp.ECSMatrix, mode, pickPoi, LastPoi, SegCount, osnaps);

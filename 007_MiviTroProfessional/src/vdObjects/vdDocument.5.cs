@@ -1432,6 +1432,12 @@ namespace MiviTro.Professional.vdObjects
             return FindFile(filename, out retFileName, true, true);
         }
 
+        /// <summary>FindFile that asks OnNoFileFind only when raiseNoFileFind.</summary>
+        public bool FindFile(string filename, bool raiseNoFileFind, out string retFileName)
+        {
+            return FindFile(filename, out retFileName, raiseNoFileFind, true);
+        }
+
         /// <summary>FindFile that asks OnNoFileFind only when raiseNoFileFind, and uses the files found before only when useCache.</summary>
         public bool FindFile(string filename, out string retFileName, bool raiseNoFileFind, bool useCache)
         {

@@ -73,7 +73,7 @@ namespace MiviTro.Professional.vdPrimaries
         string mURL = "";
         VisibilityEnum mVisibility = VisibilityEnum.Visible;
         bool mHighLight;
-        Draw3DFlagEnum mDraw3DFlag = Draw3DFlagEnum.Default;
+        internal Draw3DFlagEnum mDraw3DFlag = Draw3DFlagEnum.Default;
         TransparencyMethodEnum mTransparencyMethod = TransparencyMethodEnum.Default;
         byte mFadeEffect;
         vdFigureSerializeFlags mSerializeFlags;

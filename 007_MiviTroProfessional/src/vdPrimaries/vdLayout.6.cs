@@ -298,6 +298,12 @@ namespace MiviTro.Professional.vdPrimaries
             get { return Document == null ? null : Document.GlobalRenderProperties.GraphicsContext; }
         }
 
+        /// <summary>The point of the user plane (elevation 0) that shows where the world point does.</summary>
+        internal gPoint RealWorldToRealUCSPoint(gPoint realWorldPoint)
+        {
+            return RealWorldToRealUCSPoint(realWorldPoint, 0.0);
+        }
+
         /// <summary>The world point on the plane of the user coordinate system, at elevation, that shows at the view point.</summary>
         internal gPoint ViewToRealUCSPoint(gPoint viewPoint, double elevation)
         {

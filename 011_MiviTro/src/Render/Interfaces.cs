@@ -34,6 +34,10 @@ namespace MiviTro.Render
         /// <summary>Other names of Default: the figure draws in 2D and in the 3D render modes.</summary>
         Both = Default,
         Render3D = Default,
+        /// <summary>The names the actions and the infinity line use.</summary>
+        Always = Default,
+        AlwaysShoWire = DrawWire,
+        Draw3DIfActive = ExcludeFrom3DList,
     }
 
     /// <summary>

@@ -40,6 +40,17 @@ namespace MiviTro.Render
 			// the names the selection uses
 			Off = Clipped,
 			Abort = Break,
+			// the names the actions, the figures and the renders of part 007 use
+			OK = Successed,
+			OKAY = Successed,
+			Continue = Successed,
+			Completed = Successed,
+			Draw_Continue = Successed,
+			BreakDraw = Break,
+			BREAK = Break,
+			UserInterrupt = Break,
+			Aborted = Break,
+			Skip = Break,
 		}
 
 		public enum Mode
@@ -60,6 +71,11 @@ namespace MiviTro.Render
 			Outline2d = Wire2d,
 			SolidMappedImages = Render,
 			OutlineMappedImages = RenderOn,
+			// the names the point cloud and the primitives export use
+			OpenGLMode = Shade,
+			RenderingMode = Render,
+			GdiMode = RenderOn,
+			MiviTroRender = Render,
 		}
 
 		public enum PolygonType
@@ -68,6 +84,7 @@ namespace MiviTro.Render
 			TriangleStrip = 1,
 			Complex = 2,
 			None = 3,
+			Filled = polygonNormal,
 		}
 
 		public enum HighLightFilter
@@ -75,6 +92,12 @@ namespace MiviTro.Render
 			None = 0,
 			On = 1,
 			Select = 2,
+			// the names the actions use
+			NoHighLight = None,
+			eAlways = On,
+			ItemsVisible = On,
+			Small = On,
+			highlight_gripselection = On,
 		}
 
 		public enum VdConstPerspectiveMod
@@ -84,6 +107,15 @@ namespace MiviTro.Render
 			Shrink = 2,
 			// a parallel (not perspective) view, as the view cube is shown
 			Orthogonalized = PerspectOFF,
+			// the names the actions and the exports use
+			Off = PerspectOFF,
+			Parallel = PerspectOFF,
+			On = PerspectON,
+			Enabled = PerspectON,
+			Perspective = PerspectON,
+			ePerspective = PerspectON,
+			vdPerspective = PerspectON,
+			vdConstPerspective = PerspectON,
 		}
 
 		public enum RenderingQualityMode
@@ -91,6 +123,7 @@ namespace MiviTro.Render
 			HighSpeed = 0,
 			NormalQuality = 1,
 			Mid = 2,
+			LessQuality = HighSpeed,
 		}
 
 		[Flags]
@@ -98,6 +131,8 @@ namespace MiviTro.Render
 		{
 			None = 0,
 			NoMoveOrError = 1,
+			LineTypeGen = 2,
+			Nothing = None,
 		}
 
 		[Flags]
@@ -110,7 +145,8 @@ namespace MiviTro.Render
 			NoStretchText = 8,
 			ApplyAlignMent = 16,
 			ApplyStrech = 32,
-			Alignement = ApplyAlignMent,
+			// the name the arc aligned text sets when the texts are not stretched
+			Alignement = NoStretchText,
 		}
 
 		public enum PolygonModeEnum
@@ -119,6 +155,7 @@ namespace MiviTro.Render
 			LINE = 1,
 			POINT = 2,
 			polygonFill = FILL,
+			FillMode = FILL,
 		}
 
 		public enum ShadowLightModeFlag
@@ -785,12 +822,26 @@ namespace MiviTro.Render
 
 		/// <summary>
 		/// With AlignToView in flag, items drawn until PopAlignToView keep facing the viewer: their
-		/// origin is placed at insertion and their axes are the view axes; false when nothing was pushed.
+		/// origin is placed at insertion and their axes are the view axes (ApplyAlignMent does the same). With
+		/// NoStretchText or ApplyStrech alone they keep their proportions where the current matrix stretches x
+		/// against y. False when nothing was pushed.
 		/// </summary>
 		public virtual bool PushAlignToView(MatrixPushFlag flag, gPoint insertion, Vector extrusion, double size, double height, double rotation)
 		{
-			bool push = (flag & (MatrixPushFlag.AlignToView | MatrixPushFlag.vdPushAlignToViewMatrix)) != 0 && insertion != null;
-			if (push)
+			bool align = (flag & (MatrixPushFlag.AlignToView | MatrixPushFlag.ApplyAlignMent | MatrixPushFlag.vdPushAlignToViewMatrix)) != 0;
+			bool nostretch = (flag & (MatrixPushFlag.NoStretchText | MatrixPushFlag.ApplyStrech)) != 0;
+			bool push = (align || nostretch) && insertion != null;
+			if (push && !align)
+			{
+				// the text keeps its proportions: its width takes the scale the current matrix gives its height
+				Vector sc = CurrentMatrix.Properties.Scales;
+				Matrix local = new Matrix();
+				local.TranslateMatrix(-insertion.x, -insertion.y, -insertion.z);
+				if (sc.x != 0.0 && sc.y != 0.0) local.ScaleMatrix(Math.Abs(sc.y / sc.x), 1.0, 1.0);
+				local.TranslateMatrix(insertion.x, insertion.y, insertion.z);
+				PushMatrix(local);
+			}
+			else if (push)
 			{
 				Matrix inv = CurrentMatrix.GetInvertion();
 				gPoint o = inv.Transform(new gPoint());
@@ -822,8 +873,10 @@ namespace MiviTro.Render
 			mTimer = new System.Windows.Forms.Timer();
 			mTimer.Interval = 500;
 			mTimer.Tick += (s, e) => { if (OnTimerPassed != null) OnTimerPassed(this); };
+			mTimerTicks = Environment.TickCount;
 			mTimer.Start();
 		}
+		int mTimerTicks;
 		#endregion
 
 		#region matrices
@@ -1105,11 +1158,16 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// Called while drawing; a break asked for with StatusDraw ends the drawing early.
+		/// Called while drawing: the timer InitTimer starts cannot tick while a drawing holds the
+		/// thread, so OnTimerPassed is raised here once its interval has passed.
 		/// </summary>
-		public virtual bool TestTimerEvent()
+		public virtual void TestTimerEvent()
 		{
-			return mStatusDraw == DrawStatus.Break;
+			if (mTimer == null || OnTimerPassed == null) return;
+			int now = Environment.TickCount;
+			if (now - mTimerTicks < mTimer.Interval) return;
+			mTimerTicks = now;
+			OnTimerPassed(this);
 		}
 
 		public virtual void Clear(Color color, bool applyGradient)
@@ -1237,6 +1295,50 @@ namespace MiviTro.Render
 		public virtual void DrawImagePolygon(object sender, ImageBind cImage, double angle, Vector scale, gPoints inpoints)
 		{
 			DrawImagePolygon(sender, cImage, angle, scale == null ? 1.0 : scale.x, inpoints);
+		}
+
+		Stack<System.Drawing.Region> mClipPerigrams = new Stack<System.Drawing.Region>();
+		Stack<bool> mClipPerigramLocks = new Stack<bool>();
+
+		/// <summary>
+		/// Combines the clip of graphics with the perigram (toView takes it to world points) by oper,
+		/// until PopClipPerigram. A locked render is unlocked meanwhile, so that its lines go through
+		/// the clipped graphics.
+		/// </summary>
+		public virtual void PushClipPerigram(Matrix toView, gPoints perigram, MiviTro.Geometry.GpcWrapper.ClippingOperation oper)
+		{
+			Graphics gr = graphics;
+			if (gr == null || perigram == null) return;
+			mClipPerigrams.Push(gr.Clip);
+			mClipPerigramLocks.Push(IsLock);
+			if (IsLock) UnLock();
+			Matrix m = (toView == null) ? World2Pixelmatrix : toView * World2Pixelmatrix;
+			PointF[] pts = new PointF[perigram.Count];
+			for (int i = 0; i < perigram.Count; i++)
+			{
+				gPoint p = m.Transform(perigram[i]);
+				pts[i] = new PointF((float)p.x, (float)p.y);
+			}
+			System.Drawing.Drawing2D.CombineMode mode = System.Drawing.Drawing2D.CombineMode.Intersect;
+			if (oper == MiviTro.Geometry.GpcWrapper.ClippingOperation.Union) mode = System.Drawing.Drawing2D.CombineMode.Union;
+			else if (oper == MiviTro.Geometry.GpcWrapper.ClippingOperation.Difference) mode = System.Drawing.Drawing2D.CombineMode.Exclude;
+			else if (oper == MiviTro.Geometry.GpcWrapper.ClippingOperation.XOr) mode = System.Drawing.Drawing2D.CombineMode.Xor;
+			using (System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath())
+			{
+				if (pts.Length >= 3) path.AddPolygon(pts);
+				gr.SetClip(path, mode);
+			}
+		}
+
+		/// <summary>
+		/// Removes the last clip that PushClipPerigram set.
+		/// </summary>
+		public virtual void PopClipPerigram()
+		{
+			if (mClipPerigrams.Count == 0) return;
+			System.Drawing.Region r = mClipPerigrams.Pop();
+			if (graphics != null) graphics.Clip = r;
+			if (mClipPerigramLocks.Pop()) Lock();
 		}
 
 		/// <summary>
@@ -1621,6 +1723,14 @@ namespace MiviTro.Render
 				DrawLine(sender, p, t);
 			}
 			DrawPLine(sender, top);
+		}
+
+		/// <summary>
+		/// Draws a line through basept along direction to the edges of the view (not a ray).
+		/// </summary>
+		public void DrawInfinityLine(object sender, gPoint basept, Vector direction)
+		{
+			DrawInfinityLine(sender, basept, direction, false);
 		}
 
 		/// <summary>

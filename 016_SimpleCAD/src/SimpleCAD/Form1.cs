@@ -591,8 +591,9 @@ namespace SimpleCAD
             {
                 success = true;
 
-                // Toggles the accepted points between All and OsnapsOnly.
-                BaseAction.AcceptedPoints = BaseAction.AcceptedPoints == AcceptedPointsFlag.All ? AcceptedPointsFlag.OsnapsOnly : AcceptedPointsFlag.All;
+                // Toggles the accepted points between None and Grid, and turns any other value
+                // into None.
+                BaseAction.AcceptedPoints = BaseAction.AcceptedPoints == AcceptedPointsFlag.None ? AcceptedPointsFlag.Grid : AcceptedPointsFlag.None;
                 doc.Prompt("\r\n AcceptedPoints = " + BaseAction.AcceptedPoints.ToString());
                 doc.Prompt(null);
                 return;

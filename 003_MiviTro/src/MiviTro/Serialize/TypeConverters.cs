@@ -85,7 +85,8 @@ namespace MiviTro.Serialize
 			foreach (object item in Enum.GetValues(enumType))
 			{
 				long bit = Convert.ToInt64(item);
-				if (bit == 0)
+				// a value with other names (aliases) gets one check box
+				if (bit == 0 || bits.Contains(bit))
 					continue;
 				bits.Add(bit);
 				list.Items.Add(GlobalizedDictionary.Dictionary.GetEnumValueName(enumType, item.ToString()), (current & bit) == bit);

@@ -8,6 +8,7 @@ using MiviTro.Professional.vdPrimaries;
 using MiviTro.Generics;
 using MiviTro.Serialize;
 using System.Runtime.InteropServices;
+using GpcWrapper = MiviTro.Geometry.GpcWrapper;
 namespace MiviTro.Render
 {
   /// <summary>
@@ -100,6 +101,20 @@ namespace MiviTro.Render
           get { return DisplayMode.BoundingBox; }
       }
 
+      /// <summary>
+      /// Sets a clipping path.
+      /// </summary>
+      /// <param name="toView">Matrix that transforms the clip perigram to drawing space.</param>
+      /// <param name="perigram">Clip perigram.</param>
+      /// <param name="oper">Clipping operation.</param>
+      public override void PushClipPerigram(Matrix toView,gPoints perigram, GpcWrapper.ClippingOperation oper){
+      }
+      /// <summary>
+      /// Removes the last clipping path that defined.
+      /// </summary>
+      public override void PopClipPerigram()
+      {
+      }
       /// <summary>
       /// Checks if the current clipping boundary intersects the specified box.
       /// </summary>
@@ -200,7 +215,7 @@ namespace MiviTro.Render
               this.AddPoint(VertexList[Math.Abs(FaceList[i + 2]) - 1]);
               this.AddPoint(VertexList[Math.Abs(FaceList[i + 3]) - 1]);
           }
-          return DrawStatus.Successed;
+          return DrawStatus.OK;
       }
       /// <summary>
       /// Draws a 4-edged face.
@@ -245,7 +260,7 @@ namespace MiviTro.Render
       /// <param name="angle">Axis aligned angle.</param>
       /// <param name="scale">Scaling of image.</param>
       /// <param name="inpoints">Points that define image boundaries.</param>
-      public override void DrawImagePolygon(System.Object sender,ImageBind cImage,double angle,double scale,gPoints inpoints)
+      public override void DrawImagePolygon(System.Object sender,ImageBind cImage,double angle,Vector scale,gPoints inpoints)
       {
           this.DrawPLine (sender, inpoints);
       }

@@ -583,13 +583,13 @@ namespace MiviTro.Render
         /// <summary>
         /// See <see cref="MiviTro.Render.vdRender.TestTimerEvent()"/>
         /// </summary>
-        public override bool TestTimerEvent()
+        public override void TestTimerEvent()
         {
             // Timer callbacks are suppressed during the first full list build, when mOverAllList
             // is still 0, so no partial frame is presented midway through compilation.
             if (Isvalid && mOverAllList == 0 && mIsPureDrawEntities)
-                return false;
-            return base.TestTimerEvent();
+                return;
+            base.TestTimerEvent();
         }
 
         #endregion

@@ -149,7 +149,7 @@ namespace MiviTro.Render
             /// <param name="primitives"></param>
             public RenderProperties(MiviTro.Professional.vdPrimaries.vdView view, RenderFormats.PrimitiveRender3d.PrimitivesRender primitives)
             {
-                mIsPerspective = (view.ViewPerspectiveMod == vdRender.VdConstPerspectiveMod.PerspectON);
+                mIsPerspective = (view.ViewPerspectiveMod == vdRender.VdConstPerspectiveMod.Perspective);
                 mFocalLength = view.ViewFocalLength;
                 mLensAngle = view.ViewLensAngle;
                 mViewSize = view.ViewSize;
@@ -474,10 +474,10 @@ namespace MiviTro.Render
                     if (renderer != null)
                     {
                         renderer.GlobalProperties = mglobalRenderProperties;
-                        renderer.RenderMode = vdRender.Mode.Render;
+                        renderer.RenderMode = vdRender.Mode.MiviTroRender;
                         // The local isPerspective is false here, so this expression always selects
                         // Parallel.
-                        renderer.PerspectiveMod = (isPerspective && IsPerspective) ? vdRender.VdConstPerspectiveMod.PerspectON : vdRender.VdConstPerspectiveMod.PerspectOFF;
+                        renderer.PerspectiveMod = (isPerspective && IsPerspective) ? vdRender.VdConstPerspectiveMod.Perspective : vdRender.VdConstPerspectiveMod.Parallel;
                         renderer.Width = RENDERING_WIDTH; renderer.Height = RENDERING_HEIGHT;
                         renderer.MemoryBitmap = bmp; renderer.graphics = gr;
                         renderer.ViewSize = viewsize;                        
@@ -531,7 +531,7 @@ namespace MiviTro.Render
                         OpenGL.OpenGLImports.glMatrixMode(OpenGL.OpenGLImports.MatrixMode.GL_PROJECTION);
                         OpenGL.OpenGLImports.glLoadIdentity();
                         Vector _movectorGL;
-                        Matrix projectionMatrix = vdRender._GetProjectionMatrix((isPerspective && IsPerspective) ? vdRender.VdConstPerspectiveMod.PerspectON : vdRender.VdConstPerspectiveMod.PerspectOFF,          //perspectivemod
+                        Matrix projectionMatrix = vdRender._GetProjectionMatrix((isPerspective && IsPerspective) ? vdRender.VdConstPerspectiveMod.Perspective : vdRender.VdConstPerspectiveMod.Parallel,          //perspectivemod
                         RENDERING_WIDTH, RENDERING_HEIGHT, viewsize, new gPoint(),
                         viewbbox, new Matrix(), null, LensAngle, FocalLength, out _movectorGL);
                         EyeNearest = _movectorGL.x;
@@ -944,7 +944,7 @@ namespace MiviTro.Render
                     mp1.z = 0.0;
                     mp2.z = 0.0;
                     Vector lineDir = new Vector(mp1, mp2);
-                    double clippedlength = mp1.Distance3D(mp2);
+                    double clippedlength = gPoint.Distance3D(mp1, mp2);
                     // divide that line to pixels and ask for visibility.
                     gPoint ipt = mp1;
                     double t = 0;

@@ -218,7 +218,7 @@ namespace MiviTro.SolidModel
         /// <param name="Polygons">The polygons.</param>
         /// <param name="transform">The transform.</param>
         /// <param name="ClearEdgesVisibility">if set to <c>true</c> [clear edges visibility].</param>
-        public bool AddPolygons(vdArray<gPoints> Polygons, Matrix transform, bool ClearEdgesVisibility, ClippingOperation clipoper = ClippingOperation.Union)
+        public bool AddPolygons(vdArray<gPoints> Polygons, Matrix transform, bool ClearEdgesVisibility, ClippingOperation clipoper = ClippingOperation.InclusiveOr)
         {
 
             vdArray<ClippingOperation> oper = new vdArray<ClippingOperation>();
@@ -438,7 +438,7 @@ namespace MiviTro.SolidModel
             vdArray<ClippingOperation> oper = new vdArray<ClippingOperation>();
             foreach (gPoints tp in oldlines)
             {
-                oper.AddItem(ClippingOperation.Union);
+                oper.AddItem(ClippingOperation.InclusiveOr);
             }
             object clppingpoly = PolygonClipper.getCountoursPolygonObject(oldlines, oper);
             if (clppingpoly == null) return null;
@@ -529,7 +529,7 @@ namespace MiviTro.SolidModel
 
                 // Cover edges between the triangulated pieces are hidden unless new edges are
                 // meant to be visible.
-                pface.AddPolygons(oldlines, m2, !newEdgesVisibility, ClippingOperation.Union);
+                pface.AddPolygons(oldlines, m2, !newEdgesVisibility, ClippingOperation.InclusiveOr);
             }
             if (progress != null) progress.stop();
 
