@@ -84,5 +84,35 @@ namespace Tests.UI
             using (LayersDialog dlg = FenberelDialogs.getDialogRes(typeof(LayersDialog), null) as LayersDialog)
                 Assert.NotNull(dlg);
         }
+
+        [Fact]
+        public void PointStyleDialogAppliesModeAndSizeOnOK()
+        {
+            MiviTro.Professional.vdObjects.vdDocument doc = new MiviTro.Professional.vdObjects.vdDocument();
+            doc.New();
+            doc.PointStyleMode = 0;
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+            {
+                timer.Interval = 50;
+                timer.Tick += delegate
+                {
+                    foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                    {
+                        frmPointStyle dlg = f as frmPointStyle;
+                        if (dlg == null) continue;
+                        timer.Stop();
+                        ((System.Windows.Forms.ComboBox)dlg.Controls["comboShape"]).SelectedIndex = 3;
+                        ((System.Windows.Forms.CheckBox)dlg.Controls["checkCircle"]).Checked = true;
+                        dlg.Controls["textSize"].Text = "2.5";
+                        dlg.DialogResult = System.Windows.Forms.DialogResult.OK;
+                        return;
+                    }
+                };
+                timer.Start();
+                Assert.True(new FenberelDialogs(doc, null).PointStyleDlg());
+            }
+            Assert.Equal(3 + 32, doc.PointStyleMode);
+            Assert.Equal(2.5, doc.PointStyleSize);
+        }
     }
 }

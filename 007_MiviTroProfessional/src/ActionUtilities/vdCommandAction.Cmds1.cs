@@ -1040,10 +1040,11 @@ namespace MiviTro.Professional.ActionUtilities
                 s != null ? (object)s.x : null, s != null ? (object)s.y : null, s != null ? (object)s.z : null, mrotation);
         }
 
-        /// <summary>The library has no dimension style dialog; returns false.</summary>
+        /// <summary>Shows the dimension styles dialog of the document.</summary>
         public bool CmdDimStyleDialog()
         {
-            return false;
+            if (Document == null) return false;
+            return CmdDialogs().GetDimStylesDialog();
         }
     }
 }

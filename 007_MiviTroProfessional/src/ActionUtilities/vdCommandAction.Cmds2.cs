@@ -774,7 +774,7 @@ namespace MiviTro.Professional.ActionUtilities
             return new FenberelDialogs(Document, Document.ActiveActionControl);
         }
 
-        /// <summary>The library has no point style dialog (FenberelDialogs.PointStyleDlg gives false), so this returns false.</summary>
+        /// <summary>Shows the point style dialog of the document.</summary>
         public bool CmdPointStyleDlg()
         {
             if (Document == null) return false;

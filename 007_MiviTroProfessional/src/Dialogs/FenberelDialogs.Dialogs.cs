@@ -92,10 +92,8 @@ namespace MiviTro.Professional.Dialogs
 			if (hp != null) mDocument.ActiveHatchProperties = hp;
 		}
 
-		/// <summary>The library has no point style dialog; returns false.</summary>
-		public bool PointStyleDlg() { return false; }
-
-		/// <summary>The library has no external references dialog; returns false.</summary>
-		public bool GetExternalReferencesDialog() { return false; }
+		public bool PointStyleDlg() { return frmPointStyle.Show(mDocument) == DialogResult.OK; }
+		public bool GetExternalReferencesDialog() { return frmExternalReferences.Show(mDocument) == DialogResult.OK; }
+		public bool GetDimStylesDialog() { return frmDimStyles.Show(mDocument) == DialogResult.OK; }
 	}
 }
