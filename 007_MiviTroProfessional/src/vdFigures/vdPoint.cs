@@ -97,11 +97,21 @@ namespace MiviTro.Professional.vdFigures
                 vdRender.DrawStatus ret = base.Draw(render);
                 if (ret == vdRender.DrawStatus.Successed)
                 {
-                    double d = render.PixelSize * 2.0;
+                    // The document's point style: mode 0 dot, 1 nothing, 2 plus, 3 cross, 4 tick, +32 circle, +64 square;
+                    // a size above zero is in drawing units, else a percent of the view height (0 gives 5%).
+                    int mode = Document != null ? Document.PointStyleMode : 0;
+                    double size = Document != null ? Document.PointStyleSize : 0.0;
+                    double d = (size > 0.0 ? size : render.ViewSize * (size < 0.0 ? -size : 5.0) / 100.0) / 2.0;
                     gPoint p = InsertionPoint;
-                    render.DrawPoint(this, p);
-                    render.DrawLine(this, new gPoint(p.x - d, p.y, p.z), new gPoint(p.x + d, p.y, p.z));
-                    render.DrawLine(this, new gPoint(p.x, p.y - d, p.z), new gPoint(p.x, p.y + d, p.z));
+                    switch (mode & 7)
+                    {
+                        case 0: render.DrawPoint(this, p); break;
+                        case 2: render.DrawLine(this, new gPoint(p.x - d, p.y, p.z), new gPoint(p.x + d, p.y, p.z)); render.DrawLine(this, new gPoint(p.x, p.y - d, p.z), new gPoint(p.x, p.y + d, p.z)); break;
+                        case 3: render.DrawLine(this, new gPoint(p.x - d, p.y - d, p.z), new gPoint(p.x + d, p.y + d, p.z)); render.DrawLine(this, new gPoint(p.x - d, p.y + d, p.z), new gPoint(p.x + d, p.y - d, p.z)); break;
+                        case 4: render.DrawLine(this, p, new gPoint(p.x, p.y + d, p.z)); break;
+                    }
+                    if ((mode & 32) != 0) render.DrawArc(this, p, 0.0, Globals.TwoPI, d);
+                    if ((mode & 64) != 0) render.DrawPLine(this, new gPoints(new gPoint[] { new gPoint(p.x - d, p.y - d, p.z), new gPoint(p.x + d, p.y - d, p.z), new gPoint(p.x + d, p.y + d, p.z), new gPoint(p.x - d, p.y + d, p.z), new gPoint(p.x - d, p.y - d, p.z) }));
                     ret = render.StatusDraw;
                 }
                 AfterDraw(render);

@@ -269,7 +269,7 @@ namespace MiviTro.Professional.vdPrimaries
             r.ViewCenter = ViewCenter;
             r.ViewSize = ViewSize;
             r.CurrentMatrix = World2ViewMatrix;
-            r.BkColor = BkColorEx;
+            r.BkColor = vdRender.IsColorEmpty(BkColorEx) && Document != null ? Document.Palette.Background : BkColorEx;
         }
 
         /// <summary>The world point under a pixel of the control, as the action would take it.</summary>
