@@ -113,6 +113,154 @@ namespace Tests.Figures
         }
 
         [Fact]
+        public void CircleArcAndEllipseEcsIsPlacedAtTheirCenter()
+        {
+            // vdLine.IntersectWith works in the curve's ECS with the curve at the origin (and the ellipse's major axis along x)
+            vdLine l = new vdLine(new gPoint(5, 10), new gPoint(15, 10));
+            gPoints ints = new gPoints();
+            Assert.True(l.IntersectWith(new vdCircle(null, new gPoint(10, 10), 2), VdConstInters.VdIntOnBothOperands, ints));
+            Assert.Equal(2, ints.Count);
+            Assert.Equal(20.0, ints[0].x + ints[1].x, 9);
+            Assert.Equal(4.0, Math.Abs(ints[0].x - ints[1].x), 9);
+            ints = new gPoints();
+            Assert.True(l.IntersectWith(new vdArc(null, new gPoint(10, 10), 2, Math.PI / 2, 3 * Math.PI / 2), VdConstInters.VdIntOnBothOperands, ints));
+            Assert.Single(ints);
+            Assert.Equal(8.0, ints[0].x, 9);
+            vdEllipse e = new vdEllipse();
+            e.Center = new gPoint(10, 0);
+            e.MajorLength = 3;
+            e.MinorLength = 1;
+            e.MajorAngle = Math.PI / 2;
+            ints = new gPoints();
+            Assert.True(new vdLine(new gPoint(10, -10), new gPoint(10, 10)).IntersectWith(e, VdConstInters.VdIntOnBothOperands, ints));
+            Assert.Equal(2, ints.Count);
+            Assert.Equal(3.0, Math.Abs(ints[0].y), 9);
+            Assert.True(e.getPointAtParam(0).AreEqual(new gPoint(10, 3), 1e-9));
+            Assert.Equal(Math.PI / 2, e.getParamAtPoint(new gPoint(9, 0)), 9);
+        }
+
+        [Fact]
+        public void ArcMeetsALineBeyondItsEndsWhenExtended()
+        {
+            // vdCurve.Extend asks the arc for the crossings with VdIntExtendThis: the arc is taken as its whole circle
+            vdArc a = new vdArc(null, new gPoint(0, 0), 5, 0, Math.PI / 2);
+            vdLine l = new vdLine(new gPoint(-10, -3), new gPoint(10, -3));
+            gPoints ints = new gPoints();
+            Assert.True(a.IntersectWith(l, VdConstInters.VdIntExtendThis, ints));
+            Assert.Equal(2, ints.Count);
+            Assert.Equal(0.0, ints[0].x + ints[1].x, 9);
+            Assert.Equal(8.0, Math.Abs(ints[0].x - ints[1].x), 9);
+            Assert.False(a.IntersectWith(l, VdConstInters.VdIntOnBothOperands, new gPoints()));
+        }
+
+        [Fact]
+        public void GripsAreInWorldCoordinates()
+        {
+            // vdLayout.getGripIndexes and the first commit's vdLine/vdRect take grips as world points
+            vdCircle c = new vdCircle(null, new gPoint(3, 0, 5), 1);
+            c.ExtrusionVector = new Vector(0, 0, -1);
+            Assert.True(c.GetGripPoints()[0].AreEqual(new gPoint(3, 0, 5), 1e-9));
+            vdArc a = new vdArc(null, new gPoint(3, 0, 5), 1, 0, Math.PI / 2);
+            a.ExtrusionVector = new Vector(0, 0, -1);
+            Assert.True(a.GetGripPoints()[1].AreEqual(a.getStartPoint(), 1e-9));
+
+            // the grip boxes are drawn where the grips are
+            vdCircle c2 = new vdCircle(null, new gPoint(10, 10), 1);
+            BoundingBoxRender r = new BoundingBoxRender(1.0);
+            r.StartDraw(false);
+            c2.DrawGrips(r);
+            r.EndDraw();
+            Assert.True(r.BoundigBox.MidPoint.AreEqual(new gPoint(10, 10), 1e-6));
+
+            // the nearest point of a figure without samples is its nearest (world) grip
+            vdText t = new vdText();
+            t.InsertionPoint = new gPoint(10, 10);
+            t.HorJustify = VdConstHorJust.VdTextHorRight;
+            Assert.True(t.getClosestPointTo(new gPoint(0, 0)).AreEqual(new gPoint(10, 10), 1e-9));
+        }
+
+        [Fact]
+        public void PolylineParamRunsFromEachVertexToTheNextOnClockwiseBulges()
+        {
+            // bulge -1: a clockwise half circle from (0,0) over (5,5) to (10,0), then a straight side back
+            vdPolyline pl = Pline(0, 0, -1, 10, 0, 0, 0, 0, 0);
+            Assert.True(pl.getPointAtParam(0).AreEqual(new gPoint(0, 0), 1e-9));
+            Assert.True(pl.getPointAtParam(0.25).AreEqual(new gPoint(5 - 5 / Math.Sqrt(2), 5 / Math.Sqrt(2)), 1e-9));
+            Assert.Equal(0.5, pl.getParamAtPoint(new gPoint(5, 5)), 9);
+            Assert.Equal(Math.PI * 5 / 4, pl.getDistAtPoint(new gPoint(5 - 5 / Math.Sqrt(2), 5 / Math.Sqrt(2))), 9);
+            Assert.Equal(5.0, pl.BoundingBox.Max.y, 6);
+            Assert.Equal(0.0, pl.BoundingBox.Min.y, 6);
+        }
+
+        [Fact]
+        public void OffsetGoesToTheSideTestOffsetSideSigns()
+        {
+            // the offset commands multiply the distance by TestOffsetSide (+1 or -1) and pass it to getOffsetCurve, as for vdLine
+            vdLine l = new vdLine(new gPoint(0, 0), new gPoint(10, 0));
+            Assert.Equal(1.0, l.TestOffsetSide(new gPoint(5, 3)));
+            Assert.Equal(2.0, ((vdLine)l.getOffsetCurve(l.TestOffsetSide(new gPoint(5, 3)) * 2)[0]).StartPoint.y, 9);
+
+            vdPolyline pl = Pline(0, 0, 0, 10, 0, 0, 10, 10, 0);
+            double side = pl.TestOffsetSide(new gPoint(5, 3));
+            Assert.Equal(1.0, Math.Abs(side));
+            vdPolyline off = (vdPolyline)pl.getOffsetCurve(side * 2)[0];
+            Assert.True(off.getStartPoint().AreEqual(new gPoint(0, 2), 1e-9));
+            Assert.True(off.VertexList[1].AreEqual(new gPoint(8, 2), 1e-9));
+
+            vdCircle c = new vdCircle(null, new gPoint(10, 10), 2);
+            side = c.TestOffsetSide(new gPoint(20, 10));
+            Assert.Equal(1.0, Math.Abs(side));
+            Assert.Equal(3.0, ((vdCircle)c.getOffsetCurve(side * 1)[0]).Radius, 9);
+            vdArc a = new vdArc(null, new gPoint(10, 10), 2, 0, Math.PI);
+            side = a.TestOffsetSide(new gPoint(10, 10.5));
+            Assert.Equal(1.0, Math.Abs(side));
+            Assert.Equal(1.0, ((vdArc)a.getOffsetCurve(side * 1)[0]).Radius, 9);
+        }
+
+        [Fact]
+        public void MergedPolyfaceKeepsTheNoVertexIndexOfTriangles()
+        {
+            // a face record holds 1-based vertex indices (negative: hidden edge) and 0 for no fourth corner
+            vdPolyface a = new vdPolyface();
+            a.VertexList.Add(new gPoint(0, 0)); a.VertexList.Add(new gPoint(1, 0)); a.VertexList.Add(new gPoint(1, 1));
+            a.AddFaceItem(1, 2, 3, 0, -1);
+            vdPolyface b = new vdPolyface();
+            b.VertexList.Add(new gPoint(5, 0)); b.VertexList.Add(new gPoint(6, 0)); b.VertexList.Add(new gPoint(6, 1));
+            b.AddFaceItem(1, -2, 3, 0, 7);
+            Assert.True(a.MergePolyface(b));
+            Assert.Equal(new int[] { 4, -5, 6, 0, 7 }, new int[] { a.FaceList[5], a.FaceList[6], a.FaceList[7], a.FaceList[8], a.FaceList[9] });
+            Assert.Equal(2, a.GetTriangles().Count);
+        }
+
+        [Fact]
+        public void BoundingBoxTakesTheHeightOfTheLinetypeText()
+        {
+            // vdLine's box (first commit) is padded by half of CurrentLinetypeHeight
+            vdLineType lt = new vdLineType();
+            lt.Name = "WithText";
+            LineTypeSegments segs = new LineTypeSegments();
+            segs.AddItem(new LineTypeSegment(1.0));
+            segs.AddItem(new LineTypeSegment(0.0) { Flag = LineTypeSegment.LineTypeElementType.Text, ShapeText = "GAS", ShapeScale = 0.5, ShapeOffsetY = -0.25 });
+            lt.Segments = segs;
+            vdLine l = new vdLine(new gPoint(0, 0), new gPoint(10, 0));
+            l.LineType = lt;
+            l.LineTypeScale = 2;
+            Assert.Equal(3.0, l.CurrentLinetypeHeight(), 9);
+            Assert.Equal(3.0, l.BoundingBox.Height, 9);
+        }
+
+        [Fact]
+        public void MirroredPolylineTurnsItsBulges()
+        {
+            // a half circle from (0,0) to (10,0) counterclockwise (below the chord), mirrored in x: it goes above
+            vdPolyline pl = Pline(0, 0, 1, 10, 0, 0);
+            Matrix m = new Matrix();
+            m.ScaleMatrix(1, -1, 1);
+            pl.Transformby(m);
+            Assert.True(pl.getPointAtParam(0.5).AreEqual(new gPoint(5, 5), 1e-9));
+        }
+
+        [Fact]
         public void FiguresAreSavedAndOpenedWithADocument()
         {
             string file = Path.Combine(Path.GetTempPath(), "figures_" + Guid.NewGuid().ToString("N") + ".vdml");

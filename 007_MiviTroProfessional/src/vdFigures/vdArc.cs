@@ -150,20 +150,17 @@ namespace MiviTro.Professional.vdFigures
         {
             get
             {
-                if (ExtrusionVector.Is001()) return Matrix.Identity;
-                if (mEcsMatrix == null)
-                {
-                    mEcsMatrix = new Matrix();
-                    mEcsMatrix.ApplyECS2WCS(ExtrusionVector);
-                }
-                return mEcsMatrix;
+                Matrix m = new Matrix();
+                m.ApplyECS2WCS(ExtrusionVector);
+                m.TranslateMatrix(Center.x, Center.y, Center.z);
+                return m;
             }
         }
 
         /// <summary>The center in the ECS.</summary>
         gPoint EcsCenter
         {
-            get { return ExtrusionVector.Is001() ? new gPoint(Center) : ECSMatrix.GetInvertion().Transform(Center); }
+            get { return new gPoint(); }
         }
 
         public override Box BoundingBox
@@ -197,7 +194,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override double getParamAtPoint(gPoint pt)
         {
-            gPoint p = ExtrusionVector.Is001() ? pt : ECSMatrix.GetInvertion().Transform(pt);
+            gPoint p = ECSMatrix.GetInvertion().Transform(pt);
             double a = Globals.FixAngle(EcsCenter.GetAngle(p) - mStartAngle);
             return mStartAngle + a;
         }
@@ -226,7 +223,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override bool PointOnCurve(gPoint pt, bool IsInECS)
         {
-            gPoint p = IsInECS || ExtrusionVector.Is001() ? pt : ECSMatrix.GetInvertion().Transform(pt);
+            gPoint p = IsInECS ? pt : ECSMatrix.GetInvertion().Transform(pt);
             gPoint c = EcsCenter;
             if (!Globals.AreEqual(c.Distance2D(p), mRadius, Globals.DefaultLinearEquality)) return false;
             return Globals.FixAngle(c.GetAngle(p) - mStartAngle) <= SweepAngle + Globals.DefaultAngularEquality;
@@ -234,7 +231,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override gPoint getClosestPointTo(gPoint givenPoint)
         {
-            gPoint p = ExtrusionVector.Is001() ? givenPoint : ECSMatrix.GetInvertion().Transform(givenPoint);
+            gPoint p = ECSMatrix.GetInvertion().Transform(givenPoint);
             gPoint c = EcsCenter;
             double a = Globals.FixAngle(c.GetAngle(p) - mStartAngle);
             if (a > SweepAngle)
@@ -244,7 +241,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override double TestOffsetSide(gPoint pt)
         {
-            return EcsCenter.Distance2D(pt) - mRadius;
+            return EcsCenter.Distance2D(ECSMatrix.GetInvertion().Transform(pt)) < mRadius ? -1 : 1;
         }
 
         public override gPoints GetSamplePoints(int CurveResolution, double PixelSize)
@@ -312,6 +309,7 @@ namespace MiviTro.Professional.vdFigures
             mGipPoints.Add(c.Polar(mStartAngle, mRadius));
             mGipPoints.Add(c.Polar(mStartAngle + SweepAngle, mRadius));
             mGipPoints.Add(c.Polar(mStartAngle + SweepAngle / 2.0, mRadius));
+            ECSMatrix.Transform(mGipPoints);
             return mGipPoints;
         }
 
@@ -334,11 +332,12 @@ namespace MiviTro.Professional.vdFigures
                 return;
             }
             gPoint c = EcsCenter;
+            Matrix inv = ECSMatrix.GetInvertion();
             foreach (int i in Indexes)
             {
-                if (i == 1) StartAngle = c.GetAngle(g[1] + d);
-                else if (i == 2) EndAngle = c.GetAngle(g[2] + d);
-                else if (i == 3) Radius = c.Distance2D(g[3] + d);
+                if (i == 1) StartAngle = c.GetAngle(inv.Transform(g[1] + d));
+                else if (i == 2) EndAngle = c.GetAngle(inv.Transform(g[2] + d));
+                else if (i == 3) Radius = c.Distance2D(inv.Transform(g[3] + d));
             }
             Invalidate();
         }
@@ -401,6 +400,8 @@ namespace MiviTro.Professional.vdFigures
 
         public override bool IntersectWith(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
         {
+            // a line gives the exact crossings, with this and the argument changing places in the option
+            if (pEntity is vdLine) return ((vdLine)pEntity).IntersectWith(this, intersectOption == VdConstInters.VdIntExtendThis ? VdConstInters.VdIntExtendArg : (intersectOption == VdConstInters.VdIntExtendArg ? VdConstInters.VdIntExtendThis : intersectOption), intPoints);
             vdCurve c = pEntity as vdCurve;
             if (c == null || intPoints == null) return false;
             int start = intPoints.Count;

@@ -84,19 +84,16 @@ namespace MiviTro.Professional.vdFigures
         {
             get
             {
-                if (ExtrusionVector.Is001()) return Matrix.Identity;
-                if (mEcsMatrix == null)
-                {
-                    mEcsMatrix = new Matrix();
-                    mEcsMatrix.ApplyECS2WCS(ExtrusionVector);
-                }
-                return mEcsMatrix;
+                Matrix m = new Matrix();
+                m.ApplyECS2WCS(ExtrusionVector);
+                m.TranslateMatrix(Center.x, Center.y, Center.z);
+                return m;
             }
         }
 
         gPoint EcsCenter
         {
-            get { return ExtrusionVector.Is001() ? new gPoint(Center) : ECSMatrix.GetInvertion().Transform(Center); }
+            get { return new gPoint(); }
         }
 
         public override Box BoundingBox
@@ -132,7 +129,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override double getParamAtPoint(gPoint pt)
         {
-            gPoint p = ExtrusionVector.Is001() ? pt : ECSMatrix.GetInvertion().Transform(pt);
+            gPoint p = ECSMatrix.GetInvertion().Transform(pt);
             return Globals.FixAngle(EcsCenter.GetAngle(p));
         }
 
@@ -146,7 +143,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override bool PointOnCurve(gPoint pt, bool IsInECS)
         {
-            gPoint p = IsInECS || ExtrusionVector.Is001() ? pt : ECSMatrix.GetInvertion().Transform(pt);
+            gPoint p = IsInECS ? pt : ECSMatrix.GetInvertion().Transform(pt);
             return Globals.AreEqual(EcsCenter.Distance2D(p), mRadius, Globals.DefaultLinearEquality);
         }
 
@@ -157,7 +154,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override double TestOffsetSide(gPoint pt)
         {
-            return EcsCenter.Distance2D(pt) - mRadius;
+            return EcsCenter.Distance2D(ECSMatrix.GetInvertion().Transform(pt)) < mRadius ? -1 : 1;
         }
 
         public override gPoints GetSamplePoints(int CurveResolution, double PixelSize)
@@ -221,6 +218,7 @@ namespace MiviTro.Professional.vdFigures
             gPoint c = EcsCenter;
             mGipPoints.Add(c);
             for (int i = 0; i < 4; i++) mGipPoints.Add(c.Polar(i * Globals.HALF_PI, mRadius));
+            ECSMatrix.Transform(mGipPoints);
             return mGipPoints;
         }
 
@@ -281,6 +279,8 @@ namespace MiviTro.Professional.vdFigures
 
         public override bool IntersectWith(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
         {
+            // a line gives the exact crossings, with this and the argument changing places in the option
+            if (pEntity is vdLine) return ((vdLine)pEntity).IntersectWith(this, intersectOption == VdConstInters.VdIntExtendThis ? VdConstInters.VdIntExtendArg : (intersectOption == VdConstInters.VdIntExtendArg ? VdConstInters.VdIntExtendThis : intersectOption), intPoints);
             vdCurve c = pEntity as vdCurve;
             if (c == null || intPoints == null) return false;
             int start = intPoints.Count;

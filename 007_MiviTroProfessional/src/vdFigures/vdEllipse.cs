@@ -127,19 +127,17 @@ namespace MiviTro.Professional.vdFigures
         {
             get
             {
-                if (ExtrusionVector.Is001()) return Matrix.Identity;
-                if (mEcsMatrix == null)
-                {
-                    mEcsMatrix = new Matrix();
-                    mEcsMatrix.ApplyECS2WCS(ExtrusionVector);
-                }
-                return mEcsMatrix;
+                Matrix m = new Matrix();
+                m.RotateZMatrix(mMajorAngle);
+                m.ApplyECS2WCS(ExtrusionVector);
+                m.TranslateMatrix(Center.x, Center.y, Center.z);
+                return m;
             }
         }
 
         gPoint EcsCenter
         {
-            get { return ExtrusionVector.Is001() ? new gPoint(Center) : ECSMatrix.GetInvertion().Transform(Center); }
+            get { return new gPoint(); }
         }
 
         public override Box BoundingBox
@@ -177,10 +175,7 @@ namespace MiviTro.Professional.vdFigures
 
         gPoint EcsPointAt(double param)
         {
-            double c = Math.Cos(mMajorAngle), s = Math.Sin(mMajorAngle);
-            double x = mMajorLength * Math.Cos(param), y = mMinorLength * Math.Sin(param);
-            gPoint cen = EcsCenter;
-            return new gPoint(cen.x + x * c - y * s, cen.y + x * s + y * c, cen.z);
+            return new gPoint(mMajorLength * Math.Cos(param), mMinorLength * Math.Sin(param), 0.0);
         }
 
         public override double getStartParam() { return IsFull ? 0.0 : mStartAngle; }
@@ -194,11 +189,8 @@ namespace MiviTro.Professional.vdFigures
 
         public override double getParamAtPoint(gPoint pt)
         {
-            gPoint p = ExtrusionVector.Is001() ? pt : ECSMatrix.GetInvertion().Transform(pt);
-            gPoint cen = EcsCenter;
-            double dx = p.x - cen.x, dy = p.y - cen.y;
-            double c = Math.Cos(-mMajorAngle), s = Math.Sin(-mMajorAngle);
-            double lx = dx * c - dy * s, ly = dx * s + dy * c;
+            gPoint p = ECSMatrix.GetInvertion().Transform(pt);
+            double lx = p.x, ly = p.y;
             double t = Math.Atan2(mMinorLength == 0 ? 0 : ly / mMinorLength, mMajorLength == 0 ? 0 : lx / mMajorLength);
             return getStartParam() + Globals.FixAngle(t - getStartParam());
         }
@@ -307,6 +299,7 @@ namespace MiviTro.Professional.vdFigures
             if (RaiseOnGetGripPoints(mGipPoints)) return mGipPoints;
             mGipPoints.Add(EcsCenter);
             for (int i = 0; i < 4; i++) mGipPoints.Add(EcsPointAt(i * Globals.HALF_PI));
+            ECSMatrix.Transform(mGipPoints);
             return mGipPoints;
         }
 
@@ -341,7 +334,7 @@ namespace MiviTro.Professional.vdFigures
             Matrix inv = ECSMatrix.GetInvertion();
             gPoint c = EcsCenter;
             gPoint ma = inv.Transform(major), mi = inv.Transform(minor);
-            MajorAngle = c.GetAngle(ma);
+            MajorAngle = Globals.FixAngle(mMajorAngle + c.GetAngle(ma));
             MajorLength = c.Distance2D(ma);
             MinorLength = c.Distance2D(mi);
             if (mirror && !IsFull)
@@ -395,6 +388,8 @@ namespace MiviTro.Professional.vdFigures
 
         public override bool IntersectWith(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
         {
+            // a line gives the exact crossings, with this and the argument changing places in the option
+            if (pEntity is vdLine) return ((vdLine)pEntity).IntersectWith(this, intersectOption == VdConstInters.VdIntExtendThis ? VdConstInters.VdIntExtendArg : (intersectOption == VdConstInters.VdIntExtendArg ? VdConstInters.VdIntExtendThis : intersectOption), intPoints);
             vdCurve c = pEntity as vdCurve;
             if (c == null || intPoints == null) return false;
             int start = intPoints.Count;

@@ -196,7 +196,7 @@ namespace MiviTro.Professional.vdFigures
             for (int i = 0; i < polyface.FaceList.Count; i++)
             {
                 int v = polyface.FaceList[i];
-                FaceList.Add(i % 5 == 4 ? v : (v < 0 ? v - n : v + n));
+                FaceList.Add(i % 5 == 4 || v == 0 ? v : (v < 0 ? v - n : v + n));
             }
             Invalidate();
             return true;

@@ -274,7 +274,8 @@ namespace MiviTro.Professional.vdFigures
             if (v.Count == 1) return new gPoint(v[0]);
             int i = Math.Max(0, Math.Min(v.Count - 2, (int)Math.Floor(param)));
             vdCurve seg = SegmentFigure(v, i);
-            return seg.getPointAtParam(seg.getStartParam() + (seg.getEndParam() - seg.getStartParam()) * (param - i));
+            double f = seg is vdArc && v[i].Bulge < 0 ? 1.0 - (param - i) : param - i;
+            return seg.getPointAtParam(seg.getStartParam() + (seg.getEndParam() - seg.getStartParam()) * f);
         }
 
         public override double getParamAtPoint(gPoint pt)
@@ -285,7 +286,9 @@ namespace MiviTro.Professional.vdFigures
                 vdCurve seg = SegmentFigure(v, i);
                 if (!seg.PointOnCurve(pt, false)) continue;
                 double range = seg.getEndParam() - seg.getStartParam();
-                return range == 0 ? i : i + (seg.getParamAtPoint(pt) - seg.getStartParam()) / range;
+                if (range == 0) return i;
+                double f = (seg.getParamAtPoint(pt) - seg.getStartParam()) / range;
+                return i + (seg is vdArc && v[i].Bulge < 0 ? 1.0 - f : f);
             }
             return -1.0;
         }
@@ -372,7 +375,7 @@ namespace MiviTro.Professional.vdFigures
             double param = getParamAtPoint(c);
             gPoint a = getPointAtParam(Math.Max(getStartParam(), param - 0.01));
             gPoint b = getPointAtParam(Math.Min(getEndParam(), param + 0.01));
-            return (b.x - a.x) * (pt.y - a.y) - (b.y - a.y) * (pt.x - a.x);
+            return (b.x - a.x) * (pt.y - a.y) - (b.y - a.y) * (pt.x - a.x) < 0 ? -1 : 1;
         }
 
         public bool Is2D()
@@ -589,6 +592,7 @@ namespace MiviTro.Professional.vdFigures
         gPoint PointOnSegment(Vertexes v, int i, double f)
         {
             vdCurve seg = SegmentFigure(v, i);
+            if (seg is vdArc && v[i].Bulge < 0) f = 1.0 - f;
             return seg.getPointAtParam(seg.getStartParam() + (seg.getEndParam() - seg.getStartParam()) * f);
         }
 
@@ -917,7 +921,7 @@ namespace MiviTro.Professional.vdFigures
         {
             if (mat.IsUnitMatrix()) return;
             Vertexes v = new Vertexes(VertexList);
-            bool mirror = mat.Properties.Scales.x * mat.Properties.Scales.y < 0;
+            bool mirror = mat.Xdir.x * mat.Ydir.y - mat.Xdir.y * mat.Ydir.x < 0;
             for (int i = 0; i < v.Count; i++)
             {
                 gPoint p = mat.Transform(v[i]);
@@ -967,21 +971,16 @@ namespace MiviTro.Professional.vdFigures
         public override vdCurves getOffsetCurve(double offsetDist)
         {
             vdCurves ret = new vdCurves();
-            Vertexes v = Segs();
-            if (v.Count < 2) return ret;
-            vdPolyline pl = new vdPolyline(Document);
-            pl.MatchProperties(this, Document);
-            Vertexes nv = new Vertexes();
-            for (int i = 0; i < v.Count; i++)
+            vdArray<Vertexes> offsets = MiviTro.Geometry.Offset.OffsetStatic.Offset(Segs(), offsetDist);
+            if (offsets == null) return ret;
+            foreach (Vertexes nv in offsets)
             {
-                gPoint a = v[Math.Max(0, i - 1)], b = v[i], c = v[Math.Min(v.Count - 1, i + 1)];
-                double ang = i == 0 ? b.GetAngle(c) : (i == v.Count - 1 ? a.GetAngle(b) : (a.GetAngle(b) + b.GetAngle(c)) / 2.0);
-                if (i > 0 && i < v.Count - 1 && Math.Abs(a.GetAngle(b) - b.GetAngle(c)) > Math.PI) ang += Math.PI;
-                nv.Add(new Vertex(b.Polar(ang - Globals.HALF_PI, offsetDist), v[i].Bulge));
+                vdPolyline pl = new vdPolyline(Document);
+                pl.MatchProperties(this, Document);
+                pl.VertexList = nv;
+                pl.Flag = Flag;
+                ret.AddItem(pl);
             }
-            pl.VertexList = nv;
-            pl.Flag = Flag;
-            ret.AddItem(pl);
             return ret;
         }
 

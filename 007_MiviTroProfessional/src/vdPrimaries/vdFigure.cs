@@ -378,10 +378,17 @@ namespace MiviTro.Professional.vdPrimaries
             return pen;
         }
 
-        /// <summary>Height of the figure's linetype, used to pad the bounding box.</summary>
+        /// <summary>Height of the figure's linetype (its shape and text elements across the line, times LineTypeScale), used to pad the bounding box.</summary>
         public double CurrentLinetypeHeight()
         {
-            return 0.0;
+            vdLineType lt = mLineType;
+            if (lt != null && lt.IsByLayer() && mLayer != null) lt = mLayer.LineType;
+            if (lt == null || lt.IsByLayer() || lt.IsByBlock() || lt.GetgrLineType() == null) return 0.0;
+            double h = 0.0;
+            foreach (LineTypeSegment seg in lt.GetgrLineType().Segments)
+                if (seg.Flag == LineTypeSegment.LineTypeElementType.Shape || seg.Flag == LineTypeSegment.LineTypeElementType.Text)
+                    h = Math.Max(h, 2.0 * (Math.Abs(seg.ShapeOffsetY) + Math.Abs(seg.ShapeScale)));
+            return h * mLineTypeScale;
         }
 
         /// <summary>Starts drawing: returns Successed when the figure is to be drawn, with its pen pushed and itself on the render's figure list.</summary>
@@ -451,14 +458,12 @@ namespace MiviTro.Professional.vdPrimaries
             if (grips == null) return;
             double half = render.PixelSize * (render.GlobalProperties != null ? render.GlobalProperties.GripSizeScaled : 7) / 2.0;
             render.PushPenstyle(new vdGdiPenStyle(render.GlobalProperties != null ? render.GlobalProperties.GripColor : Color.Blue));
-            render.PushMatrix(ECSMatrix);
             for (int i = 0; i < grips.Count; i++)
             {
                 gPoint p = grips[i];
                 Box b = new Box(new gPoint(p.x - half, p.y - half, p.z), new gPoint(p.x + half, p.y + half, p.z));
                 DrawGrip(i, b, render);
             }
-            render.PopMatrix();
             render.PopPenstyle();
         }
 
@@ -598,7 +603,7 @@ namespace MiviTro.Professional.vdPrimaries
             gPoints pts = curve != null ? curve.GetSamplePoints(0, 0) : GetGripPoints();
             if (pts == null || pts.Count == 0 || givenPoint == null) return null;
             pts = (gPoints)pts.Clone();
-            ECSMatrix.Transform(pts);
+            if (curve != null) ECSMatrix.Transform(pts);
             if (pts.Count == 1) return new gPoint(pts[0]);
             gPoint best = null;
             double bestd = double.MaxValue;
