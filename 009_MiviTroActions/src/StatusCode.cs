@@ -12,8 +12,8 @@ namespace MiviTro.Actions
         Success,
         Other,
         // other names callers use for the same results
-        Succeeded = Success, finished = Success, FINISHED = Success, Normal = Success, Done = Success, OK = Success,
+        Succeeded = Success, finished = Success, FINISHED = Success, Normal = Success, Done = Success, OK = Success, MouseLeftPressed = Success, Calculate = Success,
         failed = Cancel, Failed = Cancel, Error = Cancel, exit = Cancel, UserExit = Cancel,
-        MouseLeftPressed = Other, Calculate = Other, Running = Other,
+        Running = Other,
     }
 }

@@ -89,6 +89,19 @@ namespace Tests.Actions
         }
 
         [Fact]
+        public void AFinishedInputGivesTheCodesTheCommandsTakeAsDone()
+        {
+            vdRender view = new vdRender(null);
+            SetView(view);
+            ActionGetPoint action = new ActionGetPoint();
+            action.Render = new ActionWrapperRender(view);
+            action.Start();
+            Assert.True(action.Parse("3,4", new Matrix(), new LUnits(), new AUnits()));
+            Assert.Equal(StatusCode.Calculate, action.Status);
+            Assert.Equal(StatusCode.MouseLeftPressed, action.Status);
+        }
+
+        [Fact]
         public void ALayoutRunsTheActionAddedLastAndDropsItWhenItEnds()
         {
             vdDocument doc = new vdDocument();
@@ -123,6 +136,28 @@ namespace Tests.Actions
         }
 
         [Fact]
+        public void TheDocumentSeesTypedInputFirstAndAQuotedCommandRunsWhileTheActionWaits()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            ActionGetPoint action = new ActionGetPoint();
+            doc.ActionAdd(action);
+            string ran = null;
+            using (MiviTro.Professional.vdCommandLine.vdCommandLine cmd = new MiviTro.Professional.vdCommandLine.vdCommandLine())
+            {
+                cmd.SelectDocument(doc);
+                cmd.CommandExecute += delegate (string name, bool isDefault, ref bool success) { ran = name; success = true; };
+                doc.ActionParse += delegate (object sender, string actionName, string parseString, ref bool cancel)
+                {
+                    if (parseString.StartsWith("'")) { cmd.ExecuteCommand(parseString.TrimStart('\'')); cancel = true; }
+                };
+                cmd.ExecuteCommand("'mycommand");
+            }
+            Assert.Equal("mycommand", ran);
+            Assert.False(action.IsFinish);
+        }
+
+        [Fact]
         public void ASelectionTakesTheEntitiesOfTheActiveLayoutUnderAPick()
         {
             vdDocument doc = new vdDocument();
@@ -142,6 +177,27 @@ namespace Tests.Actions
             Assert.Same(near, sel[0]);
             Assert.True(sel.Select(RenderSelect.SelectingMode.ALL, null));
             Assert.Equal(2, sel.Count);
+        }
+
+        [Fact]
+        public void ASelectLastOfPointsTakesTheEntitiesTheyPassOver()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdLayout layout = doc.ActiveLayOut;
+            vdLine crossed = new vdLine(doc, new gPoint(10, 10, 0), new gPoint(90, 10, 0));
+            vdLine missed = new vdLine(doc, new gPoint(50, 60, 0), new gPoint(150, 90, 0));
+            layout.Entities.AddItem(crossed);
+            layout.Entities.AddItem(missed);
+            SetView(layout.Render);
+            vdSelection sel = new vdSelection("edge");
+            sel.SetUnRegisterDocument(doc);
+            gPoints edge = new gPoints();
+            edge.Add(new gPoint(40, 0));
+            edge.Add(new gPoint(40, 50));
+            sel.Select(RenderSelect.SelectingMode.SelectLast, edge);
+            Assert.Equal(1, sel.Count);
+            Assert.Same(crossed, sel[0]);
         }
 
         [Fact]

@@ -97,6 +97,16 @@ namespace Tests.Text
         }
 
         [Fact]
+        public void MTextOnTheBaseLineKeepsTheTopPlacementAsTheEditorCursorDoes()
+        {
+            vdDocument doc = NewDocument();
+            vdMText top = new vdMText(doc, "a\\Pb", new gPoint(), 1.0);
+            vdMText baseline = new vdMText(doc, "a\\Pb", new gPoint(), 1.0);
+            baseline.VerJustify = VdConstVerJust.VdTextVerBaseLine;
+            Assert.Equal(top.GetLineStartPoint(0).y, baseline.GetLineStartPoint(0).y, 9);
+        }
+
+        [Fact]
         public void InsertDrawsTheBlockAtItsPlaceWithAttributes()
         {
             vdDocument doc = NewDocument();
@@ -113,6 +123,25 @@ namespace Tests.Text
             Box box = ins.BoundingBox;
             Assert.Equal(5.0, box.Left, 6);
             Assert.True(box.Right >= 7.0 - 1e-6);
+        }
+
+        [Fact]
+        public void AttributeSyncKeepsTheAttributeWhoseTagDiffersOnlyInCase()
+        {
+            vdDocument doc = NewDocument();
+            vdBlock block = doc.Blocks.Add("Door");
+            vdAttribDef def = new vdAttribDef(doc);
+            def.TagString = "NUMBER";
+            def.ValueString = "1";
+            block.Entities.AddItem(def);
+            vdInsert ins = new vdInsert(doc, block, new gPoint(5, 5, 0), 0.0, 1.0, 1.0, 1.0);
+            doc.Model.Entities.AddItem(ins);
+            ins.CreateDefaultAttributes();
+            ins.Attributes[0].TagString = "number";
+            ins.Attributes[0].ValueString = "7";
+            block.AttributeSync();
+            Assert.Equal(1, ins.Attributes.Count);
+            Assert.Equal("7", ins.Attributes[0].ValueString);
         }
 
         [Fact]

@@ -299,6 +299,8 @@ namespace MiviTro.Professional.vdCollections
                 foreach (vdFigure f in entities) AddItem(f, true, AddItemCheck.RemoveInVisibleEntities);
                 return true;
             }
+            // the last-selection of points (a cutting edge's samples) takes the items they pass over
+            if (mode == RenderSelect.SelectingMode.SelectLast && pts != null) mode = RenderSelect.SelectingMode.FENCEPOINT;
             if (mode == RenderSelect.SelectingMode.SelectLast)
             {
                 for (int i = entities.Count - 1; i >= 0; i--)

@@ -137,13 +137,16 @@ namespace MiviTro.Professional.vdCommandLine
             if (text == null) text = "";
             text = text.Trim();
             BaseAction action = (mDocument != null && mDocument.ActiveLayOut != null) ? mDocument.ActiveLayOut.OverAllActiveAction : null;
+            if (text == "" && (action == null || action.IsStartUpAction)) return false;
+            AddHistory(text);
+            // the document's ActionParse sees the input first; what the action does not take may run as a command
             if (action != null && !action.IsStartUpAction)
             {
-                AddHistory(text);
-                return action.Parse(text, mDocument.User2WorldMatrix, mDocument.lunits, mDocument.aunits);
+                if (mDocument.RaiseActionParse(action.GetType().Name, text)) return true;
+                try { if (action.Parse(text, mDocument.User2WorldMatrix, mDocument.lunits, mDocument.aunits)) return true; }
+                catch (FormatException) { } // a value the action cannot read
             }
             if (text == "") return false;
-            AddHistory(text);
             MethodInfo method = FindCommand(text);
             bool success = false;
             if (CommandExecute != null) CommandExecute(text, method != null, ref success);

@@ -188,7 +188,7 @@ namespace MiviTro.Professional.vdFigures
                 mAttributes.AddItem(att);
             }
             for (int i = mAttributes.Count - 1; i >= 0; i--)
-                if (!tags.Contains(mAttributes[i].TagString)) mAttributes.RemoveAt(i);
+                if (!tags.Exists(t => string.Compare(t, mAttributes[i].TagString, true) == 0)) mAttributes.RemoveAt(i);
         }
 
         public override vdRender.DrawStatus Draw(vdRender render)

@@ -328,7 +328,7 @@ namespace MiviTro.Professional.vdFigures
             double total = mHeight + (lines.Count - 1) * LineDistance;
             double dy = 0.0;
             if (mVerJustify == VdConstVerJust.VdTextVerCen) dy = total / 2.0;
-            else if (mVerJustify == VdConstVerJust.VdTextVerBottom || mVerJustify == VdConstVerJust.VdTextVerBaseLine) dy = total;
+            else if (mVerJustify == VdConstVerJust.VdTextVerBottom) dy = total;
             for (int i = 0; i < lines.Count; i++)
             {
                 Line line = lines[i];
