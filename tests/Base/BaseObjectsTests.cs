@@ -106,5 +106,87 @@ namespace Tests.Base
             doc.UndoHistory.Undo();
             Assert.False(a.Deleted);
         }
+
+        [Fact]
+        public void AnUndoneGroupIsRedoneWholeWhenTheRedoStackIsWalkedAsSimpleCadDoes()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            MiviTro.Professional.vdPrimaries.vdLayer lay = doc.Layers.Add("Walls");
+            doc.UndoHistory.StoreUndoGroup(true, "g");
+            lay.Lock = true;
+            lay.On = false;
+            doc.UndoHistory.StoreUndoGroup(false, "g");
+            doc.UndoHistory.Undo();
+            Assert.False(lay.Lock);
+            int depth = 0;
+            doc.UndoHistory.IsInAction = true;
+            do
+            {
+                MiviTro.Professional.UndoRedo.PropertyValue prop = doc.UndoHistory.RedoStackCollection.Pop();
+                doc.UndoHistory.AddToStack(doc.UndoHistory.UndoStackCollection, false, prop.ObjectOfProperty, prop.PropertyName, prop.GetCurrentObjectPropertyValue(), false, true);
+                prop.UpdateObjectPropertyValue(true, true);
+                if (prop.ObjectOfProperty is MiviTro.Professional.UndoRedo.UndoGroup)
+                    depth += (bool)prop.Value ? -1 : 1;
+            } while (depth > 0 && doc.UndoHistory.RedoStackLength > 0);
+            doc.UndoHistory.IsInAction = false;
+            Assert.True(lay.Lock);
+            Assert.False(lay.On);
+            Assert.Equal(0, doc.UndoHistory.RedoStackLength);
+            doc.UndoHistory.Undo();
+            Assert.False(lay.Lock);
+            Assert.True(lay.On);
+            Assert.False(lay.Deleted);
+            doc.UndoHistory.Redo();
+            Assert.True(lay.Lock);
+            Assert.False(lay.On);
+        }
+
+        [Fact]
+        public void UndoOfAGroupIsAnnouncedOnceAsVdfCadListensForIt()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            MiviTro.Professional.vdPrimaries.vdLayer lay = doc.Layers.Add("Walls");
+            System.Collections.Generic.List<string> said = new System.Collections.Generic.List<string>();
+            doc.OnUndoStoreValue += delegate (object sender, bool isRedo, object propObject, string propName, object value, ref bool Cancel)
+            {
+                if (!doc.UndoHistory.IsInAction || doc.UndoHistory.GroupCount > 0) return;
+                MiviTro.Professional.UndoRedo.UndoGroup ug = propObject as MiviTro.Professional.UndoRedo.UndoGroup;
+                said.Add((isRedo ? "Undo " : "Redo ") + (ug != null ? ug.Description : propName));
+            };
+            doc.UndoHistory.StoreUndoGroup(true, "g");
+            lay.Lock = true;
+            lay.On = false;
+            doc.UndoHistory.StoreUndoGroup(false, "g");
+            said.Clear();
+            doc.UndoHistory.Undo();
+            Assert.Equal(new[] { "Undo g" }, said.ToArray());
+        }
+
+        [Fact]
+        public void AColorsMaterialImageComesBackFromAVdmlFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "color_material_" + System.Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                vdDocument doc = new vdDocument();
+                doc.New();
+                vdLine line = new vdLine(doc, new gPoint(0, 0, 0), new gPoint(3, 3, 0));
+                line.PenColor.MaterialImage = doc.Images.Add("brick");
+                doc.Model.Entities.AddItem(line);
+                Assert.True(doc.SaveAs(file));
+
+                vdDocument doc2 = new vdDocument();
+                Assert.True(doc2.Open(file));
+                vdLine back = (vdLine)doc2.Model.Entities[0];
+                Assert.NotNull(back.PenColor.MaterialImage);
+                Assert.Same(doc2.Images.FindName("brick"), back.PenColor.MaterialImage);
+            }
+            finally
+            {
+                if (File.Exists(file)) File.Delete(file);
+            }
+        }
     }
 }

@@ -32,5 +32,68 @@ namespace Tests.Document
                 if (File.Exists(file)) File.Delete(file);
             }
         }
+
+        [Fact]
+        public void TheGpsMapOfTheFilePropertiesComesBackFromAVdmlFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "document_gps_" + System.Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                vdDocument doc = new vdDocument();
+                doc.New();
+                doc.FileProperties.Gps_Map = new GPS.GPS_MAP(null, new GPS.GPS_POSITION("37.9,23.7"), new GPS.GPS_POSITION("38.0,23.8"), new gPoint(0, 0, 0), new gPoint(1000, 1000, 0));
+                Assert.True(doc.SaveAs(file));
+
+                vdDocument doc2 = new vdDocument();
+                Assert.True(doc2.Open(file));
+                Assert.NotNull(doc2.FileProperties.Gps_Map);
+                Assert.Equal(doc.FileProperties.Gps_Map.ToString(), doc2.FileProperties.Gps_Map.ToString());
+            }
+            finally
+            {
+                if (File.Exists(file)) File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void TheViewSettingsOfTheLayoutComeBackFromAVdmlFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "document_view_" + System.Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                vdDocument doc = new vdDocument();
+                doc.New();
+                doc.PerspectiveMod = MiviTro.Render.vdRender.VdConstPerspectiveMod.PerspectON;
+                doc.LensAngle = 75;
+                doc.ColorPalette = MiviTro.Render.vdRender.ColorDisplay.GrayScale;
+                doc.Model.ShowUCSAxis = false;
+                Assert.True(doc.SaveAs(file));
+
+                vdDocument doc2 = new vdDocument();
+                Assert.True(doc2.Open(file));
+                Assert.Equal(MiviTro.Render.vdRender.VdConstPerspectiveMod.PerspectON, doc2.Model.PerspectiveMod);
+                Assert.Equal(75.0, doc2.Model.LensAngle, 9);
+                Assert.Equal(MiviTro.Render.vdRender.ColorDisplay.GrayScale, doc2.Model.ColorPalette);
+                Assert.False(doc2.Model.ShowUCSAxis);
+            }
+            finally
+            {
+                if (File.Exists(file)) File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ZoomWindowTakesViewCorners()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            Matrix m = new Matrix();
+            m.TranslateMatrix(10, 0, 0);
+            doc.Model.World2ViewMatrix = m;
+            doc.ZoomWindow(new gPoint(0, 0, 0), new gPoint(4, 2, 0));
+            Assert.True(doc.Model.ViewCenter.AreEqual(new gPoint(2, 1, 0), 1e-9));
+            double aspect = doc.Model.Render.Height > 0 && doc.Model.Render.Width > 0 ? (double)doc.Model.Render.Width / doc.Model.Render.Height : 1.0;
+            Assert.Equal(System.Math.Max(2.0, 4.0 / aspect), doc.Model.ViewSize, 9);
+        }
     }
 }

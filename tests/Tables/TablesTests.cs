@@ -35,6 +35,18 @@ namespace Tests.Tables
         }
 
         [Fact]
+        public void TheActiveLayerRefusesToFreeze()
+        {
+            vdDocument doc = NewDocument();
+            vdLayer walls = doc.Layers.Add("Walls");
+            doc.ActiveLayer = walls;
+            Assert.Throws<MiviTro.Professional.Exceptions.InvalidPropertyValueException>(() => walls.Frozen = true);
+            Assert.False(walls.Frozen);
+            doc.Layers.Standard.Frozen = true;
+            Assert.True(doc.Layers.Standard.Frozen);
+        }
+
+        [Fact]
         public void TheDocumentsTablesOwnTheirItemsSoARenameReachesTheLookup()
         {
             vdDocument doc = NewDocument();
@@ -172,6 +184,33 @@ namespace Tests.Tables
                 Assert.Equal(2, p.PatternLines[0].Dashes.Count);
                 Assert.Equal(1, doc2.Model.Sections.Count);
                 Assert.Equal(1.0, doc2.Model.Sections[0].Direction.y, 9);
+            }
+            finally
+            {
+                if (File.Exists(file)) File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void MultilineStylesGroupsViewsAndUcssComeBackFromAVdmlFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "tables2_roundtrip_" + Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                vdDocument doc = NewDocument();
+                doc.ActiveMultiLineStyle = doc.MultilineStyles.Add("Wall");
+                doc.Groups.Add("Doors");
+                doc.Views.Add("Front");
+                doc.NamedUCSs.Add("Roof");
+                Assert.True(doc.SaveAs(file));
+
+                vdDocument doc2 = new vdDocument();
+                Assert.True(doc2.Open(file));
+                Assert.NotNull(doc2.MultilineStyles.FindName("Wall"));
+                Assert.Same(doc2.MultilineStyles.FindName("Wall"), doc2.ActiveMultiLineStyle);
+                Assert.NotNull(doc2.Groups.FindName("Doors"));
+                Assert.NotNull(doc2.Views.FindName("Front"));
+                Assert.NotNull(doc2.NamedUCSs.FindName("Roof"));
             }
             finally
             {

@@ -102,6 +102,7 @@ namespace MiviTro.Professional.UndoRedo
 		{
 			// a group is applied whole: the marker popped first opens it, the matching one closes it
 			int depth = 0;
+			int groups = mGroupCount;
 			IsInAction = true;
 			try
 			{
@@ -110,15 +111,19 @@ namespace MiviTro.Professional.UndoRedo
 					if (from.Count == 0) break;
 					PropertyValue prop = from.Pop();
 					object current = prop.GetCurrentObjectPropertyValue();
+					// the listeners hear of each value moved to the other stack (isRedo: to the redo stack; inside a group GroupCount is above zero)
+					bool cancel = false;
+					if (OnStoreValue != null) OnStoreValue(this, !isRedo, prop.ObjectOfProperty, prop.PropertyName, current, ref cancel);
 					to.Push(new PropertyValue(prop.ObjectOfProperty, prop.PropertyName, current));
 					PushEnable(false);
 					prop.UpdateObjectPropertyValue(true, true);
 					PopEnable();
 					if (prop.ObjectOfProperty is UndoGroup)
 					{
-						// undo meets the end marker (false) first, redo the start marker (true)
-						if ((bool)prop.Value == isRedo) depth++;
+						// the marker met first is false on both stacks (it turns over when moved)
+						if (!(bool)prop.Value) depth++;
 						else depth--;
+						mGroupCount = groups + depth;
 					}
 					if (OnAfterStoreValue != null) OnAfterStoreValue(this, isRedo, prop.ObjectOfProperty, prop.PropertyName, prop.Value);
 				} while (depth > 0);
@@ -126,6 +131,7 @@ namespace MiviTro.Professional.UndoRedo
 			finally
 			{
 				IsInAction = false;
+				mGroupCount = groups;
 			}
 		}
 

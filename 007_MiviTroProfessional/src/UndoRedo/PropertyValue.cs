@@ -27,10 +27,10 @@ namespace MiviTro.Professional.UndoRedo
 			}
 		}
 
-		/// <summary>The value the property has now (a copy when it can be cloned); Value for a group marker.</summary>
+		/// <summary>The value the property has now (a copy when it can be cloned); a group marker turns over (a start becomes an end on the other stack).</summary>
 		public object GetCurrentObjectPropertyValue()
 		{
-			if (ObjectOfProperty is UndoGroup) return Value;
+			if (ObjectOfProperty is UndoGroup) return !(bool)Value;
 			PropertyInfo p = Property;
 			if (p == null || !p.CanRead || p.GetIndexParameters().Length > 0) return Value;
 			return ModificationHistory.CopyOf(p.GetValue(ObjectOfProperty, null));

@@ -447,7 +447,8 @@ namespace MiviTro.Professional.vdObjects
 				case "SystemColor": mSystemColor = Color.FromArgb(255, Color.FromArgb((int)value)); break;
 				case "AlphaBlending": mAlphaBlending = (byte)value; break;
 				case "MaterialImage":
-					if (Document != null) mMaterialImage = Document.Images.FindName((string)value);
+					vdDocument doc = Document != null ? Document : vdDocument.glob_ActiveDeserializedDocument;
+					if (doc != null) mMaterialImage = doc.Images.FindName((string)value);
 					break;
 				case "MaterialMatrix": mMaterialMatrix = value as Matrix; break;
 				case "Transmit": mTransmit = (double)value; break;

@@ -1570,10 +1570,15 @@ namespace MiviTro.Professional.vdObjects
             serializer.Serialize(DimStyles, "DimStyles");
             serializer.Serialize(HatchPatterns, "HatchPatterns");
             serializer.Serialize(Images, "Images");
+            serializer.Serialize(MultilineStyles, "MultilineStyles");
             serializer.Serialize(Blocks, "Blocks");
             serializer.Serialize(Model, "Model");
             serializer.Serialize(LayOuts, "LayOuts");
             serializer.Serialize(Lights, "Lights");
+            serializer.Serialize(Groups, "Groups");
+            serializer.Serialize(Views, "Views");
+            serializer.Serialize(NamedUCSs, "NamedUCSs");
+            serializer.Serialize(mActiveMLineStyle, "ActiveMLineStyle");
             serializer.Serialize(mActiveLayer, "ActiveLayer");
             serializer.Serialize(mActiveLineType, "ActiveLineType");
             serializer.Serialize(mActiveTextStyle, "ActiveTextStyle");
@@ -1606,6 +1611,11 @@ namespace MiviTro.Professional.vdObjects
                 case "Model": mModel = value as vdLayout; break;
                 case "LayOuts": mLayOuts = value as vdLayouts; break;
                 case "Lights": mLights = value as vdLights; break;
+                case "MultilineStyles": mMultiLineStyles = value as vdMultilineStyles; break;
+                case "Groups": mGroups = value as vdGroups; break;
+                case "Views": mViews = value as vdViews; break;
+                case "NamedUCSs": mNamedUCSs = value as vdNamedUCSs; break;
+                case "ActiveMLineStyle": mActiveMLineStyle = value as vdMultilineStyle; break;
                 case "ActiveLayer": mActiveLayer = value as vdLayer; break;
                 case "ActiveLineType": mActiveLineType = value as vdLineType; break;
                 case "ActiveTextStyle": mActiveTextStyle = value as vdTextstyle; break;

@@ -187,6 +187,7 @@ namespace MiviTro.Professional.vdObjects
             serializer.Serialize((int)FilePermissions, "FilePermissions");
             serializer.Serialize(UseGuidHandleTable, "UseGuidHandleTable");
             if (SaveImagePreview && mPreview != null) serializer.Serialize(mPreview, "Preview");
+            if (Gps_Map != null) serializer.Serialize(Gps_Map, "Gps_Map");
         }
 
         public bool DeSerialize(DeSerializer deserializer, string fieldname, object value)
@@ -203,6 +204,7 @@ namespace MiviTro.Professional.vdObjects
                 case "FilePermissions": FilePermissions = (FilePermissionsEnum)Convert.ToInt32(value); break;
                 case "UseGuidHandleTable": UseGuidHandleTable = Convert.ToBoolean(value); break;
                 case "Preview": mPreview = value as byte[]; break;
+                case "Gps_Map": Gps_Map = value as MiviTro.Geometry.GPS.GPS_MAP; break;
                 default: return false;
             }
             return true;

@@ -131,6 +131,7 @@ namespace MiviTro.Professional.vdPrimaries
 			set
 			{
 				if (mFrozen == value) return;
+				if (value && Document != null && object.ReferenceEquals(Document.ActiveLayer, this)) throw new InvalidPropertyValueException("Frozen");
 				if (!RaiseOnBeforeModify("Frozen", value)) return;
 				AddHistory("Frozen", value);
 				mFrozen = value;

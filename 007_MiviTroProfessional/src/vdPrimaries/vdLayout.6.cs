@@ -483,8 +483,8 @@ namespace MiviTro.Professional.vdPrimaries
             return ret;
         }
 
-        /// <summary>Shows the view box (in view coordinates): its center in the middle, its height or width filling the area.</summary>
-        void ZoomViewBox(Box vbox)
+        /// <summary>Shows the view box (in view coordinates): its center in the middle, its height or width (times margin) filling the area.</summary>
+        void ZoomViewBox(Box vbox, double margin = 1.05)
         {
             if (vbox == null || vbox.IsEmpty) return;
             AddCurentZoomToHistory();
@@ -494,7 +494,7 @@ namespace MiviTro.Professional.vdPrimaries
             double size = Math.Max(h, w / aspect);
             if (size <= 0) size = 1.0;
             ViewCenter = new gPoint((vbox.Min.x + vbox.Max.x) / 2.0, (vbox.Min.y + vbox.Max.y) / 2.0, 0);
-            ViewSize = size * 1.05;
+            ViewSize = size * margin;
         }
 
         /// <summary>Shows all the figures of the layout.</summary>
@@ -514,14 +514,14 @@ namespace MiviTro.Professional.vdPrimaries
             ZoomViewBox(ViewBoxOf(b));
         }
 
-        /// <summary>Shows the rectangle of the world points w1, w2.</summary>
+        /// <summary>Shows the rectangle of the view points w1, w2 (the callers pass view coordinates).</summary>
         public void ZoomWindow(gPoint w1, gPoint w2)
         {
             if (w1 == null || w2 == null) return;
             Box b = new Box();
             b.AddPoint(w1);
             b.AddPoint(w2);
-            ZoomViewBox(ViewBoxOf(b));
+            ZoomViewBox(b, 1.0);
         }
 
         /// <summary>Zooms in (scalefactor above 1) or out about the view center.</summary>
@@ -628,6 +628,20 @@ namespace MiviTro.Professional.vdPrimaries
             serializer.Serialize(mPolarTrackLock, "mPolarTrackLock");
             serializer.Serialize(mShowHidenEdges, "ShowHidenEdges");
             serializer.Serialize(mDisableShowPrinterPaper, "DisableShowPrinterPaper");
+            serializer.Serialize(ColorPalette, "ColorPalette");
+            serializer.Serialize(RenderingFilter, "RenderingFilter");
+            serializer.Serialize(BkGradientColor.ToArgb(), "BkGradientColor");
+            serializer.Serialize(BkGradientAngle, "BkGradientAngle");
+            serializer.Serialize(CurveResolution, "CurveResolution");
+            serializer.Serialize(SnapStyle, "SnapStyle");
+            serializer.Serialize(SnapIso, "SnapIso");
+            serializer.Serialize(SnapAngle, "SnapAngle");
+            serializer.Serialize(mPolarTrackActionFlag, "mPolarTrackActionFlag");
+            serializer.Serialize(ViewportLTScale, "ViewportLTScale");
+            serializer.Serialize(LensAngle, "LensAngle");
+            serializer.Serialize(FocalLength, "FocalLength");
+            serializer.Serialize(PerspectiveMod, "PerspectiveMod");
+            serializer.Serialize(ShowUCSAxis, "ShowUCSAxis");
             if (mPrinter != null) serializer.Serialize(mPrinter, "Printer");
             if (mSections != null && mSections.Count > 0) serializer.Serialize(mSections, "Sections");
             serializer.Serialize(Entities, "Entities");
