@@ -595,12 +595,10 @@ lu.FormatLength(False_Easting), lu.FormatLength(False_Northing), lu.FormatLength
                     mp2 = new gPoint(p2);
                 }
                 // The projection is parsed after the reference points are copied. The matrices are
-                // built before the conversion pair is chosen, which works because building the
-                // matrices uses the pair already set, and zcm belongs to the newly parsed
-                // ellipsoid.
+                // built after the conversion pair is chosen, so they use the pair of this
+                // ellipsoid, and zcm belongs to the newly parsed ellipsoid.
                 this.ellString = ellipsoid;
                 ell = ELLIPSOID.FromStringEX(ellString);
-                UpdateMatrixes();
 
 
                 if (!ell.IsSpherical)
@@ -613,6 +611,7 @@ lu.FormatLength(False_Easting), lu.FormatLength(False_Northing), lu.FormatLength
                     NorthingEastingToLatitudeLongitudeFunc = Spherical_Conversion.NorthingEastingToLatitudeLongitude;
                     LatitudeLongitudeToNorthingEastingFunc = Spherical_Conversion.LatitudeLongitudeToNorthingEasting;
                 }
+                UpdateMatrixes();
 
             }
 

@@ -95,5 +95,21 @@ namespace Tests.Document
             double aspect = doc.Model.Render.Height > 0 && doc.Model.Render.Width > 0 ? (double)doc.Model.Render.Width / doc.Model.Render.Height : 1.0;
             Assert.Equal(System.Math.Max(2.0, 4.0 / aspect), doc.Model.ViewSize, 9);
         }
+
+        [Fact]
+        public void ViewportZoomWindowTakesViewCornersAndFitsExactly()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdViewport vp = new vdViewport(doc);
+            vp.Width = 40;
+            vp.Height = 20;
+            Matrix m = new Matrix();
+            m.TranslateMatrix(10, 0, 0);
+            vp.World2ViewMatrix = m;
+            vp.ZoomWindow(new gPoint(0, 0, 0), new gPoint(4, 2, 0));
+            Assert.True(vp.ViewCenter.AreEqual(new gPoint(2, 1, 0), 1e-9));
+            Assert.Equal(2.0, vp.ViewSize, 9);
+        }
     }
 }

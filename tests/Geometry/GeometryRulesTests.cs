@@ -244,5 +244,20 @@ namespace Tests.Geometry
             // surveyor bearings are absolute
             Assert.Equal(Globals.DegreesToRadians(60), au.AngleFromString("N30dE"), 12);
         }
+
+        [Fact]
+        public void GpsMapGivesItsGripsBackAndTheSameFromItsString()
+        {
+            GPS.GPS_MAP map = new GPS.GPS_MAP(null, new GPS.GPS_POSITION(37.9, 23.7), new GPS.GPS_POSITION(38.0, 23.8), new gPoint(0, 0, 0), new gPoint(1000, 1000, 0));
+            GPS.GPS_MAP map2 = new GPS.GPS_MAP();
+            map2.FromString(map.ToString());
+            foreach (GPS.GPS_MAP m in new GPS.GPS_MAP[] { map, map2 })
+            {
+                GPS.GPS_POSITION g = m.GPS_AtPoint(new gPoint(1000, 1000, 0));
+                Assert.Equal(38.0, g.Latitude, 6);
+                Assert.Equal(23.8, g.Longitude, 6);
+                Assert.True(m.PointAt_GPS(new GPS.GPS_POSITION(37.9, 23.7)).AreEqual(new gPoint(0, 0, 0), 1e-4));
+            }
+        }
     }
 }

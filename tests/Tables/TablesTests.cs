@@ -303,5 +303,46 @@ namespace Tests.Tables
             System.Drawing.Color outside = bmp.GetPixel(10, 25);
             Assert.True(outside.R > 200 && outside.G > 200, outside.ToString());
         }
+
+        static System.Drawing.Color ViewportPixelAtItsCenter(vdViewport vp)
+        {
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(100, 50, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            MiviTro.Render.GDIPlusRender r = new MiviTro.Render.GDIPlusRender(null);
+            r.MemoryBitmap = bmp;
+            r.graphics = System.Drawing.Graphics.FromImage(bmp);
+            r.Width = 100;
+            r.Height = 50;
+            r.ViewCenter = new gPoint(50, 25);
+            r.ViewSize = 50;
+            r.Init();
+            r.StartDraw(false);
+            r.Clear(System.Drawing.Color.White, false);
+            vp.Draw(r);
+            r.EndDraw();
+            r.graphics.Dispose();
+            return bmp.GetPixel(50, 25);
+        }
+
+        [Fact]
+        public void ALayerFrozenInTheViewportHidesTheFiguresOfBlocksToo()
+        {
+            vdDocument doc = NewDocument();
+            vdBlock block = doc.Blocks.Add("Door");
+            vdLine line = new vdLine(doc, new gPoint(-100, 0, 0), new gPoint(200, 0, 0));
+            line.PenColor = new vdColor(System.Drawing.Color.Red);
+            line.Layer = doc.Layers.Add("Walls");
+            block.Entities.AddItem(line);
+            doc.Model.Entities.AddItem(new vdInsert(doc, block, new gPoint(0, 0, 0), 0.0, 1.0, 1.0, 1.0));
+            vdViewport vp = new vdViewport(doc);
+            vp.Center = new gPoint(50, 25);
+            vp.Width = 40;
+            vp.Height = 20;
+            vp.ViewCenter = new gPoint(0, 0);
+            vp.ViewSize = 20;
+            Assert.True(ViewportPixelAtItsCenter(vp).G < 60);
+            vp.FrozenLayerList.AddItem("Walls");
+            System.Drawing.Color frozen = ViewportPixelAtItsCenter(vp);
+            Assert.True(frozen.R > 200 && frozen.G > 200, frozen.ToString());
+        }
     }
 }

@@ -471,29 +471,29 @@ namespace MiviTro.Professional.vdFigures
             }
             return b;
         }
-        void ZoomViewBox(Box world)
+        void ZoomViewBox(Box world, Matrix toView, double margin = 1.05)
         {
             if (world == null || world.IsEmpty) return;
             Box v = new Box();
             foreach (double x in new double[] { world.Min.x, world.Max.x })
                 foreach (double y in new double[] { world.Min.y, world.Max.y })
                     foreach (double z in new double[] { world.Min.z, world.Max.z })
-                        v.AddPoint(mWorld2ViewMatrix.Transform(new gPoint(x, y, z)));
+                        v.AddPoint(toView.Transform(new gPoint(x, y, z)));
             double aspect = mHeight > 0.0 ? mWidth / mHeight : 1.0;
             double size = Math.Max(v.Max.y - v.Min.y, (v.Max.x - v.Min.x) / (aspect > 0.0 ? aspect : 1.0));
             if (size <= 0.0) size = 1.0;
             ViewCenter = new gPoint((v.Min.x + v.Max.x) / 2.0, (v.Min.y + v.Max.y) / 2.0, 0.0);
-            ViewSize = size * 1.05;
+            ViewSize = size * margin;
         }
         public void ZoomExtents()
         {
-            ZoomViewBox(GetExtents());
+            ZoomViewBox(GetExtents(), mWorld2ViewMatrix);
         }
         public void ZoomAll()
         {
             Box b = GetExtents();
             if (Document != null && Document.Model != null && Document.Model.Limits != null) b.AddBox(Document.Model.Limits);
-            ZoomViewBox(b);
+            ZoomViewBox(b, mWorld2ViewMatrix);
         }
         public void ZoomScale(double scalefactor)
         {
@@ -506,7 +506,7 @@ namespace MiviTro.Professional.vdFigures
             Box b = new Box();
             b.AddPoint(w1);
             b.AddPoint(w2);
-            ZoomViewBox(b);
+            ZoomViewBox(b, new Matrix(), 1.0);
         }
         public void SetFromView(vdView view)
         {

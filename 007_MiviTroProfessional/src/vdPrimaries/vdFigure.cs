@@ -335,11 +335,14 @@ namespace MiviTro.Professional.vdPrimaries
         #endregion
 
         #region drawing
-        /// <summary>True if the figure is not deleted, not hidden and its layer is on and not frozen.</summary>
+        /// <summary>True if the figure is not deleted, not hidden and its layer is on and not frozen (in the document's CheckFigureVisibilityEx viewport when one is pushed).</summary>
         public virtual bool IsVisible()
         {
             if (Deleted || mVisibility == VisibilityEnum.Invisible) return false;
-            if (mLayer != null && (!mLayer.On || mLayer.Frozen)) return false;
+            if (mLayer != null && !mLayer.On) return false;
+            vdViewport vp = Document == null ? null : Document.CheckFigureVisibilityEx;
+            if (vp != null) return vp.CheckFigureVisibility(this);
+            if (mLayer != null && mLayer.Frozen) return false;
             return true;
         }
 
