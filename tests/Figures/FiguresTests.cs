@@ -233,6 +233,37 @@ namespace Tests.Figures
         }
 
         [Fact]
+        public void AWireTriangleWithNoFourthVertexClosesBackToItsFirst()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdPolyface pf = new vdPolyface(doc);
+            pf.VertexList.Add(new gPoint(10, 10)); pf.VertexList.Add(new gPoint(40, 10)); pf.VertexList.Add(new gPoint(40, 40));
+            pf.AddFaceItem(1, 2, 3, 0, -1);
+            pf.PenColor = new vdColor(Color.Red);
+            Bitmap bmp = new Bitmap(50, 50, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            BitmapRenderEx r = new BitmapRenderEx(null);
+            r.MemoryBitmap = bmp;
+            r.graphics = Graphics.FromImage(bmp);
+            r.Width = 50;
+            r.Height = 50;
+            r.ViewCenter = new gPoint(25, 25);
+            r.ViewSize = 50;
+            r.Init();
+            r.StartDraw(false);
+            r.Clear(Color.White, false);
+            pf.Draw(r);
+            r.EndDraw();
+            r.graphics.Dispose();
+            // the edge from the third vertex (40,40) back to the first (10,10) passes world (25,25)
+            int red = 0;
+            for (int x = 23; x <= 27; x++)
+                for (int y = 23; y <= 27; y++)
+                    if (bmp.GetPixel(x, y).R > 200 && bmp.GetPixel(x, y).G < 60) red++;
+            Assert.True(red > 0);
+        }
+
+        [Fact]
         public void BoundingBoxTakesTheHeightOfTheLinetypeText()
         {
             // vdLine's box (first commit) is padded by half of CurrentLinetypeHeight

@@ -81,7 +81,31 @@ namespace Tests.Tables
             Assert.Equal(2, p.PatternLines.Count);
             Assert.Equal(Math.PI / 4.0, p.PatternLines[0].Angle, 9);
             Assert.Equal(2, p.PatternLines[1].Dashes.Count);
+            // the offset across a 45 degree line is kept as a vector of the plane (as the dialog and the layout grid read it)
+            Assert.Equal(-0.125 * Math.Sqrt(0.5), p.PatternLines[0].Offset.x, 9);
+            Assert.Equal(0.125 * Math.Sqrt(0.5), p.PatternLines[0].Offset.y, 9);
             Assert.True(doc.HatchPatterns.Solid.IsSolid());
+        }
+
+        [Fact]
+        public void TheLayoutGridsPatternRepeatsAlongItsOffsetFromAWorldOrigin()
+        {
+            // the layout's grid: vertical lines 10 apart, offset given as the plane vector (10, 0)
+            vdDocument doc = NewDocument();
+            vdHatchPattern grid = new vdHatchPattern();
+            grid.PatternLines.AddItem(new MiviTro.DrawElements.grPatternLine(Math.PI / 2.0, 0, 0, 10, 0, new double[0], false));
+            vdRect rect = new vdRect(doc, new gPoint(1, 1), 28, 28, 0);
+            rect.HatchProperties = new vdHatchProperties(MiviTro.Professional.Constants.VdConstFill.VdFillModePattern);
+            rect.HatchProperties.HatchPattern = grid;
+            vdEntities lines = rect.HatchProperties.Explode();
+            Assert.Equal(2, lines.Count);
+            // the hatch origin (0,0) is a world point, as the layout gives its snap base: lines at x 10 and 20, not 11 and 21
+            for (int i = 0; i < 2; i++)
+            {
+                vdPolyline pl = Assert.IsType<vdPolyline>(lines[i]);
+                Assert.Equal(pl.VertexList[0].x, pl.VertexList[1].x, 9);
+                Assert.Equal(10.0 * (i + 1), pl.VertexList[0].x, 9);
+            }
         }
 
         [Fact]
@@ -95,8 +119,8 @@ namespace Tests.Tables
             preview.Transform(Math.PI / 2.0, 2.0);
             Assert.Equal(Math.PI / 2.0, preview[0].Angle, 9);
             Assert.Equal(2.0, preview[0].Origin.y, 9);
-            Assert.Equal(0.0, preview[0].Offset.x, 9);
-            Assert.Equal(1.0, preview[0].Offset.y, 9);
+            Assert.Equal(-1.0, preview[0].Offset.x, 9);
+            Assert.Equal(0.0, preview[0].Offset.y, 9);
             Assert.Equal(0.5, preview[0].Dashes[0], 9);
             Assert.Equal(0.0, p.PatternLines[0].Angle, 9);
             Assert.Equal(1.0, p.PatternLines[0].Origin.x, 9);
@@ -266,6 +290,24 @@ namespace Tests.Tables
             }
             Assert.InRange(blueRows, 3, 6);
             Assert.True(whiteRows > 15, "white rows " + whiteRows);
+        }
+
+        [Fact]
+        public void AMovedPolyhatchMovesItsHatchOriginOnce()
+        {
+            vdDocument doc = NewDocument();
+            Vertexes v = new Vertexes();
+            v.Add(new Vertex(0, 0, 0)); v.Add(new Vertex(10, 0, 0)); v.Add(new Vertex(10, 10, 0)); v.Add(new Vertex(0, 10, 0));
+            vdPolyhatch ph = vdPolyhatch.CreateHatchedPolyline(v);
+            ph.SetUnRegisterDocument(doc);
+            ph.setDocumentDefaults();
+            ph.HatchProperties = new vdHatchProperties(MiviTro.Professional.Constants.VdConstFill.VdFillModeSolid);
+            ph.HatchProperties.HatchOrigin = new gPoint(1, 2);
+            Matrix m = new Matrix();
+            m.TranslateMatrix(5, 0, 0);
+            ph.Transformby(m);
+            Assert.Equal(6.0, ph.HatchProperties.HatchOrigin.x, 9);
+            Assert.Equal(2.0, ph.HatchProperties.HatchOrigin.y, 9);
         }
 
         [Fact]

@@ -198,5 +198,29 @@ namespace Tests.Text
             Assert.Contains("5", dim.GetFormattedText());
             Assert.False(dim.BoundingBox.IsEmpty);
         }
+
+        [Fact]
+        public void RadialDimensionMeasuresFromTheCenterToTheLinePositionAndDragsItsTextByGripZero()
+        {
+            // the radius command sets the centre as DefPoint1 and the picked point of the circle as LinePosition
+            vdDocument doc = NewDocument();
+            vdDimension dim = new vdDimension(doc);
+            dim.dimType = VdConstDimType.dim_Radial;
+            dim.DefPoint1 = new gPoint(10, 10, 0);
+            dim.LinePosition = new gPoint(13, 14, 0);
+            Assert.Equal(5.0, dim.DimLength, 9);
+            Assert.True(dim.BoundingBox.Min.x > 5.0);
+            dim.dimType = VdConstDimType.dim_Diameter;
+            dim.DefPoint1 = new gPoint(7, 6, 0);
+            Assert.Equal(10.0, dim.DimLength, 9);
+            // then it drags grip 0 from the text position to place the text
+            gPoint text = new gPoint(dim.TextPosition);
+            Assert.Equal(text.x, dim.GetGripPoints()[0].x, 9);
+            Int32Array grips = new Int32Array();
+            grips.AddItem(0);
+            dim.MoveGripPointsAt(grips, 1, 2, 0);
+            Assert.Equal(text.x + 1, dim.TextPosition.x, 9);
+            Assert.Equal(7.0, dim.DefPoint1.x, 9);
+        }
     }
 }

@@ -230,6 +230,7 @@ namespace MiviTro.Professional.vdCollections
                         found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
                         break;
                 }
+                foreach (grPatternLine l in found.PatternLines) l.Offset = new gPoint(-l.Offset.y * Math.Sin(l.Angle), l.Offset.y * Math.Cos(l.Angle), 0.0);
                 found.SetByDpi(name != "SOLID" && name != "SINGLE" && name != "DOUBLE");
                 AddItem(found);
             }
@@ -339,7 +340,9 @@ namespace MiviTro.Professional.vdCollections
                 if (!ok) continue;
                 double[] dashes = new double[parts.Length - 5];
                 Array.Copy(v, 5, dashes, 0, dashes.Length);
-                current.PatternLines.AddItem(new grPatternLine(Globals.DegreesToRadians(v[0]), v[1], v[2], v[3], v[4], dashes));
+                double a = Globals.DegreesToRadians(v[0]);
+                // delta-x runs along the line and delta-y across it; the pattern keeps the offset as a vector of its plane
+                current.PatternLines.AddItem(new grPatternLine(a, v[1], v[2], v[3] * Math.Cos(a) - v[4] * Math.Sin(a), v[3] * Math.Sin(a) + v[4] * Math.Cos(a), dashes));
             }
             if (Document != null) Document.UndoHistory.StoreUndoGroup(true);
             foreach (vdHatchPattern pat in read)

@@ -568,7 +568,7 @@ namespace MiviTro.Professional.vdFigures
                 {
                     case VdConstDimType.dim_Radial:
                     case VdConstDimType.dim_Diameter:
-                        return gPoint.Distance(mDefPoint1, mDefPoint2);
+                        return gPoint.Distance(mDefPoint1, mLinePosition);
                     case VdConstDimType.dim_Angular:
                         {
                             double a = Globals.FixAngle(Globals.GetAngle(mDefPoint1, mDefPoint4) - Globals.GetAngle(mDefPoint1, mDefPoint3));
@@ -681,8 +681,8 @@ namespace MiviTro.Professional.vdFigures
                 case VdConstDimType.dim_Radial:
                 case VdConstDimType.dim_Diameter:
                     {
-                        gPoint start = (mDimType == VdConstDimType.dim_Radial) ? mDefPoint1 : mDefPoint2;
-                        gPoint end = (mDimType == VdConstDimType.dim_Radial) ? mDefPoint2 : mDefPoint1;
+                        gPoint start = mDefPoint1;
+                        gPoint end = mLinePosition;
                         double angle = Globals.GetAngle(start, end);
                         if (!LineIsInvisible) ents.AddItem(NewLine(start, end, dimColor, DimLineLineType, DimLineLineWeight));
                         AddArrow(ents, ArrowBlock2, end, angle);
@@ -791,7 +791,7 @@ namespace MiviTro.Professional.vdFigures
                 Box box = new Box();
                 foreach (vdFigure fig in mEntities) box.AddBox(fig.BoundingBox);
                 box.AddPoint(mDefPoint1);
-                box.AddPoint(mDefPoint2);
+                if (mDimType != VdConstDimType.dim_Radial && mDimType != VdConstDimType.dim_Diameter) box.AddPoint(mDefPoint2);
                 return box;
             }
         }
@@ -819,10 +819,10 @@ namespace MiviTro.Professional.vdFigures
         public override gPoints GetGripPoints()
         {
             gPoints pts = new gPoints();
+            pts.Add(new gPoint(TextPosition));
             pts.Add(new gPoint(mDefPoint1));
             pts.Add(new gPoint(mDefPoint2));
             pts.Add(new gPoint(mLinePosition));
-            pts.Add(new gPoint(TextPosition));
             return pts;
         }
         public override void MoveGripPointsAt(Int32Array Indexes, double dx, double dy, double dz)
@@ -831,10 +831,10 @@ namespace MiviTro.Professional.vdFigures
             gPoint d = new gPoint(dx, dy, dz);
             foreach (int i in Indexes)
             {
-                if (i == 0) DefPoint1 = mDefPoint1 + d;
-                else if (i == 1) DefPoint2 = mDefPoint2 + d;
-                else if (i == 2) LinePosition = mLinePosition + d;
-                else if (i == 3) { mUserTextPosition = true; TextPosition = TextPosition + d; }
+                if (i == 1) DefPoint1 = mDefPoint1 + d;
+                else if (i == 2) DefPoint2 = mDefPoint2 + d;
+                else if (i == 3) LinePosition = mLinePosition + d;
+                else if (i == 0) { mUserTextPosition = true; TextPosition = TextPosition + d; }
             }
             Update();
         }

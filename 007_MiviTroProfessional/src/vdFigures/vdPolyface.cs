@@ -481,6 +481,7 @@ namespace MiviTro.Professional.vdFigures
                     for (int k = 0; k < 4; k++)
                     {
                         int i1 = FaceList[f * 5 + k], i2 = FaceList[f * 5 + (k + 1) % 4];
+                        if (i2 == 0) i2 = FaceList[f * 5];
                         if (i1 <= 0 || i1 == i2 || Math.Abs(i1) > VertexList.Count || Math.Abs(i2) > VertexList.Count || i2 == 0) continue;
                         render.DrawLine(this, VertexList[i1 - 1], VertexList[Math.Abs(i2) - 1]);
                     }

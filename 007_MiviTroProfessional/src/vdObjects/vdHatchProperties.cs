@@ -121,7 +121,7 @@ namespace MiviTro.Professional.vdObjects
                 RaiseOnAfterModify("HatchScale");
             }
         }
-        /// <summary>The base point of the pattern, in the coordinates of the figure.</summary>
+        /// <summary>The base point of the pattern, in world coordinates (the figures move it with their own matrix).</summary>
         public gPoint HatchOrigin
         {
             get { return mHatchOrigin; }
@@ -290,7 +290,7 @@ namespace MiviTro.Professional.vdObjects
             return ret;
         }
 
-        /// <summary>Moves the origin and turns and scales the pattern with the figure.</summary>
+        /// <summary>Turns and scales the pattern with the figure; the callers move HatchOrigin themselves.</summary>
         public void Transformby(Matrix mat)
         {
             if (mat == null) return;
@@ -298,7 +298,6 @@ namespace MiviTro.Professional.vdObjects
             gPoint x = mat.Transform(new gPoint(Math.Cos(mHatchAngle), Math.Sin(mHatchAngle), 0.0));
             double dx = x.x - o.x, dy = x.y - o.y;
             double scale = Math.Sqrt(dx * dx + dy * dy);
-            HatchOrigin = mat.Transform(mHatchOrigin);
             if (scale > 0.0)
             {
                 HatchAngle = Math.Atan2(dy, dx);
@@ -425,7 +424,8 @@ namespace MiviTro.Professional.vdObjects
             else
                 work.Transform(mHatchAngle, mHatchScale);
             Matrix move = new Matrix();
-            move.TranslateMatrix(mHatchOrigin);
+            vdFigure owner = Owner as vdFigure;
+            move.TranslateMatrix(owner != null ? owner.ECSMatrix.GetInvertion().Transform(mHatchOrigin) : mHatchOrigin);
             work.Transform(move);
             return work.PatternLines;
         }
@@ -467,7 +467,7 @@ namespace MiviTro.Professional.vdObjects
             {
                 gPoint dir = new gPoint(Math.Cos(line.Angle), Math.Sin(line.Angle), 0.0);
                 gPoint nor = new gPoint(-dir.y, dir.x, 0.0);
-                gPoint step = new gPoint(dir.x * line.Offset.x + nor.x * line.Offset.y, dir.y * line.Offset.x + nor.y * line.Offset.y, 0.0);
+                gPoint step = new gPoint(line.Offset.x, line.Offset.y, 0.0);
                 double across = step.x * nor.x + step.y * nor.y;
                 if (Math.Abs(across) < 1e-9) continue;
                 // range of line indexes that cross the box

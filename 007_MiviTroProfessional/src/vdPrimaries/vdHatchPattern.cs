@@ -134,9 +134,10 @@ namespace MiviTro.Professional.vdPrimaries
 				gPoint tdir = mat.Transform(dir);
 				double scale = Math.Sqrt((tdir.x - zero.x) * (tdir.x - zero.x) + (tdir.y - zero.y) * (tdir.y - zero.y));
 				double angle = Math.Atan2(tdir.y - zero.y, tdir.x - zero.x);
-				// the offset is kept in the line's own frame (along, across), so only its length changes
+				// the offset is a vector in the plane of the pattern, so it turns and scales without the move
 				line.Origin = mat.Transform(line.Origin);
-				line.Offset = new gPoint(line.Offset.x * scale, line.Offset.y * scale, 0.0);
+				gPoint off = mat.Transform(line.Offset);
+				line.Offset = new gPoint(off.x - zero.x, off.y - zero.y, 0.0);
 				line.Angle = angle;
 				for (int i = 0; i < line.Dashes.Count; i++)
 					line.Dashes[i] = line.Dashes[i] * scale;

@@ -111,7 +111,7 @@ namespace MiviTro.DrawElements
 
 		static void Add(grPattern pattern, double angle, double space, double[] dashes)
 		{
-			pattern._patterns.AddItem(new grPatternLine(angle, 0.0, 0.0, 0.0, space, dashes));
+			pattern._patterns.AddItem(new grPatternLine(angle, 0.0, 0.0, -space * Math.Sin(angle), space * Math.Cos(angle), dashes));
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace MiviTro.DrawElements
 {
 	/// <summary>
 	/// One family of parallel hatch lines: lines at Angle (radians) through Origin, repeated every
-	/// Offset, where Offset.x runs along the line and Offset.y across it. Dashes holds the dash
+	/// Offset (a vector in the plane of the pattern, not turned by Angle). Dashes holds the dash
 	/// (positive), gap (negative) and dot (zero) lengths; empty draws continuous lines.
 	/// </summary>
 	public class grPatternLine
@@ -65,7 +65,7 @@ namespace MiviTro.DrawElements
 	{
 		/// <summary>
 		/// Turns the lines by angle (radians, about the origin) and scales their origins, offsets and
-		/// dashes by scale (the offset is in the line's own frame, so it is only scaled).
+		/// dashes by scale.
 		/// </summary>
 		public void Transform(double angle, double scale)
 		{
@@ -73,7 +73,7 @@ namespace MiviTro.DrawElements
 			{
 				l.Angle += angle;
 				l.Origin = Turn(l.Origin, angle, scale);
-				l.Offset = Turn(l.Offset, 0.0, scale);
+				l.Offset = Turn(l.Offset, angle, scale);
 				for (int i = 0; i < l.Dashes.Count; i++) l.Dashes[i] *= scale;
 			}
 		}
