@@ -489,7 +489,7 @@ namespace MiviTro.Professional.ActionUtilities
             vdFigure newFig;
             Document.UndoHistory.StoreUndoGroup(true, "BREAK");
             bool done = curve.Break(w1, w2, out newFig);
-            if (done && newFig != null) Document.ActionLayout.Entities.AddItem(newFig);
+            if (done && newFig != null && newFig.Owner == null) Document.ActionLayout.Entities.AddItem(newFig);
             Document.UndoHistory.StoreUndoGroup(false, "BREAK");
             if (!done) goto error;
             Document.Invalidate(bx);
@@ -509,7 +509,7 @@ namespace MiviTro.Professional.ActionUtilities
         /// <summary>
         /// Extends curves to the figures of BoundEntities (see CmdSelect; selected when null), to
         /// their extensions too when EdgeExtend is set. ObjectToExtend is a curve (extended at
-        /// the end that reaches a boundary, its end point first) or a pair { curve, point (world)
+        /// the end that reaches a boundary, its end point first) or a pair { curve, point (user)
         /// near the end to extend }; when null the user picks curves near the end to extend
         /// until he ends.
         /// </summary>
@@ -548,7 +548,7 @@ namespace MiviTro.Professional.ActionUtilities
                 gPoint pt = pair != null && pair.Length == 2 ? pair[1] as gPoint : null;
                 if (curve == null) goto error;
                 Document.UndoHistory.StoreUndoGroup(true, "EXTEND");
-                if (pt != null ? curve.Extend(bounds, pt, EdgeExtend) : (curve.Extend(bounds, curve.getEndPoint(), EdgeExtend) || curve.Extend(bounds, curve.getStartPoint(), EdgeExtend))) count++;
+                if (pt != null ? curve.Extend(bounds, Document.User2WorldMatrix.Transform(pt), EdgeExtend) : (curve.Extend(bounds, curve.getEndPoint(), EdgeExtend) || curve.Extend(bounds, curve.getStartPoint(), EdgeExtend))) count++;
                 Document.UndoHistory.StoreUndoGroup(false, "EXTEND");
                 curve.Invalidate();
             }

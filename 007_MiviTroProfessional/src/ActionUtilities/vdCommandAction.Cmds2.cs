@@ -530,7 +530,7 @@ namespace MiviTro.Professional.ActionUtilities
         }
 
         /// <summary>
-        /// Slices the polyface by the plane through origin with normal direction (world; asked
+        /// Slices the polyface by the plane through origin (user coordinates) with normal direction (world; asked
         /// as a point and a second point when null), keeping the side the normal points to;
         /// CoverFaces (bool) closes the cut.
         /// </summary>
@@ -542,7 +542,7 @@ namespace MiviTro.Professional.ActionUtilities
             if (pf == null) return CmdError("CmdSlice");
             gPoint org;
             if (!GetCmdPoint(origin, "Origin of slice plane:", null, out org)) return CmdError("CmdSlice");
-            if (IsObjectUser(origin)) org = Document.User2WorldMatrix.Transform(org);
+            org = Document.User2WorldMatrix.Transform(org);
             Vector dir = direction as Vector;
             if (IsObjectUser(direction))
             {
@@ -757,12 +757,8 @@ namespace MiviTro.Professional.ActionUtilities
             if (isEdge) edges.RemoveItem(curve);
             Document.UndoHistory.StoreUndoGroup(true, "TRIM");
             vdCurve newFig;
-            bool ok = curve.Trim(edges, Document.User2WorldMatrix.Transform(curve.getUserPointNearest(Document, pt)), out newFig, edgeTrim);
-            if (ok && newFig != null)
-            {
-                newFig.InternalSetOwner(null);
-                AddCmdFigure(newFig);
-            }
+            bool ok = curve.Trim(edges, curve.getUserPointNearest(Document, Document.User2WorldMatrix.Transform(pt)), out newFig, edgeTrim);
+            if (ok && newFig != null && newFig.Owner == null) AddCmdFigure(newFig);
             if (ok) curve.Update();
             Document.UndoHistory.StoreUndoGroup(false, "TRIM");
             if (isEdge) edges.AddItem(curve);

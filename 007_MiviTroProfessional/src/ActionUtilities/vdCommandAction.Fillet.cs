@@ -38,6 +38,7 @@ namespace MiviTro.Professional.ActionUtilities
                 StatusCode code = MiviTro.Professional.ActionUtility.ActionFillet.getUserEntityOneClick(false, radius, pt1, curve1, Document.ActiveLayOut, out fig, out pt2);
                 Prompt(null);
                 curve2 = code == StatusCode.Success ? fig as vdCurve : null;
+                if (pt2 != null) pt2 = Document.User2WorldMatrix.Transform(pt2);
             }
             if (curve1 == null || curve2 == null)
             {
