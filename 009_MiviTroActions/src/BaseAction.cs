@@ -354,8 +354,8 @@ namespace MiviTro.Actions
         public OsnapMode OsnapOverrideMode { get { return mOsnapOverrideMode; } set { mOsnapOverrideMode = value; } }
         /// <summary>An extension snap the user locked; tracking measures from it.</summary>
         public OsnapPoint LockOsnapExtension { get; set; }
-        public OsnapPoints TemporaryOsnaps { get; set; }
-        public OsnapPoints ExtensionMarks { get; set; }
+        public OsnapPoints TemporaryOsnaps { get; set; } = new OsnapPoints();
+        public OsnapPoints ExtensionMarks { get; set; } = new OsnapPoints();
         public gPoint ExtensionReferencePoint { get; set; }
         public double ParalleAngle { get; set; }
         public void SetOsnapPoints(OsnapPoints points, OsnapPoint current)

@@ -102,6 +102,42 @@ namespace Tests.Actions
         }
 
         [Fact]
+        public void OrthoFollowsTheAxesOfTheUserCoordinateSystem()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdLayout layout = doc.ActiveLayOut;
+            SetView(layout.ActiveRender);
+            Matrix w2u = new Matrix();
+            w2u.RotateZMatrix(-System.Math.PI / 4.0);
+            layout.World2UserMatrix = w2u;
+            doc.OrthoMode = true;
+            ActionGetPoint action = new ActionGetPoint();
+            layout.ActionAdd(action);
+            action.ReferencePoint = new gPoint(100, 50, 0);
+            // pixel (110, 41) is world (110, 59): near the user x axis, the world diagonal through the reference point
+            layout.MouseMove(null, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 110, 41, 0));
+            Assert.Equal(109.5, action.OrthoPoint.x, 6);
+            Assert.Equal(59.5, action.OrthoPoint.y, 6);
+        }
+
+        [Fact]
+        public void APointActionFollowsTheCursorWhileObjectSnapsAreOn()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdLayout layout = doc.ActiveLayOut;
+            layout.Entities.AddItem(new vdLine(doc, new gPoint(10, 10, 0), new gPoint(90, 10, 0)));
+            SetView(layout.ActiveRender);
+            doc.OsnapMode = OsnapMode.END | OsnapMode.EXTENSION;
+            ActionGetPoint action = new ActionGetPoint();
+            layout.ActionAdd(action);
+            layout.MouseMove(null, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 88, 91, 0));
+            Assert.Equal(88.0, action.MouseLocation.x, 6);
+            Assert.Equal(9.0, action.MouseLocation.y, 6);
+        }
+
+        [Fact]
         public void ALayoutRunsTheActionAddedLastAndDropsItWhenItEnds()
         {
             vdDocument doc = new vdDocument();

@@ -76,6 +76,84 @@ namespace Tests.UI
         }
 
         [Fact]
+        public void WheelZoomsByTheDocumentScaleAroundTheMouse()
+        {
+            using (MiviTro.Professional.Control.vdBaseControl control = new MiviTro.Professional.Control.vdBaseControl())
+            {
+                control.Size = new System.Drawing.Size(200, 100);
+                control.CreateControl();
+                MiviTro.Professional.vdPrimaries.vdLayout layout = control.ActiveDocument.ActiveLayOut;
+                System.Windows.Forms.MouseEventArgs up = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 30, 20, 120);
+                control.ActiveDocument.MouseWheelZoomScale = 2.0;
+                layout.MouseWheel(control, up);
+                layout.MouseMove(control, up);
+                MiviTro.Geometry.gPoint under = layout.OverAllActiveAction.PixelToWorld(new System.Drawing.Point(30, 20));
+                double size = layout.ViewSize;
+                layout.MouseWheel(control, up);
+                Assert.Equal(size / 2.0, layout.ViewSize, 6);
+                layout.MouseMove(control, up);
+                MiviTro.Geometry.gPoint after = layout.OverAllActiveAction.PixelToWorld(new System.Drawing.Point(30, 20));
+                Assert.Equal(under.x, after.x, 6);
+                Assert.Equal(under.y, after.y, 6);
+                control.ActiveDocument.MouseWheelZoomScale = 1.0;
+                layout.MouseWheel(control, up);
+                Assert.Equal(size / 2.0, layout.ViewSize, 6);
+            }
+        }
+
+        [Fact]
+        public void ThePanButtonDragsTheViewUntilItIsReleased()
+        {
+            using (MiviTro.Professional.Control.vdBaseControl control = new MiviTro.Professional.Control.vdBaseControl())
+            {
+                control.Size = new System.Drawing.Size(200, 100);
+                control.CreateControl();
+                MiviTro.Professional.vdPrimaries.vdLayout layout = control.ActiveDocument.ActiveLayOut;
+                layout.ViewSize = 100;
+                layout.ViewCenter = new MiviTro.Geometry.gPoint(0, 0, 0);
+                layout.Redraw(true);
+                MiviTro.Actions.BaseAction idle = layout.OverAllActiveAction;
+                System.Windows.Forms.MouseButtons middle = System.Windows.Forms.MouseButtons.Middle;
+                layout.MouseDown(control, new System.Windows.Forms.MouseEventArgs(middle, 1, 100, 50, 0));
+                Assert.IsType<MiviTro.Professional.ActionUtility.ActionPan>(layout.OverAllActiveAction);
+                layout.MouseMove(control, new System.Windows.Forms.MouseEventArgs(middle, 0, 100, 50, 0));
+                layout.MouseMove(control, new System.Windows.Forms.MouseEventArgs(middle, 0, 120, 60, 0));
+                Assert.Equal(-20.0, layout.ViewCenter.x, 6);
+                Assert.Equal(10.0, layout.ViewCenter.y, 6);
+                layout.MouseUp(control, new System.Windows.Forms.MouseEventArgs(middle, 1, 120, 60, 0));
+                Assert.Same(idle, layout.OverAllActiveAction);
+            }
+        }
+
+        [Fact]
+        public void TheLeftRulerMarksTheViewHeightItStandsBeside()
+        {
+            using (vdScrollableControl.vdScrollableControl scrollable = new vdScrollableControl.vdScrollableControl())
+            {
+                scrollable.Size = new System.Drawing.Size(240, 160);
+                scrollable.RulerObject.Visible = true;
+                scrollable.CreateControl();
+                scrollable.PerformLayout();
+                int h = scrollable.BaseControl.ClientSize.Height;
+                MiviTro.Professional.vdPrimaries.vdLayout layout = scrollable.BaseControl.ActiveDocument.ActiveLayOut;
+                layout.ViewCenter = new MiviTro.Geometry.gPoint(0, 0, 0);
+                layout.ViewSize = h;
+                System.Windows.Forms.Control ruler = null;
+                foreach (System.Windows.Forms.Control c in scrollable.Controls)
+                    if (c.Dock == System.Windows.Forms.DockStyle.Left) ruler = c;
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ruler.Width, ruler.Height))
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
+                {
+                    typeof(vdScrollableControl.vdScrollableControl).GetMethod("ruler_Paint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(scrollable, new object[] { ruler, new System.Windows.Forms.PaintEventArgs(g, new System.Drawing.Rectangle(0, 0, ruler.Width, ruler.Height)) });
+                    // the tick of 0 stands at the middle of the drawing height, beside the view centre
+                    int y = h - (int)System.Math.Round(h / 2.0);
+                    Assert.True(bmp.GetPixel(19, y).GetBrightness() < 0.3f);
+                }
+            }
+        }
+
+        [Fact]
         public void DialogsAreMadeByType()
         {
             using (System.Windows.Forms.Form dlg = FenberelDialogs.getDialogRes(typeof(frmInputText), null) as System.Windows.Forms.Form)

@@ -143,7 +143,7 @@ namespace vdScrollableControl
 			double step = Math.Pow(10.0, Math.Floor(Math.Log10(pixel * 60.0)));
 			if (step / pixel < 60.0) step *= 2.0;
 			if (step / pixel < 60.0) step *= 2.5;
-			int offset = horizontal ? mBaseControl.Left : mBaseControl.Top;
+			int offset = horizontal ? mBaseControl.Left - ruler.Left : mBaseControl.Top - ruler.Top;
 			int length = horizontal ? w : h;
 			double first = horizontal ? center.x - (w / 2.0) * pixel : center.y - (h / 2.0) * pixel;
 			double last = first + length * pixel;

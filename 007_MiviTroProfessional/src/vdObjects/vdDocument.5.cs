@@ -909,13 +909,12 @@ namespace MiviTro.Professional.vdObjects
             if (clips.Count > 0) render.ApplySectionClips(clips);
         }
 
-        /// <summary>Moves the view of the active layout by dx, dy pixels (and redraws it when redraw).</summary>
+        /// <summary>Moves the view of the active layout by dx, dy drawing units (and redraws it when redraw).</summary>
         public void ScrollActiveActionRenderView(double dx, double dy, bool redraw)
         {
             IvdRenderingView view = ActiveRenderingView;
-            double ps = view.Render.PixelSize;
             gPoint c = view.ViewCenter;
-            view.ViewCenter = new gPoint(c.x + dx * ps, c.y - dy * ps, c.z);
+            view.ViewCenter = new gPoint(c.x + dx, c.y + dy, c.z);
             if (redraw) Redraw(false);
         }
 

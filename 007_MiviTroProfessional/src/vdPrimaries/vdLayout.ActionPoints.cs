@@ -12,16 +12,18 @@ namespace MiviTro.Professional.vdPrimaries
             ortho = new gPoint(cursor);
             if (action == null || action.ReferencePoint == null) return;
             bool isFixed;
-            gPoint p = GetMouseOrthoPoint(action, cursor, action.ReferencePoint, out isFixed);
+            // ortho and polar tracking work in the user coordinate system
+            gPoint ucs = World2UserMatrix.Transform(cursor), reference = World2UserMatrix.Transform(action.ReferencePoint);
+            gPoint p = GetMouseOrthoPoint(action, ucs, reference, out isFixed);
             action.IsOrthoPointFixed = isFixed;
             if (!isFixed)
             {
                 bool tracked;
-                gPoint q = FixPolarTrackPoint(action, cursor, action.ReferencePoint, out tracked);
+                gPoint q = FixPolarTrackPoint(action, ucs, reference, out tracked);
                 action.IsPolarTrackOn = tracked;
                 if (tracked && q != null) p = q;
             }
-            if (p != null) ortho = p;
+            if (p != null) ortho = User2WorldMatrix.Transform(p);
         }
     }
 }

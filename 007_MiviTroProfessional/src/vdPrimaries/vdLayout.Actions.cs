@@ -287,8 +287,9 @@ namespace MiviTro.Professional.vdPrimaries
         public void DoMouseWheelZoom(MouseEventArgs e)
         {
             BaseAction action = OverAllActiveAction;
-            if (action == null || e.Delta == 0) return;
-            double factor = e.Delta > 0 ? 1.0 / 1.25 : 1.25;
+            double scale = Document != null ? Document.MouseWheelZoomScale : 1.2;
+            if (action == null || e.Delta == 0 || scale == 1.0) return;
+            double factor = e.Delta > 0 ? 1.0 / scale : scale;
             gPoint view = ActiveActionRender.View2PixelMatrix.GetInvertion().Transform(new gPoint(e.X, e.Y, 0.0));
             gPoint center = ViewCenter;
             ViewCenter = new gPoint(view.x + (center.x - view.x) * factor, view.y + (center.y - view.y) * factor, center.z);
@@ -309,7 +310,16 @@ namespace MiviTro.Professional.vdPrimaries
         public virtual void MouseDown(object sender, MouseEventArgs e)
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseDown, e);
-            if (action != null) action.MouseDown(e);
+            if (action == null) return;
+            // the document's pan button starts a pan over the running action (one that pans on its scene itself excepted)
+            if (Document != null && e.Button != MouseButtons.None && e.Button == (MouseButtons)Document.PanMouseButton
+                && !(action is MiviTro.Professional.ActionUtility.ActionPan) && (action.ValueTypeProp & BaseAction.valueType.panOnSceneAllowed) == 0)
+            {
+                MiviTro.Professional.ActionUtility.ActionPan pan = new MiviTro.Professional.ActionUtility.ActionPan(new Point(e.X, e.Y), this);
+                ActionAdd(pan);
+                if (pan.IsStarted) { pan.MouseDown(e); return; }
+            }
+            action.MouseDown(e);
         }
 
         public virtual void MouseUp(object sender, MouseEventArgs e)
@@ -323,7 +333,8 @@ namespace MiviTro.Professional.vdPrimaries
             BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseWheel, e);
             if (action == null) return;
             action.MouseWheel(e);
-            DoMouseWheelZoom(e);
+            // the dynamic rotation zooms by itself and the walk moves the camera on the wheel
+            if (!(action is MiviTro.Professional.ActionUtility.ActionUserDynamicRot) && !(action is MiviTro.Professional.ActionUtility.WalkThroughAction)) DoMouseWheelZoom(e);
         }
 
         public virtual void MouseDoubleClick(object sender, MouseEventArgs e)
