@@ -138,6 +138,37 @@ namespace Tests.Actions
         }
 
         [Fact]
+        public void TheEndSnapOfALineNearTheCursorIsFoundAndNoneWhenSnapsAreOff()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdLayout layout = doc.ActiveLayOut;
+            layout.Entities.AddItem(new vdLine(doc, new gPoint(10, 10, 0), new gPoint(90, 10, 0)));
+            SetView(layout.ActiveRender);
+            // pixel (88, 91) is world (88, 9), two units from the end (90, 10)
+            gPoint cursor = layout.ActiveRender.StartedWorldToViewMatrix.Transform(new gPoint(88, 9, 0));
+            OsnapPoints points = layout.GetOsnapPoints(new Point(88, 91), 10, cursor, null, OsnapMode.END, null, false);
+            Assert.Equal(1, points.Count);
+            Assert.True(points[0].AreEqual(new gPoint(90, 10, 0)));
+
+            // the same pixels with the view moved 50 to the left of the world: the action's cursor is a world point
+            Matrix w2v = new Matrix();
+            w2v.TranslateMatrix(-50, 0, 0);
+            layout.ActiveRender.CurrentMatrix = w2v;
+            layout.ActiveRender.ViewCenter = new gPoint(50, 50);
+            ActionGetPoint action = new ActionGetPoint();
+            layout.ActionAdd(action);
+            doc.OsnapMode = OsnapMode.END;
+            layout.MouseMove(null, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 88, 91, 0));
+            Assert.NotNull(action.CurrentOsnap);
+            Assert.True(action.CurrentOsnap.GetPosition(OsnapPoint.PointCoordSystem.World).AreEqual(new gPoint(90, 10, 0)));
+            doc.osnapMode = OsnapMode.NONE;
+            Assert.Equal(OsnapMode.NONE_OVERRIDE, doc.ActionOsnapMode(action));
+            layout.MouseMove(null, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 88, 91, 0));
+            Assert.Null(action.osnapPoints);
+        }
+
+        [Fact]
         public void ALayoutRunsTheActionAddedLastAndDropsItWhenItEnds()
         {
             vdDocument doc = new vdDocument();

@@ -51,6 +51,13 @@ namespace MiviTro.Professional.vdObjects
             set { mAllFound = value; }
         }
 
+        /// <summary>Adds item when it lies within WorldTolerance of the pick point in the view (any point when there is no pick point or tolerance).</summary>
+        public override bool AddItem(OsnapPoint item)
+        {
+            if (PickPoint != null && WorldTolerance > 0.0 && item.GetPosition(OsnapPoint.PointCoordSystem.View).Distance2D(PickPoint) > WorldTolerance) return false;
+            return base.AddItem(item);
+        }
+
         /// <summary>Removes the points cut away by the section clips.</summary>
         public void FilterOutSectionClipVisible_All(vdSectionClips clips)
         {

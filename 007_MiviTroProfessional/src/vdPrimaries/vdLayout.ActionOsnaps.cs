@@ -11,8 +11,8 @@ namespace MiviTro.Professional.vdPrimaries
         {
             if (Document == null) return;
             OsnapMode mode = Document.ActionOsnapMode(action);
-            if (mode == OsnapMode.NONE) return;
-            points = GetOsnapPoints(location, 10, cursor, action.ReferencePoint, mode, null, true, action, false);
+            if (mode == OsnapMode.NONE || mode == OsnapMode.NONE_OVERRIDE) return;
+            points = GetOsnapPoints(location, 10, Document.ActiveRender.CurrentMatrix.Transform(cursor), action.ReferencePoint, mode, null, true, action, false);
         }
     }
 }

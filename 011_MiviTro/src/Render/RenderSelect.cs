@@ -453,6 +453,8 @@ namespace MiviTro.Render
         {
             RenterSelectObject hit = new RenterSelectObject(h.obj, h.dist, h.mat, h.segment, h.stack);
             if (h.segments != null) hit.segments.AddRange(h.segments);
+            // a figure that names no part of it is hit as a whole: one segment, -1 for any
+            if (hit.segments.Count == 0) hit.segments.AddItem(new RenterSelectObject.SEGMENT_ID(-1, -1, 0, 0, 0.0));
             return hit;
         }
     }
