@@ -169,6 +169,24 @@ namespace Tests.Actions
         }
 
         [Fact]
+        public void OfTwoLineEndsInThePickBoxTheNearerToTheCursorIsTheCurrentSnap()
+        {
+            vdDocument doc = new vdDocument();
+            doc.New();
+            vdLayout layout = doc.ActiveLayOut;
+            layout.Entities.AddItem(new vdLine(doc, new gPoint(10, 10, 0), new gPoint(90, 10, 0)));
+            layout.Entities.AddItem(new vdLine(doc, new gPoint(87, 9, 0), new gPoint(60, 40, 0)));
+            SetView(layout.ActiveRender);
+            doc.OsnapMode = OsnapMode.END;
+            ActionGetPoint action = new ActionGetPoint();
+            layout.ActionAdd(action);
+            // pixel (88, 91) is world (88, 9): one unit from (87, 9), about 2.2 from (90, 10)
+            layout.MouseMove(null, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, 88, 91, 0));
+            Assert.Equal(2, action.osnapPoints.Count);
+            Assert.True(action.CurrentOsnap.GetPosition(OsnapPoint.PointCoordSystem.World).AreEqual(new gPoint(87, 9, 0)));
+        }
+
+        [Fact]
         public void ALayoutRunsTheActionAddedLastAndDropsItWhenItEnds()
         {
             vdDocument doc = new vdDocument();

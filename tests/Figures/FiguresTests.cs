@@ -328,5 +328,46 @@ namespace Tests.Figures
                 if (File.Exists(file)) File.Delete(file);
             }
         }
+
+        [Fact]
+        public void AnImageDrawsOnlyWithTheShowBitAndKeysOutItsTransparentColourOnlyWithTheTransparentBit()
+        {
+            using (System.Windows.Forms.Control control = new System.Windows.Forms.Control())
+            using (Bitmap bmp = new Bitmap(40, 40))
+            {
+                control.ClientSize = new Size(200, 100);
+                vdDocument doc = new vdDocument();
+                doc.New();
+                doc.ActionControl = control;
+                using (Graphics g = Graphics.FromImage(bmp))
+                {
+                    g.Clear(Color.Red);
+                    g.FillRectangle(Brushes.Blue, 20, 0, 20, 40);
+                }
+                vdImageDef def = new vdImageDef();
+                def.SetUnRegisterDocument(doc);
+                def.setDocumentDefaults();
+                def.Image.SelectImage(bmp);
+                def.Transparency = Color.Red;
+                // one unit a pixel: the image covers pixels 80..120 x 30..70, red left of 100 and blue right
+                vdImage image = new vdImage(doc, def, new gPoint(-20, -20, 0), 1.0, 0);
+                vdLayout layout = doc.ActiveLayOut;
+                layout.Entities.AddItem(image);
+                layout.ViewCenter = new gPoint(0, 0, 0);
+                layout.ViewSize = 100;
+                foreach (VdConstImg display in new[] { VdConstImg.IMG_Show, VdConstImg.IMG_Show | VdConstImg.IMG_TransparentColor, VdConstImg.VdImageShowRect })
+                {
+                    image.Display = display;
+                    using (Bitmap screen = new Bitmap(200, 100))
+                    using (Graphics gr = Graphics.FromImage(screen))
+                    {
+                        layout.Paint(control, new System.Windows.Forms.PaintEventArgs(gr, new Rectangle(0, 0, 200, 100)));
+                        Assert.Equal(display == VdConstImg.IMG_Show, screen.GetPixel(90, 50).ToArgb() == Color.Red.ToArgb());
+                        Assert.Equal(display != VdConstImg.VdImageShowRect, screen.GetPixel(110, 50).ToArgb() == Color.Blue.ToArgb());
+                    }
+                }
+                doc.ActionControl = null;
+            }
+        }
     }
 }

@@ -101,8 +101,13 @@ namespace MiviTro.Professional.vdFigures
                 if (ret == vdRender.DrawStatus.Successed)
                 {
                     render.PushMatrix(ECSMatrix);
-                    if (mImageDefinition != null && mImageDefinition.Image != null && render.Display != vdRender.DisplayMode.Outline)
-                        render.DrawImage(this, mImageDefinition.Image, Width, Height);
+                    if ((mDisplay & VdConstImg.VdImageShowAll) != 0 && mImageDefinition != null && mImageDefinition.Image != null && render.Display != vdRender.DisplayMode.Outline)
+                    {
+                        ImageBind img = mImageDefinition.Image;
+                        // the definition's transparent colour is keyed out only with the transparent bit
+                        if ((mDisplay & VdConstImg.VdImageTransparent) == 0 && !img.Transparency.IsEmpty) img = new ImageBind(img.Image) { InterpolationMode = img.InterpolationMode };
+                        render.DrawImage(this, img, Width, Height);
+                    }
                     if ((mDisplay & VdConstImg.VdImageNoBorder) == 0)
                         render.DrawPLine(this, GetSamplePoints(0, 0));
                     render.PopMatrix();

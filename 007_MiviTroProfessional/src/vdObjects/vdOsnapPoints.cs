@@ -51,11 +51,16 @@ namespace MiviTro.Professional.vdObjects
             set { mAllFound = value; }
         }
 
-        /// <summary>Adds item when it lies within WorldTolerance of the pick point in the view (any point when there is no pick point or tolerance).</summary>
+        /// <summary>Adds item when it lies within WorldTolerance of the pick point in the view (any point when there is no pick point or tolerance), nearest the pick point first.</summary>
         public override bool AddItem(OsnapPoint item)
         {
-            if (PickPoint != null && WorldTolerance > 0.0 && item.GetPosition(OsnapPoint.PointCoordSystem.View).Distance2D(PickPoint) > WorldTolerance) return false;
-            return base.AddItem(item);
+            if (PickPoint == null) return base.AddItem(item);
+            double d = item.GetPosition(OsnapPoint.PointCoordSystem.View).Distance2D(PickPoint);
+            if (WorldTolerance > 0.0 && d > WorldTolerance) return false;
+            int i = Count;
+            while (i > 0 && this[i - 1].GetPosition(OsnapPoint.PointCoordSystem.View).Distance2D(PickPoint) > d) i--;
+            InsertAt(i, item);
+            return true;
         }
 
         /// <summary>Removes the points cut away by the section clips.</summary>
