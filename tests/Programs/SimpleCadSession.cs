@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
+using MiviTro.Actions;
+using MiviTro.Geometry;
+using MiviTro.Professional.vdObjects;
+
+namespace Tests.Programs
+{
+    /// <summary>
+    /// SimpleCAD's Form1, shown as Program.Main shows it, with a user at its command line: Type runs a
+    /// command as typed and answers each prompt in turn. An answer is a string (typed and Enter; "" is
+    /// Enter alone), a gPoint (a left click on that user point of the drawing), Keys.Escape (cancels the
+    /// waiting action) or an Action (run when the program waits, e.g. to work an open dialog).
+    /// </summary>
+    public sealed class SimpleCadSession : IDisposable
+    {
+        public readonly SimpleCAD.Form1 Form;
+        public readonly vdControls.vdFramedControl Framed;
+        readonly Queue<object> mAnswers = new Queue<object>();
+        readonly Timer mTimer = new Timer();
+        int mIdleTicks;
+
+        public SimpleCadSession()
+        {
+            Form = new SimpleCAD.Form1();
+            Form.Show();
+            Application.DoEvents();
+            Framed = Field<vdControls.vdFramedControl>(Form, "vdFramedControl");
+            mTimer.Interval = 15;
+            mTimer.Tick += delegate { Answer(); };
+        }
+
+        public vdDocument Doc { get { return Framed.BaseControl.ActiveDocument; } }
+
+        /// <summary>The answers not taken when the last command ended.</summary>
+        public int Unanswered { get { return mAnswers.Count; } }
+
+        /// <summary>Types command in the command line, answering its prompts with answers; the command line's result.</summary>
+        public bool Type(string command, params object[] answers)
+        {
+            mAnswers.Clear();
+            foreach (object a in answers) mAnswers.Enqueue(a);
+            mIdleTicks = 0;
+            mTimer.Start();
+            try { return Framed.CommandLine.ExecuteCommand(command); }
+            finally { mTimer.Stop(); Application.DoEvents(); }
+        }
+
+        BaseAction Waiting
+        {
+            get
+            {
+                BaseAction action = Doc == null || Doc.ActiveLayOut == null ? null : Doc.ActiveLayOut.OverAllActiveAction;
+                return action == null || action.IsStartUpAction || action.IsFinish ? null : action;
+            }
+        }
+
+        void Answer()
+        {
+            BaseAction action = Waiting;
+            if (mAnswers.Count > 0 && (action != null || mAnswers.Peek() is Action))
+            {
+                mIdleTicks = 0;
+                object answer = mAnswers.Dequeue();
+                if (answer is Action) ((Action)answer)();
+                else if (answer is gPoint) Click((gPoint)answer);
+                else if (answer is Keys && (Keys)answer == Keys.Escape) action.CancelAction(action);
+                else Framed.CommandLine.ExecuteCommand((string)answer);
+            }
+            // a command that still waits when every answer is given is cancelled, so a test fails and does not hang
+            else if (action != null && ++mIdleTicks > 100) action.CancelAction(action);
+        }
+
+        /// <summary>A left click at a user point of the drawing, as the mouse gives it to the control.</summary>
+        public void Click(gPoint user)
+        {
+            gPoint world = Doc.User2WorldMatrix.Transform(user);
+            gPoint pixel = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(world);
+            int x = (int)Math.Round(pixel.x), y = (int)Math.Round(pixel.y);
+            Mouse("OnMouseMove", MouseButtons.None, x, y);
+            Mouse("OnMouseDown", MouseButtons.Left, x, y);
+            Mouse("OnMouseUp", MouseButtons.Left, x, y);
+        }
+
+        void Mouse(string method, MouseButtons button, int x, int y)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(Framed.BaseControl, new object[] { new MouseEventArgs(button, button == MouseButtons.None ? 0 : 1, x, y, 0) });
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+
+        public void Dispose()
+        {
+            mTimer.Dispose();
+            Form.Close();
+            Form.Dispose();
+        }
+    }
+}
