@@ -40,12 +40,26 @@ namespace Tests.Programs
         /// <summary>Types command in the command line, answering its prompts with answers; the command line's result.</summary>
         public bool Type(string command, params object[] answers)
         {
+            return Run(delegate { return Framed.CommandLine.ExecuteCommand(command); }, answers);
+        }
+
+        /// <summary>Runs call (a menu click, a program's own call), answering the prompts it shows with answers.</summary>
+        public T Run<T>(Func<T> call, params object[] answers)
+        {
             mAnswers.Clear();
             foreach (object a in answers) mAnswers.Enqueue(a);
             mIdleTicks = 0;
             mTimer.Start();
-            try { return Framed.CommandLine.ExecuteCommand(command); }
+            try { return call(); }
             finally { mTimer.Stop(); Application.DoEvents(); }
+        }
+
+        /// <summary>A key pressed over the drawing (down, its character when it has one, up), as the control gets it.</summary>
+        public void Press(Keys key, char keyChar = '\0')
+        {
+            Invoke("OnKeyDown", new KeyEventArgs(key));
+            if (keyChar != '\0') Invoke("OnKeyPress", new KeyPressEventArgs(keyChar));
+            Invoke("OnKeyUp", new KeyEventArgs(key));
         }
 
         BaseAction Waiting
@@ -86,8 +100,12 @@ namespace Tests.Programs
 
         void Mouse(string method, MouseButtons button, int x, int y)
         {
-            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(Framed.BaseControl, new object[] { new MouseEventArgs(button, button == MouseButtons.None ? 0 : 1, x, y, 0) });
+            Invoke(method, new MouseEventArgs(button, button == MouseButtons.None ? 0 : 1, x, y, 0));
+        }
+
+        void Invoke(string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(Framed.BaseControl, new object[] { e });
         }
 
         public static T Field<T>(object owner, string name)
