@@ -55,7 +55,8 @@ namespace MiviTro.Actions
             eKeyWord = 1L << 17,
             RuleResult = 1L << 18,
             Sysvar = 1L << 19,
-            Numeric = 1L << 20,
+            /// <summary>A point action with it reads typed input as without it (break's second point).</summary>
+            Numeric = NONE,
             Custom = 1L << 21,
             Continuous = 1L << 22,
             MModePoint = 1L << 23,
@@ -80,8 +81,14 @@ namespace MiviTro.Actions
             DisableAllAction = 1L << 40,
             // other names callers use for the same requests
             Point = POINT, point = POINT, usePoints = POINT, useOsnapPoints = POINT, RealWorldPoint = POINT, World = POINT,
-            RefPoint = REFPOINT, ReferencePoint = REFPOINT, Angle = ANGLE, Radius = DISTANCE, point_dist = POINT | DISTANCE,
-            Select = OBJECTSELECT, String = STRING, eString = STRING, _DOUBLE = useDouble, useOsnapPointsOrDouble = POINT | useDouble,
+            RefPoint = REFPOINT, ReferencePoint = REFPOINT, point_dist = POINT | DISTANCE,
+            /// <summary>The circle, ellipse and helix actions add it: their value is the length from the centre, picked or typed.</summary>
+            Angle = DISTANCE,
+            /// <summary>ActionCircle given it alone gives the point picked or typed from the centre (the helix's radius and start angle).</summary>
+            Radius = REFPOINT,
+            Select = OBJECTSELECT, String = STRING, eString = STRING, useOsnapPointsOrDouble = POINT | useDouble,
+            /// <summary>ActionArc adds it: its value is the angle from the centre, picked or typed (in the document's angle units).</summary>
+            _DOUBLE = ANGLE,
         }
 
         /// <summary>The name some callers give the flags of valueType.</summary>
@@ -448,8 +455,11 @@ namespace MiviTro.Actions
             if (!mIsStarted || value == null) return false;
             if (value == "" && UserWaiting)
             {
-                // Enter: the default value, or an empty string that ends the command asking
+                // Enter: the default value, or an empty string that ends the command asking; it
+                // ends the action too (the text actions end on nothing else typed)
                 mUserValue = mDefaultValue != null ? mDefaultValue : "";
+                mIsParsed = true;
+                FinishAction(this);
                 return true;
             }
             string keyword = AcceptedKeyword(value);
@@ -463,7 +473,7 @@ namespace MiviTro.Actions
                 mUserValue = value;
                 return true;
             }
-            if ((mValueType & (valueType.eReal | valueType.Numeric | valueType.useDouble)) != 0)
+            if ((mValueType & (valueType.eReal | valueType.useDouble)) != 0)
             {
                 double d;
                 if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))

@@ -11,9 +11,13 @@ namespace MiviTro.Actions
         Cancel,
         Success,
         Other,
+        /// <summary>A command could not go on this way (zoom window: not a perspective view); the caller may try another.</summary>
+        failed,
+        /// <summary>The user ended a command (zoom window: a pick cancelled; line: Enter or Close).</summary>
+        exit,
         // other names callers use for the same results
         Succeeded = Success, finished = Success, FINISHED = Success, Normal = Success, Done = Success, OK = Success, MouseLeftPressed = Success, Calculate = Success,
-        failed = Cancel, Failed = Cancel, Error = Cancel, exit = Cancel, UserExit = Cancel,
+        Failed = failed, Error = failed, UserExit = exit,
         Running = Other,
     }
 }

@@ -12,9 +12,11 @@ namespace MiviTro.Professional.ActionUtility
     /// <summary>
     /// Lets the user select entities: a click takes the entity under the cursor (Shift+click
     /// leaves it out again), a click on empty space starts a window (dragged right) or crossing
-    /// (dragged left) rectangle, and the key words All, W, C, WP, CP, F take the entities of the
-    /// layout, of a window, of a crossing rectangle, of a polygon or along a fence. Enter or the
-    /// right button ends it; its value is the selection.
+    /// (dragged left) rectangle, and the key words All, W, C, WP, CP, F (FP) take the entities of
+    /// the layout, of a window, of a crossing rectangle, of a polygon or along a fence; Prev, Last,
+    /// Fi and Ls take the previous selection, the last entity drawn, the entities the filter
+    /// dialog gives and those of a lasso. Enter or the right button ends it; its value is the
+    /// selection.
     /// </summary>
     internal class ActionSelectEntities : BaseAction
     {
@@ -123,6 +125,21 @@ namespace MiviTro.Professional.ActionUtility
                     mSelection.Select(RenderSelect.SelectingMode.ALL, null);
                     OnGetUserParsed(null);
                     return true;
+                case "PREV":
+                    AddSelection(mLayout.Document.Selections.Add("FENBEREL_PREVIOUS_SELSET"));
+                    return true;
+                case "LAST":
+                    mSelection.Select(RenderSelect.SelectingMode.SelectLast, null);
+                    AddSelection(null);
+                    return true;
+                case "FI":
+                    AddSelection(MiviTro.Professional.Dialogs.frmFilterEntities.Show(mLayout.Document, mLayout.Document.ActionControl));
+                    return true;
+                case "LS":
+                    vdSelection lasso;
+                    gPoints lassoPoints;
+                    if (mLayout.ActionUtility.getUserStartLassoSelection(false, null, out lasso, out lassoPoints) == StatusCode.Success) AddSelection(lasso);
+                    return true;
                 case "W":
                 case "C":
                     if (mLayout.ActionUtility.getUserRectViewCS(null, out box) == StatusCode.Success && box != null)
@@ -139,10 +156,21 @@ namespace MiviTro.Professional.ActionUtility
                     SelectArea(RenderSelect.SelectingMode.CROSSINGWINDOW, mLayout.ActionUtility.getUserPerigramViewCS(true, true));
                     return true;
                 case "F":
+                case "FP":
                     SelectArea(RenderSelect.SelectingMode.FENCEPOINT, mLayout.ActionUtility.getUserPerigramViewCS(false, true));
                     return true;
             }
             return false;
+        }
+
+        /// <summary>Adds the entities of selection (none when null) and shows them selected.</summary>
+        void AddSelection(vdSelection selection)
+        {
+            if (selection != null)
+                foreach (vdFigure fig in selection) mSelection.AddItem(fig, true, vdSelection.AddItemCheck.RemoveInVisibleEntities);
+            OnGetUserParsed(null);
+            Hide();
+            Show();
         }
     }
 }

@@ -125,12 +125,14 @@ namespace MiviTro.Professional.ActionUtility
             return code;
         }
 
-        /// <summary>A distance: from reference to a picked point, typed, or between two picked points when reference is null.</summary>
+        /// <summary>A distance: from reference to a picked point, typed, or between two picked points (or typed at the first) when reference is null.</summary>
         public object getUserDist(gPoint reference)
         {
             if (reference == null)
             {
-                object first = getUserPoint();
+                BaseAction point = Make("point", null);
+                point.ValueTypeProp |= BaseAction.valueType.DISTANCE;
+                object first = RunValue(point);
                 reference = first as gPoint;
                 if (reference == null) return first;
             }
@@ -203,9 +205,11 @@ namespace MiviTro.Professional.ActionUtility
 
         partial void NewFenceAction(gPoints worldPoints, bool close, bool crossing, ref BaseAction action);
 
+        /// <summary>The string typed; null when cancelled or for Enter alone (an empty line).</summary>
         public string getUserString()
         {
-            return RunValue(Make("string", null)) as string;
+            string value = RunValue(Make("string", null)) as string;
+            return value == "" ? null : value;
         }
 
         public StatusCode getUserInt(out int value)
@@ -271,8 +275,8 @@ namespace MiviTro.Professional.ActionUtility
         }
 
         /// <summary>
-        /// An entity picked with one click, or a key word: returns the key word (null for a
-        /// pick); the point comes in user coordinates.
+        /// An entity picked with one click, or a key word: returns the key word ("" for a pick or
+        /// no value); the point comes in user coordinates.
         /// </summary>
         public string getUserEntityWithStringValuesOneClick(out vdFigure figure, out gPoint point, vdDocument.LockLayerMethodEnum lockLayerMethod, bool oneClick)
         {
@@ -280,13 +284,13 @@ namespace MiviTro.Professional.ActionUtility
             point = null;
             BaseAction a = Make("entity", null);
             object value;
-            if (Run(a, out value) != StatusCode.Success) return null;
+            if (Run(a, out value) != StatusCode.Success) return "";
             string keyword = value as string;
             if (keyword != null) return keyword;
             point = value as gPoint;
-            if (point == null) return null;
+            if (point == null) return "";
             figure = mLayout.GetEntityFromPoint(a.GdiMouseLocation, mLayout.PickSizePixels, false, lockLayerMethod);
-            return null;
+            return "";
         }
 
         partial void NewLassoAction(bool crossing, ref BaseAction action, ref gPoints viewPoints);

@@ -150,12 +150,52 @@ namespace MiviTro.Professional.CommandActions
             }
         }
 
+        /// <summary>
+        /// Reads typed input: a point ("x,y[,z]", or "@dx,dy[,dz]" and "@length&lt;angle" from the
+        /// base point, in user coordinates) is taken as a picked one; a number is an angle in the
+        /// document's angle units when the selection turns, else the number itself; Enter and key
+        /// words as the base reads them.
+        /// </summary>
         public override bool Parse(string value, Matrix user2world, LUnits lunits, AUnits aunits)
         {
-            if (!base.Parse(value, user2world, lunits, aunits)) return false;
+            if (!IsStarted || value == null) return false;
+            string text = value.Trim();
+            if (text.StartsWith("@") || text.IndexOf(',') >= 0)
+            {
+                gPoint p = ParsePoint(text, user2world, lunits, aunits);
+                if (p == null) return false;
+                Hide();
+                SetOsnapPoints(null, null);
+                MouseLocation = p;
+                OrthoPoint = new gPoint(p);
+            }
+            else if (text != "" && AcceptedKeyword(text) == null && (mParameter == ActionTransformParameter.Rotation || mParameter == ActionTransformParameter.RotationRef || mParameter == ActionTransformParameter.Direction))
+                mUserValue = aunits.AngleFromString(text);
+            else if (!base.Parse(value, user2world, lunits, aunits)) return false;
             mIsParsed = true;
             FinishAction(this);
             return true;
+        }
+
+        /// <summary>The world point text gives (see Parse); null when it is no point.</summary>
+        gPoint ParsePoint(string text, Matrix user2world, LUnits lunits, AUnits aunits)
+        {
+            bool relative = text.StartsWith("@");
+            if (relative) text = text.Substring(1);
+            string[] polar = text.Split('<');
+            string[] vals = text.Split(',');
+            gPoint p;
+            if (relative && polar.Length == 2)
+            {
+                double l = lunits.LengthFromString(polar[0]);
+                double a = aunits.AngleFromString(polar[1]);
+                p = new gPoint(Globals.Cos(a) * l, Globals.Sin(a) * l, 0.0);
+            }
+            else if (polar.Length == 1 && (vals.Length == 2 || vals.Length == 3))
+                p = new gPoint(lunits.LengthFromString(vals[0]), lunits.LengthFromString(vals[1]), vals.Length > 2 ? lunits.LengthFromString(vals[2]) : 0.0);
+            else return null;
+            if (relative && ReferencePoint != null) p = user2world.GetInvertion().Transform(ReferencePoint) + p;
+            return user2world.Transform(p);
         }
     }
 }

@@ -1,0 +1,246 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using MiviTro.Geometry;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdPrimaries;
+using Xunit;
+
+namespace Tests.Programs
+{
+    /// <summary>Values typed at the prompts of SimpleCAD's commands, as a user types them in its command line.</summary>
+    [Collection("GDI+ drawing")]
+    public class TypedInputTests
+    {
+        static T Last<T>(SimpleCadSession s) where T : vdFigure
+        {
+            return s.Doc.Model.Entities.OfType<T>().Last();
+        }
+
+        /// <summary>The view shows x and y from -50 to 150, so the figures can be clicked.</summary>
+        static void ShowDrawing(SimpleCadSession s)
+        {
+            s.Doc.ViewCenter = new gPoint(50, 50);
+            s.Doc.ViewSize = 200;
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void CircleTakesATypedRadius()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "300,0", "15");
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(15.0, Last<vdCircle>(s).Radius, 6);
+            }
+        }
+
+        [Fact]
+        public void CircleDiameterTakesATypedDiameter()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circlediameter", "0,0", "30");
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(15.0, Last<vdCircle>(s).Radius, 6);
+            }
+        }
+
+        [Fact]
+        public void EllipseTakesATypedMinorAxis()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("ellipse", "0,0", "20,0", "5");
+                Assert.Equal(0, s.Unanswered);
+                vdEllipse e = Last<vdEllipse>(s);
+                Assert.Equal(20.0, e.MajorLength, 6);
+                Assert.Equal(5.0, e.MinorLength, 6);
+            }
+        }
+
+        [Fact]
+        public void ArcTakesTypedAnglesInDegrees()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("arc", "0,0", "10", "30", "90");
+                Assert.Equal(0, s.Unanswered);
+                vdArc a = Last<vdArc>(s);
+                Assert.Equal(10.0, a.Radius, 6);
+                Assert.Equal(Math.PI / 6, a.StartAngle, 6);
+                Assert.Equal(Math.PI / 2, a.EndAngle, 6);
+            }
+        }
+
+        [Fact]
+        public void RotateTakesATypedAngleInDegrees()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "10,0", "20,0", "");
+                s.Type("rotate", "all", "", "0,0", "90");
+                Assert.Equal(0, s.Unanswered);
+                vdLine l = Last<vdLine>(s);
+                Assert.True(l.StartPoint.AreEqual(new gPoint(0, 10)), l.StartPoint.ToString());
+                Assert.True(l.EndPoint.AreEqual(new gPoint(0, 20)), l.EndPoint.ToString());
+            }
+        }
+
+        [Fact]
+        public void MoveAndCopyGoToTypedPoints()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("move", "all", "", "0,0", "10,5");
+                Assert.Equal(0, s.Unanswered);
+                Assert.True(Last<vdLine>(s).StartPoint.AreEqual(new gPoint(10, 5)));
+                s.Type("copy", "all", "", "0,0", "@0,10");
+                Assert.Equal(0, s.Unanswered);
+                vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().ToArray();
+                Assert.Equal(2, lines.Length);
+                Assert.True(lines[1].StartPoint.AreEqual(new gPoint(10, 15)), lines[1].StartPoint.ToString());
+            }
+        }
+
+        [Fact]
+        public void OffsetTakesATypedDistance()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "100,0", "");
+                ShowDrawing(s);
+                s.Type("offset", new gPoint(50, 0), "10", new gPoint(50, 30));
+                Assert.Equal(0, s.Unanswered);
+                vdLine l = Last<vdLine>(s);
+                Assert.Equal(10.0, l.StartPoint.y, 6);
+                Assert.Equal(10.0, l.EndPoint.y, 6);
+            }
+        }
+
+        [Fact]
+        public void BreakTakesATypedSecondPoint()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "100,0", "");
+                ShowDrawing(s);
+                s.Type("break", new gPoint(20, 0), "60,0");
+                Assert.Equal(0, s.Unanswered);
+                vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().Where(l => !l.Deleted).ToArray();
+                Assert.Equal(2, lines.Length);
+                Assert.Contains(lines, l => l.StartPoint.AreEqual(new gPoint(60, 0)) && l.EndPoint.AreEqual(new gPoint(100, 0)));
+                Assert.Contains(lines, l => l.StartPoint.AreEqual(new gPoint(0, 0)) && Math.Abs(l.EndPoint.x - 20) < 1);
+            }
+        }
+
+        [Fact]
+        public void ArrayTakesTypedDistances()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "0,0", "1");
+                s.Type("arrayrectangular", "all", "", "2", "3", "10", "20");
+                Assert.Equal(0, s.Unanswered);
+                vdCircle[] circles = s.Doc.Model.Entities.OfType<vdCircle>().ToArray();
+                Assert.Equal(6, circles.Length);
+                Assert.Contains(circles, c => c.Center.AreEqual(new gPoint(40, 10)));
+            }
+        }
+
+        [Fact]
+        public void TanTanRadiusTakesATypedRadius()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "100,0", "");
+                s.Type("line", "0,0", "0,100", "");
+                ShowDrawing(s);
+                s.Type("circletantanrad", new gPoint(50, 0), new gPoint(0, 50), "5");
+                Assert.Equal(0, s.Unanswered);
+                vdCircle c = Last<vdCircle>(s);
+                Assert.Equal(5.0, c.Radius, 6);
+                Assert.True(c.Center.AreEqual(new gPoint(5, 5)), c.Center.ToString());
+            }
+        }
+
+        [Fact]
+        public void HelixTakesTypedValues()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("helix", "0,0", "0,5", "3", "10");
+                Assert.Equal(0, s.Unanswered);
+                vdHelix h = Last<vdHelix>(s);
+                Assert.Equal(5.0, h.BaseRadius, 6);
+                Assert.Equal(Math.PI / 2, h.StartAngle, 6);
+                Assert.Equal(3.0, h.TopRadius, 6);
+                Assert.Equal(10.0, h.Height, 6);
+            }
+        }
+
+        [Fact]
+        public void LeaderAndMTextEndWithEnter()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("leader", "0,0", "10,10", "20,10", "", "first", "second", "");
+                Assert.Equal(0, s.Unanswered);
+                vdLeader leader = Last<vdLeader>(s);
+                Assert.Equal(3, leader.VertexList.Count);
+                Assert.Equal("first\\Nsecond", Last<vdMText>(s).TextString);
+                int mtexts = s.Doc.Model.Entities.OfType<vdMText>().Count();
+                s.Type("mtext", "30,0", "2", "0", "");
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(mtexts + 1, s.Doc.Model.Entities.OfType<vdMText>().Count());
+            }
+        }
+
+        [Fact]
+        public void DimLineMeasuresAPickedLine()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "40,0", "");
+                ShowDrawing(s);
+                s.Type("dimline", new gPoint(20, 0), "20,10");
+                Assert.Equal(0, s.Unanswered);
+                vdDimension d = Last<vdDimension>(s);
+                Assert.Equal(40.0, d.Measurement, 6);
+            }
+        }
+
+        [Fact]
+        public void ZoomWindowTakesTwoTypedCorners()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", null, null); return true; }, "100,100", "140,120");
+                Assert.Equal(0, s.Unanswered);
+                Assert.True(s.Doc.ViewCenter.AreEqual(new gPoint(120, 110)), s.Doc.ViewCenter.ToString());
+                Assert.InRange(s.Doc.ViewSize, 20.0 - 1e-6, 40.0 + 1e-6);
+            }
+        }
+
+        [Fact]
+        public void SelectionTakesItsKeywords()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "0,5", "10,5", "");
+                s.Type("move", "last", "", "0,0", "0,100");
+                Assert.Equal(0, s.Unanswered);
+                vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().ToArray();
+                Assert.Equal(0.0, lines[0].StartPoint.y, 6);
+                Assert.Equal(105.0, lines[1].StartPoint.y, 6);
+                s.Type("move", "prev", "", "0,0", "100,0");
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(100.0, lines[1].StartPoint.x, 6);
+                Assert.Equal(0.0, lines[0].StartPoint.x, 6);
+            }
+        }
+    }
+}
