@@ -190,6 +190,8 @@ namespace Tests.Tables
                 vdLayer walls = doc.Layers.Add("Walls");
                 walls.Frozen = true;
                 walls.Plot = false;
+                doc.Lights.Add("Lamp").Name = "Sun";
+                Assert.NotNull(doc.Lights.FindName("Sun"));
                 doc.HatchPatterns.Load(new MemoryStream(Encoding.ASCII.GetBytes("*MYLINES\n45, 0,0, 0,.125, .25,-.125\n")), false);
                 vdSectionClip clip = new vdSectionClip();
                 clip.Name = "Cut";
@@ -203,6 +205,7 @@ namespace Tests.Tables
                 Assert.NotNull(walls2);
                 Assert.True(walls2.Frozen);
                 Assert.False(walls2.Plot);
+                Assert.NotNull(doc2.Lights.FindName("sun"));
                 vdHatchPattern p = doc2.HatchPatterns.FindName("MYLINES");
                 Assert.NotNull(p);
                 Assert.Equal(2, p.PatternLines[0].Dashes.Count);
@@ -224,6 +227,7 @@ namespace Tests.Tables
                 vdDocument doc = NewDocument();
                 doc.ActiveMultiLineStyle = doc.MultilineStyles.Add("Wall");
                 doc.Groups.Add("Doors");
+                doc.Groups.IgnoreGroups = true;
                 doc.Views.Add("Front");
                 doc.NamedUCSs.Add("Roof");
                 Assert.True(doc.SaveAs(file));
@@ -233,6 +237,7 @@ namespace Tests.Tables
                 Assert.NotNull(doc2.MultilineStyles.FindName("Wall"));
                 Assert.Same(doc2.MultilineStyles.FindName("Wall"), doc2.ActiveMultiLineStyle);
                 Assert.NotNull(doc2.Groups.FindName("Doors"));
+                Assert.True(doc2.Groups.IgnoreGroups);
                 Assert.NotNull(doc2.Views.FindName("Front"));
                 Assert.NotNull(doc2.NamedUCSs.FindName("Roof"));
             }

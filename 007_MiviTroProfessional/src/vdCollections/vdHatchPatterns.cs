@@ -22,7 +22,7 @@ namespace MiviTro.Professional.vdCollections
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.None)]
     [Guid("7A2D9C14-5B3E-4F81-A6C0-1E8B4D2F9A35"), ComDefaultInterface(typeof(IvdHatchPatterns))]
-    public sealed class vdHatchPatterns : vdBaseObject, System.Collections.IEnumerable, IvdObjectCollection, IvdObjectCollectionAddItem, IItemTypeCollection, IvdHatchPatterns, IvdCollectionMove
+    public sealed class vdHatchPatterns : vdPrimaryTable<vdHatchPattern>, IvdHatchPatterns, IvdCollectionMove
     {
         vdHatchPattern mSolid = null;
         vdHatchPattern mInvisible = null;
@@ -34,63 +34,14 @@ namespace MiviTro.Professional.vdCollections
         vdHatchPattern mDiagCross = null;
         vdHatchPattern mSingle = null;
         vdHatchPattern mDouble = null;
-        Dictionary<string, object> mdictionary = new Dictionary<string, object>(new vdStringEqualityComparer());
-        Dictionary<int, object> mdictionaryid = new Dictionary<int, object>();
-        vdArray<vdHatchPattern> mList = new vdArray<vdHatchPattern>();
 
         public vdHatchPatterns()
         {
         }
 
-        [Browsable(false)]
-        public Type ItemType
-        {
-            get { return typeof(vdHatchPattern); }
-        }
-
-        internal void DictRename(vdHatchPattern obj, string oldname, string newName)
-        {
-            mdictionary.Remove(oldname);
-            mdictionary.Add(newName, obj);
-        }
-        void DictAdd(vdHatchPattern obj)
-        {
-            mdictionary.Add(obj.Name, obj);
-            mdictionaryid.Add(obj.Id, obj);
-        }
-        void DictRemove(vdHatchPattern obj)
-        {
-            mdictionary.Remove(obj.Name);
-            mdictionaryid.Remove(obj.Id);
-        }
-
-        public string getUniqueTableName(string prefix)
-        {
-            string strGuid = System.Guid.NewGuid().ToString();
-            int i = 0;
-            string TableName = null;
-            do
-            {
-                i++;
-                TableName = prefix + i.ToString() + "_" + strGuid;
-            } while (FindName(TableName) != null);
-            return TableName;
-        }
-
-        public Array GetNotDeletedItemsAndVisibleOnForms()
-        {
-            List<vdHatchPattern> list = new List<vdHatchPattern>();
-            foreach (vdHatchPattern obj in this)
-                if (!obj.Deleted && obj.VisibleOnForms) list.Add(obj);
-            return list.ToArray();
-        }
-        public Array GetNotDeletedItems()
-        {
-            List<vdHatchPattern> list = new List<vdHatchPattern>();
-            foreach (vdHatchPattern obj in this)
-                if (!obj.Deleted) list.Add(obj);
-            return list.ToArray();
-        }
+        protected override string NameOf(vdHatchPattern item) { return item.Name; }
+        protected override void SetName(vdHatchPattern item, string name) { item.Name = name; }
+        protected override bool IsVisibleOnForms(vdHatchPattern item) { return item.VisibleOnForms; }
 
         public vdHatchPattern Solid
         {
@@ -181,63 +132,47 @@ namespace MiviTro.Professional.vdCollections
         /// The built-in patterns. The hatch styles of the fill modes are given in pixels (8 apart) and are scaled to the view when drawn;
         /// SINGLE and DOUBLE are one unit apart and follow the hatch scale.
         /// </summary>
-        void EnsureDefault(ref vdHatchPattern item, string name)
+        protected override void InitDefault(vdHatchPattern found, string name)
         {
-            if (item != null && item.Owner == this && FindItem(item))
+            found.VisibleOnForms = false;
+            double d = 8.0;
+            switch (name)
             {
-                if (item.Deleted) item.Deleted = false;
-                return;
+                case "INVISIBLE":
+                    found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, d, new double[] { -d }));
+                    break;
+                case "HORIZONTAL":
+                    found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, d, new double[0]));
+                    break;
+                case "VERTICAL":
+                    found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, d, new double[0]));
+                    break;
+                case "FDIAGONAL":
+                    found.PatternLines.AddItem(new grPatternLine(Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
+                    break;
+                case "BDIAGONAL":
+                    found.PatternLines.AddItem(new grPatternLine(3.0 * Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
+                    break;
+                case "CROSS":
+                    found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, d, new double[0]));
+                    found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, d, new double[0]));
+                    break;
+                case "DIAGCROSS":
+                    found.PatternLines.AddItem(new grPatternLine(Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
+                    found.PatternLines.AddItem(new grPatternLine(3.0 * Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
+                    break;
+                case "SINGLE":
+                    found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
+                    break;
+                case "DOUBLE":
+                    found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
+                    found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
+                    break;
             }
-            vdHatchPattern found = FindName(name);
-            if (found == null)
-            {
-                found = new vdHatchPattern();
-                found.SetUnRegisterDocument(Document);
-                found.setDocumentDefaults();
-                found.Name = name;
-                found.VisibleOnForms = false;
-                double d = 8.0;
-                switch (name)
-                {
-                    case "INVISIBLE":
-                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, d, new double[] { -d }));
-                        break;
-                    case "HORIZONTAL":
-                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, d, new double[0]));
-                        break;
-                    case "VERTICAL":
-                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, d, new double[0]));
-                        break;
-                    case "FDIAGONAL":
-                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
-                        break;
-                    case "BDIAGONAL":
-                        found.PatternLines.AddItem(new grPatternLine(3.0 * Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
-                        break;
-                    case "CROSS":
-                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, d, new double[0]));
-                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, d, new double[0]));
-                        break;
-                    case "DIAGCROSS":
-                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
-                        found.PatternLines.AddItem(new grPatternLine(3.0 * Math.PI / 4.0, 0.0, 0.0, 0.0, d, new double[0]));
-                        break;
-                    case "SINGLE":
-                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
-                        break;
-                    case "DOUBLE":
-                        found.PatternLines.AddItem(new grPatternLine(0.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
-                        found.PatternLines.AddItem(new grPatternLine(Math.PI / 2.0, 0.0, 0.0, 0.0, 1.0, new double[0]));
-                        break;
-                }
-                foreach (grPatternLine l in found.PatternLines) l.Offset = new gPoint(-l.Offset.y * Math.Sin(l.Angle), l.Offset.y * Math.Cos(l.Angle), 0.0);
-                found.SetByDpi(name != "SOLID" && name != "SINGLE" && name != "DOUBLE");
-                AddItem(found);
-            }
-            item = found;
-            if (item.Deleted) item.Deleted = false;
+            foreach (grPatternLine l in found.PatternLines) l.Offset = new gPoint(-l.Offset.y * Math.Sin(l.Angle), l.Offset.y * Math.Cos(l.Angle), 0.0);
+            found.SetByDpi(name != "SOLID" && name != "SINGLE" && name != "DOUBLE");
         }
-        public void EnsureDefaults()
+        public override void EnsureDefaults()
         {
             EnsureDefault(ref mSolid, "SOLID");
             EnsureDefault(ref mInvisible, "INVISIBLE");
@@ -356,27 +291,6 @@ namespace MiviTro.Professional.vdCollections
             if (Document != null) Document.UndoHistory.StoreUndoGroup(false);
             return read.Count > 0;
         }
-        public override string ToString()
-        {
-            int c = 0;
-            foreach (vdHatchPattern obj in this)
-                if (obj.VisibleOnForms && !obj.Deleted) c++;
-            return c.ToString() + " Items";
-        }
-        public override void Dispose()
-        {
-            base.Dispose();
-            if (Owner != null)
-                return;
-            RemoveAll();
-        }
-        internal override bool SetDocument(vdDocument document, bool isDocumentUnregister)
-        {
-            base.SetDocument(document, isDocumentUnregister);
-            for (int i = 0; i < Count; i++)
-                this[i].SetDocument(document, isDocumentUnregister);
-            return true;
-        }
         public int Purge()
         {
             int PurgedObjects = 0;
@@ -391,239 +305,23 @@ namespace MiviTro.Professional.vdCollections
             return PurgedObjects;
         }
 
-        public System.Collections.IEnumerator GetEnumerator()
-        {
-            return mList.GetEnumerator();
-        }
-        public IListPosition ListPosition
-        {
-            get { return mList; }
-        }
-        public vdHatchPattern this[int index]
-        {
-            get { return (vdHatchPattern)mList[index]; }
-        }
-        [Browsable(false)]
-        public vdHatchPattern Last
-        {
-            get { return Count == 0 ? null : this[Count - 1]; }
-        }
-        public int Count
-        {
-            get { return mList.Count; }
-        }
-        public bool FindItem(vdHatchPattern item)
-        {
-            if (item == null)
-                return false;
-            return mdictionaryid.ContainsKey(item.Id);
-        }
-        public vdHatchPattern FindName(string Name)
-        {
-            if (Name != null && mdictionary.ContainsKey(Name))
-                return mdictionary[Name] as vdHatchPattern;
-            return null;
-        }
-        public override void InternalSetOwner(vdBaseObject owner)
-        {
-            base.InternalSetOwner(owner);
-            vdBaseObject own = owner == null ? null : this;
-            foreach (vdPrimary it in this)
-                it.InternalSetOwner(own);
-        }
         private bool IsDocumentDefaultTable { get { return Document != null && this == Document.HatchPatterns; } }
-        public void AddItem(vdHatchPattern value)
+        /// <summary>A pattern of a name the document's table holds gives that pattern its lines, and an erased one comes back.</summary>
+        protected override void AddItemOfExistingName(vdHatchPattern existing, vdHatchPattern value)
         {
-            if (value == null)
-                return;
-            vdHatchPattern AlreadyDefined = FindName(value.Name);
-            if (AlreadyDefined != null)
-            {
-                if (IsDocumentDefaultTable && AlreadyDefined != value)
-                    AlreadyDefined.MatchProperties(value, Document);
-                if (AlreadyDefined.Deleted)
-                    AlreadyDefined.Deleted = false;
-                return;
-            }
-            if (FindItem(value))
-            {
-                DublicateItemInCollection.Execute(value, Document);
-                return;
-            }
-            if (Document != null && IsDocumentRegister && !Document.RaiseOnAddItem(value))
-                return;
-            DictAdd(value);
-            mList.AddItem(value);
-            if (Owner != null)
-                value.InternalSetOwner(this);
-            if (Document != null)
-                value.SetDocument(Document, !IsDocumentRegister);
-            if (Document != null)
-                value.AddHistoryEx("Deleted", true);
-            if (Document != null && IsDocumentRegister)
-                Document.RaiseOnAfterAddItem(value);
-        }
-        public vdHatchPattern Add(string Name)
-        {
-            vdHatchPattern item = FindName(Name);
-            if (item != null)
-                return item;
-            item = new vdHatchPattern();
-            item.SetUnRegisterDocument(Document);
-            item.setDocumentDefaults();
-            item.Name = Name;
-            AddItem(item);
-            return item;
-        }
-        public void Add(object item)
-        {
-            AddItem(item as vdHatchPattern);
-        }
-        public void RemoveAll()
-        {
-            foreach (vdPrimary ent in this)
-            {
-                if (ent.Owner == this)
-                {
-                    ent.InternalSetOwner(null);
-                    ent.Handle.InternalSetValue(0);
-                }
-            }
-            mdictionary.Clear();
-            mdictionaryid.Clear();
-            mList.RemoveAll();
-            mSolid = null;
-            mInvisible = null;
-            mHorizontal = null;
-            mVertical = null;
-            mFDiagonal = null;
-            mBDiagonal = null;
-            mCross = null;
-            mDiagCross = null;
-            mSingle = null;
-            mDouble = null;
-        }
-        public bool RemoveItem(vdHatchPattern Object)
-        {
-            if (!FindItem(Object))
-                return false;
-            DictRemove(Object);
-            bool retVal = mList.RemoveItem(Object);
-            if (retVal && Object.Owner == this)
-                Object.InternalSetOwner(null);
-            return retVal;
-        }
-        public void RemoveAt(int Index)
-        {
-            if (!mList.IsValidRemoveIndex(Index))
-                throw new ArgumentOutOfRangeException("vdArray:((index < 0) || (index >= this._size))");
-            vdHatchPattern rem = this[Index];
-            DictRemove(rem);
-            if (rem.Owner == this)
-                rem.InternalSetOwner(null);
-            mList.RemoveAt(Index);
+            if (IsDocumentDefaultTable && existing != value)
+                existing.MatchProperties(value, Document);
+            if (existing.Deleted)
+                existing.Deleted = false;
         }
         bool IvdCollectionMove.Move(int from, int to)
         {
-            if (!mList.IsValidIndex(from) || !mList.IsValidIndex(to))
-                return false;
-            vdHatchPattern rem = this[from];
-            mList.RemoveAt(from);
-            mList.InsertAt(to, rem);
-            return true;
+            return MoveItem(from, to);
         }
-        public void ChangeOrder(vdHatchPattern Object, bool ToBack)
+        public override void ChangeOrder(vdHatchPattern Object, bool ToBack)
         {
             ObjectPosition.AddObjectPositionHistory(Object, ToBack ? 0 : Count - 1, this);
-            mList.ChangeOrder(Object, ToBack);
+            base.ChangeOrder(Object, ToBack);
         }
-        public void MakeIndexDictionary()
-        {
-            mList.MakeIndexDictionary();
-        }
-        public void ClearIndexDictionary()
-        {
-            mList.ClearIndexDictionary();
-        }
-        public bool swap(vdHatchPattern Object1, vdHatchPattern Object2)
-        {
-            return mList.Swap(Object1, Object2);
-        }
-        public void InsertAt(int Index, vdHatchPattern Object)
-        {
-            if (!mList.IsValidInsertIndex(Index))
-                throw new ArgumentOutOfRangeException("vdArray:((index < 0) || (index > this._size))");
-            if (FindItem(Object))
-                return;
-            DictAdd(Object);
-            mList.InsertAt(Index, Object);
-            if (Owner != null)
-                Object.InternalSetOwner(this);
-            if (Document != null)
-                Object.SetDocument(Document, !IsDocumentRegister);
-        }
-        /// <summary>Returns the pattern of this collection with the name of obj, adding a copy of obj when missing.</summary>
-        public vdHatchPattern InsertCopyOf(vdHatchPattern obj)
-        {
-            if (obj == null)
-                return null;
-            vdHatchPattern ret = FindName(obj.Name);
-            if (ret != null)
-                return ret;
-            ret = Add(obj.Name);
-            ret.MatchProperties(obj, Document);
-            return ret;
-        }
-
-        #region Serialization
-        public override void Serialize(Serializer serializer)
-        {
-            base.Serialize(serializer);
-            int count = 0;
-            foreach (vdPrimary item in this)
-                if (!item.Deleted) count++;
-            serializer.Serialize(count, "_Count");
-            foreach (vdPrimary item in this)
-                if (!item.Deleted) serializer.Serialize(item, "_Item");
-        }
-        public override bool DeSerialize(DeSerializer deserializer, string fieldname, object value)
-        {
-            if (base.DeSerialize(deserializer, fieldname, value))
-                return true;
-            if (fieldname == "_Item" && value != null)
-            {
-                AddItem((vdHatchPattern)value);
-                return true;
-            }
-            return mList.DeSerialize(deserializer, fieldname, value);
-        }
-        #endregion
-
-        #region IvdObjectCollection
-        public bool RemoveItem(object item)
-        {
-            return RemoveItem(item as vdHatchPattern);
-        }
-        public void AddItem(object value)
-        {
-            AddItem(value as vdHatchPattern);
-        }
-        public bool FindItem(object item)
-        {
-            return FindItem(item as vdHatchPattern);
-        }
-        object IvdObjectCollection.Item(int Index)
-        {
-            return this[Index];
-        }
-        public int GetObjectRealPosition(object item)
-        {
-            return mList.GetObjectRealPosition(item as vdHatchPattern);
-        }
-        public void InsertAt(int index, object item)
-        {
-            InsertAt(index, item as vdHatchPattern);
-        }
-        #endregion
     }
 }

@@ -12,8 +12,8 @@ namespace MiviTro.Professional.vdCollections
     using MiviTro.Serialize;
 
     /// <summary>
-    /// The base of the tables vdDimstyles, vdTextstyles and vdBlocks of one document, which hold at most one item per name and
-    /// one per Id. The derived tables add their defaults, created on demand.
+    /// The base of the tables vdDimstyles, vdTextstyles, vdBlocks, vdLayers, vdLights, vdGroups and vdHatchPatterns of one
+    /// document, which hold at most one item per name and one per Id. The derived tables add their defaults, created on demand.
     /// </summary>
     public abstract class vdPrimaryTable<T> : vdBaseObject, IEnumerable, IvdObjectCollection, IvdObjectCollectionAddItem, IItemTypeCollection where T : vdPrimary, new()
     {
@@ -93,11 +93,15 @@ namespace MiviTro.Professional.vdCollections
         {
             if (value == null)
                 return;
-            // A duplicate Id or a duplicate name makes the add silently do nothing. No exception
-            // is thrown, so callers cannot tell it was rejected.
-            if (FindItem(value))
+            // A duplicate name or a duplicate Id makes the add do nothing but what the table does with an item of a name
+            // it holds. No exception is thrown, so callers cannot tell it was rejected.
+            T existing = FindName(NameOf(value));
+            if (existing != null)
+            {
+                AddItemOfExistingName(existing, value);
                 return;
-            if (FindName(NameOf(value)) != null)
+            }
+            if (FindItem(value))
                 return;
             // A registered document may veto the add. In that case nothing is changed.
             if (Document != null)
@@ -116,6 +120,11 @@ namespace MiviTro.Professional.vdCollections
             if (Document != null)
                 if (IsDocumentRegister)
                     Document.RaiseOnAfterAddItem(value);
+        }
+
+        /// <summary>Called when an item of a name the table holds is added; the base leaves the table as it is.</summary>
+        protected virtual void AddItemOfExistingName(T existing, T value)
+        {
         }
 
         ///<summary>
@@ -151,9 +160,7 @@ namespace MiviTro.Professional.vdCollections
 
         public T FindName(string Name)
         {
-            // Throws ArgumentNullException when Name is null, because the dictionary does not
-            // accept null keys.
-            if (mdictionary.ContainsKey(Name))
+            if (Name != null && mdictionary.ContainsKey(Name))
                 return mdictionary[Name] as T;
             return null;
         }
@@ -266,9 +273,19 @@ namespace MiviTro.Professional.vdCollections
 
             }
         }
-        public void ChangeOrder(T Object, bool ToBack)
+        public virtual void ChangeOrder(T Object, bool ToBack)
         {
             mList.ChangeOrder(Object, ToBack);
+        }
+        /// <summary>Moves the item at from to the position to; false for an index out of the table.</summary>
+        protected bool MoveItem(int from, int to)
+        {
+            if (!mList.IsValidIndex(from) || !mList.IsValidIndex(to))
+                return false;
+            T item = this[from];
+            mList.RemoveAt(from);
+            mList.InsertAt(to, item);
+            return true;
         }
         public bool swap(T Object1, T Object2)
         {

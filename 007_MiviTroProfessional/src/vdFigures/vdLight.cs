@@ -53,6 +53,14 @@ namespace MiviTro.Professional.vdFigures
             {
                 if (mName == value) return;
                 if (!RaiseOnBeforeModify("Name", value)) return;
+                vdCollections.vdLights col = Owner as vdCollections.vdLights;
+                if (col != null)
+                {
+                    vdLight found = col.FindName(value);
+                    if (found != null && !object.ReferenceEquals(found, this))
+                        throw new Exceptions.CannotRenameException(value);
+                    col.DictRename(this, mName, value);
+                }
                 AddHistory("Name", value);
                 mName = value;
                 RaiseOnAfterModify("Name");
