@@ -906,8 +906,8 @@ namespace MiviTro.Professional.ActionUtilities
         /// External references: CommandOption "ATTACH" (or empty) adds the drawing XrefName as a
         /// block named after the file and inserts it at InsertionPoint (user coordinates, picked
         /// when null) with Scales (gPoint of x,y,z scales or a double) and RotationAngle;
-        /// ToBack != 0 moves the insert to the back. "DETACH" removes the xref block's inserts and
-        /// empties its path, "RELOAD"/"UNLOAD" set its unloaded state.
+        /// ToBack != 0 moves the insert to the back. "RELOAD", "UNLOAD", "DETACH" (the block and its
+        /// inserts go) and "BIND" (the figures become the block's own) work through ExternalReferences.
         /// </summary>
         public bool CmdXref(string CommandOption, string XrefName, object InsertionPoint, object Scales, object RotationAngle, short ToBack)
         {
@@ -918,13 +918,11 @@ namespace MiviTro.Professional.ActionUtilities
             if (option != "ATTACH")
             {
                 if (block == null || !block.IsXref) return false;
-                if (option == "UNLOAD" || option == "RELOAD") block.IsXrefUnloaded = option == "UNLOAD";
-                else if (option == "DETACH")
-                {
-                    foreach (vdFigure fig in Document.ActiveLayOut.Entities)
-                        if (fig is vdInsert && ((vdInsert)fig).Block == block) fig.Deleted = true;
-                    block.ExternalReferencePath = "";
-                }
+                string path = block.ExternalReferencePath;
+                if (option == "RELOAD") Document.ExternalReferences.ReloadDocument(path);
+                else if (option == "UNLOAD") Document.ExternalReferences.UnloadDocument(path);
+                else if (option == "DETACH") { if (!Document.ExternalReferences.DetachDocument(path)) return false; }
+                else if (option == "BIND") { if (!Document.ExternalReferences.BindDocument(path)) return false; }
                 else return false;
                 block.Update();
                 Document.ActiveLayOut.Redraw(true);

@@ -7,13 +7,14 @@ using MiviTro.Professional.vdFigures;
 
 namespace MiviTro.Professional.Dialogs
 {
-	/// <summary>Lists the external references (blocks with an ExternalReferencePath) of a document and reloads, unloads or detaches them.</summary>
+	/// <summary>Lists the external references (blocks with an ExternalReferencePath) of a document and reloads, unloads, detaches or binds them.</summary>
 	public class frmExternalReferences : Form
 	{
 		protected ListView listXrefs;
 		protected Button butReload;
 		protected Button butUnload;
 		protected Button butDetach;
+		protected Button butBind;
 		protected Button butOK;
 		vdDocument mDocument;
 
@@ -45,11 +46,16 @@ namespace MiviTro.Professional.Dialogs
 			butDetach.Text = "Detach";
 			butDetach.Location = new Point(174, 222);
 			butDetach.Click += delegate { Apply("DETACH"); };
+			butBind = new Button();
+			butBind.Name = "butBind";
+			butBind.Text = "Bind";
+			butBind.Location = new Point(255, 222);
+			butBind.Click += delegate { Apply("BIND"); };
 			butOK = new Button();
 			butOK.Text = "OK";
 			butOK.DialogResult = DialogResult.OK;
 			butOK.Location = new Point(397, 222);
-			Controls.AddRange(new System.Windows.Forms.Control[] { listXrefs, butReload, butUnload, butDetach, butOK });
+			Controls.AddRange(new System.Windows.Forms.Control[] { listXrefs, butReload, butUnload, butDetach, butBind, butOK });
 			AcceptButton = butOK;
 			CancelButton = butOK;
 			FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -72,19 +78,17 @@ namespace MiviTro.Professional.Dialogs
 			}
 		}
 
-		/// <summary>Reloads, unloads or detaches the selected reference as the XREF command does, then redraws.</summary>
+		/// <summary>Reloads, unloads, detaches or binds the selected reference as the XREF command does, then redraws.</summary>
 		void Apply(string option)
 		{
 			if (listXrefs.SelectedItems.Count == 0) return;
 			vdBlock block = listXrefs.SelectedItems[0].Tag as vdBlock;
 			if (block == null || !block.IsXref) return;
-			if (option == "DETACH")
-			{
-				foreach (vdFigure fig in mDocument.ActiveLayOut.Entities)
-					if (fig is vdInsert && ((vdInsert)fig).Block == block) fig.Deleted = true;
-				block.ExternalReferencePath = "";
-			}
-			else block.IsXrefUnloaded = option == "UNLOAD";
+			string path = block.ExternalReferencePath;
+			if (option == "DETACH") mDocument.ExternalReferences.DetachDocument(path);
+			else if (option == "BIND") mDocument.ExternalReferences.BindDocument(path);
+			else if (option == "UNLOAD") mDocument.ExternalReferences.UnloadDocument(path);
+			else mDocument.ExternalReferences.ReloadDocument(path);
 			block.Update();
 			mDocument.ActiveLayOut.Redraw(true);
 			FillList();

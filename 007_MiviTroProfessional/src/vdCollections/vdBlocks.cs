@@ -108,14 +108,14 @@ namespace MiviTro.Professional.vdCollections
             tableArgs.Dispose();
             return purged;
         }
-            /// <summary>A block named name holding copies of the model figures of document (its tables merged into this document); an existing block of that name is returned unless flag is CreateNew, which picks a free name.</summary>
+            /// <summary>A block named name holding copies of the model figures of document (its tables merged into this document); an existing block of that name is returned unless flag is CreateNew, which fills it anew (as a bound external reference).</summary>
         public vdBlock AddFromDocument(string name, vdDocument document, vdDocument.MergeTablesFlags flag)
         {
             if (document == null || Document == null) return null;
             vdBlock blk = FindName(name);
             if (blk != null && flag != vdDocument.MergeTablesFlags.CreateNew) return blk;
-            if (blk != null) name = getUniqueTableName(name + "_");
-            blk = new vdBlock(Document, name);
+            if (blk != null) blk.Entities.RemoveAll();
+            else blk = new vdBlock(Document, name);
             blk.InsUnits = document.InsUnits;
             foreach (vdPrimaries.vdFigure fig in document.Model.Entities)
             {

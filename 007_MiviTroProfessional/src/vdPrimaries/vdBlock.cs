@@ -73,10 +73,15 @@ namespace MiviTro.Professional.vdPrimaries
             get { return mOrigin; }
             set { if (!RaiseOnBeforeModify("Origin", value)) return; AddHistory("Origin", value); mOrigin = new gPoint(value); RaiseOnAfterModify("Origin"); }
         }
+        /// <summary>The figures of the block; for an external reference those of its drawing's model (none while unloaded).</summary>
         [Browsable(false)]
         public vdEntities Entities
         {
-            get { return mEntities; }
+            get
+            {
+                vdDocument xref = ExternalReference;
+                return xref != null ? xref.Model.Entities : mEntities;
+            }
         }
         [Browsable(false)]
         public bool VisibleOnForms
@@ -107,13 +112,13 @@ namespace MiviTro.Professional.vdPrimaries
             get { return mIsXrefUnloaded; }
             set { mIsXrefUnloaded = value; }
         }
-        /// <summary>The drawing of an external reference, loaded (once per document tree) on first use; null for other blocks.</summary>
+        /// <summary>The drawing of an external reference, loaded (once per document tree) on first use; null for other blocks and once detached (deleted).</summary>
         [Browsable(false)]
         public vdDocument ExternalReference
         {
             get
             {
-                if (!IsXref || Document == null) return null;
+                if (!IsXref || Document == null || Deleted) return null;
                 return Document.ExternalReferences.Add(mExternalReferencePath, mIsXrefUnloaded);
             }
         }
