@@ -17,17 +17,37 @@ namespace MiviTro.Professional.ActionUtilities
             return ins;
         }
 
-        /// <summary>Shows the insert block dialog and inserts the block it gives; what it leaves open is picked on screen.</summary>
+        /// <summary>
+        /// Shows the insert block dialog and inserts the block it gives; what it leaves open is picked on screen.
+        /// With Ask values each attribute's value is asked at its prompt; with Explode the insert is exploded.
+        /// </summary>
         public bool CmdInsertBlockDialog()
         {
             if (Document == null) return false;
             string name;
             object ins, scales, rot;
+            bool explode, askAttributes;
             MiviTro.Professional.Dialogs.FenberelDialogs dialogs = new MiviTro.Professional.Dialogs.FenberelDialogs(Document, Document.ActiveActionControl);
-            if (!dialogs.CmdInsertBlockDialog(out name, out ins, out scales, out rot)) return false;
+            if (!dialogs.CmdInsertBlockDialog(out name, out ins, out scales, out rot, out explode, out askAttributes)) return false;
             gPoint s = scales as gPoint;
             if (rot is double) rot = (double)rot * System.Math.PI / 180.0;
-            return CmdInsert(name, ins, MiviTro.Professional.CommandActions.FollowMode.None, null, s != null ? (object)s.x : null, s != null ? (object)s.y : null, s != null ? (object)s.z : null, rot);
+            if (!CmdInsert(name, ins, MiviTro.Professional.CommandActions.FollowMode.None, null, s != null ? (object)s.x : null, s != null ? (object)s.y : null, s != null ? (object)s.z : null, rot)) return false;
+            vdInsert insert = Document.ActionLayout.Entities.Last as vdInsert;
+            if (insert == null) return true;
+            if (askAttributes)
+                foreach (vdFigure fig in insert.Block.Entities)
+                {
+                    vdAttribDef def = fig as vdAttribDef;
+                    vdAttrib att = (def == null || def.Deleted || def.IsConstant) ? null : insert.Attributes.FindTagName(def.TagString);
+                    if (att == null) continue;
+                    Prompt(def.PromptString + " <" + att.ValueString + ">:");
+                    string value = Document.ActionUtility.getUserString();
+                    Prompt(null);
+                    if (!string.IsNullOrEmpty(value)) att.ValueString = value;
+                }
+            insert.Update();
+            if (explode) CmdExplode(insert);
+            return true;
         }
     }
 }

@@ -34,7 +34,14 @@ namespace MiviTro.Professional.Dialogs
 
 		public bool CmdInsertBlockDialog(out string blockname, out object insertionPoint, out object scales, out object rotationAngle)
 		{
-			blockname = null; insertionPoint = null; scales = null; rotationAngle = null;
+			bool explode, askAttributes;
+			return CmdInsertBlockDialog(out blockname, out insertionPoint, out scales, out rotationAngle, out explode, out askAttributes);
+		}
+
+		/// <summary>CmdInsertBlockDialog that also gives the dialog's Explode check and whether attribute values are to be asked (Ask values).</summary>
+		public bool CmdInsertBlockDialog(out string blockname, out object insertionPoint, out object scales, out object rotationAngle, out bool explode, out bool askAttributes)
+		{
+			blockname = null; insertionPoint = null; scales = null; rotationAngle = null; explode = false; askAttributes = false;
 			using (InsertBlockDialog dlg = InsertBlockDialog.Show(mDocument))
 			{
 				if (dlg.DialogResult != DialogResult.OK || string.IsNullOrEmpty(dlg.BlockName)) return false;
@@ -42,6 +49,8 @@ namespace MiviTro.Professional.Dialogs
 				insertionPoint = dlg.InsertionPoint;
 				scales = dlg.Scales;
 				rotationAngle = dlg.Rotation;
+				explode = dlg.Explode;
+				askAttributes = dlg.AskAttributes;
 				return true;
 			}
 		}

@@ -130,6 +130,10 @@ namespace MiviTro.Professional.Dialogs
 		public gPoint Scales { get { return checkScale.Checked ? null : new gPoint(Value(txtScaleX, 1.0), Value(txtScaleY, 1.0), Value(txtScaleZ, 1.0)); } }
 		/// <summary>The rotation in degrees, or null to pick it on screen.</summary>
 		public object Rotation { get { return checkRotation.Checked ? null : (object)Value(textBox4, 0.0); } }
+		/// <summary>True when the insert is to be exploded into the block's figures.</summary>
+		public bool Explode { get { return chkSelect.Checked; } }
+		/// <summary>True when Ask values is chosen: the attribute values are asked for at the prompt.</summary>
+		public bool AskAttributes { get { return comboAttributesMode.SelectedIndex == 1; } }
 
 		/// <summary>Shows the dialog for the document; read the choice from the returned dialog when its DialogResult is OK.</summary>
 		public static InsertBlockDialog Show(vdDocument Document)
