@@ -1640,11 +1640,15 @@ namespace MiviTro.Professional.vdObjects
                 coll.SetDocument(this, false);
             mActivePenColor.SetDocument(this, true);
             EnsureDefaults();
-            foreach (vdPrimary p in GetPrimaries(false))
+            vdPrimariesList primaries = GetPrimaries(false);
+            MeterProgress.start("Reading drawing", primaries.Count);
+            foreach (vdPrimary p in primaries)
             {
                 vdObject o = p as vdObject;
                 if (o != null) AddObjectHandleToTable(o);
+                MeterProgress.Progress();
             }
+            MeterProgress.stop();
             Update();
         }
 
@@ -1675,17 +1679,25 @@ namespace MiviTro.Professional.vdObjects
             return true;
         }
 
-        /// <summary>Writes the document as .vdml (xml) or .vdcl (zipped xml) to the serializer.</summary>
+        /// <summary>Writes the document as .vdml (xml) or .vdcl (zipped xml) to the serializer; each primary written is a step of the progress meter.</summary>
         void WriteTo(Serializer serializer)
         {
-            serializer.HandleTableGuid = mHandleTableGuid;
-            serializer.WriteBegin();
-            serializer.Serialize(this, "vdDocument");
-            serializer.WriteEnd();
-            serializer.Flush();
+            MeterProgress.start("Writing drawing", GetPrimaries(true).Count);
+            try
+            {
+                serializer.HandleTableGuid = mHandleTableGuid;
+                serializer.WriteBegin();
+                serializer.Serialize(this, "vdDocument");
+                serializer.WriteEnd();
+                serializer.Flush();
+            }
+            finally
+            {
+                MeterProgress.stop();
+            }
         }
 
-        /// <summary>Opens the drawing of fileName (.vdml, .vdcl); false (with GenericError) when it can't be read.</summary>
+        /// <summary>Opens the drawing of fileName (.vdml, .vdcl; other formats through OnLoadUnknownFileName, then the IFC and DXF readers); false (with GenericError) when it can't be read.</summary>
         public bool Open(string fileName)
         {
             if (string.IsNullOrEmpty(fileName)) return false;
@@ -1709,13 +1721,11 @@ namespace MiviTro.Professional.vdObjects
                     ok = false;
                 }
             }
-            else if (OnLoadUnknownFileName != null)
-            {
-                OnLoadUnknownFileName(this, found, out ok);
-            }
             else
             {
-                RaiseGenericError("Open", "Unknown file format: " + fileName);
+                if (OnLoadUnknownFileName != null) OnLoadUnknownFileName(this, found, out ok);
+                // the IFC manager reads .ifc, the DXF reader every other format
+                if (!ok) ok = MiviTro.Professional.Utilities.Reflections.LoadUnknownFileName(this, found);
             }
             if (!ok)
             {
@@ -1735,7 +1745,7 @@ namespace MiviTro.Professional.vdObjects
             catch (Exception) { return false; }
         }
 
-        /// <summary>Saves the drawing as fileName (.vdml, .vdcl); other extensions go to OnSaveUnknownFileName.</summary>
+        /// <summary>Saves the drawing as fileName (.vdml, .vdcl); other extensions go to OnSaveUnknownFileName, then the IFC and DXF writers.</summary>
         public bool SaveAs(string fileName, Image PreviewImage, string version)
         {
             if (string.IsNullOrEmpty(fileName)) return false;
@@ -1749,10 +1759,11 @@ namespace MiviTro.Professional.vdObjects
                     using (Serializer serializer = new Serializer(fileName)) WriteTo(serializer);
                     ok = true;
                 }
-                else if (OnSaveUnknownFileName != null)
-                    OnSaveUnknownFileName(this, fileName, out ok);
                 else
-                    RaiseGenericError("SaveAs", "Unknown file format: " + fileName);
+                {
+                    if (OnSaveUnknownFileName != null) OnSaveUnknownFileName(this, fileName, out ok);
+                    if (!ok) ok = MiviTro.Professional.Utilities.Reflections.SaveUnknownFileName(this, fileName);
+                }
             }
             catch (Exception ex)
             {
@@ -1826,13 +1837,20 @@ namespace MiviTro.Professional.vdObjects
 
         public byte[] SaveToDataBuffer(string fileTypeExtension)
         {
-            if (fileTypeExtension != null && !IsVdmlFile("x" + (fileTypeExtension.StartsWith(".") ? "" : ".") + fileTypeExtension)) return null;
+            if (fileTypeExtension != null && !IsVdmlFile("x" + (fileTypeExtension.StartsWith(".") ? "" : ".") + fileTypeExtension))
+            {
+                // the IFC manager writes .ifc, the DXF writer every other format
+                MemoryStream ms = MiviTro.Professional.Utilities.Reflections.SaveToMemoryStream(this, "." + fileTypeExtension.TrimStart('.'));
+                return ms == null ? null : ms.ToArray();
+            }
             return ToStream().ToArray();
         }
 
         public bool LoadFromDataBuffer(ref byte[] bytes, int offset, int count, string fileTypeExtension)
         {
             if (bytes == null) return false;
+            if (fileTypeExtension != null && !IsVdmlFile("x" + (fileTypeExtension.StartsWith(".") ? "" : ".") + fileTypeExtension))
+                return MiviTro.Professional.Utilities.Reflections.LoadFromStream(this, new MemoryStream(bytes, offset, count, false), "." + fileTypeExtension.TrimStart('.'));
             return LoadFromMemory(new MemoryStream(bytes, offset, count, false));
         }
 

@@ -192,6 +192,9 @@ namespace MiviTro.Professional.vdObjects
 		public override void Serialize(Serializer serializer)
 		{
 			base.Serialize(serializer);
+			// a step of the document's progress meter while the document is written
+			if (Document != null)
+				Document.MeterProgress.Progress();
 			if (mLabel != null && mLabel.Length > 0)
 				serializer.Serialize(mLabel, "Label");
 			if (mXProperties != null && mXProperties.Count > 0)

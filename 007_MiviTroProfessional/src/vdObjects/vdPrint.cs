@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
@@ -306,17 +307,31 @@ namespace MiviTro.Professional.vdObjects
             e.HasMorePages = false;
         }
 
-        /// <summary>Prints the layout (or writes the image file of a file export); false on failure.</summary>
+        /// <summary>
+        /// Prints the layout, or writes the file of a file export in the format its extension names: the
+        /// raster images through their ImageFormat, EMF as a metafile recorded from the render, PDF and SVG
+        /// through RenderFormats.PrinterRender; false (with GenericError) on failure.
+        /// </summary>
         public bool PrintOut()
         {
             try
             {
                 if (IsFileExport)
                 {
+                    if (IsPdfExport) return RenderFormats.PrinterRender.Export(new RenderFormats.PdfRender(false), Document, this, mPrinterName);
+                    if (IsSvgExport) return RenderFormats.PrinterRender.Export(new RenderFormats.SvgRender(), Document, this, mPrinterName);
                     int w = Math.Max(1, mPaperSize.Width * Resolution / 100);
                     int h = Math.Max(1, mPaperSize.Height * Resolution / 100);
+                    if (IsEmfExport) return SaveMetafile(w, h);
+                    ImageFormat format = IsBmpExport ? ImageFormat.Bmp : IsJpgExport ? ImageFormat.Jpeg : IsPngExport ? ImageFormat.Png :
+                        IsGifExport ? ImageFormat.Gif : IsTifExport ? ImageFormat.Tiff : null;
+                    if (format == null)
+                    {
+                        if (Document != null) Document.RaiseGenericError("PrintOut", "Unknown file format: " + mPrinterName);
+                        return false;
+                    }
                     using (Image img = DrawToBitmap(Resolution, new Rectangle(0, 0, w, h), false))
-                        img.Save(mPrinterName);
+                        img.Save(mPrinterName, format);
                     return true;
                 }
                 using (PrintDocument pd = UpdatePrinterFromProperties())
@@ -332,6 +347,34 @@ namespace MiviTro.Professional.vdObjects
                 if (Document != null) Document.RaiseGenericError("PrintOut", ex.Message);
                 return false;
             }
+        }
+
+        /// <summary>Records the print window as a w x h pixels metafile in the file of the export; false (with GenericError) when nothing was recorded.</summary>
+        bool SaveMetafile(int w, int h)
+        {
+            using (Bitmap reference = new Bitmap(1, 1))
+            using (Graphics refGraphics = Graphics.FromImage(reference))
+            {
+                IntPtr hdc = refGraphics.GetHdc();
+                try
+                {
+                    using (Metafile metafile = new Metafile(mPrinterName, hdc, new Rectangle(0, 0, w, h), MetafileFrameUnit.Pixel))
+                    using (Graphics g = Graphics.FromImage(metafile))
+                    {
+                        g.Clear(Color.White);
+                        if (mLayout != null) mLayout.RenderToGraphics(g, (mPrintWindow == null || mPrintWindow.IsEmpty) ? GetDisplay() : mPrintWindow, w, h);
+                    }
+                }
+                finally
+                {
+                    refGraphics.ReleaseHdc(hdc);
+                }
+            }
+            // a GDI+ that records no metafiles (mono's libgdiplus) leaves the file empty
+            if (new FileInfo(mPrinterName).Length > 0) return true;
+            File.Delete(mPrinterName);
+            if (Document != null) Document.RaiseGenericError("PrintOut", "No metafile could be recorded: " + mPrinterName);
+            return false;
         }
 
         /// <summary>Prints the layout as one page of a document being printed.</summary>

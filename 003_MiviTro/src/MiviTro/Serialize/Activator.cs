@@ -320,10 +320,11 @@ namespace MiviTro.Serialize
 
 		/// <summary>
 		/// The public static method StaticMethodName of the class MethodClassObjectType in the dll; null if not found.
+		/// Where the dll is not there, the class is looked for in this library, which holds the parts built with it.
 		/// </summary>
 		public static MethodInfo getDynamicStaticMethod(string assemblyDllName, string MethodClassObjectType, string StaticMethodName)
 		{
-			Assembly asm = LoadAssembly(assemblyDllName);
+			Assembly asm = File.Exists(FindFile(assemblyDllName)) ? LoadAssembly(assemblyDllName) : typeof(Activator).Assembly;
 			if (asm == null)
 				return null;
 			Type type = asm.GetType(MethodClassObjectType, false);
