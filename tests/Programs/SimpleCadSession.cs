@@ -87,15 +87,15 @@ namespace Tests.Programs
             else if (action != null && ++mIdleTicks > 100) action.CancelAction(action);
         }
 
-        /// <summary>A left click at a user point of the drawing, as the mouse gives it to the control.</summary>
-        public void Click(gPoint user)
+        /// <summary>A click (left unless button says) at a user point of the drawing, as the mouse gives it to the control.</summary>
+        public void Click(gPoint user, MouseButtons button = MouseButtons.Left)
         {
             gPoint world = Doc.User2WorldMatrix.Transform(user);
             gPoint pixel = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(world);
             int x = (int)Math.Round(pixel.x), y = (int)Math.Round(pixel.y);
             Mouse("OnMouseMove", MouseButtons.None, x, y);
-            Mouse("OnMouseDown", MouseButtons.Left, x, y);
-            Mouse("OnMouseUp", MouseButtons.Left, x, y);
+            Mouse("OnMouseDown", button, x, y);
+            Mouse("OnMouseUp", button, x, y);
         }
 
         void Mouse(string method, MouseButtons button, int x, int y)

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 using MiviTro.Actions;
@@ -17,7 +18,8 @@ namespace MiviTro.Professional.vdCommandLine
     /// <summary>
     /// The command line of a document: the prompts and the history above, the input below.
     /// Enter sends the input to the action waiting for a value, or runs it as a command (a
-    /// method of vdCommandAction named like it, with or without the "Cmd" prefix).
+    /// method of vdCommandAction named like its first word, with or without the "Cmd" prefix;
+    /// the words after it are the command's arguments).
     /// </summary>
     public class vdCommandLine : UserControl
     {
@@ -115,17 +117,44 @@ namespace MiviTro.Professional.vdCommandLine
             else ExecuteCommand(command);
         }
 
-        /// <summary>The method of vdCommandAction a command name runs; null when there is none.</summary>
+        /// <summary>
+        /// The method of vdCommandAction a command name runs: of its overloads whose arguments can be
+        /// typed or left to ask the user (object, string, values, out results), the one with the most;
+        /// null when there is none.
+        /// </summary>
         static MethodInfo FindCommand(string name)
         {
+            MethodInfo found = null;
             foreach (MethodInfo m in typeof(vdCommandAction).GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (string.Compare(m.Name, name, StringComparison.OrdinalIgnoreCase) != 0 && string.Compare(m.Name, "Cmd" + name, StringComparison.OrdinalIgnoreCase) != 0) continue;
-                bool allObjects = true;
-                foreach (ParameterInfo p in m.GetParameters()) if (p.ParameterType != typeof(object)) allObjects = false;
-                if (allObjects) return m;
+                bool typed = true;
+                foreach (ParameterInfo p in m.GetParameters())
+                    if (!p.IsOut && p.ParameterType != typeof(object) && p.ParameterType != typeof(string) && !p.ParameterType.IsValueType) typed = false;
+                if (typed && (found == null || m.GetParameters().Length > found.GetParameters().Length)) found = m;
             }
-            return null;
+            return found;
+        }
+
+        /// <summary>
+        /// The arguments of method from the words typed after its name, in order: a number is a double
+        /// where any object is taken; an argument not typed is null (the command asks the user); a
+        /// value type, which no prompt asks, takes its default.
+        /// </summary>
+        static object[] Arguments(MethodInfo method, string[] words)
+        {
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] args = new object[parameters.Length];
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                Type type = parameters[i].ParameterType;
+                double number;
+                if (type.IsValueType) args[i] = System.Activator.CreateInstance(type);
+                else if (parameters[i].IsOut || i + 1 >= words.Length) continue;
+                else if (type == typeof(object) && double.TryParse(words[i + 1], NumberStyles.Float, NumberFormatInfo.InvariantInfo, out number)) args[i] = number;
+                else args[i] = words[i + 1];
+            }
+            return args;
         }
 
         /// <summary>
@@ -147,12 +176,19 @@ namespace MiviTro.Professional.vdCommandLine
                 catch (FormatException) { } // a value the action cannot read
             }
             if (text == "") return false;
-            MethodInfo method = FindCommand(text);
+            string[] words = text.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            MethodInfo method = FindCommand(words[0]);
             bool success = false;
             if (CommandExecute != null) CommandExecute(text, method != null, ref success);
             if (success || method == null || mDocument == null) return success;
-            object result = method.Invoke(mDocument.CommandAction, new object[method.GetParameters().Length]);
-            return !(result is bool) || (bool)result;
+            object[] args = Arguments(method, words);
+            object result = method.Invoke(mDocument.CommandAction, args);
+            if (result is bool && !(bool)result) return false;
+            // what the command gives back (its out values, a result other than success) is shown to the user
+            ParameterInfo[] parameters = method.GetParameters();
+            for (int i = 0; i < parameters.Length; i++) if (parameters[i].IsOut) AddHistory(parameters[i].Name + ": " + args[i]);
+            if (result != null && !(result is bool)) AddHistory(words[0] + ": " + result);
+            return true;
         }
     }
 }

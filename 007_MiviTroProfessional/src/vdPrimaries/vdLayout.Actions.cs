@@ -358,19 +358,19 @@ namespace MiviTro.Professional.vdPrimaries
         public virtual void KeyDown(object sender, KeyEventArgs e)
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyDown, e);
-            if (action != null && action.SendKeyEvents) action.KeyDown(e);
+            if (action != null) action.KeyDown(e);
         }
 
         public virtual void KeyUp(object sender, KeyEventArgs e)
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyUp, e);
-            if (action != null && action.SendKeyEvents) action.KeyUp(e);
+            if (action != null) action.KeyUp(e);
         }
 
         public virtual void KeyPress(object sender, KeyPressEventArgs e)
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyPress, e);
-            if (action != null && action.SendKeyEvents) action.KeyPress(e);
+            if (action != null) action.KeyPress(e);
         }
 
         /// <summary>Draws the layout on the memory image of its control, shows it, then the actions over it.</summary>

@@ -53,6 +53,7 @@ namespace vdControls
 			Controls.Add(mStatus);
 			BaseControl.OnActionMouseMove += new vdDocument.ActionMouseMoveEventHandler(BaseControl_OnActionMouseMove);
 			BaseControl.InitializeDocument += new InitializeDocumentEventHandler(BaseControl_InitializeDocument);
+			BaseControl.vdKeyPress += new MiviTro.Professional.Control.KeyPressEventHandler(BaseControl_vdKeyPress);
 			BaseControl.AfterNewDocument += delegate { UpdateSwitches(); };
 			BaseControl.AfterOpenDocument += delegate { UpdateSwitches(); };
 		}
@@ -113,6 +114,14 @@ namespace vdControls
 			mCommandLine.SelectDocument(document);
 			mGrid.SelectedObject = document;
 			UpdateSwitches();
+		}
+
+		/// <summary>A key typed over the drawing goes to the command line while the running action takes keys.</summary>
+		void BaseControl_vdKeyPress(KeyPressEventArgs e, ref bool cancel)
+		{
+			vdDocument doc = BaseControl.ActiveDocument;
+			BaseAction action = doc == null || doc.ActiveLayOut == null ? null : doc.ActiveLayOut.OverAllActiveAction;
+			if (action != null && action.SendKeyEvents && mCommandLine.Visible) mCommandLine.SendKeyPress(e);
 		}
 
 		void UpdateSwitches()
