@@ -265,10 +265,10 @@ namespace MiviTro.Professional.ActionUtilities
             return true;
         }
 
-        /// <summary>Draws a standard spline through the points of ParamList (user coordinates), or points the user picks when null.</summary>
+        /// <summary>Draws a spline fitted through the points of ParamList (user coordinates), or points the user picks when null.</summary>
         public bool CmdSpline(object ParamList)
         {
-            return CmdSpline(ParamList, VdConstSplineFlag.SFlagSTANDARD);
+            return CmdSpline(ParamList, VdConstSplineFlag.SFlagFITTING);
         }
 
         /// <summary>Draws a spline polyline of kind flag through the points of ParamList (user coordinates), or points the user picks when null.</summary>

@@ -1,0 +1,32 @@
+using System.Linq;
+using System.Windows.Forms;
+using MiviTro.Geometry;
+using MiviTro.Professional.Constants;
+using MiviTro.Professional.vdFigures;
+using Xunit;
+
+namespace Tests.Programs
+{
+    [Collection("GDI+ drawing")]
+    public class SimpleCadViewAndFigureTests
+    {
+        [Fact]
+        public void SplineThroughFourPointsIsAFittedCurve()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                int count = s.Doc.Model.Entities.Count;
+                s.Type("spline", "0,0", "10,10", "20,0", "30,10", "");
+                Assert.Equal(0, s.Unanswered);
+                vdPolyline pl = (vdPolyline)s.Doc.Model.Entities[s.Doc.Model.Entities.Count - 1];
+                Assert.Equal(count + 1, s.Doc.Model.Entities.Count);
+                Assert.Equal(VdConstSplineFlag.SFlagFITTING, pl.SPlineFlag);
+                gPoints pts = pl.GetSamplePoints(0, 0);
+                Assert.True(pts.Count > 4);
+                // the curve passes through each point it was given, and between them it bends
+                Assert.True(pts.Any(p => p.Distance2D(new gPoint(10, 10)) < 1e-6));
+                Assert.True(pts.Any(p => p.x > 0 && p.x < 10 && System.Math.Abs(p.y - p.x) > 0.1));
+            }
+        }
+    }
+}
