@@ -531,7 +531,7 @@ namespace MiviTro.Professional.ActionUtilities
 
         /// <summary>
         /// Slices the polyface by the plane through origin (user coordinates) with normal direction (world; asked
-        /// as a point and a second point when null), keeping the side the normal points to;
+        /// as a point on the side to keep when null), keeping the side opposite to the normal;
         /// CoverFaces (bool) closes the cut.
         /// </summary>
         public bool CmdSlice(object polyface, object origin, object direction, object CoverFaces)
@@ -548,7 +548,7 @@ namespace MiviTro.Professional.ActionUtilities
             {
                 gPoint p2;
                 if (!GetCmdPoint(null, "Direction of the side to keep:", Document.World2UserMatrix.Transform(org), out p2)) return CmdError("CmdSlice");
-                dir = new Vector(org, Document.User2WorldMatrix.Transform(p2));
+                dir = new Vector(Document.User2WorldMatrix.Transform(p2), org);
             }
             if (dir == null || dir.Length < Globals.DefaultVectorEquality) return CmdError("CmdSlice");
             bool cover = CoverFaces is bool && (bool)CoverFaces;
