@@ -28,5 +28,33 @@ namespace Tests.Programs
                 Assert.True(pts.Any(p => p.x > 0 && p.x < 10 && System.Math.Abs(p.y - p.x) > 0.1));
             }
         }
+
+        [Fact]
+        public void SliceKeepsThePickedSide()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("sphere", "0,0", "10", "8", "4");
+                vdPolyface pf = (vdPolyface)s.Doc.Model.Entities[s.Doc.Model.Entities.Count - 1];
+                s.Run(() => { s.Doc.CommandAction.Zoom("e", null, null); return true; });
+                s.Type("slice", new gPoint(10, 0), "0,0", "5,0");
+                Assert.Equal(0, s.Unanswered);
+                Assert.NotEqual(0, pf.VertexList.Count);
+                Assert.True(pf.VertexList.All(p => p.x > -1e-6));
+                Assert.Contains(pf.VertexList, p => p.x > 9);
+            }
+        }
+
+        [Fact]
+        public void ZoomScaleTwoDoublesThePicture()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                double size = s.Doc.ActiveLayOut.ViewSize;
+                s.Run(() => { s.Doc.CommandAction.Zoom("s", null, null); return true; }, "2");
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(size / 2, s.Doc.ActiveLayOut.ViewSize, 9);
+            }
+        }
     }
 }

@@ -498,7 +498,7 @@ namespace MiviTro.Professional.vdFigures
         public void ZoomScale(double scalefactor)
         {
             if (scalefactor <= 0.0) return;
-            ViewSize = mViewSize / scalefactor;
+            ViewSize = mViewSize * scalefactor;
         }
         public void ZoomWindow(gPoint w1, gPoint w2)
         {

@@ -304,7 +304,7 @@ namespace MiviTro.Professional.vdPrimaries
         bool ZoomPrevious();
 
         /// <summary>
-        /// ZoomScale(2) is expected to halve ViewSize, showing the drawing twice as large.
+        /// ZoomScale(0.5) halves ViewSize, showing the drawing twice as large.
         /// </summary>
         void ZoomScale(double scalefactor);
 

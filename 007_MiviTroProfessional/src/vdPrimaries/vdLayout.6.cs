@@ -524,12 +524,12 @@ namespace MiviTro.Professional.vdPrimaries
             ZoomViewBox(b, 1.0);
         }
 
-        /// <summary>Zooms in (scalefactor above 1) or out about the view center.</summary>
+        /// <summary>Zooms in (scalefactor below 1) or out about the view center.</summary>
         public void ZoomScale(double scalefactor)
         {
             if (scalefactor <= 0) return;
             AddCurentZoomToHistory();
-            ViewSize = ViewSize / scalefactor;
+            ViewSize = ViewSize * scalefactor;
         }
 
         public void AddCurentZoomToHistory()
