@@ -12,7 +12,8 @@ namespace Tests.Programs
     /// SimpleCAD's Form1, shown as Program.Main shows it, with a user at its command line: Type runs a
     /// command as typed and answers each prompt in turn. An answer is a string (typed and Enter; "" is
     /// Enter alone), a gPoint (a left click on that user point of the drawing), Keys.Escape (cancels the
-    /// waiting action) or an Action (run when the program waits, e.g. to work an open dialog).
+    /// waiting action), an Action (run when the program waits, e.g. to work an open dialog) or a Func&lt;bool&gt;
+    /// (the next answers wait until it is true, e.g. while a held key works).
     /// </summary>
     public sealed class SimpleCadSession : IDisposable
     {
@@ -54,11 +55,17 @@ namespace Tests.Programs
             finally { mTimer.Stop(); Application.DoEvents(); }
         }
 
-        /// <summary>A key pressed over the drawing (down, its character when it has one, up), as the control gets it.</summary>
-        public void Press(Keys key, char keyChar = '\0')
+        /// <summary>A key pressed over the drawing (down, its character when it has one, up), as the control gets it; a held key waits for Release.</summary>
+        public void Press(Keys key, char keyChar = '\0', bool hold = false)
         {
             Invoke("OnKeyDown", new KeyEventArgs(key));
             if (keyChar != '\0') Invoke("OnKeyPress", new KeyPressEventArgs(keyChar));
+            if (!hold) Release(key);
+        }
+
+        /// <summary>A held key let go over the drawing.</summary>
+        public void Release(Keys key)
+        {
             Invoke("OnKeyUp", new KeyEventArgs(key));
         }
 
@@ -74,7 +81,8 @@ namespace Tests.Programs
         void Answer()
         {
             BaseAction action = Waiting;
-            if (mAnswers.Count > 0 && (action != null || mAnswers.Peek() is Action))
+            if (mAnswers.Count > 0 && mAnswers.Peek() is Func<bool> && ((Func<bool>)mAnswers.Peek())()) mAnswers.Dequeue();
+            if (mAnswers.Count > 0 && (action != null || mAnswers.Peek() is Action) && !(mAnswers.Peek() is Func<bool>))
             {
                 mIdleTicks = 0;
                 object answer = mAnswers.Dequeue();
@@ -90,12 +98,19 @@ namespace Tests.Programs
         /// <summary>A left click at a user point of the drawing, as the mouse gives it to the control.</summary>
         public void Click(gPoint user)
         {
-            gPoint world = Doc.User2WorldMatrix.Transform(user);
-            gPoint pixel = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(world);
-            int x = (int)Math.Round(pixel.x), y = (int)Math.Round(pixel.y);
-            Mouse("OnMouseMove", MouseButtons.None, x, y);
-            Mouse("OnMouseDown", MouseButtons.Left, x, y);
-            Mouse("OnMouseUp", MouseButtons.Left, x, y);
+            Drag(user, user);
+        }
+
+        /// <summary>A left drag from one user point of the drawing to another (pixels taken from the view at the start).</summary>
+        public void Drag(gPoint from, gPoint to)
+        {
+            gPoint p1 = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(Doc.User2WorldMatrix.Transform(from));
+            gPoint p2 = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(Doc.User2WorldMatrix.Transform(to));
+            int x1 = (int)Math.Round(p1.x), y1 = (int)Math.Round(p1.y), x2 = (int)Math.Round(p2.x), y2 = (int)Math.Round(p2.y);
+            Mouse("OnMouseMove", MouseButtons.None, x1, y1);
+            Mouse("OnMouseDown", MouseButtons.Left, x1, y1);
+            if (x2 != x1 || y2 != y1) Mouse("OnMouseMove", MouseButtons.Left, x2, y2);
+            Mouse("OnMouseUp", MouseButtons.Left, x2, y2);
         }
 
         void Mouse(string method, MouseButtons button, int x, int y)

@@ -56,5 +56,36 @@ namespace Tests.Programs
                 Assert.Equal(size / 2, s.Doc.ActiveLayOut.ViewSize, 9);
             }
         }
+
+        [Fact]
+        public void PanDragMovesTheViewByTheDrag()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                gPoint center = new gPoint(s.Doc.ActiveLayOut.ViewCenter);
+                double d = s.Doc.ActiveLayOut.ViewSize / 4;
+                string t = null; s.Type("pan", (System.Action)(() => { t = s.Doc.ActiveLayOut.OverAllActiveAction.GetType().Name; s.Drag(new gPoint(0, 0), new gPoint(d, 0)); }), ""); System.Console.WriteLine("ACTION " + t);
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(center.x - d, s.Doc.ActiveLayOut.ViewCenter.x, d / 50);
+                Assert.Equal(center.y, s.Doc.ActiveLayOut.ViewCenter.y, d / 50);
+            }
+        }
+
+        [Fact]
+        public void WalkMovesTheViewOnWAndEndsOnEscape()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,10", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("e", null, null); return true; });
+                double size = s.Doc.ActiveLayOut.ViewSize;
+                // W is held until the view has come nearer; the last answer is left when Escape ends the walk
+                s.Type("walk", (System.Action)(() => s.Press(Keys.W, 'w', true)), (System.Func<bool>)(() => s.Doc.ActiveLayOut.ViewSize < size * 0.9),
+                    (System.Action)(() => s.Release(Keys.W)), (System.Action)(() => s.Press(Keys.Escape)), (System.Action)(() => { }));
+                Assert.Equal(1, s.Unanswered);
+                Assert.True(s.Doc.ActiveLayOut.OverAllActiveAction.IsStartUpAction);
+                Assert.True(s.Doc.ActiveLayOut.ViewSize < size * 0.9);
+            }
+        }
     }
 }

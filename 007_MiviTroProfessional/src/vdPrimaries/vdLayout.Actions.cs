@@ -79,12 +79,26 @@ namespace MiviTro.Professional.vdPrimaries
             }
         }
 
-        /// <summary>The action render takes the view and the size of the render it draws over (they change with zooms and resizes).</summary>
+        // the view last given to the action render
+        double mActionViewSize;
+        gPoint mActionViewCenter;
+        Matrix mActionViewMatrix;
+
+        /// <summary>
+        /// The action render takes the view and the size of the render it draws over (they change with zooms and resizes);
+        /// a view that the running action moved on the action render (a walk, a rotation) is first taken by the layout.
+        /// </summary>
         void SyncActionRender()
         {
             ActionWrapperRender ar = ActiveActionRender;
             vdRender r = ar.LayoutRender;
             if (r == null) return;
+            if (mActionViewMatrix != null)
+            {
+                if (ar.ViewSize != mActionViewSize) ViewSize = ar.ViewSize;
+                if (!ar.ViewCenter.AreEqual(mActionViewCenter)) ViewCenter = ar.ViewCenter;
+                if (!ar.CurrentMatrix.IsEqualMatrix(mActionViewMatrix, Globals.DefaultPointEquality)) World2ViewMatrix = ar.CurrentMatrix;
+            }
             ar.UpperLeft = r.UpperLeft;
             ar.Width = r.Width;
             ar.Height = r.Height;
@@ -92,6 +106,9 @@ namespace MiviTro.Professional.vdPrimaries
             ar.ViewSize = r.ViewSize;
             ar.CurrentMatrix = r.CurrentMatrix;
             ar.GlobalProperties = r.GlobalProperties;
+            mActionViewSize = ar.ViewSize;
+            mActionViewCenter = new gPoint(ar.ViewCenter);
+            mActionViewMatrix = new Matrix(ar.CurrentMatrix);
         }
 
         /// <summary>The methods that ask the user for points, distances, entities and strings.</summary>
@@ -130,6 +147,7 @@ namespace MiviTro.Professional.vdPrimaries
                 top.DeActivated();
             }
             AddActionToStack(action);
+            action.Activated();
         }
 
         void action_Ended(BaseAction action)
@@ -358,19 +376,19 @@ namespace MiviTro.Professional.vdPrimaries
         public virtual void KeyDown(object sender, KeyEventArgs e)
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyDown, e);
-            if (action != null && action.SendKeyEvents) action.KeyDown(e);
+            if (action != null) action.KeyDown(e);
         }
 
         public virtual void KeyUp(object sender, KeyEventArgs e)
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyUp, e);
-            if (action != null && action.SendKeyEvents) action.KeyUp(e);
+            if (action != null) action.KeyUp(e);
         }
 
         public virtual void KeyPress(object sender, KeyPressEventArgs e)
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyPress, e);
-            if (action != null && action.SendKeyEvents) action.KeyPress(e);
+            if (action != null) action.KeyPress(e);
         }
 
         /// <summary>Draws the layout on the memory image of its control, shows it, then the actions over it.</summary>
@@ -380,6 +398,7 @@ namespace MiviTro.Professional.vdPrimaries
             BitmapWrapper context = r.GraphicsContext;
             if (context == null || context.MemoryBitmap == null)
                 return;
+            SyncActionRender();
             PrepareRenderStartDraw();
             r.graphics = context.MemoryGraphics;
             r.MemoryBitmap = context.MemoryBitmap;

@@ -1627,12 +1627,13 @@ namespace MiviTro.Render
 			return 0;
 		}
 
-		/// <summary>The view z of the nearest (x) and farthest (y) drawn extents; z is the view size.</summary>
+		/// <summary>The view z of the nearest (x) and farthest (y) drawn extents, a flat or empty drawing taken as deep as the view is high about its z; z is the view size.</summary>
 		public gPoint GetNearFarHeight()
 		{
 			Box b = new Box(DrawingExtents);
-			if (b.IsEmpty) return new gPoint(0.0, 0.0, ViewSize);
-			b.TransformBy(World2ViewMatrix);
+			if (!b.IsEmpty) b.TransformBy(World2ViewMatrix);
+			double z = b.IsEmpty ? 0.0 : (b.ZMax + b.ZMin) / 2.0;
+			if (b.IsEmpty || b.ZMax - b.ZMin <= Globals.Default2DMatrixEquality) return new gPoint(z + ViewSize / 2.0, z - ViewSize / 2.0, ViewSize);
 			return new gPoint(b.ZMax, b.ZMin, ViewSize);
 		}
 
