@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using MiviTro.Geometry;
@@ -85,6 +86,44 @@ namespace Tests.Programs
                 Assert.Equal(1, s.Unanswered);
                 Assert.True(s.Doc.ActiveLayOut.OverAllActiveAction.IsStartUpAction);
                 Assert.True(s.Doc.ActiveLayOut.ViewSize < size * 0.9);
+            }
+        }
+
+        [Fact]
+        public void ThreadRendersTheDrawingInItsBitmaps()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "thread" + System.Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            string cwd = System.Environment.CurrentDirectory;
+            System.Environment.CurrentDirectory = dir;
+            try
+            {
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    s.Type("line", "0,0", "10,10", "");
+                    s.Run(() => { s.Doc.CommandAction.Zoom("e", null, null); return true; });
+                    s.Type("thread");
+                    // the jobs save D:\Trampa\Trampa2\<n>.bmp: here a file of that name in the current folder; each is read
+                    // when its job has written it: the line runs corner to corner, so the middle pixel is drawn, not background
+                    List<string> drawn = new List<string>();
+                    for (int wait = 0; wait < 200 && drawn.Count < 16; wait++)
+                    {
+                        System.Threading.Thread.Sleep(50);
+                        foreach (string file in System.IO.Directory.GetFiles(dir, "*.bmp"))
+                            try
+                            {
+                                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(file))
+                                    if (!drawn.Contains(file) && bmp.GetPixel(2, 2) != bmp.GetPixel(bmp.Width / 2, bmp.Height / 2)) drawn.Add(file);
+                            }
+                            catch (System.Exception) { } // not written yet
+                    }
+                    Assert.Equal(16, drawn.Count);
+                }
+            }
+            finally
+            {
+                System.Environment.CurrentDirectory = cwd;
+                System.IO.Directory.Delete(dir, true);
             }
         }
     }

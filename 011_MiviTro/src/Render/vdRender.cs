@@ -629,7 +629,7 @@ namespace MiviTro.Render
 			get
 			{
 				gPoint p1 = GetMinPoint(), p2 = GetMaxPoint();
-				return new ClipLineObj(p1.x, p1.y, p2.x, p2.y);
+				return new ClipLineObj(p1.x, p2.x, p1.y, p2.y);
 			}
 		}
 
