@@ -126,5 +126,25 @@ namespace Tests.Programs
                 System.IO.Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void FilletplOnAClosedFourCornerPolylineGivesFourArcs()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("polyline", "0,0", "10,0", "10,10", "0,10", "c");
+                vdPolyline pl = (vdPolyline)s.Doc.Model.Entities[s.Doc.Model.Entities.Count - 1];
+                s.Run(() => { s.Doc.CommandAction.Zoom("e", null, null); return true; });
+                // the radius given by two points (a number typed at its first prompt is issue 10's)
+                s.Type("filletpl", new gPoint(5, 0), "0,0", "2,0");
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(8, pl.VertexList.Count);
+                Assert.Equal(4, pl.VertexList.Count(v => v.Bulge != 0));
+                // each corner is cut back by the radius on both sides
+                Assert.Contains(pl.VertexList, v => v.Distance2D(new gPoint(0, 2)) < 1e-9);
+                Assert.Contains(pl.VertexList, v => v.Distance2D(new gPoint(2, 0)) < 1e-9);
+                Assert.Equal(VdConstPlineFlag.PlFlagCLOSE, pl.Flag);
+            }
+        }
     }
 }

@@ -512,17 +512,18 @@ namespace MiviTro.Professional.vdFigures
             FittingPoints = mSPlineFlag == VdConstSplineFlag.SFlagFITTING ? CalculateControlPoints() : null;
         }
 
-        /// <summary>Rounds every corner with the radius.</summary>
+        /// <summary>Rounds every corner with the radius (those at the first and last vertex too when the polyline is closed).</summary>
         public void FilletRadius(double Radius)
         {
-            for (int i = VertexList.Count - 2; i >= 1; i--) FilletRadiusAtIndex(Radius, i);
+            for (int i = VertexList.Count - (IsClosedFlag ? 1 : 2); i >= (IsClosedFlag ? 0 : 1); i--) FilletRadiusAtIndex(Radius, i);
         }
 
-        /// <summary>Rounds the corner at the vertex index with an arc of the radius.</summary>
+        /// <summary>Rounds the corner at the vertex index with an arc of the radius; a closed polyline has corners at its first and last vertex too.</summary>
         public bool FilletRadiusAtIndex(double Radius, int Index)
         {
-            if (Index < 1 || Index >= VertexList.Count - 1 || Radius <= 0) return false;
-            Vertex p0 = VertexList[Index - 1], p1 = VertexList[Index], p2 = VertexList[Index + 1];
+            int n = VertexList.Count, end = IsClosedFlag ? 0 : 1;
+            if (Index < end || Index >= n - end || Radius <= 0) return false;
+            Vertex p0 = VertexList[(Index + n - 1) % n], p1 = VertexList[Index], p2 = VertexList[(Index + 1) % n];
             if (p0.Bulge != 0 || p1.Bulge != 0) return false;
             double a1 = p1.GetAngle(p0), a2 = p1.GetAngle(p2);
             double half = Globals.FixAngle(a2 - a1);
