@@ -128,11 +128,11 @@ namespace MiviTro.Geometry
 
 		#region path
 		/// <summary>
-		/// True if the first and last points are equal (DefaultPointEquality).
+		/// True if the first and last of three or more points are equal (DefaultPointEquality); two points close no path.
 		/// </summary>
 		public bool IsClosed()
 		{
-			if (Count < 2) return false;
+			if (Count < 3) return false;
 			return this[0].AreEqual(this[Count - 1], Globals.DefaultPointEquality);
 		}
 

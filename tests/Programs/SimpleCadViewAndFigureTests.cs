@@ -146,5 +146,20 @@ namespace Tests.Programs
                 Assert.Equal(VdConstPlineFlag.PlFlagCLOSE, pl.Flag);
             }
         }
+
+        [Fact]
+        public void MultilineThroughThreePoints()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                int count = s.Doc.Model.Entities.Count;
+                s.Type("multiline", "0,0", "10,0", "10,10", "");
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(count + 1, s.Doc.Model.Entities.Count);
+                vdMultiline ml = (vdMultiline)s.Doc.Model.Entities[count];
+                Assert.Equal(3, ml.VertexList.Count);
+                Assert.Equal(10.0, ml.VertexList[2].y, 9);
+            }
+        }
     }
 }
