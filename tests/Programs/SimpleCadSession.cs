@@ -98,7 +98,12 @@ namespace Tests.Programs
         /// <summary>A left click at a user point of the drawing, as the mouse gives it to the control.</summary>
         public void Click(gPoint user)
         {
-            Drag(user, user);
+            gPoint world = Doc.User2WorldMatrix.Transform(user);
+            gPoint pixel = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(world);
+            int x = (int)Math.Round(pixel.x), y = (int)Math.Round(pixel.y);
+            Mouse("OnMouseMove", MouseButtons.None, x, y);
+            Mouse("OnMouseDown", MouseButtons.Left, x, y);
+            Mouse("OnMouseUp", MouseButtons.Left, x, y);
         }
 
         /// <summary>A left drag from one user point of the drawing to another (pixels taken from the view at the start).</summary>
@@ -109,7 +114,7 @@ namespace Tests.Programs
             int x1 = (int)Math.Round(p1.x), y1 = (int)Math.Round(p1.y), x2 = (int)Math.Round(p2.x), y2 = (int)Math.Round(p2.y);
             Mouse("OnMouseMove", MouseButtons.None, x1, y1);
             Mouse("OnMouseDown", MouseButtons.Left, x1, y1);
-            if (x2 != x1 || y2 != y1) Mouse("OnMouseMove", MouseButtons.Left, x2, y2);
+            Mouse("OnMouseMove", MouseButtons.Left, x2, y2);
             Mouse("OnMouseUp", MouseButtons.Left, x2, y2);
         }
 

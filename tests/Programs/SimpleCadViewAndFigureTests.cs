@@ -65,7 +65,8 @@ namespace Tests.Programs
             {
                 gPoint center = new gPoint(s.Doc.ActiveLayOut.ViewCenter);
                 double d = s.Doc.ActiveLayOut.ViewSize / 4;
-                string t = null; s.Type("pan", (System.Action)(() => { t = s.Doc.ActiveLayOut.OverAllActiveAction.GetType().Name; s.Drag(new gPoint(0, 0), new gPoint(d, 0)); }), ""); System.Console.WriteLine("ACTION " + t);
+                // the drawing follows the mouse: the view's center moves back by the drag
+                s.Type("pan", (System.Action)(() => s.Drag(new gPoint(0, 0), new gPoint(d, 0))), "");
                 Assert.Equal(0, s.Unanswered);
                 Assert.Equal(center.x - d, s.Doc.ActiveLayOut.ViewCenter.x, d / 50);
                 Assert.Equal(center.y, s.Doc.ActiveLayOut.ViewCenter.y, d / 50);
