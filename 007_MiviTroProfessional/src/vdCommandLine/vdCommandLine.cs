@@ -119,19 +119,30 @@ namespace MiviTro.Professional.vdCommandLine
 
         /// <summary>
         /// The method of vdCommandAction a command name runs: of its overloads whose arguments can be
-        /// typed or left to ask the user (object, string, values, out results), the one with the most;
-        /// null when there is none.
+        /// typed or left to ask the user (object, string, out results) or take a default (values), the one
+        /// that asks the most, and of those the one with the fewest defaults; null when there is none.
         /// </summary>
         static MethodInfo FindCommand(string name)
         {
             MethodInfo found = null;
+            int foundAsked = 0, foundDefaults = 0;
             foreach (MethodInfo m in typeof(vdCommandAction).GetMethods(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (string.Compare(m.Name, name, StringComparison.OrdinalIgnoreCase) != 0 && string.Compare(m.Name, "Cmd" + name, StringComparison.OrdinalIgnoreCase) != 0) continue;
                 bool typed = true;
+                int asked = 0, defaults = 0;
                 foreach (ParameterInfo p in m.GetParameters())
-                    if (!p.IsOut && p.ParameterType != typeof(object) && p.ParameterType != typeof(string) && !p.ParameterType.IsValueType) typed = false;
-                if (typed && (found == null || m.GetParameters().Length > found.GetParameters().Length)) found = m;
+                {
+                    if (p.IsOut || p.ParameterType == typeof(object) || p.ParameterType == typeof(string)) asked++;
+                    else if (p.ParameterType.IsValueType) defaults++;
+                    else typed = false;
+                }
+                if (typed && (found == null || asked > foundAsked || (asked == foundAsked && defaults < foundDefaults)))
+                {
+                    found = m;
+                    foundAsked = asked;
+                    foundDefaults = defaults;
+                }
             }
             return found;
         }
