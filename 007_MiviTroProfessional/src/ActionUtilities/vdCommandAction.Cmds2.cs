@@ -265,10 +265,10 @@ namespace MiviTro.Professional.ActionUtilities
             return true;
         }
 
-        /// <summary>Draws a standard spline through the points of ParamList (user coordinates), or points the user picks when null.</summary>
+        /// <summary>Draws a spline fitted through the points of ParamList (user coordinates), or points the user picks when null.</summary>
         public bool CmdSpline(object ParamList)
         {
-            return CmdSpline(ParamList, VdConstSplineFlag.SFlagSTANDARD);
+            return CmdSpline(ParamList, VdConstSplineFlag.SFlagFITTING);
         }
 
         /// <summary>Draws a spline polyline of kind flag through the points of ParamList (user coordinates), or points the user picks when null.</summary>
@@ -531,7 +531,7 @@ namespace MiviTro.Professional.ActionUtilities
 
         /// <summary>
         /// Slices the polyface by the plane through origin (user coordinates) with normal direction (world; asked
-        /// as a point and a second point when null), keeping the side the normal points to;
+        /// as a point on the side to keep when null), keeping the side opposite to the normal;
         /// CoverFaces (bool) closes the cut.
         /// </summary>
         public bool CmdSlice(object polyface, object origin, object direction, object CoverFaces)
@@ -548,7 +548,7 @@ namespace MiviTro.Professional.ActionUtilities
             {
                 gPoint p2;
                 if (!GetCmdPoint(null, "Direction of the side to keep:", Document.World2UserMatrix.Transform(org), out p2)) return CmdError("CmdSlice");
-                dir = new Vector(org, Document.User2WorldMatrix.Transform(p2));
+                dir = new Vector(Document.User2WorldMatrix.Transform(p2), org);
             }
             if (dir == null || dir.Length < Globals.DefaultVectorEquality) return CmdError("CmdSlice");
             bool cover = CoverFaces is bool && (bool)CoverFaces;
@@ -906,8 +906,8 @@ namespace MiviTro.Professional.ActionUtilities
         /// External references: CommandOption "ATTACH" (or empty) adds the drawing XrefName as a
         /// block named after the file and inserts it at InsertionPoint (user coordinates, picked
         /// when null) with Scales (gPoint of x,y,z scales or a double) and RotationAngle;
-        /// ToBack != 0 moves the insert to the back. "DETACH" removes the xref block's inserts and
-        /// empties its path, "RELOAD"/"UNLOAD" set its unloaded state.
+        /// ToBack != 0 moves the insert to the back. "RELOAD", "UNLOAD", "DETACH" (the block and its
+        /// inserts go) and "BIND" (the figures become the block's own) work through ExternalReferences.
         /// </summary>
         public bool CmdXref(string CommandOption, string XrefName, object InsertionPoint, object Scales, object RotationAngle, short ToBack)
         {
@@ -918,13 +918,11 @@ namespace MiviTro.Professional.ActionUtilities
             if (option != "ATTACH")
             {
                 if (block == null || !block.IsXref) return false;
-                if (option == "UNLOAD" || option == "RELOAD") block.IsXrefUnloaded = option == "UNLOAD";
-                else if (option == "DETACH")
-                {
-                    foreach (vdFigure fig in Document.ActiveLayOut.Entities)
-                        if (fig is vdInsert && ((vdInsert)fig).Block == block) fig.Deleted = true;
-                    block.ExternalReferencePath = "";
-                }
+                string path = block.ExternalReferencePath;
+                if (option == "RELOAD") Document.ExternalReferences.ReloadDocument(path);
+                else if (option == "UNLOAD") Document.ExternalReferences.UnloadDocument(path);
+                else if (option == "DETACH") { if (!Document.ExternalReferences.DetachDocument(path)) return false; }
+                else if (option == "BIND") { if (!Document.ExternalReferences.BindDocument(path)) return false; }
                 else return false;
                 block.Update();
                 Document.ActiveLayOut.Redraw(true);
