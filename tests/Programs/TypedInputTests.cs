@@ -191,10 +191,9 @@ namespace Tests.Programs
                 vdLeader leader = Last<vdLeader>(s);
                 Assert.Equal(3, leader.VertexList.Count);
                 Assert.Equal("first\\Nsecond", Last<vdMText>(s).TextString);
-                int mtexts = s.Doc.Model.Entities.OfType<vdMText>().Count();
-                s.Type("mtext", "30,0", "2", "0", "");
+                s.Type("mtext", "30,0", "2", "0", (Action)(() => { s.Press(Keys.H, 'h'); s.Press(Keys.I, 'i'); }), "");
                 Assert.Equal(0, s.Unanswered);
-                Assert.Equal(mtexts + 1, s.Doc.Model.Entities.OfType<vdMText>().Count());
+                Assert.Equal("hi", Last<vdMText>(s).TextString);
             }
         }
 
@@ -217,7 +216,7 @@ namespace Tests.Programs
         {
             using (SimpleCadSession s = new SimpleCadSession())
             {
-                s.Run(() => { s.Doc.CommandAction.Zoom("w", null, null); return true; }, "100,100", "140,120");
+                s.Type("zoom w", "100,100", "140,120");
                 Assert.Equal(0, s.Unanswered);
                 Assert.True(s.Doc.ViewCenter.AreEqual(new gPoint(120, 110)), s.Doc.ViewCenter.ToString());
                 Assert.InRange(s.Doc.ViewSize, 20.0 - 1e-6, 40.0 + 1e-6);
