@@ -92,6 +92,7 @@ namespace MiviTro.Professional.vdPrimaries
             ar.ViewSize = r.ViewSize;
             ar.CurrentMatrix = r.CurrentMatrix;
             ar.GlobalProperties = r.GlobalProperties;
+            ar.Palette = r.Palette;
         }
 
         /// <summary>The methods that ask the user for points, distances, entities and strings.</summary>
@@ -270,6 +271,7 @@ namespace MiviTro.Professional.vdPrimaries
             r.ViewSize = ViewSize;
             r.CurrentMatrix = World2ViewMatrix;
             r.BkColor = vdRender.IsColorEmpty(BkColorEx) && Document != null ? Document.Palette.Background : BkColorEx;
+            if (Document != null) r.Palette = Document.Palette.AsSystemPalette();
         }
 
         /// <summary>The world point under a pixel of the control, as the action would take it.</summary>
