@@ -214,7 +214,7 @@ public static void CmdDimPolylineEx(MiviTro.Professional.vdObjects.vdDocument do
 					worldPoint = Document.User2WorldMatrix.Transform(worldPoint);
 
 					int i = pl.SegmentIndexFromPoint(worldPoint, MiviTro.Geometry.Globals.DefaultPointEquality);
-					// The click did not fall on any segment; the method returns without raising an
+					// The polyline has no segment; the method returns without raising an
 					// end or error event.
 					if (i == -1)
 						return false;

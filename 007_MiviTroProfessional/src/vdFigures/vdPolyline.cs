@@ -460,16 +460,22 @@ namespace MiviTro.Professional.vdFigures
             return SegmentIndexFromPoint(point, Math.Max(Globals.DefaultPointEquality, 1e-9));
         }
 
+        /// <summary>The first segment within equality of the point, else the nearest one (a picked point lies a little beside it); -1 with no segments.</summary>
         public int SegmentIndexFromPoint(gPoint point, double equality)
         {
             Vertexes v = Segs();
+            int ret = -1;
+            double best = double.MaxValue;
             for (int i = 0; i < v.Count - 1; i++)
             {
                 vdCurve seg = SegmentFigure(v, i);
                 gPoint c = seg.getClosestPointTo(point);
-                if (c != null && c.Distance3D(point) <= equality) return i;
+                if (c == null) continue;
+                double d = c.Distance3D(point);
+                if (d <= equality) return i;
+                if (d < best) { best = d; ret = i; }
             }
-            return -1;
+            return ret;
         }
 
         public gPoints CalculateControlPoints()
@@ -671,7 +677,7 @@ namespace MiviTro.Professional.vdFigures
             return pts;
         }
 
-        /// <summary>The segment (line or arc) the point lies on; null when none.</summary>
+        /// <summary>The segment (line or arc) the point lies on or is nearest to; null when the polyline has none.</summary>
         public vdCurve GetSegmentAtPoint(gPoint point)
         {
             return GetFigureAtSegmentIndex(SegmentIndexFromPoint(point, Math.Max(Globals.DefaultLinearEquality, 1e-9)));
