@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdPrimaries;
 using Xunit;
 
 namespace Tests.Programs
@@ -35,6 +36,24 @@ namespace Tests.Programs
                 Assert.Equal(0, s.Unanswered);
                 vdDimension dim = s.Doc.Model.Entities.OfType<vdDimension>().Single();
                 Assert.Equal(30.0, dim.DefPoint1.Distance2D(dim.DefPoint2), 6);
+            }
+        }
+
+        [Fact]
+        public void MergeOfTwo3DFacesAndAPolyfaceGivesOnePolyface()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("3dmesh", "2", "2", "0,0", "10,0", "0,10", "10,10");
+                s.Type("3dface", "10,0", "20,0", "20,10", "10,10");
+                s.Type("3dface", "20,0", "30,0", "30,10", "20,10");
+                s.Type("merge");
+                Assert.Equal(0, s.Unanswered);
+                vdPolyface merged = s.Doc.Model.Entities.OfType<vdFigure>().Where(f => !f.Deleted).Cast<vdPolyface>().Single();
+                Assert.Equal(3, merged.FaceList.Count / 5);
+                // the corners the faces share are one vertex each
+                Assert.Equal(8, merged.VertexList.Count);
+                Assert.Equal(300.0, merged.Area(), 6);
             }
         }
     }

@@ -136,10 +136,20 @@ namespace MiviTro.Professional.vdFigures
             FaceList.Add(color);
         }
 
+        /// <summary>Cleans the lists (as after a merge): repeated and unused vertices go and the faces take the new vertex numbers.</summary>
         public void ClearVerticies()
         {
-            mVertexList = new gPoints();
-            mFaceList = new Int32Array();
+            gPoints vertexList = new gPoints();
+            System.Collections.Generic.Dictionary<gPoint, int> newIndex = new System.Collections.Generic.Dictionary<gPoint, int>();
+            for (int i = 0; i < FaceList.Count; i++)
+            {
+                if (i % 5 == 4 || FaceList[i] == 0) continue;
+                gPoint p = VertexList[Math.Abs(FaceList[i]) - 1];
+                int idx;
+                if (!newIndex.TryGetValue(p, out idx)) { vertexList.Add(p); idx = vertexList.Count; newIndex.Add(p, idx); }
+                FaceList[i] = Math.Sign(FaceList[i]) * idx;
+            }
+            mVertexList = vertexList;
             mTexCoords = null;
             Invalidate();
         }
