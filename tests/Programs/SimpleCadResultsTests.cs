@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using Xunit;
 
@@ -54,6 +55,26 @@ namespace Tests.Programs
                 // the corners the faces share are one vertex each
                 Assert.Equal(8, merged.VertexList.Count);
                 Assert.Equal(300.0, merged.Area(), 6);
+            }
+        }
+
+        [Fact]
+        public void PurgeRemovesOnlyTheUnusedLayerAndBlock()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                vdDocument doc = s.Doc;
+                vdLayer walls = doc.Layers.Add("Walls"), spare = doc.Layers.Add("Spare");
+                vdLayer zero = doc.ActiveLayer;
+                doc.ActiveLayer = walls;
+                s.Type("line", "0,0", "10,0", "");
+                doc.ActiveLayer = zero;
+                vdBlock door = doc.Blocks.Add("Door"), window = doc.Blocks.Add("Window");
+                door.Entities.AddItem(new vdLine(doc, new gPoint(0, 0), new gPoint(1, 0)));
+                window.Entities.AddItem(new vdLine(doc, new gPoint(0, 0), new gPoint(1, 0)));
+                doc.Model.Entities.AddItem(new vdInsert(doc, door, new gPoint(20, 0), 0.0, 1.0, 1.0, 1.0));
+                s.Type("purge");
+                Assert.Equal(new[] { false, true, false, true }, new[] { walls.Deleted, spare.Deleted, door.Deleted, window.Deleted });
             }
         }
     }

@@ -1365,7 +1365,7 @@ namespace MiviTro.Professional.vdObjects
             if (layers != null) foreach (vdLayer o in Layers) if (!o.Deleted && !ul.FindItem(o) && !Layers.IsDefault(o)) layers.AddItem(o);
             if (blocks != null) foreach (vdBlock o in Blocks) if (!o.Deleted && !ub.FindItem(o)) blocks.AddItem(o);
             if (dimstyles != null) foreach (vdDimstyle o in DimStyles) if (!o.Deleted && !ud.FindItem(o) && o != DimStyles.Standard) dimstyles.AddItem(o);
-            if (linetypes != null) foreach (vdLineType o in LineTypes) if (!o.Deleted && !ut.FindItem(o) && o != LineTypes.Solid && o != LineTypes.ByLayer && o != LineTypes.ByBlock) linetypes.AddItem(o);
+            if (linetypes != null) foreach (vdLineType o in LineTypes) if (!o.Deleted && !ut.FindItem(o) && !LineTypes.IsDefault(o)) linetypes.AddItem(o);
             if (textstyles != null) foreach (vdTextstyle o in TextStyles) if (!o.Deleted && !us.FindItem(o) && o != TextStyles.Standard) textstyles.AddItem(o);
             if (images != null) foreach (vdImageDef o in Images) if (!o.Deleted && !ui.FindItem(o)) images.AddItem(o);
             if (hatchpatterns != null) foreach (vdHatchPattern o in HatchPatterns) if (!o.Deleted && !up.FindItem(o)) hatchpatterns.AddItem(o);

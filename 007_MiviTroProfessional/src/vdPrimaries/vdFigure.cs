@@ -586,6 +586,16 @@ namespace MiviTro.Professional.vdPrimaries
             return true;
         }
 
+        /// <summary>Counts the layer (with its line type) and the line type of the figure as used.</summary>
+        public override void GetTableDependecies(vdTableDependeciesArgs args)
+        {
+            base.GetTableDependecies(args);
+            if (args.IsObjectFound || Deleted) return;
+            args.AddItem(mLayer);
+            if (mLayer != null) mLayer.GetTableDependecies(args);
+            args.AddItem(mLineType);
+        }
+
         /// <summary>True if the figure uses the table record (layer or linetype).</summary>
         public virtual bool IsTableObjectDependOn(vdPrimary table)
         {
