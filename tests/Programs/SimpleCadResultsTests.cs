@@ -77,5 +77,25 @@ namespace Tests.Programs
                 Assert.Equal(new[] { false, true, false, true }, new[] { walls.Deleted, spare.Deleted, door.Deleted, window.Deleted });
             }
         }
+
+        [Fact]
+        public void ClipCopyThenPasteAddsCopiesAtThePastePoint()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "0,10", "10,10", "");
+                s.Type("clipcopy", "all", "", "5,5");
+                s.Type("clippaste", new gPoint(100, 0));
+                Assert.Equal(0, s.Unanswered);
+                vdInsert pasted = s.Doc.Model.Entities.OfType<vdInsert>().Single();
+                // each copy lies from the clicked paste point (within a pixel) as its line from the base point 5,5
+                vdLine[] lines = pasted.Explode().OfType<vdLine>().OrderBy(l => l.StartPoint.y).ToArray();
+                double pixel = s.Doc.ActiveLayOut.Render.PixelSize;
+                Assert.Equal(2, lines.Length);
+                Assert.True(lines[0].StartPoint.AreEqual(new gPoint(95, -5), pixel) && lines[0].EndPoint.AreEqual(new gPoint(105, -5), pixel));
+                Assert.True(lines[1].StartPoint.AreEqual(new gPoint(95, 5), pixel) && lines[1].EndPoint.AreEqual(new gPoint(105, 5), pixel));
+            }
+        }
     }
 }

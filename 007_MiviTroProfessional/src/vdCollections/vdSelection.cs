@@ -260,15 +260,23 @@ namespace MiviTro.Professional.vdCollections
         }
 
         /// <summary>
-        /// The clipboard data of the set: its image and the copies of its figures as a document,
-        /// basepoint (world) at the origin; world2user is the user system they are copied from.
+        /// The clipboard data of the set: its image and the copies of its figures as a .vdml drawing
+        /// (its bytes, and its stream under format when given), in the user system of world2user
+        /// with basepoint (world) at the origin.
         /// </summary>
         public System.Windows.Forms.DataObject ToDataObject(Matrix world2user, gPoint basepoint, Size imagesize, object format)
         {
             System.Windows.Forms.DataObject data = new System.Windows.Forms.DataObject();
             vdDocument doc = Document;
             data.SetImage(ToImage(Color.White, doc != null ? doc.ActiveRender : null, imagesize, null));
-            data.SetData(typeof(vdDocument).FullName, false, ToDocument(basepoint));
+            gPoint userBase = world2user.Transform(basepoint);
+            Matrix toUser = new Matrix(world2user);
+            toUser.TranslateMatrix(-userBase.x, -userBase.y, -userBase.z);
+            vdDocument copies = ToDocument(null);
+            foreach (vdFigure f in copies.Model.Entities) f.Transformby(toUser);
+            System.IO.MemoryStream vdml = copies.ToStream();
+            if (format != null) data.SetData(format.ToString(), vdml);
+            data.SetData(vdDocument.ClipboardVDMLBytesFormat, vdml.ToArray());
             return data;
         }
 
