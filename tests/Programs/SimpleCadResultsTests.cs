@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
@@ -96,6 +98,40 @@ namespace Tests.Programs
                 Assert.True(lines[0].StartPoint.AreEqual(new gPoint(95, -5), pixel) && lines[0].EndPoint.AreEqual(new gPoint(105, -5), pixel));
                 Assert.True(lines[1].StartPoint.AreEqual(new gPoint(95, 5), pixel) && lines[1].EndPoint.AreEqual(new gPoint(105, 5), pixel));
             }
+        }
+
+        /// <summary>Types file in the open save dialog and presses its Save button.</summary>
+        static Action SaveAs(string file)
+        {
+            return delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "DialogForm");
+                object dialog = form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = file;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
+            };
+        }
+
+        [Fact]
+        public void StlOutOfATetrahedronHoldsItsFourTriangles()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "tetra" + Guid.NewGuid().ToString("N") + ".stl");
+            try
+            {
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    string[] corners = { "0,0,0", "10,0,0", "0,10,0", "0,0,10" };
+                    foreach (int[] f in new[] { new[] { 0, 2, 1 }, new[] { 0, 1, 3 }, new[] { 1, 2, 3 }, new[] { 0, 3, 2 } })
+                        s.Type("3dface", corners[f[0]], corners[f[1]], corners[f[2]], "");
+                    s.Type("merge");
+                    s.Type("stlout", "all", "", SaveAs(file));
+                    Assert.Equal(0, s.Unanswered);
+                }
+                byte[] stl = File.ReadAllBytes(file);
+                Assert.Equal(4u, BitConverter.ToUInt32(stl, 80));
+                Assert.Equal(84 + 4 * 50, stl.Length);
+            }
+            finally { File.Delete(file); }
         }
     }
 }

@@ -138,6 +138,8 @@ namespace RenderFormats
 		public PrimitiveRender3d(DrawFlags drawflags)
 		{
 			mFlags = drawflags;
+			// the figures draw their faces (not their wires) for the record
+			RenderMode = vdRender.Mode.MiviTroRender;
 		}
 
 		public PrimitivesRender Primitives
