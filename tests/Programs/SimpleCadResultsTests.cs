@@ -133,5 +133,21 @@ namespace Tests.Programs
             }
             finally { File.Delete(file); }
         }
+
+        [Fact]
+        public void TheEvaluationNoticeShowsOnTheScreen()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                // the licence stand-in refuses: the screen shows the notice at its top left over the empty drawing
+                s.Framed.BaseControl.Refresh();
+                System.Drawing.Bitmap screen = s.Doc.ActiveLayOut.Render.GraphicsContext.MemoryBitmap;
+                int background = screen.GetPixel(screen.Width - 1, screen.Height - 1).ToArgb(), marked = 0;
+                for (int x = 0; x < 100; x++)
+                    for (int y = 0; y < 12; y++)
+                        if (screen.GetPixel(x, y).ToArgb() != background) marked++;
+                Assert.True(marked > 20, marked + " pixels of the notice");
+            }
+        }
     }
 }

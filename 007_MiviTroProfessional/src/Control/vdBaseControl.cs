@@ -16,6 +16,8 @@ namespace MiviTro.Professional.Control
 	public class vdBaseControl : UserControl
 	{
 		vdDocument mDocument;
+		// without a licence (refused) the documents shown draw the evaluation notice
+		readonly License mLicense;
 
 		public event InitializeDocumentEventHandler InitializeDocument;
 		public event UnInitializeDocumentEventHandler UnInitializeDocument;
@@ -35,6 +37,7 @@ namespace MiviTro.Professional.Control
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.Opaque | ControlStyles.Selectable, true);
 			AllowDrop = true;
 			BackColor = Color.Black;
+			mLicense = LicManager.Validate(typeof(vdBaseControl), this, System.Reflection.Assembly.GetCallingAssembly()) as License;
 		}
 
 		/// <summary>The document shown; made (as a new drawing) on first use.</summary>
@@ -107,7 +110,11 @@ namespace MiviTro.Professional.Control
 			if (mDocument == null || DesignMode || mDocument.ActiveLayOut.Render.GraphicsContext == null)
 				e.Graphics.Clear(BackColor);
 			else
+			{
+				// marked at each paint, as the opening of a drawing clears the mark
+				((DocumentRenderGlobalProperties)mDocument.GlobalRenderProperties).IsEvaluationLicVal = mLicense == null;
 				mDocument.ActiveLayOut.Paint(this, e);
+			}
 			base.OnPaint(e);
 		}
 

@@ -33,6 +33,13 @@ namespace MiviTro.Render
             }
         }
 
+        /// <summary>Ends the drawing of the layout with the notice of the render properties over it.</summary>
+        public override void EndDraw()
+        {
+            if (Started) DrawEvTxt();
+            base.EndDraw();
+        }
+
         public override void Destroy(bool bFinalized)
         {
             if (mActionRender != null) mActionRender.Destroy(bFinalized);

@@ -1081,21 +1081,17 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// The notice drawn at the top left of a drawing while the library runs without a
-		/// licence; only a valid licence clears it.
-		/// </summary>
-		internal static string EvaluationNotice = "Evaluation";
-
-		/// <summary>
-		/// Draws EvaluationNotice over the drawing area.
+		/// Draws the notice of the render properties (GetEvTxt, the evaluation notice while the
+		/// library runs without a licence) at the top left of the drawing area; none when it is null.
 		/// </summary>
 		protected void DrawEvTxt()
 		{
-			if (string.IsNullOrEmpty(EvaluationNotice) || graphics == null) return;
+			string notice = mGlobalProperties != null ? mGlobalProperties.GetEvTxt() : null;
+			if (string.IsNullOrEmpty(notice) || graphics == null) return;
 			bool islock = IsLock;
 			if (islock) UnLock();
 			using (Brush brush = new SolidBrush(Color.FromArgb(160, Color.Gray)))
-				graphics.DrawString(EvaluationNotice, SystemFonts.DefaultFont, brush, (MemoryBitmap != null) ? 0 : mUpperLeft.X, (MemoryBitmap != null) ? 0 : mUpperLeft.Y);
+				graphics.DrawString(notice, SystemFonts.DefaultFont, brush, (MemoryBitmap != null) ? 0 : mUpperLeft.X, (MemoryBitmap != null) ? 0 : mUpperLeft.Y);
 			if (islock) Lock();
 		}
 
