@@ -106,6 +106,7 @@ namespace MiviTro.Professional.vdPrimaries
             ar.ViewSize = r.ViewSize;
             ar.CurrentMatrix = r.CurrentMatrix;
             ar.GlobalProperties = r.GlobalProperties;
+            ar.Palette = r.Palette;
             mActionViewSize = ar.ViewSize;
             mActionViewCenter = new gPoint(ar.ViewCenter);
             mActionViewMatrix = new Matrix(ar.CurrentMatrix);
@@ -288,6 +289,7 @@ namespace MiviTro.Professional.vdPrimaries
             r.ViewSize = ViewSize;
             r.CurrentMatrix = World2ViewMatrix;
             r.BkColor = vdRender.IsColorEmpty(BkColorEx) && Document != null ? Document.Palette.Background : BkColorEx;
+            if (Document != null) r.Palette = Document.Palette.AsSystemPalette();
         }
 
         /// <summary>The world point under a pixel of the control, as the action would take it.</summary>
