@@ -12,7 +12,8 @@ namespace Tests.Programs
     /// SimpleCAD's Form1, shown as Program.Main shows it, with a user at its command line: Type runs a
     /// command as typed and answers each prompt in turn. An answer is a string (typed and Enter; "" is
     /// Enter alone), a gPoint (a left click on that user point of the drawing), Keys.Escape (cancels the
-    /// waiting action) or an Action (run when the program waits, e.g. to work an open dialog).
+    /// waiting action), an Action (run when the program waits, e.g. to work an open dialog) or a Func&lt;bool&gt;
+    /// (tried on each tick until it returns true, e.g. to work a dialog once the program has opened it).
     /// </summary>
     public sealed class SimpleCadSession : IDisposable
     {
@@ -74,7 +75,13 @@ namespace Tests.Programs
         void Answer()
         {
             BaseAction action = Waiting;
-            if (mAnswers.Count > 0 && (action != null || mAnswers.Peek() is Action))
+            if (mAnswers.Count > 0 && mAnswers.Peek() is Func<bool>)
+            {
+                // tried on each tick until it is done (a dialog that the program opens after a pick)
+                if (((Func<bool>)mAnswers.Peek())()) { mAnswers.Dequeue(); mIdleTicks = 0; }
+                else if (action != null && ++mIdleTicks > 100) action.CancelAction(action);
+            }
+            else if (mAnswers.Count > 0 && (action != null || mAnswers.Peek() is Action))
             {
                 mIdleTicks = 0;
                 object answer = mAnswers.Dequeue();

@@ -108,12 +108,9 @@ namespace MiviTro.Professional.Dialogs
             this.dataGVTags.AllowUserToDeleteRows = false;
             this.dataGVTags.AllowUserToOrderColumns = false;
             this.dataGVTags.Columns[0].ReadOnly = true;
-            // The font is disposed when the using block ends, even though the column style still
-            // refers to it.
-            using (Font font = new Font(this.dataGVTags.DefaultCellStyle.Font.FontFamily, 8, FontStyle.Bold))
-                this.dataGVTags.Columns[0].DefaultCellStyle.Font = font; //using here
-            using (Font font = new Font(this.dataGVTags.DefaultCellStyle.Font.FontFamily, 9, FontStyle.Bold))
-                this.dataGVTags.ColumnHeadersDefaultCellStyle.Font = font; //using here
+            // the styles keep their fonts for the dialog's life
+            this.dataGVTags.Columns[0].DefaultCellStyle.Font = new Font(this.dataGVTags.DefaultCellStyle.Font.FontFamily, 8, FontStyle.Bold);
+            this.dataGVTags.ColumnHeadersDefaultCellStyle.Font = new Font(this.dataGVTags.DefaultCellStyle.Font.FontFamily, 9, FontStyle.Bold);
 
             this.dataGVTags.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.dataGVTags.MultiSelect = false;
