@@ -131,7 +131,8 @@ namespace MiviTro.Serialize
 
 	/// <summary>
 	/// A property of the property grid, standing for the property it wraps; IsGridReadOnly tells that the grid must
-	/// not change it (CustomizeUITypeEditor refuses edits of it).
+	/// not change it, a property with a setter that is marked read-only (CustomizeUITypeEditor refuses edits of it). A
+	/// get-only property is not: its editor changes its contents in place (a table's dialog, a collection's editor).
 	/// </summary>
 	public class CustomizePropertyDescriptor : PropertyDescriptor
 	{
@@ -145,7 +146,12 @@ namespace MiviTro.Serialize
 
 		public bool IsGridReadOnly
 		{
-			get { return mProperty.IsReadOnly; }
+			get
+			{
+				if (!mProperty.IsReadOnly) return false;
+				System.Reflection.PropertyInfo info = mProperty.ComponentType.GetProperty(mProperty.Name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly);
+				return info == null || info.CanWrite;
+			}
 		}
 
 		public override Type ComponentType { get { return mProperty.ComponentType; } }

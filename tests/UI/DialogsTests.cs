@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Drawing;
+using MiviTro.Geometry;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdPrimaries;
+using MiviTro.Professional.Dialogs;
+using Tests.Programs;
+using Xunit;
+
+namespace Tests.UI
+{
+    /// <summary>The dialogs, the property grid and the framed control's switches, worked in SimpleCAD as a user does.</summary>
+    [Collection("GDI+ drawing")]
+    public class DialogsTests
+    {
+        /// <summary>An answer that works the dialog of type T once the program has opened it.</summary>
+        static Func<bool> OnDialog<T>(Action<T> work) where T : Form
+        {
+            return delegate
+            {
+                T dlg = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (dlg != null) work(dlg);
+                return dlg != null;
+            };
+        }
+
+        /// <summary>The row of the property grid with that label.</summary>
+        static GridItem Row(PropertyGrid grid, string label)
+        {
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null) root = root.Parent;
+            return Find(root, label);
+        }
+
+        static GridItem Find(GridItem item, string label)
+        {
+            if (item.GridItemType == GridItemType.Property && item.Label == label) return item;
+            foreach (GridItem child in item.GridItems)
+            {
+                GridItem found = Find(child, label);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>Selects the row of the grid and clicks its "..." button (mono's grid: the button of its text box), answering what it opens.</summary>
+        static void ClickDots(SimpleCadSession s, GridItem row, params object[] answers)
+        {
+            Assert.True(row.Select());
+            object view = typeof(PropertyGrid).GetField("property_grid_view", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(s.Framed.vdGrid);
+            Control box = SimpleCadSession.Field<Control>(view, "grid_textbox");
+            Button dots = SimpleCadSession.Field<Button>(box, "dialog_button");
+            Assert.True(dots.Visible);
+            s.Run(() => { dots.PerformClick(); return true; }, answers);
+        }
+
+        [Fact]
+        public void LayersDialogOpensFromTheDocumentsGridAndAddsALayer()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                int layers = s.Doc.Layers.Count;
+                ClickDots(s, Row(s.Framed.vdGrid, "Layers"), OnDialog<LayersDialog>(dlg =>
+                {
+                    SimpleCadSession.Field<Button>(dlg, "NewLayer").PerformClick();
+                    SimpleCadSession.Field<Button>(dlg, "Ok").PerformClick();
+                }));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(layers + 1, s.Doc.Layers.Count);
+                Assert.NotNull(s.Doc.Layers.FindName("Layer1"));
+            }
+        }
+
+        [Fact]
+        public void DimStylesOpensTheDimensionStylesDialog()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                ClickDots(s, Row(s.Framed.vdGrid, "DimStyles"), OnDialog<frmDimStyles>(dlg => dlg.Close()));
+                Assert.Equal(0, s.Unanswered);
+            }
+        }
+
+        [Fact]
+        public void EditAttribChangesTheAttributeThroughItsDialog()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                vdBlock block = s.Doc.Blocks.Add("Door");
+                block.Entities.AddItem(new vdLine(s.Doc, new gPoint(0, 0, 0), new gPoint(10, 0, 0)));
+                vdAttribDef def = new vdAttribDef(s.Doc);
+                def.TagString = "NUMBER";
+                def.ValueString = "1";
+                block.Entities.AddItem(def);
+                vdInsert ins = new vdInsert(s.Doc, block, new gPoint(0, 0, 0), 0.0, 1.0, 1.0, 1.0);
+                s.Doc.Model.Entities.AddItem(ins);
+                ins.CreateDefaultAttributes();
+                s.Doc.CommandAction.Zoom("E", 0, 0);
+                s.Type("editattrib", new gPoint(5, 0), OnDialog<EditAttribDialog>(dlg =>
+                {
+                    DataGridView tags = SimpleCadSession.Field<DataGridView>(dlg, "dataGVTags");
+                    // the grid paints (with disposed fonts it is a red cross)
+                    using (Bitmap bmp = new Bitmap(tags.Width, tags.Height)) tags.DrawToBitmap(bmp, new Rectangle(0, 0, tags.Width, tags.Height));
+                    tags[1, 0].Value = "42";
+                    SimpleCadSession.Field<Button>(dlg, "bOK").PerformClick();
+                }));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal("42", ins.Attributes[0].ValueString);
+            }
+        }
+    }
+}
