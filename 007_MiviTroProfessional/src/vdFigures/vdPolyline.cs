@@ -66,6 +66,7 @@ namespace MiviTro.Professional.vdFigures
         }
 
         #region properties
+        [Editor(typeof(MiviTro.Professional.PropertyList.gPointsTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
         public Vertexes VertexList
         {
             get

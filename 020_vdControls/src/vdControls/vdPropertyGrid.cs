@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using MiviTro.Professional.vdCollections;
 
 namespace vdControls
 {
@@ -9,6 +10,24 @@ namespace vdControls
 		public void RefreshGrid()
 		{
 			Refresh();
+		}
+
+		/// <summary>The object shown; a selection (vdSelection) shows the properties its figures share, and a change sets them all.</summary>
+		public new object SelectedObject
+		{
+			get { return base.SelectedObject; }
+			set
+			{
+				vdSelection selection = value as vdSelection;
+				if (selection == null)
+				{
+					base.SelectedObject = value;
+					return;
+				}
+				object[] figures = new object[selection.Count];
+				for (int i = 0; i < figures.Length; i++) figures[i] = selection[i];
+				SelectedObjects = figures;
+			}
 		}
 	}
 }

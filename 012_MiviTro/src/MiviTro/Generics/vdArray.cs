@@ -7,7 +7,9 @@ namespace MiviTro.Generics
 {
 	/// <summary>
 	/// A growing array of T items. The backing array (ArrayItems) can be longer than Count.
+	/// Browsable, unlike its IListPosition, so that lists (a polyline's VertexList) show in the property grid.
 	/// </summary>
+	[System.ComponentModel.Browsable(true)]
 	public class vdArray<T> : IEnumerable<T>, ICloneable, IListPosition
 	{
 		T[] mItems;
