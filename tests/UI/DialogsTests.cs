@@ -6,6 +6,7 @@ using System.Drawing;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdPrimaries;
+using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Dialogs;
 using Tests.Programs;
 using Xunit;
@@ -27,7 +28,7 @@ namespace Tests.UI
             };
         }
 
-        /// <summary>The row of the property grid with that label.</summary>
+        /// <summary>The row of the property grid with that label (a property of the object shown, not of a value expanded in it).</summary>
         static GridItem Row(PropertyGrid grid, string label)
         {
             GridItem root = grid.SelectedGridItem;
@@ -37,7 +38,7 @@ namespace Tests.UI
 
         static GridItem Find(GridItem item, string label)
         {
-            if (item.GridItemType == GridItemType.Property && item.Label == label) return item;
+            if (item.GridItemType == GridItemType.Property) return item.Label == label ? item : null;
             foreach (GridItem child in item.GridItems)
             {
                 GridItem found = Find(child, label);
@@ -55,6 +56,16 @@ namespace Tests.UI
             Button dots = SimpleCadSession.Field<Button>(box, "dialog_button");
             Assert.True(dots.Visible);
             s.Run(() => { dots.PerformClick(); return true; }, answers);
+        }
+
+        /// <summary>Selects the row of the grid, types text in its value box and presses Enter (mono's grid: the text box of its view).</summary>
+        static void TypeIn(SimpleCadSession s, GridItem row, string text)
+        {
+            Assert.True(row.Select());
+            object view = typeof(PropertyGrid).GetField("property_grid_view", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(s.Framed.vdGrid);
+            TextBox box = SimpleCadSession.Field<TextBox>(SimpleCadSession.Field<Control>(view, "grid_textbox"), "textbox");
+            box.Text = text;
+            Assert.True((bool)typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { Keys.Enter }));
         }
 
         [Fact]
@@ -109,6 +120,54 @@ namespace Tests.UI
                 }));
                 Assert.Equal(0, s.Unanswered);
                 Assert.Equal("42", ins.Attributes[0].ValueString);
+            }
+        }
+
+        [Fact]
+        public void PolylineVertexIsEditedThroughVertexList()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("polyline", new gPoint(0, 0), new gPoint(10, 0), new gPoint(10, 10), "");
+                vdPolyline pline = (vdPolyline)s.Doc.Model.Entities[0];
+                s.Type("props", new gPoint(10, 5), "");
+                ClickDots(s, Row(s.Framed.vdGrid, "VertexList"), OnDialog<frmEditPointsDialog>(dlg =>
+                {
+                    SimpleCadSession.Field<DataGridView>(dlg, "gridPoints")[1, 2].Value = "20";
+                    SimpleCadSession.Field<Button>(dlg, "buttonOK").PerformClick();
+                }));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(20.0, pline.VertexList[2].y, 6);
+            }
+        }
+
+        [Fact]
+        public void PropsShowsThePickedLineAndItsLayerMovesIt()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Doc.Layers.Add("Walls");
+                s.Type("line", new gPoint(0, 0), new gPoint(10, 0), "");
+                vdFigure line = (vdFigure)s.Doc.Model.Entities[0];
+                s.Type("props", new gPoint(5, 0), "");
+                Assert.Equal(0, s.Unanswered);
+                GridItem layer = Row(s.Framed.vdGrid, "Layer");
+                Assert.Equal("0", layer.Value.ToString());
+                TypeIn(s, layer, "Walls");
+                Assert.Equal("Walls", line.Layer.Name);
+            }
+        }
+
+        [Fact]
+        public void OrthoButtonFollowsTheGrid()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                ToolStripButton ortho = SimpleCadSession.Field<ToolStripButton>(s.Framed, "mOrtho");
+                Assert.False(ortho.Checked);
+                TypeIn(s, Row(s.Framed.vdGrid, "OrthoMode"), "True");
+                Assert.True(s.Doc.OrthoMode);
+                Assert.True(ortho.Checked);
             }
         }
     }

@@ -112,7 +112,14 @@ namespace vdControls
 		{
 			mCommandLine.SelectDocument(document);
 			mGrid.SelectedObject = document;
+			document.OnAfterModifyObject += new vdDocument.AfterModifyObjectEventHandler(document_OnAfterModifyObject);
 			UpdateSwitches();
+		}
+
+		/// <summary>The switches follow the document's flags however they change (a command, the grid).</summary>
+		void document_OnAfterModifyObject(object sender, string propertyname)
+		{
+			if (propertyname == "OrthoMode" || propertyname == "osnapMode" || propertyname == "GridMode" || propertyname == "SnapMode") UpdateSwitches();
 		}
 
 		void UpdateSwitches()
