@@ -170,5 +170,45 @@ namespace Tests.UI
                 Assert.True(ortho.Checked);
             }
         }
+
+        static void Mouse(Control control, string method, int x, int y)
+        {
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null).Invoke(control, new object[] { e });
+        }
+
+        [Fact]
+        public void ColorDialogOkGivesThePickedColourToTheLayer()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                vdLayer layer = s.Doc.Layers.FindName("0");
+                bool okShows = false;
+                ClickDots(s, Row(s.Framed.vdGrid, "Layers"),
+                    OnDialog<LayersDialog>(dlg =>
+                    {
+                        ListView list = SimpleCadSession.Field<ListView>(dlg, "lstLayers");
+                        Rectangle cell = list.Items.Cast<ListViewItem>().Single(item => item.Tag == layer).SubItems[6].Bounds;
+                        // the click on the colour cell opens the colour dialog, which the next answer works
+                        dlg.BeginInvoke((Action)(() => Mouse(list, "OnMouseUp", cell.X + cell.Width / 2, cell.Y + cell.Height / 2)));
+                    }),
+                    OnDialog<frmColor>(dlg =>
+                    {
+                        Control selection = SimpleCadSession.Field<Control>(dlg, "mSelection");
+                        Button ok = SimpleCadSession.Field<Button>(selection, "buttonOKPalette");
+                        Control strip = SimpleCadSession.Field<Control>(selection, "SPallete");
+                        // OK shows in the dialog, below the colour strips
+                        okShows = ok.Parent.ClientRectangle.Contains(ok.Bounds) && !ok.Bounds.IntersectsWith(strip.Bounds)
+                            && !ok.Bounds.IntersectsWith(SimpleCadSession.Field<Control>(selection, "GPallete").Bounds);
+                        strip.Refresh();
+                        Mouse(strip, "OnMouseClick", strip.Width / 9 + 5, 5);   // the second standard colour, red
+                        ok.PerformClick();
+                    }),
+                    OnDialog<LayersDialog>(dlg => SimpleCadSession.Field<Button>(dlg, "Ok").PerformClick()));
+                Assert.Equal(0, s.Unanswered);
+                Assert.True(okShows);
+                Assert.Equal(1, layer.PenColor.ColorIndex);
+            }
+        }
     }
 }

@@ -16,10 +16,11 @@ namespace MiviTro.Professional.Dialogs
 		public frmColor(vdColor color, bool showByLayerByBlock)
 		{
 			mSelection = new vdColorSelectionControl(color, null, !showByLayerByBlock);
+			// the form takes the control's size before the control fills the form
+			ClientSize = mSelection.Size;
 			mSelection.Dock = DockStyle.Fill;
 			mSelection.ColorSelected += new ColorSelectedHandler(selection_ColorSelected);
 			Controls.Add(mSelection);
-			ClientSize = mSelection.Size;
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MinimizeBox = MaximizeBox = false;
 			ShowInTaskbar = false;
