@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -59,10 +60,10 @@ namespace Tests.UI
         }
 
         /// <summary>Selects the row of the grid, types text in its value box and presses Enter (mono's grid: the text box of its view).</summary>
-        static void TypeIn(SimpleCadSession s, GridItem row, string text)
+        static void TypeIn(PropertyGrid grid, GridItem row, string text)
         {
             Assert.True(row.Select());
-            object view = typeof(PropertyGrid).GetField("property_grid_view", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(s.Framed.vdGrid);
+            object view = typeof(PropertyGrid).GetField("property_grid_view", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid);
             TextBox box = SimpleCadSession.Field<TextBox>(SimpleCadSession.Field<Control>(view, "grid_textbox"), "textbox");
             box.Text = text;
             Assert.True((bool)typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { Keys.Enter }));
@@ -153,7 +154,7 @@ namespace Tests.UI
                 Assert.Equal(0, s.Unanswered);
                 GridItem layer = Row(s.Framed.vdGrid, "Layer");
                 Assert.Equal("0", layer.Value.ToString());
-                TypeIn(s, layer, "Walls");
+                TypeIn(s.Framed.vdGrid, layer, "Walls");
                 Assert.Equal("Walls", line.Layer.Name);
             }
         }
@@ -165,7 +166,7 @@ namespace Tests.UI
             {
                 ToolStripButton ortho = SimpleCadSession.Field<ToolStripButton>(s.Framed, "mOrtho");
                 Assert.False(ortho.Checked);
-                TypeIn(s, Row(s.Framed.vdGrid, "OrthoMode"), "True");
+                TypeIn(s.Framed.vdGrid, Row(s.Framed.vdGrid, "OrthoMode"), "True");
                 Assert.True(s.Doc.OrthoMode);
                 Assert.True(ortho.Checked);
             }
@@ -208,6 +209,27 @@ namespace Tests.UI
                 Assert.Equal(0, s.Unanswered);
                 Assert.True(okShows);
                 Assert.Equal(1, layer.PenColor.ColorIndex);
+            }
+        }
+
+        [Fact]
+        public void NewDrawingsHatchDialogListsTheStandardPatterns()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                string[] listed = null;
+                s.Type("bhatch", OnDialog<frmGetHatchDialog>(dlg =>
+                {
+                    PropertyGrid grid = SimpleCadSession.Field<PropertyGrid>(dlg, "gridHatch");
+                    GridItem pattern = Row(grid, "HatchPattern");
+                    listed = pattern.PropertyDescriptor.Converter.GetStandardValues((ITypeDescriptorContext)pattern).Cast<object>().Select(p => p.ToString()).ToArray();
+                    TypeIn(grid, pattern, "ANSI31");
+                    SimpleCadSession.Field<Button>(dlg, "buttonOK").PerformClick();
+                }));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Contains("ANSI31", listed);
+                Assert.Contains("BRICK", listed);
+                Assert.Equal("ANSI31", s.Doc.ActiveHatchProperties.HatchPattern.Name);
             }
         }
     }

@@ -478,6 +478,10 @@ namespace MiviTro.Professional.vdObjects
             ClearAll(true);
             mFileProperties = new vdFileProperties();
             Init();
+            // a new drawing has the standard hatch patterns to choose from (the built-in ones are hidden from the dialogs)
+            UndoHistory.PushEnable(false);
+            HatchPatterns.AddStandards();
+            UndoHistory.PopEnable();
             IsModified = false;
             RaiseOnAfterNewDocument(this);
         }
