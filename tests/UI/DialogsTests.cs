@@ -7,7 +7,6 @@ using System.Drawing;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdPrimaries;
-using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.Dialogs;
 using Tests.Programs;
 using Xunit;
