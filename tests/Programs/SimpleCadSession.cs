@@ -13,7 +13,7 @@ namespace Tests.Programs
     /// command as typed and answers each prompt in turn. An answer is a string (typed and Enter; "" is
     /// Enter alone), a gPoint (a left click on that user point of the drawing), Keys.Escape (cancels the
     /// waiting action), an Action (run when the program waits, e.g. to work an open dialog) or a Func&lt;bool&gt;
-    /// (the next answers wait until it is true, e.g. while a held key works).
+    /// (tried on each tick until it returns true; the next answers wait for it, e.g. while a held key works or a dialog opens).
     /// </summary>
     public sealed class SimpleCadSession : IDisposable
     {
@@ -81,8 +81,13 @@ namespace Tests.Programs
         void Answer()
         {
             BaseAction action = Waiting;
-            if (mAnswers.Count > 0 && mAnswers.Peek() is Func<bool> && ((Func<bool>)mAnswers.Peek())()) mAnswers.Dequeue();
-            if (mAnswers.Count > 0 && (action != null || mAnswers.Peek() is Action) && !(mAnswers.Peek() is Func<bool>))
+            if (mAnswers.Count > 0 && mAnswers.Peek() is Func<bool>)
+            {
+                // tried on each tick until it is done (a dialog that the program opens after a pick)
+                if (((Func<bool>)mAnswers.Peek())()) { mAnswers.Dequeue(); mIdleTicks = 0; }
+                else if (action != null && ++mIdleTicks > 100) action.CancelAction(action);
+            }
+            else if (mAnswers.Count > 0 && (action != null || mAnswers.Peek() is Action))
             {
                 mIdleTicks = 0;
                 object answer = mAnswers.Dequeue();

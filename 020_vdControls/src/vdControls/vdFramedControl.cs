@@ -113,6 +113,7 @@ namespace vdControls
 		{
 			mCommandLine.SelectDocument(document);
 			mGrid.SelectedObject = document;
+			document.OnAfterModifyObject += new vdDocument.AfterModifyObjectEventHandler(document_OnAfterModifyObject);
 			UpdateSwitches();
 		}
 
@@ -122,6 +123,12 @@ namespace vdControls
 			vdDocument doc = BaseControl.ActiveDocument;
 			BaseAction action = doc == null || doc.ActiveLayOut == null ? null : doc.ActiveLayOut.OverAllActiveAction;
 			if (action != null && action.SendKeyEvents && mCommandLine.Visible) mCommandLine.SendKeyPress(e);
+		}
+
+		/// <summary>The switches follow the document's flags however they change (a command, the grid).</summary>
+		void document_OnAfterModifyObject(object sender, string propertyname)
+		{
+			if (propertyname == "OrthoMode" || propertyname == "osnapMode" || propertyname == "GridMode" || propertyname == "SnapMode") UpdateSwitches();
 		}
 
 		void UpdateSwitches()
