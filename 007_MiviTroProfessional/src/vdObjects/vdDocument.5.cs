@@ -1372,7 +1372,7 @@ namespace MiviTro.Professional.vdObjects
             if (linetypes != null) foreach (vdLineType o in LineTypes) if (!o.Deleted && !ut.FindItem(o) && !LineTypes.IsDefault(o)) linetypes.AddItem(o);
             if (textstyles != null) foreach (vdTextstyle o in TextStyles) if (!o.Deleted && !us.FindItem(o) && o != TextStyles.Standard) textstyles.AddItem(o);
             if (images != null) foreach (vdImageDef o in Images) if (!o.Deleted && !ui.FindItem(o)) images.AddItem(o);
-            if (hatchpatterns != null) foreach (vdHatchPattern o in HatchPatterns) if (!o.Deleted && !up.FindItem(o)) hatchpatterns.AddItem(o);
+            if (hatchpatterns != null) foreach (vdHatchPattern o in HatchPatterns) if (!o.Deleted && !up.FindItem(o) && !HatchPatterns.IsDefault(o)) hatchpatterns.AddItem(o);
         }
 
         /// <summary>Marks deleted the tables given.</summary>
