@@ -48,6 +48,18 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void CircleDiameterTakesAPickedDiameter()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                ShowDrawing(s);
+                s.Type("circlediameter", "50,50", new gPoint(80, 50));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(15.0, Last<vdCircle>(s).Radius, 0);
+            }
+        }
+
+        [Fact]
         public void EllipseTakesATypedMinorAxis()
         {
             using (SimpleCadSession s = new SimpleCadSession())

@@ -595,8 +595,8 @@ namespace MiviTro.Professional.ActionUtilities
             }
             if (IsObjectUser(Diameter))
             {
-                // The interactive action reads a length from the given centre; that value is taken
-                // as the diameter and halved.
+                // The interactive action reads a length from the given centre: a typed value is the
+                // diameter and is halved, a picked point gives the radius (half its distance).
                 ActionCircle actl = new ActionCircle(center, this.Document.ActiveLayOut, true);
                 this.Document.ActionAdd(actl);
                 this.Prompt("Diameter:");
@@ -606,8 +606,8 @@ namespace MiviTro.Professional.ActionUtilities
                 {
                     goto cmd_Cercle_exit;
                 }
-                // A value of 10 gives radius 5.
-                radius = (double)((double)actl.Value / 2);
+                // A typed value of 10 gives radius 5.
+                radius = actl.IsParsed ? (double)((double)actl.Value / 2) : (double)actl.Value;
             }
             else
             {
