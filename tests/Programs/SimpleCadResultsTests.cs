@@ -28,6 +28,17 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void DimContinuousEndsOnEnter()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("dimcontinuous", "", "0,0", "10,0", "5,5", "20,0", "");
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(new[] { 10.0, 10.0 }, s.Doc.Model.Entities.OfType<vdDimension>().Select(d => Math.Round(d.DefPoint1.Distance2D(d.DefPoint2), 6)));
+            }
+        }
+
+        [Fact]
         public void DimPolylineDimensionsTheClickedSegment()
         {
             using (SimpleCadSession s = new SimpleCadSession())

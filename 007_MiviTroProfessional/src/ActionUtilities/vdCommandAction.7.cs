@@ -743,6 +743,8 @@ vdDimension AddDim(vdLayout lay, gPoint p1, gPoint p2, gPoint pos, double mDimRo
 						}
 						lst.RemoveLast();
 					}
+					else if (result == StatusCode.Success && act.Entity != null)
+						break; // Enter, no point: the command ends with the dimensions made so far
 				}
 			}while(result == StatusCode.Success && IsObjectUser(DimensionPoints));
 			// The handler must be removed on every path that reaches here; the goto RETURN jumps
