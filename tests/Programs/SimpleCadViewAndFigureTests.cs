@@ -47,6 +47,23 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void CutPolyfaceKeepsThePickedSide()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("sphere", "0,0", "10", "8", "4");
+                vdPolyface pf = (vdPolyface)s.Doc.Model.Entities[s.Doc.Model.Entities.Count - 1];
+                s.Type("line", "0,-20", "0,20", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("e", null, null); return true; });
+                s.Type("cutpolyface", new gPoint(10, 0), new gPoint(0, 18), "5,0");
+                Assert.Equal(0, s.Unanswered);
+                Assert.NotEqual(0, pf.VertexList.Count);
+                Assert.True(pf.VertexList.All(p => p.x > -1e-6));
+                Assert.Contains(pf.VertexList, p => p.x > 9);
+            }
+        }
+
+        [Fact]
         public void ZoomScaleTwoDoublesThePicture()
         {
             using (SimpleCadSession s = new SimpleCadSession())

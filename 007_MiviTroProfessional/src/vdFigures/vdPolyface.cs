@@ -293,7 +293,8 @@ namespace MiviTro.Professional.vdFigures
                 Vector d = new Vector(pts[i], pts[i + 1]);
                 Vector n = new Vector(-d.y, d.x, 0);
                 if (!n.Normalize()) continue;
-                if (sideToKeep != null && n.Dot(new Vector(sideToKeep - pts[i])) < 0) n = -n;
+                // Slice keeps the side opposite to its normal, so the normal points away from sideToKeep.
+                if (sideToKeep != null && n.Dot(new Vector(sideToKeep - pts[i])) > 0) n = -n;
                 done |= Slice(pts[i], n, CreateCoverFaces, CreatedFacesEdgesVisibility);
             }
             return done;
