@@ -233,7 +233,7 @@ namespace MiviTro.Actions
         public virtual bool ShowOnPaint { get { return true; } }
         /// <summary>The action draws rubber graphics as the mouse moves.</summary>
         public virtual bool UsesDraw { get { return true; } }
-        /// <summary>The key events of the control go to the action.</summary>
+        /// <summary>The keys typed over the drawing also go to the command line (they always reach the running action).</summary>
         public virtual bool SendKeyEvents { get { return true; } }
         /// <summary>The action keeps the focus of its control while it runs.</summary>
         public virtual bool KeepFocus { get { return false; } }
