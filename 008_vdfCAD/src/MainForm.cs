@@ -11,7 +11,8 @@ namespace vdfCAD
 {
     /// <summary>
     /// The MDI main window: one Childform per drawing, and the command line, property grid, aerial view,
-    /// toolbar and status bar that the active Childform uses.
+    /// toolbars (the drawing settings; the layer, line weight, line type and colour combos; the object snaps) and
+    /// status bar that the active Childform uses.
     /// </summary>
     public class MainForm : Form
     {
@@ -26,11 +27,11 @@ namespace vdfCAD
         internal ToolStrip toolStrip1;
         internal ToolStripButton toolGrid, toolSnap, toolOrtho;
         internal ToolStripLabel CoordDisplay;
-        internal ToolStrip mOsnapToolbar = null;
-        internal vdLayersComboBox.vdLayersCombo mLayersComboBox = null;
-        internal vdLineWeightComboBox.vdLineWeightCombo mLineWeightComboBox = null;
-        internal vdLinetypeComboBox.vdLinetypeCombo mLinetypeComboBox = null;
-        internal vdColorComboBox.vdColorCombo mColorComboBox = null;
+        internal ToolStrip mOsnapToolbar;
+        internal vdLayersComboBox.vdLayersCombo mLayersComboBox;
+        internal vdLineWeightComboBox.vdLineWeightCombo mLineWeightComboBox;
+        internal vdLinetypeComboBox.vdLinetypeCombo mLinetypeComboBox;
+        internal vdColorComboBox.vdColorCombo mColorComboBox;
         internal MiviTro.Professional.vdCommandLine.vdCommandLine commandLine;
         internal Panel panel2;
         internal PictureBox AerialView;
@@ -162,6 +163,17 @@ namespace vdfCAD
             isOnSave = false;
         }
 
+        /// <summary>Runs the program's own commands typed in the command line: saveas asks for the file and its format.</summary>
+        private void commandLine_CommandExecute(string commandname, bool isDefaultImplemented, ref bool success)
+        {
+            vdDocument document = ActiveDocument;
+            if (document == null || string.Compare(commandname, "saveas", true) != 0) return;
+            success = true;
+            string format;
+            string fileName = document.GetSaveFileNameDlg(document.FileName, out format);
+            if (fileName != null) document.SaveAs(fileName, null, format);
+        }
+
         private void menuExport_Click(object sender, EventArgs e)
         {
             if (ActiveDocument == null) return;
@@ -212,6 +224,14 @@ namespace vdfCAD
             Toggle(toolOrtho, "ORTHO", document.OrthoMode);
         }
 
+        /// <summary>Turns the snap of the osnap button clicked on or off in the active drawing (its Tag is the OsnapMode flag).</summary>
+        private void toolOsnap_Click(object sender, EventArgs e)
+        {
+            vdDocument document = ActiveDocument;
+            if (document == null) return;
+            document.osnapMode ^= (OsnapMode)((ToolStripItem)sender).Tag;
+        }
+
         private void InitializeComponent()
         {
             menuNew = new ToolStripMenuItem("&New", null, menuNew_Click, Keys.Control | Keys.N);
@@ -232,8 +252,28 @@ namespace vdfCAD
             CoordDisplay = new ToolStripLabel("");
             CoordDisplay.AutoSize = false;
             CoordDisplay.Size = new Size(200, 22);
+            mLayersComboBox = new vdLayersComboBox.vdLayersCombo();
+            mLayersComboBox.ApplicationsMainForm = this;
+            mLineWeightComboBox = new vdLineWeightComboBox.vdLineWeightCombo();
+            mLinetypeComboBox = new vdLinetypeComboBox.vdLinetypeCombo();
+            mColorComboBox = new vdColorComboBox.vdColorCombo();
             toolStrip1 = new ToolStrip();
             toolStrip1.Items.AddRange(new ToolStripItem[] { toolGrid, toolSnap, toolOrtho, new ToolStripSeparator(), CoordDisplay });
+            ToolStrip comboStrip = new ToolStrip();
+            comboStrip.Items.AddRange(new ToolStripItem[] { new ToolStripControlHost(mLayersComboBox), new ToolStripControlHost(mLineWeightComboBox),
+                new ToolStripControlHost(mLinetypeComboBox), new ToolStripControlHost(mColorComboBox) });
+
+            // the names are the ones Childform.UpdateToolbar checks
+            mOsnapToolbar = new ToolStrip();
+            string[] osnapNames = { "End", "Mid", "Cen", "Ins", "Perpedicular", "Nearest", "Intersect", "Node", "Quadratic", "Tangent", "Extension", "ApparentInt" };
+            OsnapMode[] osnapFlags = { OsnapMode.EndPoint, OsnapMode.MidPoint, OsnapMode.Center, OsnapMode.Insert, OsnapMode.Perpedicular, OsnapMode.Nearest,
+                OsnapMode.Intersection, OsnapMode.Node, OsnapMode.Quadrant, OsnapMode.Tangent, OsnapMode.Extension, OsnapMode.ApparentIntersection };
+            for (int i = 0; i < osnapNames.Length; i++)
+            {
+                ToolStripButton button = new ToolStripButton(osnapNames[i], null, toolOsnap_Click, osnapNames[i]);
+                button.Tag = osnapFlags[i];
+                mOsnapToolbar.Items.Add(button);
+            }
 
             status = new ToolStripStatusLabel();
             status.Spring = true;
@@ -245,6 +285,7 @@ namespace vdfCAD
             commandLine = new MiviTro.Professional.vdCommandLine.vdCommandLine();
             commandLine.Dock = DockStyle.Bottom;
             commandLine.Height = 100;
+            commandLine.CommandExecute += new MiviTro.Professional.vdCommandLine.CommandExecuteEventHandler(commandLine_CommandExecute);
 
             AerialView = new PictureBox();
             AerialView.Dock = DockStyle.Top;
@@ -263,6 +304,8 @@ namespace vdfCAD
             Text = "vdfCAD";
             Controls.Add(panel2);
             Controls.Add(commandLine);
+            Controls.Add(mOsnapToolbar);
+            Controls.Add(comboStrip);
             Controls.Add(toolStrip1);
             Controls.Add(menuStrip1);
             Controls.Add(statusStrip1);

@@ -141,6 +141,14 @@ namespace MiviTro.Professional.ActionUtility
                 case "F":
                     SelectArea(RenderSelect.SelectingMode.FENCEPOINT, mLayout.ActionUtility.getUserPerigramViewCS(false, true));
                     return true;
+                case "GRIP":
+                    // the figures that show their grips replace the selection; none: not taken
+                    vdSelection grips = mLayout.GetGripSelection();
+                    if (grips == null || grips.Count == 0) return false;
+                    mSelection.RemoveAll();
+                    mSelection.AddRange(grips, vdSelection.AddItemCheck.Nochecking);
+                    OnGetUserParsed(null);
+                    return true;
             }
             return false;
         }

@@ -43,8 +43,16 @@ namespace MiviTro.Professional.Actions
             {
                 mGrips = new vdSelection("GripSelection");
                 if (mLayout != null && mLayout.Document != null) mGrips.SetUnRegisterDocument(mLayout.Document);
+                // a figure added, or the set changed by hand (RaiseOnUserChanged), tells the document
+                mGrips.OnSelectionModified += delegate { RaiseGripSelectionModified(); };
+                mGrips.OnUserChanged += delegate { RaiseGripSelectionModified(); };
             }
             return mGrips;
+        }
+
+        void RaiseGripSelectionModified()
+        {
+            if (mLayout != null && mLayout.Document != null) mLayout.Document.RaiseGripSelectionModified(mLayout, mGrips);
         }
 
         /// <summary>Hides the grips of every figure but keep (null hides them all).</summary>
@@ -58,6 +66,7 @@ namespace MiviTro.Professional.Actions
                 fig.ShowGrips = false;
                 grips.RemoveAt(i);
             }
+            grips.RaiseOnUserChanged();
             if (mLayout != null) mLayout.Redraw(true);
         }
 

@@ -130,6 +130,8 @@ namespace MiviTro.Professional.vdPrimaries
                 top.DeActivated();
             }
             AddActionToStack(action);
+            // the document's ActionStart sees the running action by its class name; a cancel there cancels it
+            if (Document != null && Document.RaiseActionStart(action.GetType().Name) && !action.IsFinish) action.CancelAction(action);
         }
 
         void action_Ended(BaseAction action)

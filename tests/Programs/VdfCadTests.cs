@@ -1,0 +1,216 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using MiviTro.Geometry;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdObjects;
+using Xunit;
+
+namespace Tests.Programs
+{
+    /// <summary>vdfCAD's MainForm as Program.Main makes it, with a drawing opened by File, New.</summary>
+    [Collection("GDI+ drawing")]
+    public class VdfCadTests
+    {
+        static T Field<T>(object owner, string name)
+        {
+            return SimpleCadSession.Field<T>(owner, name);
+        }
+
+        static vdfCAD.Childform NewDrawing(vdfCAD.MainForm main)
+        {
+            Field<ToolStripMenuItem>(main, "menuNew").PerformClick();
+            Application.DoEvents();
+            return (vdfCAD.Childform)main.ActiveMdiChild;
+        }
+
+        static MiviTro.Professional.Control.vdBaseControl Drawing(vdfCAD.Childform child)
+        {
+            return Field<vdScrollableControl.vdScrollableControl>(child, "vdScrollableControl1").BaseControl;
+        }
+
+        /// <summary>Calls the protected event method of control (OnKeyDown, OnMouseUp, ...) as a user's key or mouse does.</summary>
+        static void Raise(Control control, string method, EventArgs e)
+        {
+            control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
+        }
+
+        static void Press(Control control, Keys keyData)
+        {
+            Raise(control, "OnKeyDown", new KeyEventArgs(keyData));
+            Raise(control, "OnKeyUp", new KeyEventArgs(keyData));
+        }
+
+        /// <summary>Runs call; an action still waiting for the user after 1.5 s is cancelled, so a test fails instead of hanging.</summary>
+        static void CancelWaiting(vdDocument doc, Action call)
+        {
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 1500;
+                timer.Tick += delegate
+                {
+                    MiviTro.Actions.BaseAction action = doc.ActiveLayOut.OverAllActiveAction;
+                    if (action != null && !action.IsStartUpAction) action.CancelAction(action);
+                };
+                timer.Start();
+                call();
+            }
+        }
+
+        /// <summary>Runs call while a timer types fileName in the file dialog it opens and presses its Save button.</summary>
+        static void AnswerFileDialog(string fileName, Action call)
+        {
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 50;
+                timer.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms)
+                    {
+                        Control[] names = f.Controls.OfType<ComboBox>().Where(c => c.DropDownStyle == ComboBoxStyle.DropDown).ToArray();
+                        Button save = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Save");
+                        if (names.Length == 0 || save == null) continue;
+                        timer.Stop();
+                        names[0].Text = fileName;
+                        save.PerformClick();
+                        return;
+                    }
+                };
+                timer.Start();
+                call();
+            }
+        }
+
+        /// <summary>Closes main, answering No to each drawing's "Save changes" question.</summary>
+        static void Close(vdfCAD.MainForm main)
+        {
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 50;
+                timer.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                        if (f.Modal) f.DialogResult = DialogResult.No;
+                };
+                timer.Start();
+                main.Close();
+            }
+        }
+
+        [Fact]
+        public void SaveAsWritesADrawingThatOpensAgain()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "vdfcad_saveas_" + Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+                {
+                    main.Show();
+                    vdDocument doc = Drawing(NewDrawing(main)).ActiveDocument;
+                    Assert.True(doc.CommandAction.CmdCircle(new gPoint(3, 4), 2.5));
+                    AnswerFileDialog(file, () => Field<ToolStripMenuItem>(main, "menuSaveAs").PerformClick());
+                    Assert.True(File.Exists(file));
+                    vdDocument opened = new vdDocument();
+                    Assert.True(opened.Open(file));
+                    vdCircle circle = opened.Model.Entities.OfType<vdCircle>().Single();
+                    Assert.Equal(2.5, circle.Radius, 9);
+                    Close(main);
+                }
+            }
+            finally
+            {
+                if (File.Exists(file)) File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void CtrlAThenDeleteErasesTheGrippedFigures()
+        {
+            using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+            {
+                main.Show();
+                MiviTro.Professional.Control.vdBaseControl drawing = Drawing(NewDrawing(main));
+                vdDocument doc = drawing.ActiveDocument;
+                Assert.True(doc.CommandAction.CmdCircle(new gPoint(3, 4), 2.5));
+                Assert.True(doc.CommandAction.CmdCircle(new gPoint(9, 4), 1));
+                Press(drawing, Keys.Control | Keys.A);
+                Assert.Equal(2, doc.GetGripSelection().Count);
+                CancelWaiting(doc, () => Press(drawing, Keys.Delete));
+                Assert.True(doc.Model.Entities.OfType<vdCircle>().All(c => c.Deleted));
+                Assert.Equal(0, doc.GetGripSelection().Count);
+                Close(main);
+            }
+        }
+
+        [Fact]
+        public void AGripSelectionShowsInThePropertyGrid()
+        {
+            using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+            {
+                main.Show();
+                MiviTro.Professional.Control.vdBaseControl drawing = Drawing(NewDrawing(main));
+                vdDocument doc = drawing.ActiveDocument;
+                Assert.True(doc.CommandAction.CmdCircle(new gPoint(3, 4), 2.5));
+                vdCircle circle = doc.Model.Entities.OfType<vdCircle>().Single();
+                doc.CommandAction.Zoom("e", null, null);
+                // a click on the circle's edge grips it
+                gPoint pixel = doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(new gPoint(5.5, 4));
+                MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, (int)Math.Round(pixel.x), (int)Math.Round(pixel.y), 0);
+                Raise(drawing, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, click.X, click.Y, 0));
+                Raise(drawing, "OnMouseDown", click);
+                Raise(drawing, "OnMouseUp", click);
+                Assert.Same(circle, doc.GetGripSelection().Cast<MiviTro.Professional.vdPrimaries.vdFigure>().Single());
+                Assert.Same(circle, Field<MiviTro.Professional.Tools.PropertyGrid.vdPropertyGrid>(main, "vdPropertyGrid1").SelectedObjects.Single());
+                Close(main);
+            }
+        }
+
+        [Fact]
+        public void AnOsnapButtonTurnsItsSnapOnAndTheButtonsFollowTheActiveDrawing()
+        {
+            using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+            {
+                main.Show();
+                vdfCAD.Childform first = NewDrawing(main);
+                vdDocument firstDoc = Drawing(first).ActiveDocument;
+                ToolStripButton mid = (ToolStripButton)Field<ToolStrip>(main, "mOsnapToolbar").Items["Mid"];
+                bool wasOn = (firstDoc.osnapMode & OsnapMode.MidPoint) != 0;
+                mid.PerformClick();
+                Assert.Equal(!wasOn, (firstDoc.osnapMode & OsnapMode.MidPoint) != 0);
+                Assert.Equal(!wasOn, mid.Checked);
+                vdfCAD.Childform second = NewDrawing(main);
+                Assert.Equal(wasOn, (Drawing(second).ActiveDocument.osnapMode & OsnapMode.MidPoint) != 0);
+                Assert.Equal(wasOn, mid.Checked);
+                first.Activate();
+                Application.DoEvents();
+                Assert.Equal(!wasOn, mid.Checked);
+                Close(main);
+            }
+        }
+
+        [Fact]
+        public void TheLayerComboShowsAndSetsTheActiveDrawingsLayer()
+        {
+            using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+            {
+                main.Show();
+                vdDocument doc = Drawing(NewDrawing(main)).ActiveDocument;
+                doc.Layers.Add("Walls");
+                ComboBox shown = Field<ComboBox>(Field<Control>(main, "mLayersComboBox"), "MaincomboBox");
+                Assert.Equal(doc.ActiveLayer.Name, shown.Items[0].ToString());
+                // the combo's drop-down shows the layers in its popup list; a click on a name picks it
+                Raise(shown, "OnDropDown", EventArgs.Empty);
+                Form popup = Field<Form>(Field<Control>(main, "mLayersComboBox"), "frm");
+                for (int i = 0; i < 100 && !popup.Visible; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                ListBox list = Field<ListBox>(popup, "MainlistBox");
+                list.SelectedIndex = list.Items.Cast<MiviTro.Professional.vdPrimaries.vdLayer>().ToList().FindIndex(l => l.Name == "Walls");
+                Raise(list, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 80, 5, 0));
+                Assert.Equal("Walls", doc.ActiveLayer.Name);
+                Assert.Same(doc.ActiveLayer, shown.Items[0]);
+                Close(main);
+            }
+        }
+    }
+}
