@@ -96,17 +96,7 @@ namespace MiviTro.Professional.vdCollections
         /// <summary>Deletes the items nothing in the document uses and returns how many were deleted.</summary>
         public int Purge()
         {
-            int purged = 0;
-            if (Document == null) return 0;
-            vdTableDependeciesArgs tableArgs = new vdTableDependeciesArgs(null, vdTableDependeciesArgs.TableTypes.Blocks);
-            Document.GetUnUsedTables(tableArgs);
-            foreach (vdPrimary prim in tableArgs.Blocks)
-            {
-                prim.InternalDeleteNoCheck();
-                purged++;
-            }
-            tableArgs.Dispose();
-            return purged;
+            return PurgeUnused(vdTableDependeciesArgs.TableTypes.Blocks, a => a.Blocks);
         }
             /// <summary>A block named name holding copies of the model figures of document (its tables merged into this document); an existing block of that name is returned unless flag is CreateNew, which fills it anew (as a bound external reference).</summary>
         public vdBlock AddFromDocument(string name, vdDocument document, vdDocument.MergeTablesFlags flag)

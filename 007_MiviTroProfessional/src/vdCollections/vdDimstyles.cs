@@ -68,17 +68,7 @@ namespace MiviTro.Professional.vdCollections
         /// <summary>Deletes the items nothing in the document uses and returns how many were deleted.</summary>
         public int Purge()
         {
-            int purged = 0;
-            if (Document == null) return 0;
-            vdTableDependeciesArgs tableArgs = new vdTableDependeciesArgs(null, vdTableDependeciesArgs.TableTypes.DimStyles);
-            Document.GetUnUsedTables(tableArgs);
-            foreach (vdPrimary prim in tableArgs.DimStyles)
-            {
-                prim.InternalDeleteNoCheck();
-                purged++;
-            }
-            tableArgs.Dispose();
-            return purged;
+            return PurgeUnused(vdTableDependeciesArgs.TableTypes.DimStyles, a => a.DimStyles);
         }
 
         /// <summary>Sets the text height of the styles that have none to the height of the document's active text style.</summary>

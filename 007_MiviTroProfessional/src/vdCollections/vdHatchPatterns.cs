@@ -293,16 +293,7 @@ namespace MiviTro.Professional.vdCollections
         }
         public int Purge()
         {
-            int PurgedObjects = 0;
-            vdTableDependeciesArgs tableArgs = new vdTableDependeciesArgs(null, vdTableDependeciesArgs.TableTypes.HatchPatterns);
-            Document.GetUnUsedTables(tableArgs);
-            foreach (vdPrimary prim in tableArgs.HatchPatterns)
-            {
-                prim.InternalDeleteNoCheck();
-                PurgedObjects++;
-            }
-            tableArgs.Dispose();
-            return PurgedObjects;
+            return PurgeUnused(vdTableDependeciesArgs.TableTypes.HatchPatterns, a => a.HatchPatterns);
         }
 
         private bool IsDocumentDefaultTable { get { return Document != null && this == Document.HatchPatterns; } }

@@ -91,16 +91,7 @@ namespace MiviTro.Professional.vdCollections
         }
         public int Purge()
         {
-            int PurgedObjects = 0;
-            vdTableDependeciesArgs tableArgs = new vdTableDependeciesArgs(null, vdTableDependeciesArgs.TableTypes.Layers);
-            Document.GetUnUsedTables(tableArgs);
-            foreach (vdPrimary prim in tableArgs.Layers)
-            {
-                prim.InternalDeleteNoCheck();
-                PurgedObjects++;
-            }
-            tableArgs.Dispose();
-            return PurgedObjects;
+            return PurgeUnused(vdTableDependeciesArgs.TableTypes.Layers, a => a.Layers);
         }
 
         public override void InternalSetOwner(vdBaseObject owner)

@@ -331,6 +331,22 @@ namespace MiviTro.Professional.vdCollections
         }
         #endregion
 
+        /// <summary>Deletes the items nothing in the document uses (unused gives the table of those of the type) and returns how many were deleted.</summary>
+        protected int PurgeUnused(vdTableDependeciesArgs.TableTypes type, Func<vdTableDependeciesArgs, IEnumerable> unused)
+        {
+            int purged = 0;
+            if (Document == null) return 0;
+            vdTableDependeciesArgs tableArgs = new vdTableDependeciesArgs(null, type);
+            Document.GetUnUsedTables(tableArgs);
+            foreach (vdPrimary prim in unused(tableArgs))
+            {
+                prim.InternalDeleteNoCheck();
+                purged++;
+            }
+            tableArgs.Dispose();
+            return purged;
+        }
+
         #region "vdComponent Methods"
         ///<summary>
         ///<para>Ensures that this collection is valid, by reassigning the _default if needed.</para>

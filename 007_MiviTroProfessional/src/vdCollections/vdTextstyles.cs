@@ -68,17 +68,7 @@ namespace MiviTro.Professional.vdCollections
         /// <summary>Deletes the items nothing in the document uses and returns how many were deleted.</summary>
         public int Purge()
         {
-            int purged = 0;
-            if (Document == null) return 0;
-            vdTableDependeciesArgs tableArgs = new vdTableDependeciesArgs(null, vdTableDependeciesArgs.TableTypes.TextStyles);
-            Document.GetUnUsedTables(tableArgs);
-            foreach (vdPrimary prim in tableArgs.TextStyles)
-            {
-                prim.InternalDeleteNoCheck();
-                purged++;
-            }
-            tableArgs.Dispose();
-            return purged;
+            return PurgeUnused(vdTableDependeciesArgs.TableTypes.TextStyles, a => a.TextStyles);
         }
     };
 }
