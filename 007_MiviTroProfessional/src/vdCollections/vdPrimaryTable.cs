@@ -39,6 +39,20 @@ namespace MiviTro.Professional.vdCollections
             mdictionary.Remove(oldname);
             mdictionary.Add(newName, obj);
         }
+        /// <summary>
+        /// Moves the key of item from oldName to newName before the item takes the name. A default item may only change the
+        /// case of its name (isDefault), and a name another item holds is refused: both throw CannotRenameException.
+        /// </summary>
+        [vdOleHide()]
+        internal void Rename(T item, string oldName, string newName, bool isDefault)
+        {
+            if (isDefault && string.Compare(newName, oldName, StringComparison.InvariantCultureIgnoreCase) != 0)
+                throw new Exceptions.CannotRenameException(item, oldName);
+            T other = FindName(newName);
+            if (other != null && other != item)
+                throw new Exceptions.CannotRenameException(newName);
+            DictRename(item, oldName, newName);
+        }
         private void DictAdd(T obj)
         {
             // Both maps are updated together. Any path that adds to mList without going through

@@ -51,12 +51,7 @@ namespace MiviTro.Professional.vdPrimaries
                 if (!RaiseOnBeforeModify("Name", value)) return;
                 if (!Exceptions.InvalidTableNameException.IsTableNameValid(value)) throw new Exceptions.InvalidTableNameException();
                 vdBlocks owner = Owner as vdBlocks;
-                if (owner != null)
-                {
-                    vdBlock other = owner.FindName(value);
-                    if (other != null && other != this) throw new Exceptions.CannotRenameException(value);
-                    owner.DictRename(this, mName, value);
-                }
+                if (owner != null) owner.Rename(this, Name, value, false);
                 AddHistory("Name", value);
                 mName = value;
                 RaiseOnAfterModify("Name");

@@ -41,15 +41,7 @@ namespace MiviTro.Professional.vdPrimaries
 				if (!RaiseOnBeforeModify("Name", value)) return;
 				vdCollections.vdHatchPatterns col = Owner as vdCollections.vdHatchPatterns;
 				if (col == null && Document != null && Document.HatchPatterns.FindItem(this)) col = Document.HatchPatterns;
-				if (col != null)
-				{
-					if (col.IsDefault(this) && string.Compare(value, mName, StringComparison.InvariantCultureIgnoreCase) != 0)
-						throw new CannotRenameException(this, mName);
-					vdHatchPattern found = col.FindName(value);
-					if (found != null && !object.ReferenceEquals(found, this))
-						throw new CannotRenameException(value);
-					col.DictRename(this, Name, value);
-				}
+				if (col != null) col.Rename(this, Name, value, col.IsDefault(this));
 				AddHistory("Name", value);
 				mName = value;
 				RaiseOnAfterModify("Name");

@@ -57,15 +57,7 @@ namespace MiviTro.Professional.vdPrimaries
 					throw new InvalidTableNameException();
 				vdCollections.vdLayers col = Owner as vdCollections.vdLayers;
 				if (col == null && Document != null && Document.Layers.FindItem(this)) col = Document.Layers;
-				if (col != null)
-				{
-					if (col.IsDefault(this) && string.Compare(value, m_Name, StringComparison.InvariantCultureIgnoreCase) != 0)
-						throw new CannotRenameException(this, m_Name);
-					vdLayer found = col.FindName(value);
-					if (found != null && !object.ReferenceEquals(found, this))
-						throw new CannotRenameException(value);
-					col.DictRename(this, Name, value);
-				}
+				if (col != null) col.Rename(this, Name, value, col.IsDefault(this));
 				AddHistory("Name", value);
 				m_Name = value == null ? null : String.Copy(value);
 				RaiseOnAfterModify("Name");

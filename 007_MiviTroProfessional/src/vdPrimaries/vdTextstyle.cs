@@ -225,13 +225,7 @@ namespace MiviTro.Professional.vdPrimaries
                 if (!RaiseOnBeforeModify("Name", value)) return;
                 if (!Exceptions.InvalidTableNameException.IsTableNameValid(value)) throw new Exceptions.InvalidTableNameException();
                 vdCollections.vdTextstyles owner = Owner as vdCollections.vdTextstyles;
-                if (owner != null)
-                {
-                    if (owner.IsDefault(this) && string.Compare(value, mName, StringComparison.InvariantCultureIgnoreCase) != 0) throw new Exceptions.CannotRenameException(this, Name);
-                    vdTextstyle other = owner.FindName(value);
-                    if (other != null && other != this) throw new Exceptions.CannotRenameException(value);
-                    owner.DictRename(this, mName, value);
-                }
+                if (owner != null) owner.Rename(this, Name, value, owner.IsDefault(this));
                 AddHistory("Name", value);
                 mName = value;
                 RaiseOnAfterModify("Name");
