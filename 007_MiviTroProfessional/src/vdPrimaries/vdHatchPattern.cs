@@ -144,19 +144,7 @@ namespace MiviTro.Professional.vdPrimaries
 			mDescription = from.mDescription;
 			mVisibleOnForms = from.mVisibleOnForms;
 			mIsByDpi = from.mIsByDpi;
-			mgrPattern._patterns = ClonePatternLines(from.PatternLines);
-		}
-
-		internal static grPatternLines ClonePatternLines(grPatternLines lines)
-		{
-			grPatternLines ret = new grPatternLines();
-			foreach (grPatternLine l in lines)
-			{
-				double[] dashes = new double[l.Dashes.Count];
-				for (int i = 0; i < dashes.Length; i++) dashes[i] = l.Dashes[i];
-				ret.AddItem(new grPatternLine(l.Angle, l.Origin.x, l.Origin.y, l.Offset.x, l.Offset.y, dashes));
-			}
-			return ret;
+			mgrPattern._patterns = (grPatternLines)from.PatternLines.Clone();
 		}
 
 		public override bool Deleted
@@ -182,7 +170,7 @@ namespace MiviTro.Professional.vdPrimaries
 			if (pat == null) return;
 			Name = pat.Name;
 			Description = pat.Description;
-			PatternLines = ClonePatternLines(pat.PatternLines);
+			PatternLines = (grPatternLines)pat.PatternLines.Clone();
 			VisibleOnForms = pat.VisibleOnForms;
 			mIsByDpi = pat.mIsByDpi;
 		}
