@@ -743,30 +743,6 @@ namespace MiviTro.Render
 			TestTimerEvent();
 		}
 
-		public override void DrawPLine(object sender, gPoints points, double thickness)
-		{
-			DrawPLine(sender, points, thickness, vdRender.PolylineFlag.None);
-		}
-
-		/// <summary>
-		/// Draws the polyline and, with a thickness, its copy raised along z by the thickness
-		/// joined to it at every vertex.
-		/// </summary>
-		public override void DrawPLine(object sender, gPoints points, double thickness, vdRender.PolylineFlag plineFlag)
-		{
-			DrawPLine(sender, points);
-			if (points == null || Globals.AreEqual(thickness, 0, Globals.DefaultLinearEquality)) return;
-			gPoints top = new gPoints();
-			foreach (gPoint p in points)
-			{
-				gPoint t = new gPoint(p);
-				t.z += thickness;
-				top.Add(t);
-				DrawLine(sender, p, t);
-			}
-			DrawPLine(sender, top);
-		}
-
 		/// <summary>
 		/// Draws a line through basept along direction to the edges of the view; a ray starts at
 		/// basept.
