@@ -79,10 +79,7 @@ namespace MiviTro.Professional.ActionUtilities
         Vertexes GetCmdUserVertexes(Func<Vertexes, BaseAction> makeAction)
         {
             gPoint first;
-            Prompt("First Point:");
-            StatusCode code = Document.ActionUtility.getUserPoint(out first);
-            Prompt(null);
-            if (code != StatusCode.Success || first == null) return null;
+            if (!GetCmdPoint(null, "First Point:", null, out first)) return null;
             Vertexes verts = new Vertexes();
             verts.Add(new Vertex(first));
             while (true)
@@ -90,7 +87,7 @@ namespace MiviTro.Professional.ActionUtilities
                 BaseAction action = makeAction(new Vertexes(verts));
                 Prompt("Next Point:");
                 Document.ActionAdd(action);
-                code = Document.ActionWaitToFinish(action, true);
+                StatusCode code = Document.ActionWaitToFinish(action, true);
                 Prompt(null);
                 if (code != StatusCode.Success || !(action.Value is gPoint)) break;
                 verts.Add(new Vertex((gPoint)action.Value));

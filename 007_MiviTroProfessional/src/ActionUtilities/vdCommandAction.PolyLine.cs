@@ -31,8 +31,7 @@ namespace MiviTro.Professional.ActionUtilities
                 return false;
             }
             pl.Transformby(Document.User2WorldMatrix);
-            Document.ActionLayout.Entities.AddItem(pl);
-            Document.ActionDrawFigure(pl);
+            AddCmdFigure(pl);
             Document.RaiseActionEnd("CmdPolyLine");
             return true;
         }
@@ -41,10 +40,7 @@ namespace MiviTro.Professional.ActionUtilities
         public vdPolyline getUserPolyline(bool closed)
         {
             gPoint first;
-            Prompt("First Point:");
-            StatusCode code = Document.ActionUtility.getUserPoint(out first);
-            Prompt(null);
-            if (code != StatusCode.Success || first == null) return null;
+            if (!GetCmdPoint(null, "First Point:", null, out first)) return null;
             Vertexes verts = new Vertexes();
             verts.Add(new Vertex(first));
             while (true)
@@ -54,7 +50,7 @@ namespace MiviTro.Professional.ActionUtilities
                 else if (verts.Count > 1) { action.SetAcceptedStringValues(new string[] { "Undo;U;u" }, null); Prompt("Next Point [Undo]:"); }
                 else Prompt("Next Point:");
                 Document.ActionAdd(action);
-                code = Document.ActionWaitToFinish(action, true);
+                StatusCode code = Document.ActionWaitToFinish(action, true);
                 Prompt(null);
                 if (code != StatusCode.Success) break;
                 object value = action.Value;
