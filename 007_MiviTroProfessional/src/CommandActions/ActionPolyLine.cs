@@ -38,5 +38,16 @@ namespace MiviTro.Professional.CommandActions
 		{
 			pline.VertexList[pline.VertexList.Count - 1].CopyFrom(newPosition);
 		}
+
+		/// <summary>
+		/// A picked point as the last vertex with the bulge of the arc segment that ends there (kept on the vertex
+		/// before it); other values as they are.
+		/// </summary>
+		protected object ArcEndValue(object value)
+		{
+			if (value is gPoint)
+				return new Vertex((gPoint)pline.VertexList[pline.VertexList.Count - 1], pline.VertexList[pline.VertexList.Count - 2].Bulge);
+			return value;
+		}
 	}
 }

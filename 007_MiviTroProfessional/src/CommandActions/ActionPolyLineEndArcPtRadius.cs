@@ -20,13 +20,7 @@ namespace MiviTro.Professional.CommandActions
 
 		public override object Value
 		{
-			get
-			{
-				object obj = base.Value;
-				if (obj is gPoint)
-					return new Vertex((gPoint)this.pline.VertexList[this.pline.VertexList.Count - 1], this.pline.VertexList[this.pline.VertexList.Count - 2].Bulge);
-				return obj;
-			}
+			get { return ArcEndValue(base.Value); }
 		}
 
 		protected override void OnMyPositionChanged(gPoint newPosition)
