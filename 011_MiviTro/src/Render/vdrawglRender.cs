@@ -749,15 +749,8 @@ namespace MiviTro.Render
 		/// </summary>
 		public override void DrawInfinityLine(object sender, gPoint basept, Vector direction, bool isRay)
 		{
-			if (TestDrawBreak() || direction == null || direction.Length == 0.0) return;
-			// longer than the view diagonal from anywhere in it, in the coordinates drawn
-			double scale = Math.Max(1e-12, Math.Abs(CurrentMatrix.Properties.Scales.x));
-			double viewlen = ViewSize * (1.0 + ((Height > 0) ? (double)Width / Height : 1.0));
-			double len = (viewlen + ViewCenter.Distance3D(CurrentMatrix.Transform(basept))) / scale;
-			double f = len / direction.Length;
-			gPoint p2 = new gPoint(basept.x + direction.x * f, basept.y + direction.y * f, basept.z + direction.z * f);
-			gPoint p1 = isRay ? basept : new gPoint(basept.x - direction.x * f, basept.y - direction.y * f, basept.z - direction.z * f);
-			DrawLine(sender, p1, p2);
+			if (TestDrawBreak()) return;
+			base.DrawInfinityLine(sender, basept, direction, isRay);
 		}
 
 		public override void DrawSolidPolygon(object sender, gPoints inpoints, vdRender.PolygonType ptype)
