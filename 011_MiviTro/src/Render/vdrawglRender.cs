@@ -743,45 +743,14 @@ namespace MiviTro.Render
 			TestTimerEvent();
 		}
 
-		public override void DrawPLine(object sender, gPoints points, double thickness)
-		{
-			DrawPLine(sender, points, thickness, vdRender.PolylineFlag.None);
-		}
-
-		/// <summary>
-		/// Draws the polyline and, with a thickness, its copy raised along z by the thickness
-		/// joined to it at every vertex.
-		/// </summary>
-		public override void DrawPLine(object sender, gPoints points, double thickness, vdRender.PolylineFlag plineFlag)
-		{
-			DrawPLine(sender, points);
-			if (points == null || Globals.AreEqual(thickness, 0, Globals.DefaultLinearEquality)) return;
-			gPoints top = new gPoints();
-			foreach (gPoint p in points)
-			{
-				gPoint t = new gPoint(p);
-				t.z += thickness;
-				top.Add(t);
-				DrawLine(sender, p, t);
-			}
-			DrawPLine(sender, top);
-		}
-
 		/// <summary>
 		/// Draws a line through basept along direction to the edges of the view; a ray starts at
 		/// basept.
 		/// </summary>
 		public override void DrawInfinityLine(object sender, gPoint basept, Vector direction, bool isRay)
 		{
-			if (TestDrawBreak() || direction == null || direction.Length == 0.0) return;
-			// longer than the view diagonal from anywhere in it, in the coordinates drawn
-			double scale = Math.Max(1e-12, Math.Abs(CurrentMatrix.Properties.Scales.x));
-			double viewlen = ViewSize * (1.0 + ((Height > 0) ? (double)Width / Height : 1.0));
-			double len = (viewlen + ViewCenter.Distance3D(CurrentMatrix.Transform(basept))) / scale;
-			double f = len / direction.Length;
-			gPoint p2 = new gPoint(basept.x + direction.x * f, basept.y + direction.y * f, basept.z + direction.z * f);
-			gPoint p1 = isRay ? basept : new gPoint(basept.x - direction.x * f, basept.y - direction.y * f, basept.z - direction.z * f);
-			DrawLine(sender, p1, p2);
+			if (TestDrawBreak()) return;
+			base.DrawInfinityLine(sender, basept, direction, isRay);
 		}
 
 		public override void DrawSolidPolygon(object sender, gPoints inpoints, vdRender.PolygonType ptype)
