@@ -378,7 +378,8 @@ namespace MiviTro.Professional.vdFigures
         /// <summary>
         /// Sweeps the section loops (placed with sectionBase at the path start) along the path points from
         /// the fraction startParam to endParam of them; with capEnds closed loops get faces at both ends.
-        /// The normals and the last flag are not used (each section follows the direction of its path segment).
+        /// The normals and the last flag are not used: the section starts square to the first segment and turns at each
+        /// next point in the plane that halves the turn there, so it keeps its size along each segment.
         /// </summary>
         public bool Generate3dPathSection(gPoints path, vdArray<gPoints> sections, gPoint sectionBase, double startParam, double endParam, Vector startNormal, Vector endNormal, bool capEnds, bool flag)
         {
@@ -393,17 +394,31 @@ namespace MiviTro.Professional.vdFigures
                 if (sec == null || sec.Count < 2) continue;
                 int n = sec.Count, start = VertexList.Count;
                 vdArray<gPoints> caps = new vdArray<gPoints>();
+                gPoints carried = null;
                 for (int i = first; i <= last; i++)
                 {
-                    Vector dir = i < last ? new Vector(path[i], path[i + 1]) : new Vector(path[i - 1], path[i]);
-                    Matrix m = new Matrix();
-                    m.TranslateMatrix(-basept.x, -basept.y, -basept.z);
-                    m.ApplyECS2WCS(dir);
-                    m.TranslateMatrix(path[i]);
-                    gPoints ring = new gPoints(n);
-                    foreach (gPoint p in sec) ring.Add(m.Transform(p));
-                    VertexList.AddRange(ring);
-                    if (i == first || i == last) caps.AddItem(ring);
+                    gPoints next = new gPoints(n);
+                    if (carried == null)
+                    {
+                        Matrix m = new Matrix();
+                        m.TranslateMatrix(-basept.x, -basept.y, -basept.z);
+                        m.ApplyECS2WCS(new Vector(path[i], path[i + 1]));
+                        m.TranslateMatrix(path[i]);
+                        foreach (gPoint p in sec) next.Add(m.Transform(p));
+                    }
+                    else
+                    {
+                        // the ring before, carried along its segment to the plane that halves the turn at this point
+                        Vector along = new Vector(path[i - 1], path[i]), plane = new Vector(along), after = i < last ? new Vector(path[i], path[i + 1]) : new Vector(0, 0, 0);
+                        plane.Normalize();
+                        after.Normalize();
+                        if ((plane + after).Length > 1e-9) plane = plane + after;
+                        double d = along.Dot(plane);
+                        foreach (gPoint p in carried) next.Add(d == 0.0 ? new gPoint(p) : p + along * (new Vector(p, path[i]).Dot(plane) / d));
+                    }
+                    carried = next;
+                    VertexList.AddRange(next);
+                    if (i == first || i == last) caps.AddItem(next);
                 }
                 for (int i = 0; i < last - first; i++)
                     for (int j = 0; j < n - 1; j++)
