@@ -31,5 +31,23 @@ namespace Tests.Programs
                 Assert.Equal(5.0, sweep.VertexList.Max(p => p.z), 6);
             }
         }
+
+        [Fact]
+        public void W2vTakesTheTypedScalesAngleAndOriginAndEnterKeepsEachDefault()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("w2v", "", "", "", "");
+                Assert.Equal(0, s.Unanswered);
+                Assert.True(s.Doc.World2ViewMatrix.IsEqualMatrix(new Matrix(), 1e-9));
+                s.Type("w2v", "2", "3", "30", "5,5");
+                Assert.Equal(0, s.Unanswered);
+                Matrix want = new Matrix();
+                want.ScaleMatrix(2, 3, 1);
+                want.RotateZMatrix(Math.PI / 6);
+                want.TranslateMatrix(new gPoint(5, 5));
+                Assert.True(s.Doc.World2ViewMatrix.IsEqualMatrix(want, 1e-9));
+            }
+        }
     }
 }

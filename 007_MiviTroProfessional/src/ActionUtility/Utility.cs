@@ -88,10 +88,11 @@ namespace MiviTro.Professional.ActionUtility
             return RunValue(action);
         }
 
-        /// <summary>A point (user coordinates), a key word, or null when cancelled.</summary>
+        /// <summary>A point (user coordinates), a key word, or null when cancelled or for Enter alone.</summary>
         public object getUserPoint()
         {
-            return RunValue(Make("point", null));
+            object value = RunValue(Make("point", null));
+            return "".Equals(value) ? null : value;
         }
 
         public StatusCode getUserPoint(out gPoint point)
@@ -125,7 +126,7 @@ namespace MiviTro.Professional.ActionUtility
             return code;
         }
 
-        /// <summary>A distance: from reference to a picked point, typed, or between two picked points (or typed at the first) when reference is null.</summary>
+        /// <summary>A distance: from reference to a picked point, typed, or between two picked points (or typed at the first) when reference is null; null when cancelled or for Enter alone.</summary>
         public object getUserDist(gPoint reference)
         {
             if (reference == null)
@@ -134,21 +135,25 @@ namespace MiviTro.Professional.ActionUtility
                 point.ValueTypeProp |= BaseAction.valueType.DISTANCE;
                 object first = RunValue(point);
                 reference = first as gPoint;
-                if (reference == null) return first;
+                if (reference == null) return "".Equals(first) ? null : first;
             }
-            return RunValue(Make("distance", reference));
+            object value = RunValue(Make("distance", reference));
+            return "".Equals(value) ? null : value;
         }
 
-        /// <summary>An angle: of the line from reference to a picked point, typed, or between two picked points when reference is null.</summary>
+        /// <summary>An angle: of the line from reference to a picked point, typed, or between two picked points (or typed at the first) when reference is null; null when cancelled or for Enter alone.</summary>
         public object getUserAngle(gPoint reference)
         {
             if (reference == null)
             {
-                object first = getUserPoint();
+                BaseAction point = Make("point", null);
+                point.ValueTypeProp |= BaseAction.valueType.ANGLE;
+                object first = RunValue(point);
                 reference = first as gPoint;
-                if (reference == null) return first;
+                if (reference == null) return "".Equals(first) ? null : first;
             }
-            return RunValue(Make("angle", reference));
+            object value = RunValue(Make("angle", reference));
+            return "".Equals(value) ? null : value;
         }
 
         /// <summary>The width and height of a rectangle from corner, as a Vector (snap angle, width, height).</summary>
