@@ -49,5 +49,82 @@ namespace Tests.Programs
                 Assert.True(s.Doc.World2ViewMatrix.IsEqualMatrix(want, 1e-9));
             }
         }
+
+        [Fact]
+        public void XprintPrintsTheDrawingToTheImageFileChosenInItsDialog()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "xprint_" + Guid.NewGuid().ToString("N") + ".png");
+            try
+            {
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    s.Type("circle", "0,0", "10");
+                    s.Doc.ActiveLayOut.Printer.Resolution = 20;
+                    Func<bool> print = delegate
+                    {
+                        frmPrintManager dialog = Application.OpenForms.OfType<frmPrintManager>().FirstOrDefault();
+                        if (dialog == null || !dialog.Visible) return false;
+                        SimpleCadSession.Field<CheckBox>(dialog, "checkSaveToFile").Checked = true;
+                        dialog.BeginInvoke(new Action(SimpleCadSession.Field<Button>(dialog, "butPrint").PerformClick));
+                        return true;
+                    };
+                    s.Type("xprint", print, SaveAs(file));
+                    Assert.Equal(0, s.Unanswered);
+                }
+                using (Bitmap page = new Bitmap(file))
+                {
+                    Color paper = page.GetPixel(0, 0);
+                    // the circle, scaled to fit the page, reaches from its left to its right side
+                    int[] drawn = (from y in Enumerable.Range(0, page.Height) from x in Enumerable.Range(0, page.Width) where page.GetPixel(x, y) != paper select x).ToArray();
+                    Assert.True(drawn.Length > 0 && drawn.Min() < page.Width / 10 && drawn.Max() > page.Width * 9 / 10);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void GpsimMovesThePickedImageToTheGpsPositionsTypedForTwoOfItsPoints()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                // the GPS map: two picked points and their latitude,longitude
+                s.Type("gps", "0,0", "37.9,23.7", "1000,1000", "38.0,23.8");
+                MiviTro.Geometry.GPS.GPS_MAP map = s.Doc.FileProperties.Gps_Map;
+                vdImageDef def = new vdImageDef();
+                def.SetUnRegisterDocument(s.Doc);
+                def.setDocumentDefaults();
+                def.Image.SelectImage(new Bitmap(1, 1));
+                def.Name = "photo";
+                s.Doc.Images.Add(def);
+                vdImage image = new vdImage(s.Doc, def, new gPoint(100, 100), 100, 0);
+                s.Doc.Model.Entities.AddItem(image);
+                s.Doc.CommandAction.Zoom("E", 0, 0);
+                // the image's corners 100,100 and 200,200 belong at the GPS positions of 300,300 and 400,400
+                s.Type("gpsim", new gPoint(150, 150), "100,100", map.GPS_AtPoint(new gPoint(300, 300)).ToString(), "200,200", map.GPS_AtPoint(new gPoint(400, 400)).ToString());
+                Assert.Equal(0, s.Unanswered);
+                Assert.True(image.BoundingBox.Min.AreEqual(new gPoint(300, 300), 1e-3) && image.BoundingBox.Max.AreEqual(new gPoint(400, 400), 1e-3), image.BoundingBox.ToString());
+            }
+        }
+
+        /// <summary>Types fileName in the file dialog the program shows and presses its Save button.</summary>
+        static Func<bool> SaveAs(string fileName)
+        {
+            return delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    FieldInfo owner = form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
+                    FileDialog dialog = owner == null ? null : owner.GetValue(form) as FileDialog;
+                    if (dialog == null || !form.Visible) continue;
+                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = fileName;
+                    ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
+                    return true;
+                }
+                return false;
+            };
+        }
     }
 }
