@@ -51,7 +51,7 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void XprintPrintsTheDrawingToTheImageFileChosenInItsDialog()
+        public void XprintPrintsTheDrawingToTheImageFileChosenInItsDialogAndReportsAMissingPrinter()
         {
             string file = Path.Combine(Path.GetTempPath(), "xprint_" + Guid.NewGuid().ToString("N") + ".png");
             try
@@ -60,15 +60,10 @@ namespace Tests.Programs
                 {
                     s.Type("circle", "0,0", "10");
                     s.Doc.ActiveLayOut.Printer.Resolution = 20;
-                    Func<bool> print = delegate
-                    {
-                        frmPrintManager dialog = Application.OpenForms.OfType<frmPrintManager>().FirstOrDefault();
-                        if (dialog == null || !dialog.Visible) return false;
-                        SimpleCadSession.Field<CheckBox>(dialog, "checkSaveToFile").Checked = true;
-                        dialog.BeginInvoke(new Action(SimpleCadSession.Field<Button>(dialog, "butPrint").PerformClick));
-                        return true;
-                    };
-                    s.Type("xprint", print, SaveAs(file));
+                    // this machine has no printer
+                    s.Type("xprint", PressPrint(false));
+                    Assert.Contains("Error PrintOut No printer to print on", SimpleCadSession.Field<TextBox>(s.Framed.CommandLine, "mHistory").Text);
+                    s.Type("xprint", PressPrint(true), SaveAs(file));
                     Assert.Equal(0, s.Unanswered);
                 }
                 using (Bitmap page = new Bitmap(file))
@@ -83,6 +78,19 @@ namespace Tests.Programs
             {
                 File.Delete(file);
             }
+        }
+
+        /// <summary>Presses Print in the print dialog the program shows, with "save to file" checked or not.</summary>
+        static Func<bool> PressPrint(bool toFile)
+        {
+            return delegate
+            {
+                frmPrintManager dialog = Application.OpenForms.OfType<frmPrintManager>().FirstOrDefault();
+                if (dialog == null || !dialog.Visible) return false;
+                SimpleCadSession.Field<CheckBox>(dialog, "checkSaveToFile").Checked = toFile;
+                dialog.BeginInvoke(new Action(SimpleCadSession.Field<Button>(dialog, "butPrint").PerformClick));
+                return true;
+            };
         }
 
         [Fact]

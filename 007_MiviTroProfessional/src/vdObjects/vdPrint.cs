@@ -336,7 +336,11 @@ namespace MiviTro.Professional.vdObjects
                 }
                 using (PrintDocument pd = UpdatePrinterFromProperties())
                 {
-                    if (pd == null) return false;
+                    if (pd == null)
+                    {
+                        if (Document != null) Document.RaiseGenericError("PrintOut", "No printer to print on: " + mPrinterName);
+                        return false;
+                    }
                     pd.PrintPage += PrintPage;
                     pd.Print();
                 }
