@@ -165,20 +165,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override Box BoundingBox
         {
-            get
-            {
-                lock (this)
-                {
-                    if (mBoundBox.IsEmpty)
-                    {
-                        mBoundBox.AddPoints(GetSamplePointsThis(0, 0.0));
-                        mBoundBox.AddWidth(Math.Max(PenWidth, CurrentLinetypeHeight()) / 2.0);
-                        mBoundBox.ExpandBy(Thickness);
-                        mBoundBox.TransformBy(ECSMatrix);
-                    }
-                    return mBoundBox;
-                }
-            }
+            get { return SampledBoundingBox(); }
         }
         #endregion
 
@@ -324,13 +311,7 @@ namespace MiviTro.Professional.vdFigures
             if (RaiseOnMoveGripPointsAt(Indexes, dx, dy, dz)) return;
             gPoints g = GetGripPoints();
             gPoint d = new gPoint(dx, dy, dz);
-            if (Indexes.Count >= 4 || Indexes.Contains(0))
-            {
-                Matrix m = new Matrix();
-                m.TranslateMatrix(dx, dy, dz);
-                Transformby(m);
-                return;
-            }
+            if (MoveWholeAtCenterGrip(Indexes, dx, dy, dz)) return;
             gPoint c = EcsCenter;
             Matrix inv = ECSMatrix.GetInvertion();
             foreach (int i in Indexes)
@@ -400,19 +381,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override bool IntersectWith(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
         {
-            // a line gives the exact crossings, with this and the argument changing places in the option
-            if (pEntity is vdLine) return ((vdLine)pEntity).IntersectWith(this, intersectOption == VdConstInters.VdIntExtendThis ? VdConstInters.VdIntExtendArg : (intersectOption == VdConstInters.VdIntExtendArg ? VdConstInters.VdIntExtendThis : intersectOption), intPoints);
-            vdCurve c = pEntity as vdCurve;
-            if (c == null || intPoints == null) return false;
-            int start = intPoints.Count;
-            gPoints mine = GetSamplePoints(0, 0);
-            ECSMatrix.Transform(mine);
-            gPoints other = c.GetSamplePoints(0, 0);
-            c.ECSMatrix.Transform(other);
-            gPoints ints = new gPoints();
-            mine.IntersectWith(other, ref ints);
-            foreach (gPoint p in ints) intPoints.AddUnique(p, Globals.DefaultPointEquality);
-            return intPoints.Count > start;
+            return IntersectLineOrSampled(pEntity, intersectOption, intPoints);
         }
 
         public override vdCurves getOffsetCurve(double offsetDist)
@@ -428,23 +397,12 @@ namespace MiviTro.Professional.vdFigures
 
         public override vdPolyface ToMesh(int CurveResolution)
         {
-            vdArray<gPoints> regions = new vdArray<gPoints>();
-            regions.AddItem(GetSamplePoints(CurveResolution, 0));
-            return vdFigure.ToMesh(this, regions, Thickness, false, false);
+            return SampledMesh(CurveResolution, false);
         }
 
         public override vdRender.DrawStatus Draw(vdRender render)
         {
-            lock (this)
-            {
-                if (ListStart(render)) return render.StatusDraw;
-                vdRender.DrawStatus ret = base.Draw(render);
-                if (ret == vdRender.DrawStatus.Successed)
-                    ret = DrawSampled(render, mHatchProperties);
-                AfterDraw(render);
-                if (ListEnd(render)) return render.StatusDraw;
-                return ret;
-            }
+            return DrawSampled(render, mHatchProperties);
         }
         #endregion
 

@@ -228,13 +228,7 @@ namespace MiviTro.Professional.vdFigures
         {
             if (Indexes == null || Indexes.Count == 0 || (dx == 0 && dy == 0 && dz == 0)) return;
             if (RaiseOnMoveGripPointsAt(Indexes, dx, dy, dz)) return;
-            if (Indexes.Contains(0) || Indexes.Count >= 5)
-            {
-                Matrix m = new Matrix();
-                m.TranslateMatrix(dx, dy, dz);
-                Transformby(m);
-                return;
-            }
+            if (MoveWholeAtCenterGrip(Indexes, dx, dy, dz)) return;
             gPoints g = GetGripPoints();
             Radius = g[0].Distance2D(g[Indexes[0]] + new gPoint(dx, dy, dz));
             Invalidate();
@@ -279,19 +273,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override bool IntersectWith(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
         {
-            // a line gives the exact crossings, with this and the argument changing places in the option
-            if (pEntity is vdLine) return ((vdLine)pEntity).IntersectWith(this, intersectOption == VdConstInters.VdIntExtendThis ? VdConstInters.VdIntExtendArg : (intersectOption == VdConstInters.VdIntExtendArg ? VdConstInters.VdIntExtendThis : intersectOption), intPoints);
-            vdCurve c = pEntity as vdCurve;
-            if (c == null || intPoints == null) return false;
-            int start = intPoints.Count;
-            gPoints mine = GetSamplePoints(0, 0);
-            ECSMatrix.Transform(mine);
-            gPoints other = c.GetSamplePoints(0, 0);
-            c.ECSMatrix.Transform(other);
-            gPoints ints = new gPoints();
-            mine.IntersectWith(other, ref ints);
-            foreach (gPoint p in ints) intPoints.AddUnique(p, Globals.DefaultPointEquality);
-            return intPoints.Count > start;
+            return IntersectLineOrSampled(pEntity, intersectOption, intPoints);
         }
 
         public override vdCurves getOffsetCurve(double offsetDist)
@@ -307,23 +289,12 @@ namespace MiviTro.Professional.vdFigures
 
         public override vdPolyface ToMesh(int CurveResolution)
         {
-            vdArray<gPoints> regions = new vdArray<gPoints>();
-            regions.AddItem(GetSamplePoints(CurveResolution, 0));
-            return vdFigure.ToMesh(this, regions, Thickness, true, false);
+            return SampledMesh(CurveResolution, true);
         }
 
         public override vdRender.DrawStatus Draw(vdRender render)
         {
-            lock (this)
-            {
-                if (ListStart(render)) return render.StatusDraw;
-                vdRender.DrawStatus ret = base.Draw(render);
-                if (ret == vdRender.DrawStatus.Successed)
-                    ret = DrawSampled(render, mHatchProperties);
-                AfterDraw(render);
-                if (ListEnd(render)) return render.StatusDraw;
-                return ret;
-            }
+            return DrawSampled(render, mHatchProperties);
         }
         #endregion
 

@@ -1340,23 +1340,94 @@ namespace MiviTro.Professional.vdFigures
         }
 
         /// <summary>
-        /// Draws the sampled outline under the ECS, with the fill of hatch (if any) and the thickness.
+        /// Draws the figure as its sampled outline under the ECS, with the fill of hatch (if any) and the thickness,
+        /// between the start and the end of drawing that every figure has.
         /// </summary>
         internal vdRender.DrawStatus DrawSampled(vdRender render, vdHatchProperties hatch)
         {
-            mSamplePoints = GetSamplePointsThis(render.CurveResolution, render.CurveResPixelSize);
-            render.PushMatrix(ECSMatrix);
-            vdRender.DrawStatus ret = render.StatusDraw;
-            bool boundary = hatch == null || hatch.DrawBoundary || render.Display == vdRender.DisplayMode.Outline;
-            if (hatch != null && render.Display != vdRender.DisplayMode.Outline)
-                ret = hatch.FillRegion(render);
-            if (Thickness != 0 || boundary)
+            lock (this)
             {
-                render.DrawPLine(this, mSamplePoints, Thickness, hatch != null && hatch.FillMode != VdConstFill.VdFillModeNone ? vdRender.PolylineFlag.NoMoveOrError : vdRender.PolylineFlag.None);
-                ret = render.StatusDraw;
+                if (ListStart(render)) return render.StatusDraw;
+                vdRender.DrawStatus ret = base.Draw(render);
+                if (ret == vdRender.DrawStatus.Successed)
+                {
+                    mSamplePoints = GetSamplePointsThis(render.CurveResolution, render.CurveResPixelSize);
+                    render.PushMatrix(ECSMatrix);
+                    ret = render.StatusDraw;
+                    bool boundary = hatch == null || hatch.DrawBoundary || render.Display == vdRender.DisplayMode.Outline;
+                    if (hatch != null && render.Display != vdRender.DisplayMode.Outline)
+                        ret = hatch.FillRegion(render);
+                    if (Thickness != 0 || boundary)
+                    {
+                        render.DrawPLine(this, mSamplePoints, Thickness, hatch != null && hatch.FillMode != VdConstFill.VdFillModeNone ? vdRender.PolylineFlag.NoMoveOrError : vdRender.PolylineFlag.None);
+                        ret = render.StatusDraw;
+                    }
+                    render.PopMatrix();
+                }
+                AfterDraw(render);
+                if (ListEnd(render)) return render.StatusDraw;
+                return ret;
             }
-            render.PopMatrix();
-            return ret;
+        }
+
+        /// <summary>The box of the sampled outline, widened by the pen and linetype and by the thickness, in world coordinates.</summary>
+        internal Box SampledBoundingBox()
+        {
+            lock (this)
+            {
+                if (mBoundBox.IsEmpty)
+                {
+                    mBoundBox.AddPoints(GetSamplePointsThis(0, 0.0));
+                    mBoundBox.AddWidth(Math.Max(PenWidth, CurrentLinetypeHeight()) / 2.0);
+                    mBoundBox.ExpandBy(Thickness);
+                    mBoundBox.TransformBy(ECSMatrix);
+                }
+                return mBoundBox;
+            }
+        }
+
+        /// <summary>The mesh of the sampled outline raised by the thickness; closed adds the cover faces.</summary>
+        internal vdPolyface SampledMesh(int CurveResolution, bool closed)
+        {
+            MiviTro.Generics.vdArray<gPoints> regions = new MiviTro.Generics.vdArray<gPoints>();
+            regions.AddItem(GetSamplePoints(CurveResolution, 0));
+            return vdFigure.ToMesh(this, regions, Thickness, closed, false);
+        }
+
+        /// <summary>
+        /// The crossings with pEntity of a curve that a line crosses exactly: a line gives them (this and the argument
+        /// changing places in the option), another curve those of the sampled outlines.
+        /// </summary>
+        internal bool IntersectLineOrSampled(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
+        {
+            if (pEntity is vdLine) return ((vdLine)pEntity).IntersectWith(this, intersectOption == VdConstInters.VdIntExtendThis ? VdConstInters.VdIntExtendArg : (intersectOption == VdConstInters.VdIntExtendArg ? VdConstInters.VdIntExtendThis : intersectOption), intPoints);
+            return IntersectSampled(pEntity, intPoints);
+        }
+
+        /// <summary>Adds the crossings of the sampled outlines of this and pEntity (a curve) in world coordinates, each once; true when any was added.</summary>
+        internal bool IntersectSampled(vdFigure pEntity, gPoints intPoints)
+        {
+            vdCurve c = pEntity as vdCurve;
+            if (c == null || intPoints == null) return false;
+            int start = intPoints.Count;
+            gPoints mine = GetSamplePoints(0, 0);
+            ECSMatrix.Transform(mine);
+            gPoints other = c.GetSamplePoints(0, 0);
+            c.ECSMatrix.Transform(other);
+            gPoints ints = new gPoints();
+            mine.IntersectWith(other, ref ints);
+            foreach (gPoint p in ints) intPoints.AddUnique(p, Globals.DefaultPointEquality);
+            return intPoints.Count > start;
+        }
+
+        /// <summary>Moves the whole curve by dx, dy, dz when the grips moved hold the centre (index 0) or are all of them; true if it did.</summary>
+        internal bool MoveWholeAtCenterGrip(Int32Array Indexes, double dx, double dy, double dz)
+        {
+            if (!Indexes.Contains(0) && Indexes.Count < GetValidGripPointsItems()) return false;
+            Matrix m = new Matrix();
+            m.TranslateMatrix(dx, dy, dz);
+            Transformby(m);
+            return true;
         }
 
         /// <summary>

@@ -150,20 +150,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override Box BoundingBox
         {
-            get
-            {
-                lock (this)
-                {
-                    if (mBoundBox.IsEmpty)
-                    {
-                        mBoundBox.AddPoints(GetSamplePointsThis(0, 0.0));
-                        mBoundBox.AddWidth(Math.Max(PenWidth, CurrentLinetypeHeight()) / 2.0);
-                        mBoundBox.ExpandBy(Thickness);
-                        mBoundBox.TransformBy(ECSMatrix);
-                    }
-                    return mBoundBox;
-                }
-            }
+            get { return SampledBoundingBox(); }
         }
         #endregion
 
@@ -962,18 +949,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override bool IntersectWith(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
         {
-            if (pEntity == null || intPoints == null) return false;
-            int start = intPoints.Count;
-            gPoints mine = GetSamplePoints(0, 0);
-            ECSMatrix.Transform(mine);
-            vdCurve c = pEntity as vdCurve;
-            if (c == null) return false;
-            gPoints other = c.GetSamplePoints(0, 0);
-            c.ECSMatrix.Transform(other);
-            gPoints ints = new gPoints();
-            mine.IntersectWith(other, ref ints);
-            foreach (gPoint p in ints) intPoints.AddUnique(p, Globals.DefaultPointEquality);
-            return intPoints.Count > start;
+            return IntersectSampled(pEntity, intPoints);
         }
 
         public override vdCurves getOffsetCurve(double offsetDist)
@@ -994,23 +970,12 @@ namespace MiviTro.Professional.vdFigures
 
         public override vdPolyface ToMesh(int CurveResolution)
         {
-            vdArray<gPoints> regions = new vdArray<gPoints>();
-            regions.AddItem(GetSamplePoints(CurveResolution, 0));
-            return vdFigure.ToMesh(this, regions, Thickness, IsClosedFlag, false);
+            return SampledMesh(CurveResolution, IsClosedFlag);
         }
 
         public override vdRender.DrawStatus Draw(vdRender render)
         {
-            lock (this)
-            {
-                if (ListStart(render)) return render.StatusDraw;
-                vdRender.DrawStatus ret = base.Draw(render);
-                if (ret == vdRender.DrawStatus.Successed)
-                    ret = DrawSampled(render, mHatchProperties);
-                AfterDraw(render);
-                if (ListEnd(render)) return render.StatusDraw;
-                return ret;
-            }
+            return DrawSampled(render, mHatchProperties);
         }
         #endregion
 
