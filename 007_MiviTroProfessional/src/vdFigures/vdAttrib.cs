@@ -23,13 +23,6 @@ namespace MiviTro.Professional.vdFigures
         {
         }
 
-        void Set<T>(ref T field, T value, string name)
-        {
-            if (!RaiseOnBeforeModify(name, value)) return;
-            AddHistory(name, value);
-            field = value;
-            RaiseOnAfterModify(name);
-        }
 
         /// <summary>The value of the attribute; the same string as TextString.</summary>
         public string ValueString

@@ -50,13 +50,6 @@ namespace MiviTro.Professional.vdFigures
             mZscale = zscale;
         }
 
-        void Set<T>(ref T field, T value, string name)
-        {
-            if (!RaiseOnBeforeModify(name, value)) return;
-            AddHistory(name, value);
-            field = value;
-            RaiseOnAfterModify(name);
-        }
 
         [TypeConverter(typeof(BlockTypeConverter))]
         public vdBlock Block

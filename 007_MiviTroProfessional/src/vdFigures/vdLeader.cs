@@ -52,13 +52,6 @@ namespace MiviTro.Professional.vdFigures
             setDocumentDefaults();
         }
 
-        void Set<T>(ref T field, T value, string name)
-        {
-            if (!RaiseOnBeforeModify(name, value)) return;
-            AddHistory(name, value);
-            field = value;
-            RaiseOnAfterModify(name);
-        }
         T Get<T>(DimLeaderOverWrite item, object styleValue)
         {
             object value;

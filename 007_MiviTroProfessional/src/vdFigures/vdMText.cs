@@ -72,13 +72,6 @@ namespace MiviTro.Professional.vdFigures
             Height = height;
         }
 
-        void Set<T>(ref T field, T value, string name)
-        {
-            if (!RaiseOnBeforeModify(name, value)) return;
-            AddHistory(name, value);
-            field = value;
-            RaiseOnAfterModify(name);
-        }
 
         #region properties
         public string TextString

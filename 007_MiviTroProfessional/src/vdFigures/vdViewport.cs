@@ -82,7 +82,7 @@ namespace MiviTro.Professional.vdFigures
             setDocumentDefaults();
         }
 
-        void Set<T>(ref T field, T value, string name)
+        new void Set<T>(ref T field, T value, string name)
         {
             if (object.Equals(field, value)) return;
             if (!RaiseOnBeforeModify(name, value)) return;

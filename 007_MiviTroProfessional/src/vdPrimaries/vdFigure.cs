@@ -82,6 +82,15 @@ namespace MiviTro.Professional.vdPrimaries
 
         protected vdFigure() { }
 
+        /// <summary>Sets field to value as the property name: asks OnBeforeModify, keeps the undo history and raises OnAfterModify.</summary>
+        protected void Set<T>(ref T field, T value, string name)
+        {
+            if (!RaiseOnBeforeModify(name, value)) return;
+            AddHistory(name, value);
+            field = value;
+            RaiseOnAfterModify(name);
+        }
+
         #region properties
         [Browsable(false)]
         public virtual Box BoundingBox
