@@ -120,10 +120,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override gPoints GetGripPoints()
         {
-            mGipPoints = new gPoints();
-            if (RaiseOnGetGripPoints(mGipPoints)) return mGipPoints;
-            foreach (gPoint p in VertexList) mGipPoints.Add(new gPoint(p));
-            return mGipPoints;
+            return GripPointsOf(VertexList);
         }
 
         public override int GetValidGripPointsItems()

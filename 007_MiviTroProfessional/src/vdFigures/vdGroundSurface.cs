@@ -190,10 +190,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override gPoints GetGripPoints()
         {
-            mGipPoints = new gPoints();
-            if (RaiseOnGetGripPoints(mGipPoints)) return mGipPoints;
-            foreach (gPoint p in Points) mGipPoints.Add(new gPoint(p));
-            return mGipPoints;
+            return GripPointsOf(Points);
         }
 
         public override void MoveGripPointsAt(Int32Array Indexes, double dx, double dy, double dz)

@@ -887,10 +887,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override gPoints GetGripPoints()
         {
-            mGipPoints = new gPoints();
-            if (RaiseOnGetGripPoints(mGipPoints)) return mGipPoints;
-            foreach (Vertex v in VertexList) mGipPoints.Add(new gPoint(v));
-            return mGipPoints;
+            return GripPointsOf(VertexList);
         }
 
         public override int GetValidGripPointsItems()

@@ -499,6 +499,15 @@ namespace MiviTro.Professional.vdPrimaries
             return mGipPoints;
         }
 
+        /// <summary>The grip points of a figure gripped at each of points (copies), unless an OnGetGripPoints handler gives them.</summary>
+        protected gPoints GripPointsOf(System.Collections.Generic.IEnumerable<gPoint> points)
+        {
+            mGipPoints = new gPoints();
+            if (RaiseOnGetGripPoints(mGipPoints)) return mGipPoints;
+            foreach (gPoint p in points) mGipPoints.Add(new gPoint(p));
+            return mGipPoints;
+        }
+
         /// <summary>The number of grip points GetGripPoints returns; -1 when not fixed.</summary>
         public virtual int GetValidGripPointsItems()
         {
