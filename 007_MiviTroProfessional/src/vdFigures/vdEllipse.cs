@@ -224,15 +224,7 @@ namespace MiviTro.Professional.vdFigures
         {
             gPoints pts = GetSamplePoints(256, 0);
             ECSMatrix.Transform(pts);
-            gPoint best = null;
-            double bestd = double.MaxValue;
-            for (int i = 0; i < pts.Count - 1; i++)
-            {
-                gPoint c = Globals.LineNearestTo(pts[i], pts[i + 1], givenPoint, true);
-                double d = c.Distance3D(givenPoint);
-                if (d < bestd) { bestd = d; best = c; }
-            }
-            return best;
+            return ClosestOnSegments(pts, givenPoint);
         }
 
         gPoints SamplesBetween(double from, double to, int n)

@@ -636,6 +636,12 @@ namespace MiviTro.Professional.vdPrimaries
             pts = (gPoints)pts.Clone();
             if (curve != null) ECSMatrix.Transform(pts);
             if (pts.Count == 1) return new gPoint(pts[0]);
+            return ClosestOnSegments(pts, givenPoint);
+        }
+
+        /// <summary>The point nearest to givenPoint on the segments between the points pts; null for fewer than two points.</summary>
+        internal static gPoint ClosestOnSegments(gPoints pts, gPoint givenPoint)
+        {
             gPoint best = null;
             double bestd = double.MaxValue;
             for (int i = 0; i < pts.Count - 1; i++)
