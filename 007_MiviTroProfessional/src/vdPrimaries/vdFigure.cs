@@ -82,6 +82,15 @@ namespace MiviTro.Professional.vdPrimaries
 
         protected vdFigure() { }
 
+        /// <summary>Sets field to value as the property name: asks OnBeforeModify, keeps the undo history and raises OnAfterModify.</summary>
+        protected void Set<T>(ref T field, T value, string name)
+        {
+            if (!RaiseOnBeforeModify(name, value)) return;
+            AddHistory(name, value);
+            field = value;
+            RaiseOnAfterModify(name);
+        }
+
         #region properties
         [Browsable(false)]
         public virtual Box BoundingBox
@@ -490,6 +499,15 @@ namespace MiviTro.Professional.vdPrimaries
             return mGipPoints;
         }
 
+        /// <summary>The grip points of a figure gripped at each of points (copies), unless an OnGetGripPoints handler gives them.</summary>
+        protected gPoints GripPointsOf(System.Collections.Generic.IEnumerable<gPoint> points)
+        {
+            mGipPoints = new gPoints();
+            if (RaiseOnGetGripPoints(mGipPoints)) return mGipPoints;
+            foreach (gPoint p in points) mGipPoints.Add(new gPoint(p));
+            return mGipPoints;
+        }
+
         /// <summary>The number of grip points GetGripPoints returns; -1 when not fixed.</summary>
         public virtual int GetValidGripPointsItems()
         {
@@ -618,6 +636,12 @@ namespace MiviTro.Professional.vdPrimaries
             pts = (gPoints)pts.Clone();
             if (curve != null) ECSMatrix.Transform(pts);
             if (pts.Count == 1) return new gPoint(pts[0]);
+            return ClosestOnSegments(pts, givenPoint);
+        }
+
+        /// <summary>The point nearest to givenPoint on the segments between the points pts; null for fewer than two points.</summary>
+        internal static gPoint ClosestOnSegments(gPoints pts, gPoint givenPoint)
+        {
             gPoint best = null;
             double bestd = double.MaxValue;
             for (int i = 0; i < pts.Count - 1; i++)
