@@ -448,7 +448,7 @@ namespace MiviTro.Actions
         }
         /// <summary>
         /// Reads typed input; true when the action took it. The base takes the string for STRING
-        /// actions and a number for numeric ones.
+        /// actions and a number for numeric and StringParse ones.
         /// </summary>
         public virtual bool Parse(string value, Matrix user2world, LUnits lunits, AUnits aunits)
         {
@@ -473,7 +473,7 @@ namespace MiviTro.Actions
                 mUserValue = value;
                 return true;
             }
-            if ((mValueType & (valueType.eReal | valueType.useDouble)) != 0)
+            if ((mValueType & (valueType.eReal | valueType.useDouble | valueType.StringParse)) != 0)
             {
                 double d;
                 if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
