@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
 using Xunit;
@@ -19,6 +20,25 @@ namespace Tests.Programs
                 Assert.True(s.Type("thickness", new gPoint(5, 0), "3"));
                 Assert.Equal(0, s.Unanswered);
                 Assert.Equal(3.0, s.Doc.Model.Entities.OfType<vdLine>().Single().Thickness, 9);
+            }
+        }
+
+        [Fact]
+        public void ChamferTrimsTheLinesItBevels()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "5,-5", "5,5", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                // the sides kept picked, the default distances (1), Escape at the next pair
+                Assert.True(s.Type("chamfer", new gPoint(8, 0), new gPoint(5, 3), Keys.Escape));
+                Assert.Equal(0, s.Unanswered);
+                vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().ToArray();
+                Assert.Equal(3, lines.Length);
+                // the trimmed lines draw from the chamfer on: their boxes start there
+                Assert.Equal(6.0, lines[0].BoundingBox.Left, 2);
+                Assert.Equal(1.0, lines[1].BoundingBox.Bottom, 2);
             }
         }
     }

@@ -773,6 +773,8 @@ namespace MiviTro.Professional.ActionUtilities
             {
                 if (new Vector(ip, l1.StartPoint).Dot(dir1) < new Vector(ip, l1.EndPoint).Dot(dir1)) l1.StartPoint = c1; else l1.EndPoint = c1;
                 if (new Vector(ip, l2.StartPoint).Dot(dir2) < new Vector(ip, l2.EndPoint).Dot(dir2)) l2.StartPoint = c2; else l2.EndPoint = c2;
+                l1.Update();
+                l2.Update();
             }
             if (dist1 != 0.0 || dist2 != 0.0) AddNewFigure(new vdLine(Document, c1, c2), false);
             Document.UndoHistory.StoreUndoGroup(false, "CHAMFER");
