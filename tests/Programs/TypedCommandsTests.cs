@@ -41,5 +41,19 @@ namespace Tests.Programs
                 Assert.Equal(1.0, lines[1].BoundingBox.Bottom, 2);
             }
         }
+
+        [Fact]
+        public void DimArcMeasuresTheAngleOfThePickedArc()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("arc", "0,0", "5", "0", "90");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                Assert.True(s.Type("dimarc", new gPoint(3.5355, 3.5355), new gPoint(8, 8)));
+                Assert.Equal(0, s.Unanswered);
+                vdDimension dim = s.Doc.Model.Entities.OfType<vdDimension>().Single();
+                Assert.Equal(System.Math.PI / 2, dim.DimLength, 6);
+            }
+        }
     }
 }

@@ -252,13 +252,13 @@ namespace MiviTro.Professional.ActionUtilities
 							// space.
 							start_dim = arc.ECSMatrix.GetInvertion().Transform(arc.Center);
 							end_dim = gPoint.Polar(start_dim , arc.StartAngle , arc.Radius);
-                            line_dim = gPoint.Polar(start_dim, arc.EndAngle, arc.Radius);
+                            first_angle_dim = gPoint.Polar(start_dim, arc.EndAngle, arc.Radius);
 							start_dim = arc.ECSMatrix.Transform(start_dim);
 							start_dim = Document.World2UserMatrix.Transform(start_dim);
 							end_dim = arc.ECSMatrix.Transform(end_dim);
 							end_dim = Document.World2UserMatrix.Transform(end_dim);
-							line_dim = arc.ECSMatrix.Transform(line_dim);
-							line_dim = Document.World2UserMatrix.Transform(line_dim);
+							first_angle_dim = arc.ECSMatrix.Transform(first_angle_dim);
+							first_angle_dim = Document.World2UserMatrix.Transform(first_angle_dim);
 						}
 
 					}		
