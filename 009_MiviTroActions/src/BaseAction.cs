@@ -416,6 +416,8 @@ namespace MiviTro.Actions
             mIsFinished = false;
             mStatus = StatusCode.Cancel;
             if (OnStart != null) OnStart(this);
+            // the graphics of the action are drawn from a position
+            OnPositionChanged(OsnapOrthoMouseLocation);
             Show();
         }
         /// <summary>Ends the action: hides its graphics.</summary>

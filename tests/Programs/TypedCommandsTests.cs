@@ -55,5 +55,21 @@ namespace Tests.Programs
                 Assert.Equal(System.Math.PI / 2, dim.DimLength, 6);
             }
         }
+
+        [Fact]
+        public void ExTrimCutsAwayThePiecesOnThePickedSide()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "5,-5", "5,5", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                // the cutting edge, then the side to cut away
+                Assert.True(s.Type("extrim", new gPoint(5, 3), new gPoint(8, 0)));
+                Assert.Equal(0, s.Unanswered);
+                vdLine cut = s.Doc.Model.Entities.OfType<vdLine>().Single(l => !l.Deleted && l.StartPoint.y == l.EndPoint.y);
+                Assert.Equal(5.0, System.Math.Max(cut.StartPoint.x, cut.EndPoint.x), 2);
+            }
+        }
     }
 }
