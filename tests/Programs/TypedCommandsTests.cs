@@ -71,5 +71,50 @@ namespace Tests.Programs
                 Assert.Equal(5.0, System.Math.Max(cut.StartPoint.x, cut.EndPoint.x), 2);
             }
         }
+
+        [Fact]
+        public void RectDrawsARectangleFromTheTwoTypedCorners()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                Assert.True(s.Type("rect", "0,0", "10,5"));
+                Assert.Equal(0, s.Unanswered);
+                Box box = s.Doc.Model.Entities.OfType<vdRect>().Single().BoundingBox;
+                Assert.True(box.Min.AreEqual(new gPoint(0, 0), 1e-9) && box.Max.AreEqual(new gPoint(10, 5), 1e-9), box.ToString());
+            }
+        }
+
+        [Fact]
+        public void MirrorKeepsTheSourceOnEnterAndAddsTheMirroredCopy()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                // the line picked, the mirror line y = 10 typed, Enter keeps the source
+                Assert.True(s.Type("mirror", new gPoint(5, 0), "", "0,10", "10,10", ""));
+                Assert.Equal(0, s.Unanswered);
+                vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().Where(l => !l.Deleted).ToArray();
+                Assert.Equal(2, lines.Length);
+                Assert.Equal(20.0, lines[1].StartPoint.y, 9);
+            }
+        }
+
+        [Fact]
+        public void MakeBlockThenInsertPlacesTheBlockTyped()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "0,0", "2");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                Assert.True(s.Type("makeblock", "Wheel", "0,0", new gPoint(2, 0), ""));
+                // name, insertion point, scale, rotation
+                Assert.True(s.Type("insert", "Wheel", "20,10", "2", "0"));
+                Assert.Equal(0, s.Unanswered);
+                vdInsert insert = s.Doc.Model.Entities.OfType<vdInsert>().Single();
+                Assert.Equal("Wheel", insert.Block.Name);
+                Assert.Equal(24.0, insert.BoundingBox.Max.x, 6);
+            }
+        }
     }
 }

@@ -212,5 +212,39 @@ namespace Tests.Programs
                 Close(main);
             }
         }
+
+        [Fact]
+        public void TheGridSnapAndOrthoButtonsTurnTheActiveDrawingsModesOn()
+        {
+            using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+            {
+                main.Show();
+                vdDocument doc = Drawing(NewDrawing(main)).ActiveDocument;
+                Field<ToolStripButton>(main, "toolGrid").PerformClick();
+                Field<ToolStripButton>(main, "toolSnap").PerformClick();
+                Field<ToolStripButton>(main, "toolOrtho").PerformClick();
+                Assert.True(doc.GridMode && doc.SnapMode && doc.OrthoMode);
+                Assert.Equal("ORTHO ON", Field<ToolStripButton>(main, "toolOrtho").Text);
+                Close(main);
+            }
+        }
+
+        [Fact]
+        public void CtrlZUndoesAndCtrlYRedoesTheLastFigure()
+        {
+            using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+            {
+                main.Show();
+                MiviTro.Professional.Control.vdBaseControl drawing = Drawing(NewDrawing(main));
+                vdDocument doc = drawing.ActiveDocument;
+                Assert.True(doc.CommandAction.CmdCircle(new gPoint(3, 4), 2.5));
+                vdCircle circle = doc.Model.Entities.OfType<vdCircle>().Single();
+                Press(drawing, Keys.Control | Keys.Z);
+                Assert.True(circle.Deleted);
+                Press(drawing, Keys.Control | Keys.Y);
+                Assert.False(circle.Deleted);
+                Close(main);
+            }
+        }
     }
 }
