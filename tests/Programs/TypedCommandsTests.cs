@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
@@ -115,6 +117,49 @@ namespace Tests.Programs
                 Assert.Equal("Wheel", insert.Block.Name);
                 Assert.Equal(24.0, insert.BoundingBox.Max.x, 6);
             }
+        }
+
+        [Fact]
+        public void View3DTypedAloneAsksTheViewOrMode()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                Assert.True(s.Type("view3d", "hide"));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(MiviTro.Render.vdRender.Mode.Hide, s.Doc.RenderMode);
+            }
+        }
+
+        [Fact]
+        public void XrefTypedAloneAsksTheDrawingInTheOpenDialogAndAttachesIt()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "xreftyped_" + System.Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                MiviTro.Professional.vdObjects.vdDocument other = new MiviTro.Professional.vdObjects.vdDocument();
+                other.New();
+                other.Model.Entities.AddItem(new vdLine(other, new gPoint(0, 0), new gPoint(10, 0)));
+                Assert.True(other.SaveAs(file));
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    // the file typed in the open dialog and Open pressed, then the insertion point
+                    Func<bool> open = delegate
+                    {
+                        Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
+                        if (form == null) return false;
+                        object dialog = form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = file;
+                        ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
+                        return true;
+                    };
+                    Assert.True(s.Type("xref", open, "2,3"));
+                    Assert.Equal(0, s.Unanswered);
+                    vdInsert insert = s.Doc.Model.Entities.OfType<vdInsert>().Single();
+                    Assert.True(insert.Block.IsXref);
+                    Assert.Equal(10.0, insert.BoundingBox.Width, 6);
+                }
+            }
+            finally { System.IO.File.Delete(file); }
         }
     }
 }

@@ -903,7 +903,7 @@ namespace MiviTro.Professional.ActionUtilities
         }
 
         /// <summary>
-        /// External references: CommandOption "ATTACH" (or empty) adds the drawing XrefName as a
+        /// External references: CommandOption "ATTACH" (or empty) adds the drawing XrefName (asked in the open dialog when empty) as a
         /// block named after the file and inserts it at InsertionPoint (user coordinates, picked
         /// when null) with Scales (gPoint of x,y,z scales or a double) and RotationAngle;
         /// ToBack != 0 moves the insert to the back. "RELOAD", "UNLOAD", "DETACH" (the block and its
@@ -911,7 +911,9 @@ namespace MiviTro.Professional.ActionUtilities
         /// </summary>
         public bool CmdXref(string CommandOption, string XrefName, object InsertionPoint, object Scales, object RotationAngle, short ToBack)
         {
-            if (Document == null || string.IsNullOrEmpty(XrefName)) return false;
+            if (Document == null) return false;
+            if (string.IsNullOrEmpty(XrefName)) XrefName = Document.GetOpenFileNameDlg(0, "", 0) as string;
+            if (string.IsNullOrEmpty(XrefName)) return false;
             string option = string.IsNullOrEmpty(CommandOption) ? "ATTACH" : CommandOption.ToUpperInvariant();
             string name = System.IO.Path.GetFileNameWithoutExtension(XrefName);
             vdBlock block = Document.Blocks.FindName(name);

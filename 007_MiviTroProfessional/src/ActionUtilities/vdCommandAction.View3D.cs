@@ -9,12 +9,18 @@ namespace MiviTro.Professional.ActionUtilities
         /// <summary>
         /// Sets the view or the render mode of the active layout by name: VTOP, VBOTTOM, VFRONT,
         /// VBACK, VLEFT, VRIGHT, VISE, VISW, VINE, VINW (isometric), VWORLD; WIRE2D, WIRE, HIDE,
-        /// SHADE, SHADEON, RENDER, RENDERON. False for another name.
+        /// SHADE, SHADEON, RENDER, RENDERON (asked when null). False for another name.
         /// </summary>
         public bool View3D(object mode)
         {
             if (Document == null || Document.ActiveLayOut == null) return false;
             if (Document.RaiseActionStart("View3D")) return false;
+            if (IsObjectUser(mode))
+            {
+                Prompt("View [VTOP/VBOTTOM/VFRONT/VBACK/VLEFT/VRIGHT/VISE/VISW/VINE/VINW/VWORLD] or mode [WIRE2D/WIRE/HIDE/SHADE/SHADEON/RENDER/RENDERON]:");
+                mode = Document.ActionUtility.getUserString();
+                Prompt(null);
+            }
             string name = (mode as string ?? "").Trim().ToUpperInvariant();
             Vector dir = null;
             vdRender.Mode renderMode = Document.RenderMode;
