@@ -161,5 +161,18 @@ namespace Tests.Programs
             }
             finally { System.IO.File.Delete(file); }
         }
+
+        [Fact]
+        public void APointTypedAfterTheCommandNameIsItsArgument()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                Assert.True(s.Type("circle 3,4 2.5"));
+                Assert.Equal(0, s.Unanswered);
+                vdCircle circle = s.Doc.Model.Entities.OfType<vdCircle>().Single();
+                Assert.True(circle.Center.AreEqual(new gPoint(3, 4), 1e-9));
+                Assert.Equal(2.5, circle.Radius, 9);
+            }
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 using MiviTro.Actions;
+using MiviTro.Geometry;
 using MiviTro.Professional.ActionUtilities;
 using MiviTro.Professional.vdObjects;
 
@@ -149,7 +150,7 @@ namespace MiviTro.Professional.vdCommandLine
 
         /// <summary>
         /// The arguments of method from the words typed after its name, in order: a number is a double
-        /// where any object is taken; an argument not typed is null (the command asks the user); a
+        /// and "x,y[,z]" a gPoint where any object is taken; an argument not typed is null (the command asks the user); a
         /// value type, which no prompt asks, takes its default.
         /// </summary>
         static object[] Arguments(MethodInfo method, string[] words)
@@ -163,9 +164,21 @@ namespace MiviTro.Professional.vdCommandLine
                 if (type.IsValueType) args[i] = System.Activator.CreateInstance(type);
                 else if (parameters[i].IsOut || i + 1 >= words.Length) continue;
                 else if (type == typeof(object) && double.TryParse(words[i + 1], NumberStyles.Float, NumberFormatInfo.InvariantInfo, out number)) args[i] = number;
+                else if (type == typeof(object) && TypedPoint(words[i + 1]) != null) args[i] = TypedPoint(words[i + 1]);
                 else args[i] = words[i + 1];
             }
             return args;
+        }
+
+        /// <summary>The point a word "x,y" or "x,y,z" of numbers gives (user coordinates); null for another word.</summary>
+        static gPoint TypedPoint(string word)
+        {
+            string[] xyz = word.Split(',');
+            double[] v = new double[3];
+            if (xyz.Length < 2 || xyz.Length > 3) return null;
+            for (int i = 0; i < xyz.Length; i++)
+                if (!double.TryParse(xyz[i], NumberStyles.Float, NumberFormatInfo.InvariantInfo, out v[i])) return null;
+            return new gPoint(v[0], v[1], v[2]);
         }
 
         /// <summary>
