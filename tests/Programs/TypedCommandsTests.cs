@@ -1,0 +1,178 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using MiviTro.Geometry;
+using MiviTro.Professional.vdFigures;
+using Xunit;
+
+namespace Tests.Programs
+{
+    /// <summary>vdCommandAction's commands typed by name in SimpleCAD's command line, their prompts answered as a user does.</summary>
+    [Collection("GDI+ drawing")]
+    public class TypedCommandsTests
+    {
+        [Fact]
+        public void ThicknessTakesTheTypedThickness()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                Assert.True(s.Type("thickness", new gPoint(5, 0), "3"));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(3.0, s.Doc.Model.Entities.OfType<vdLine>().Single().Thickness, 9);
+            }
+        }
+
+        [Fact]
+        public void ChamferTrimsTheLinesItBevels()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "5,-5", "5,5", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                // the sides kept picked, the default distances (1), Escape at the next pair
+                Assert.True(s.Type("chamfer", new gPoint(8, 0), new gPoint(5, 3), Keys.Escape));
+                Assert.Equal(0, s.Unanswered);
+                vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().ToArray();
+                Assert.Equal(3, lines.Length);
+                // the trimmed lines draw from the chamfer on: their boxes start there
+                Assert.Equal(6.0, lines[0].BoundingBox.Left, 2);
+                Assert.Equal(1.0, lines[1].BoundingBox.Bottom, 2);
+            }
+        }
+
+        [Fact]
+        public void DimArcMeasuresTheAngleOfThePickedArc()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("arc", "0,0", "5", "0", "90");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                Assert.True(s.Type("dimarc", new gPoint(3.5355, 3.5355), new gPoint(8, 8)));
+                Assert.Equal(0, s.Unanswered);
+                vdDimension dim = s.Doc.Model.Entities.OfType<vdDimension>().Single();
+                Assert.Equal(System.Math.PI / 2, dim.DimLength, 6);
+            }
+        }
+
+        [Fact]
+        public void ExTrimCutsAwayThePiecesOnThePickedSide()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "5,-5", "5,5", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                // the cutting edge, then the side to cut away
+                Assert.True(s.Type("extrim", new gPoint(5, 3), new gPoint(8, 0)));
+                Assert.Equal(0, s.Unanswered);
+                vdLine cut = s.Doc.Model.Entities.OfType<vdLine>().Single(l => !l.Deleted && l.StartPoint.y == l.EndPoint.y);
+                Assert.Equal(5.0, System.Math.Max(cut.StartPoint.x, cut.EndPoint.x), 2);
+            }
+        }
+
+        [Fact]
+        public void RectDrawsARectangleFromTheTwoTypedCorners()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                Assert.True(s.Type("rect", "0,0", "10,5"));
+                Assert.Equal(0, s.Unanswered);
+                Box box = s.Doc.Model.Entities.OfType<vdRect>().Single().BoundingBox;
+                Assert.True(box.Min.AreEqual(new gPoint(0, 0), 1e-9) && box.Max.AreEqual(new gPoint(10, 5), 1e-9), box.ToString());
+            }
+        }
+
+        [Fact]
+        public void MirrorKeepsTheSourceOnEnterAndAddsTheMirroredCopy()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                // the line picked, the mirror line y = 10 typed, Enter keeps the source
+                Assert.True(s.Type("mirror", new gPoint(5, 0), "", "0,10", "10,10", ""));
+                Assert.Equal(0, s.Unanswered);
+                vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().Where(l => !l.Deleted).ToArray();
+                Assert.Equal(2, lines.Length);
+                Assert.Equal(20.0, lines[1].StartPoint.y, 9);
+            }
+        }
+
+        [Fact]
+        public void MakeBlockThenInsertPlacesTheBlockTyped()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "0,0", "2");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                Assert.True(s.Type("makeblock", "Wheel", "0,0", new gPoint(2, 0), ""));
+                // name, insertion point, scale, rotation
+                Assert.True(s.Type("insert", "Wheel", "20,10", "2", "0"));
+                Assert.Equal(0, s.Unanswered);
+                vdInsert insert = s.Doc.Model.Entities.OfType<vdInsert>().Single();
+                Assert.Equal("Wheel", insert.Block.Name);
+                Assert.Equal(24.0, insert.BoundingBox.Max.x, 6);
+            }
+        }
+
+        [Fact]
+        public void View3DTypedAloneAsksTheViewOrMode()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                Assert.True(s.Type("view3d", "hide"));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(MiviTro.Render.vdRender.Mode.Hide, s.Doc.RenderMode);
+            }
+        }
+
+        [Fact]
+        public void XrefTypedAloneAsksTheDrawingInTheOpenDialogAndAttachesIt()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "xreftyped_" + System.Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                MiviTro.Professional.vdObjects.vdDocument other = new MiviTro.Professional.vdObjects.vdDocument();
+                other.New();
+                other.Model.Entities.AddItem(new vdLine(other, new gPoint(0, 0), new gPoint(10, 0)));
+                Assert.True(other.SaveAs(file));
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    // the file typed in the open dialog and Open pressed, then the insertion point
+                    Func<bool> open = delegate
+                    {
+                        Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
+                        if (form == null) return false;
+                        object dialog = form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = file;
+                        ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
+                        return true;
+                    };
+                    Assert.True(s.Type("xref", open, "2,3"));
+                    Assert.Equal(0, s.Unanswered);
+                    vdInsert insert = s.Doc.Model.Entities.OfType<vdInsert>().Single();
+                    Assert.True(insert.Block.IsXref);
+                    Assert.Equal(10.0, insert.BoundingBox.Width, 6);
+                }
+            }
+            finally { System.IO.File.Delete(file); }
+        }
+
+        [Fact]
+        public void APointTypedAfterTheCommandNameIsItsArgument()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                Assert.True(s.Type("circle 3,4 2.5"));
+                Assert.Equal(0, s.Unanswered);
+                vdCircle circle = s.Doc.Model.Entities.OfType<vdCircle>().Single();
+                Assert.True(circle.Center.AreEqual(new gPoint(3, 4), 1e-9));
+                Assert.Equal(2.5, circle.Radius, 9);
+            }
+        }
+    }
+}
