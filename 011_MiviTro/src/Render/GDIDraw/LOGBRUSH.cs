@@ -3,6 +3,7 @@ using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using MiviTro.Geometry;
 using MiviTro.internalDrawing;
+using MiviTro.Professional.ErrorObjects;
 
 namespace MiviTro.Render.GDIDraw
 {
