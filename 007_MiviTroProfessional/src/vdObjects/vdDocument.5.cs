@@ -1426,7 +1426,8 @@ namespace MiviTro.Professional.vdObjects
         public StringArray GetTTFFonts()
         {
             StringArray ret = new StringArray();
-            foreach (FontFamily ff in FontFamily.Families) ret.AddItem(ff.Name);
+            // libgdiplus lists a family again for each of its other faces (condensed, light)
+            foreach (FontFamily ff in FontFamily.Families) if (!ret.Contains(ff.Name)) ret.AddItem(ff.Name);
             return ret;
         }
 
