@@ -40,5 +40,31 @@ namespace Tests.Programs
                 Assert.All(texts, t => Assert.Same(t.Style, s.Doc.TextStyles.FindName(t.Style.Name)));
             }
         }
+
+        [Fact]
+        public void FontsDrawsEachLineWithItsFontsAdvances()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("fonts");
+                s.Type("zoom e");
+                vdText[] texts = s.Doc.Model.Entities.OfType<vdText>().ToArray();
+                // DejaVu Sans Mono advances 1233 of its 2048 units a character; its ascent, 1901 units, is the text's height
+                vdText mono = texts.Single(t => t.Style.Name == "DejaVu Sans Mono");
+                Assert.Equal(mono.TextString.Length * 1233.0 / 1901.0, mono.BoundingBox.Width, 0);
+                // each line lights pixels of the screen inside its box
+                Bitmap screen = s.Doc.ActiveLayOut.Render.GraphicsContext.MemoryBitmap;
+                Matrix w2p = s.Doc.ActiveLayOut.Render.World2Pixelmatrix;
+                Color back = screen.GetPixel(0, screen.Height - 1);
+                foreach (vdText text in texts)
+                {
+                    gPoint p1 = w2p.Transform(text.BoundingBox.Min), p2 = w2p.Transform(text.BoundingBox.Max);
+                    int lit = 0;
+                    for (int x = (int)p1.x; x < (int)p2.x && x < screen.Width; x++)
+                        for (int y = (int)p2.y; y < (int)p1.y; y++) if (screen.GetPixel(x, y) != back) lit++;
+                    Assert.True(lit > 0, text.TextString);
+                }
+            }
+        }
     }
 }

@@ -70,8 +70,8 @@ namespace Tests.Render
                 }
             Assert.True(inside > 150, "text pixels: " + inside);
             Assert.Equal(0, outside);
-            // the bar of the H is at half height, row 60, between the stems
-            Assert.True(Is(bmp.GetPixel(134, 61), Color.Lime) || Is(bmp.GetPixel(134, 60), Color.Lime) || Is(bmp.GetPixel(134, 59), Color.Lime));
+            // the bar of the H, between the stems, runs from 711 to 881 of the font's 1901 units of ascent over the baseline: rows 62 to 64
+            Assert.True(Is(bmp.GetPixel(134, 63), Color.Lime));
         }
 
         [Fact]

@@ -167,11 +167,16 @@ namespace MiviTro.Render
 				PointF[] pts = path.PathPoints;
 				byte[] types = path.PathTypes;
 				MiviTro.Geometry.Matrix w2p = World2Pixelmatrix;
+				System.Collections.Generic.List<PointF> pixels = new System.Collections.Generic.List<PointF>(pts.Length);
+				System.Collections.Generic.List<byte> pixelTypes = new System.Collections.Generic.List<byte>(pts.Length);
 				for (int i = 0; i < pts.Length; i++)
 				{
-					pts[i] = Dev(w2p.Transform(new gPoint(pts[i].X, pts[i].Y, 0.0)));
+					// libgdiplus leaves a start point with no figure after some glyphs, and a path made with one draws nothing
+					if ((types[i] & (byte)PathPointType.PathTypeMask) == (byte)PathPointType.Start && (i + 1 == pts.Length || (types[i + 1] & (byte)PathPointType.PathTypeMask) == (byte)PathPointType.Start)) continue;
+					pixels.Add(Dev(w2p.Transform(new gPoint(pts[i].X, pts[i].Y, 0.0))));
+					pixelTypes.Add(types[i]);
 				}
-				using (GraphicsPath pixelpath = new GraphicsPath(pts, types, FillMode.Winding))
+				using (GraphicsPath pixelpath = new GraphicsPath(pixels.ToArray(), pixelTypes.ToArray(), FillMode.Winding))
 				using (Brush brush = GdiBrush)
 					graphics.FillPath(brush, pixelpath);
 			}

@@ -356,9 +356,10 @@ namespace MiviTro.Render
 			if (string.IsNullOrEmpty(str)) return path;
 			StringFormat format = (StringFormat)StringFormat.GenericTypographic.Clone();
 			// GDI+ lays the text downwards from the top of the line: the top of the ascent is
-			// put at -Ascent so the baseline falls on 0, then y is turned upwards.
-			path.AddString(str, FontFamily, (int)GdiStyle(extra), EmHeight, new PointF(0.0f, (float)-Ascent), format);
-			using (System.Drawing.Drawing2D.Matrix flip = new System.Drawing.Drawing2D.Matrix(1, 0, 0, -1, 0, 0))
+			// put at -Ascent so the baseline falls on 0, then y is turned upwards. It is laid 100
+			// times larger and scaled down, as libgdiplus rounds the advances to whole units.
+			path.AddString(str, FontFamily, (int)GdiStyle(extra), EmHeight * 100.0f, new PointF(0.0f, (float)-Ascent * 100.0f), format);
+			using (System.Drawing.Drawing2D.Matrix flip = new System.Drawing.Drawing2D.Matrix(0.01f, 0, 0, -0.01f, 0, 0))
 				path.Transform(flip);
 			format.Dispose();
 			return path;
