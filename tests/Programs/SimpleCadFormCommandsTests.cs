@@ -66,5 +66,22 @@ namespace Tests.Programs
                 }
             }
         }
+
+        [Fact]
+        public void PfTakesTheTypedPixelFormatAndEnterKeepsIt()
+        {
+            uint old = OpenGLImports.PIXELFORMATDESCRIPTOR.DefaultWindowPixelFormat;
+            try
+            {
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    s.Type("pf", "5");
+                    s.Type("pf", "");
+                    Assert.Equal(0, s.Unanswered);
+                    Assert.Equal(5u, OpenGLImports.PIXELFORMATDESCRIPTOR.DefaultWindowPixelFormat);
+                }
+            }
+            finally { OpenGLImports.PIXELFORMATDESCRIPTOR.DefaultWindowPixelFormat = old; }
+        }
     }
 }

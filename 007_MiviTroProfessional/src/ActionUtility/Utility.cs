@@ -217,7 +217,8 @@ namespace MiviTro.Professional.ActionUtility
             object v;
             StatusCode code = Run(Make("int", null), out v);
             value = v is int ? (int)v : 0;
-            return code;
+            // Enter alone gives no number: the user ends the input, as the line command reads it
+            return code == StatusCode.Success && "".Equals(v) ? StatusCode.exit : code;
         }
 
         public StatusCode getUserDouble(out double value)
