@@ -83,5 +83,22 @@ namespace Tests.Programs
             }
             finally { OpenGLImports.PIXELFORMATDESCRIPTOR.DefaultWindowPixelFormat = old; }
         }
+
+        [Fact]
+        public void TeditWritesTheTypedTextAndACancelEndsIt()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                vdText text = new vdText(s.Doc, "hello", new gPoint(0, 0), 2.0);
+                s.Doc.Model.Entities.AddItem(text);
+                s.Doc.Redraw(true);
+                s.Type("tedit", new gPoint(1, 0.5), InputText("1.5", true));
+                Assert.Equal("1,5", text.TextString);
+                // a cancelled input gives "" to the command, which writes it
+                s.Type("tedit", new gPoint(1, 0.5), InputText("2.5", false));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal("", text.TextString);
+            }
+        }
     }
 }

@@ -43,13 +43,13 @@ namespace MiviTro.Professional.Dialogs
 		/// <summary>The text written in the box.</summary>
 		public string InputText { get { return textInput.Text; } set { textInput.Text = value; } }
 
-		/// <summary>Shows the dialog and returns the text, or null when the user cancels.</summary>
+		/// <summary>Shows the dialog and returns the text, or "" when the user cancels.</summary>
 		public static string Show(string title, string prompt, string text, IWin32Window owner)
 		{
 			return Show(title, prompt, text, owner, Point.Empty);
 		}
 
-		/// <summary>Shows the dialog at a screen location (Point.Empty: the usual start position) and returns the text, or null when the user cancels.</summary>
+		/// <summary>Shows the dialog at a screen location (Point.Empty: the usual start position) and returns the text, or "" when the user cancels.</summary>
 		public static string Show(string title, string prompt, string text, IWin32Window owner, Point location)
 		{
 			using (frmInputText dlg = FenberelDialogs.getDialogRes(typeof(frmInputText), null) as frmInputText)
@@ -65,7 +65,7 @@ namespace MiviTro.Professional.Dialogs
 					dlg.Location = location;
 					res = owner == null ? dlg.ShowDialog() : dlg.ShowDialog(owner);
 				}
-				return res == DialogResult.OK ? dlg.InputText : null;
+				return res == DialogResult.OK ? dlg.InputText : "";
 			}
 		}
 	}
