@@ -100,5 +100,21 @@ namespace Tests.Programs
                 Assert.Equal("", text.TextString);
             }
         }
+
+        [Fact]
+        public void FilletradAsksTheRadiusAndRoundsTheCorner()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "30,0", "");
+                s.Type("line", "30,0", "30,30", "");
+                s.Type("filletrad", "5", new gPoint(10, 0), new gPoint(30, 10));
+                Assert.Equal(0, s.Unanswered);
+                vdArc arc = s.Doc.Model.Entities.OfType<vdArc>().Single();
+                Assert.Equal(5.0, arc.Radius, 6);
+                Assert.True(arc.Center.AreEqual(new gPoint(25, 5), 1e-6));
+                Assert.Equal(5.0, s.Doc.FilletRadius);
+            }
+        }
     }
 }

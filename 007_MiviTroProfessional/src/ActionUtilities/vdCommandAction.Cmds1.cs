@@ -564,7 +564,7 @@ namespace MiviTro.Professional.ActionUtilities
         /// <summary>Rounds the corner between two curves with the document's FilletRadius (see CmdFilletRadius).</summary>
         public bool CmdFillet(object EntityObject1, object EntityObject2)
         {
-            return CmdFilletRadius(EntityObject1, EntityObject2, null);
+            return CmdFilletRadius(EntityObject1, EntityObject2, Document == null ? null : (object)Document.FilletRadius);
         }
         /// <summary>
         /// Moves entity (a vdFigure, or the figures of a vdSelection; selected when null) to the

@@ -9,14 +9,27 @@ namespace MiviTro.Professional.ActionUtilities
     public sealed partial class vdCommandAction
     {
         /// <summary>
-        /// Rounds the corner between two curves with an arc of Radius (the document's
-        /// FilletRadius when null): the curves are picked when null, the second one with the
-        /// fillet shown as the cursor moves. The filleted curves replace the picked ones.
+        /// Rounds the corner between two curves with an arc of Radius (asked when null, the
+        /// document's FilletRadius offered and kept): the curves are picked when null, the second
+        /// one with the fillet shown as the cursor moves. The filleted curves replace the picked ones.
         /// </summary>
         public bool CmdFilletRadius(object EntityObject1, object EntityObject2, object Radius)
         {
             if (Document == null) return false;
             if (Document.RaiseActionStart("CmdFilletRadius")) return false;
+            if (IsObjectUser(Radius))
+            {
+                Prompt("Fillet radius:(" + Document.FilletRadius.ToString() + ")");
+                Document.ActionUtility.SetAcceptedStringValues(new string[] { }, Document.FilletRadius);
+                object value = Document.ActionUtility.getUserDist(null);
+                Prompt(null);
+                if (!(value is double))
+                {
+                    Document.RaiseActionError("CmdFilletRadius");
+                    return false;
+                }
+                Document.FilletRadius = (double)value;
+            }
             double radius = Radius is double ? (double)Radius : Document.FilletRadius;
             vdFigure fig;
             gPoint pt;
