@@ -116,5 +116,29 @@ namespace Tests.Programs
                 Assert.Equal(5.0, s.Doc.FilletRadius);
             }
         }
+
+        [Fact]
+        public void MagnifierShowsTheDrawingEnlargedInASquareAtTheCursor()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "0,0", "5");
+                s.Type("zoom e");
+                Color frame = Color.Empty;
+                s.Type("magnifier", (Func<bool>)delegate
+                {
+                    MiviTro.Actions.BaseAction magnifier = s.Doc.ActiveLayOut.OverAllActiveAction;
+                    if (magnifier == null || magnifier.IsStartUpAction) return false;
+                    // the cursor moves on the circle; the square, 210 pixels wide, has a gray frame
+                    gPoint cursor = s.Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(new gPoint(5, 0));
+                    typeof(Control).GetMethod("OnMouseMove", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(s.Framed.BaseControl, new object[] { new MouseEventArgs(MouseButtons.None, 0, (int)cursor.x, (int)cursor.y, 0) });
+                    frame = magnifier.Render.MemoryBitmap.GetPixel((int)cursor.x - 105, (int)cursor.y);
+                    return true;
+                }, new gPoint(5, 0));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(Color.Gray.ToArgb(), frame.ToArgb());
+            }
+        }
     }
 }

@@ -285,11 +285,11 @@ namespace MiviTro.Professional.vdPrimaries
             return world2ecs.Transform(worldPoint);
         }
 
-        /// <summary>The picture of the layout drawn last (null before it is drawn).</summary>
+        /// <summary>The picture of the layout drawn last (null before it is drawn): the memory image of its graphics context, which the render draws into only while it draws.</summary>
         [Browsable(false)]
         public Bitmap MemoryBitmap
         {
-            get { return Render.MemoryBitmap; }
+            get { return Render.GraphicsContext != null ? Render.GraphicsContext.MemoryBitmap : Render.MemoryBitmap; }
         }
 
         /// <summary>The bitmap the document draws into (its graphics context).</summary>
