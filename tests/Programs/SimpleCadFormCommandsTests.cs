@@ -140,5 +140,20 @@ namespace Tests.Programs
                 Assert.Equal(Color.Gray.ToArgb(), frame.ToArgb());
             }
         }
+
+        [Fact]
+        public void RoofOverARectangleRisesToItsRidge()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("polyline", "0,0", "40,0", "40,30", "0,30", "c");
+                s.Type("roof", new gPoint(20, 0));
+                Assert.Equal(0, s.Unanswered);
+                // 45 degrees up to the ridge, from 15,15 to 25,15 at half the width
+                Box ridge = s.Doc.Model.Entities.OfType<vdPolyline>().Last().BoundingBox;
+                Assert.True(ridge.Min.AreEqual(new gPoint(15, 15, 15), 1e-4) && ridge.Max.AreEqual(new gPoint(25, 15, 15), 1e-4));
+                Assert.True(s.Doc.Model.Entities.OfType<vd3DFace>().Count() >= 40);
+            }
+        }
     }
 }

@@ -26,7 +26,8 @@ namespace MiviTro.Geometry.Offset
 
         /// <summary>
         /// A hip roof over a closed outline: rings offset inward and raised by the same step (45 degrees)
-        /// until a ring loses a corner; [0] the four-point faces between rings, [1] the rings.
+        /// while a ring keeps its corners, the last one raised as far as it keeps them (up to the ridge);
+        /// [0] the four-point faces between rings, [1] the rings.
         /// </summary>
         static vdArray<gPoints>[] Roof(gPoints outline)
         {
@@ -40,16 +41,38 @@ namespace MiviTro.Geometry.Offset
             rings.AddItem(ring);
             for (int n = 0; n < 100 && step > 0; n++)
             {
+                double rise = step;
                 vdArray<Vertexes> next = OffsetStatic.Offset(new Vertexes(ring), offset);
-                if (next == null || next.Count != 1 || next[0].Count != ring.Count) break;
+                bool last = !KeepsCorners(next, ring);
+                if (last)
+                {
+                    // the highest rise below a step whose ring keeps every corner, found by halving
+                    double low = 0.0;
+                    next = null;
+                    for (int i = 0; i < 40; i++)
+                    {
+                        double mid = (low + rise) / 2.0;
+                        vdArray<Vertexes> test = OffsetStatic.Offset(new Vertexes(ring), offset * mid / step);
+                        if (KeepsCorners(test, ring)) { low = mid; next = test; }
+                        else rise = mid;
+                    }
+                    if (next == null) break;
+                    rise = low;
+                }
                 gPoints upper = new gPoints();
-                foreach (Vertex v in next[0]) upper.Add(new gPoint(v.x, v.y, ring[0].z + step));
+                foreach (Vertex v in next[0]) upper.Add(new gPoint(v.x, v.y, ring[0].z + rise));
                 for (int i = 0; i < ring.Count - 1; i++)
                     faces.AddItem(new gPoints(new gPoint[] { ring[i], ring[i + 1], upper[i + 1], upper[i] }));
                 rings.AddItem(upper);
                 ring = upper;
+                if (last) break;
             }
             return new vdArray<gPoints>[] { faces, rings };
+        }
+
+        static bool KeepsCorners(vdArray<Vertexes> next, gPoints ring)
+        {
+            return next != null && next.Count == 1 && next[0].Count == ring.Count;
         }
     }
 }
