@@ -155,5 +155,114 @@ namespace Tests.Programs
                 Assert.True(s.Doc.Model.Entities.OfType<vd3DFace>().Count() >= 40);
             }
         }
+
+        [Fact]
+        public void SendPutsThePickedFigureAtTheBackOrTheFront()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "0,0", "5");
+                s.Type("line", "20,0", "30,0", "");
+                s.Type("send", new gPoint(25, 0), "Back");
+                Assert.IsType<vdLine>(s.Doc.Model.Entities.Cast<vdFigure>().First());
+                s.Type("send", new gPoint(25, 0), "");
+                Assert.Equal(0, s.Unanswered);
+                Assert.IsType<vdLine>(s.Doc.Model.Entities.Cast<vdFigure>().Last());
+            }
+        }
+
+        [Fact]
+        public void QdimDimensionsThePickedLine()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "30,0", "");
+                s.Type("qdim", new gPoint(10, 0), "15,10");
+                Assert.Equal(0, s.Unanswered);
+                vdDimension dim = s.Doc.Model.Entities.OfType<vdDimension>().Single();
+                Assert.Equal(30.0, dim.DefPoint1.Distance2D(dim.DefPoint2), 6);
+            }
+        }
+
+        [Fact]
+        public void McopyCopiesTheSelectionToEachPointUntilCancelled()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "0,0", "5");
+                s.Type("mcopy", new gPoint(5, 0), "", "0,0", "20,0", "40,0", Keys.Escape);
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(new[] { 0.0, 20.0, 40.0 }, s.Doc.Model.Entities.OfType<vdCircle>().Select(c => Math.Round(c.Center.x, 6)).OrderBy(x => x));
+            }
+        }
+
+        [Fact]
+        public void OffOffsetsThePickedCurveToTheSideOfTheDistancePoint()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("polyline", "0,0", "40,0", "40,30", "");
+                s.Type("off", new gPoint(20, 0), new gPoint(20, 5));
+                Assert.Equal(0, s.Unanswered);
+                Box box = s.Doc.Model.Entities.OfType<vdPolyline>().Last().BoundingBox;
+                Assert.True(box.Min.AreEqual(new gPoint(0, 5), 1e-6) && box.Max.AreEqual(new gPoint(35, 30), 1e-6));
+            }
+        }
+
+        [Fact]
+        public void PalRedrawsThePickedImageInGrayLevels()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pal" + Guid.NewGuid().ToString("N") + ".png");
+            try
+            {
+                using (Bitmap bmp = new Bitmap(4, 2))
+                {
+                    bmp.SetPixel(0, 0, Color.Red);
+                    bmp.SetPixel(1, 0, Color.Yellow);
+                    bmp.Save(file);
+                }
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    s.Type("image " + file, new gPoint(0, 0));
+                    vdImage image = s.Doc.Model.Entities.OfType<vdImage>().Single();
+                    s.Type("pal", image.BoundingBox.MidPoint, "2");
+                    Assert.Equal(0, s.Unanswered);
+                    // red is nearer black, yellow nearer white
+                    Bitmap gray = image.ImageDefinition.Image.GetBitmap();
+                    Assert.Equal(Color.Black.ToArgb(), gray.GetPixel(0, 0).ToArgb());
+                    Assert.Equal(Color.White.ToArgb(), gray.GetPixel(1, 0).ToArgb());
+                }
+            }
+            finally { System.IO.File.Delete(file); }
+        }
+
+        [Fact]
+        public void PatternLoadsTheHatchPatternsOfTheChosenFile()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "stripes" + Guid.NewGuid().ToString("N") + ".pat");
+            try
+            {
+                System.IO.File.WriteAllText(file, "*STRIPES45, stripes at 45 degrees\n45, 0,0, 0,3\n");
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    s.Type("pattern", (Func<bool>)delegate
+                    {
+                        foreach (Form form in Application.OpenForms)
+                        {
+                            System.Reflection.FieldInfo owner = form.GetType().GetField("owner", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                            FileDialog dialog = owner == null ? null : owner.GetValue(form) as FileDialog;
+                            if (dialog == null || !form.Visible) continue;
+                            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog)).Text = file;
+                            ((Button)typeof(FileDialog).GetField("openSaveButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
+                            return true;
+                        }
+                        return false;
+                    });
+                    Assert.Equal(0, s.Unanswered);
+                    Assert.Equal(1, s.Doc.HatchPatterns.FindName("STRIPES45").PatternLines.Count);
+                }
+            }
+            finally { System.IO.File.Delete(file); }
+        }
     }
 }
