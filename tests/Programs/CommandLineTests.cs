@@ -97,9 +97,11 @@ namespace Tests.Programs
                 Assert.True(s.Doc.ViewCenter.AreEqual(new gPoint(5, 2), 0.1), s.Doc.ViewCenter.ToString());
                 Assert.InRange(s.Doc.ViewSize, 4.0, 8.0);
                 double fitted = s.Doc.ViewSize;
-                // the scale option runs with the 2 typed (its factor is issue 12's)
+                // the scale option runs with the 2 typed; asked, Enter alone keeps the view
                 s.Type("zoom s 2");
-                Assert.NotEqual(fitted, s.Doc.ViewSize, 3);
+                Assert.Equal(fitted / 2, s.Doc.ViewSize, 6);
+                s.Type("zoom s", "");
+                Assert.Equal(fitted / 2, s.Doc.ViewSize, 6);
                 s.Type("zoom p");
                 Assert.Equal(fitted, s.Doc.ViewSize, 6);
                 Assert.Equal(0, s.Unanswered);

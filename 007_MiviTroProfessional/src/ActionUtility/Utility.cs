@@ -231,7 +231,7 @@ namespace MiviTro.Professional.ActionUtility
             object v;
             StatusCode code = Run(Make("real", null), out v);
             value = v is double ? (double)v : 0.0;
-            return code;
+            return code == StatusCode.Success && "".Equals(v) ? StatusCode.exit : code;
         }
 
         public Keys getUserKeyValue()
