@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using MiviTro.Geometry;
 using MiviTro.Professional.Dialogs;
 using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using Xunit;
 
@@ -51,7 +52,7 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void XprintPrintsTheDrawingToTheImageFileChosenInItsDialogAndReportsAMissingPrinter()
+        public void XprintPrintsTheDrawingInBlackAndWhiteOnWhitePaperToTheImageFileChosenInItsDialogAndReportsAMissingPrinter()
         {
             string file = Path.Combine(Path.GetTempPath(), "xprint_" + Guid.NewGuid().ToString("N") + ".png");
             try
@@ -59,6 +60,7 @@ namespace Tests.Programs
                 using (SimpleCadSession s = new SimpleCadSession())
                 {
                     s.Type("circle", "0,0", "10");
+                    s.Doc.Model.Entities.OfType<vdCircle>().Single().PenColor = new vdColor(Color.Red);
                     s.Doc.ActiveLayOut.Printer.Resolution = 20;
                     // this machine has no printer
                     s.Type("xprint", PressPrint(false));
@@ -69,6 +71,8 @@ namespace Tests.Programs
                 using (Bitmap page = new Bitmap(file))
                 {
                     Color paper = page.GetPixel(0, 0);
+                    // the paper is white, and the red circle, printed in black and white, black
+                    Assert.Equal(new[] { Color.White.ToArgb(), Color.Black.ToArgb() }, (from y in Enumerable.Range(0, page.Height) from x in Enumerable.Range(0, page.Width) select page.GetPixel(x, y).ToArgb()).Distinct().OrderByDescending(c => c));
                     // the circle, scaled to fit the page, reaches from its left to its right side
                     int[] drawn = (from y in Enumerable.Range(0, page.Height) from x in Enumerable.Range(0, page.Width) where page.GetPixel(x, y) != paper select x).ToArray();
                     Assert.True(drawn.Length > 0 && drawn.Min() < page.Width / 10 && drawn.Max() > page.Width * 9 / 10);
@@ -80,7 +84,7 @@ namespace Tests.Programs
             }
         }
 
-        /// <summary>Presses Print in the print dialog the program shows, with "save to file" checked or not.</summary>
+        /// <summary>Presses Print in the print dialog the program shows, in black and white, with "save to file" checked or not.</summary>
         static Func<bool> PressPrint(bool toFile)
         {
             return delegate
@@ -88,6 +92,7 @@ namespace Tests.Programs
                 frmPrintManager dialog = Application.OpenForms.OfType<frmPrintManager>().FirstOrDefault();
                 if (dialog == null || !dialog.Visible) return false;
                 SimpleCadSession.Field<CheckBox>(dialog, "checkSaveToFile").Checked = toFile;
+                SimpleCadSession.Field<CheckBox>(dialog, "checkBnW").Checked = true;
                 dialog.BeginInvoke(new Action(SimpleCadSession.Field<Button>(dialog, "butPrint").PerformClick));
                 return true;
             };

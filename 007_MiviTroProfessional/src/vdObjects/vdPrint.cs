@@ -290,7 +290,7 @@ namespace MiviTro.Professional.vdObjects
                 if (mLayout != null)
                 {
                     Box window = (mPrintWindow == null || mPrintWindow.IsEmpty) ? GetDisplay() : mPrintWindow;
-                    mLayout.RenderToGraphics(g, window, bmp.Width, bmp.Height);
+                    mLayout.RenderToGraphics(g, window, bmp.Width, bmp.Height, this, bmp);
                 }
             }
             return bmp;
@@ -366,7 +366,7 @@ namespace MiviTro.Professional.vdObjects
                     using (Graphics g = Graphics.FromImage(metafile))
                     {
                         g.Clear(Color.White);
-                        if (mLayout != null) mLayout.RenderToGraphics(g, (mPrintWindow == null || mPrintWindow.IsEmpty) ? GetDisplay() : mPrintWindow, w, h);
+                        if (mLayout != null) mLayout.RenderToGraphics(g, (mPrintWindow == null || mPrintWindow.IsEmpty) ? GetDisplay() : mPrintWindow, w, h, this, null);
                     }
                 }
                 finally

@@ -384,6 +384,12 @@ namespace MiviTro.Professional.vdPrimaries
         /// <summary>Draws the figures of the layout into gr: the view is the layout's, showing the area (world, the extents when null) in width x height pixels.</summary>
         public void RenderToGraphics(Graphics gr, Box renderingArea, int width, int height)
         {
+            RenderToGraphics(gr, renderingArea, width, height, null, null);
+        }
+
+        /// <summary>As RenderToGraphics; with a printer, on white paper in the printer's color display (black and white as bmColor), applied to bmp, the image of gr.</summary>
+        internal void RenderToGraphics(Graphics gr, Box renderingArea, int width, int height, vdPrint printer, Bitmap bmp)
+        {
             if (gr == null || width <= 0 || height <= 0) return;
             Box area = (renderingArea != null && !renderingArea.IsEmpty) ? renderingArea : GetExtents();
             Box vbox = ViewBoxOf(area);
@@ -400,7 +406,14 @@ namespace MiviTro.Professional.vdPrimaries
                 double size = Math.Max(h, w * height / width);
                 r.ViewSize = size > 0.0 ? size : 1.0;
             }
-            DrawEntitiesWith(r);
+            if (printer != null)
+            {
+                r.MemoryBitmap = bmp;
+                r.Palette = Document.Palette.AsSystemPalette();
+                r.Palette.SetBkColorFixForground(Color.White);
+                r.ColorPalette = printer.OutInBlackWhite ? vdRender.ColorDisplay.bmColor : printer.ColorPalette;
+            }
+            DrawEntitiesWith(r, printer != null);
         }
 
         /// <summary>Draws the current view of the layout into bmp (scaled to its size).</summary>
@@ -418,13 +431,13 @@ namespace MiviTro.Professional.vdPrimaries
                 r.CurrentMatrix = World2ViewMatrix;
                 r.ViewCenter = ViewCenter;
                 r.ViewSize = ViewSize;
-                DrawEntitiesWith(r);
+                DrawEntitiesWith(r, false);
             }
         }
 
-        void DrawEntitiesWith(vdRender r)
+        void DrawEntitiesWith(vdRender r, bool onPaper)
         {
-            Color bk = vdRender.IsColorEmpty(BkColorEx) ? (Document != null ? Document.Palette.Background : Color.White) : BkColorEx;
+            Color bk = onPaper ? r.Palette.Background : vdRender.IsColorEmpty(BkColorEx) ? (Document != null ? Document.Palette.Background : Color.White) : BkColorEx;
             r.BkColor = bk;
             r.StartDraw(true);
             if (!r.Started) return;
@@ -434,6 +447,7 @@ namespace MiviTro.Professional.vdPrimaries
                 if (fig.Deleted || !fig.IsVisible()) continue;
                 fig.Draw(r);
             }
+            r.ApplyColorPalette();
             r.EndDraw();
         }
         #endregion

@@ -230,6 +230,29 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
+		/// Turns what is drawn on MemoryBitmap to grays (GrayScale), or to black and white
+		/// (bmColor): the palette's forground wherever it is not the background.
+		/// </summary>
+		public override void ApplyColorPalette()
+		{
+			Bitmap bmp = MemoryBitmap;
+			if (bmp == null || ColorPalette == ColorDisplay.TrueColor) return;
+			int bk = BkColor.ToArgb(), fore = (Palette != null ? Palette.Forground : Color.Black).ToArgb();
+			BitmapData data = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			int[] px = new int[data.Stride / 4 * data.Height];
+			System.Runtime.InteropServices.Marshal.Copy(data.Scan0, px, 0, px.Length);
+			for (int i = 0; i < px.Length; i++)
+			{
+				Color c = Color.FromArgb(px[i]);
+				int l = (c.R * 299 + c.G * 587 + c.B * 114) / 1000;
+				if (ColorPalette == ColorDisplay.GrayScale) px[i] = Color.FromArgb(c.A, l, l, l).ToArgb();
+				else if (px[i] != bk) px[i] = fore;
+			}
+			System.Runtime.InteropServices.Marshal.Copy(px, 0, data.Scan0, px.Length);
+			bmp.UnlockBits(data);
+		}
+
+		/// <summary>
 		/// Paints the drawing area with color; with applyGradient and a gradient color in the
 		/// global properties the area goes from color at the top to it at the bottom. An empty
 		/// color paints nothing.
