@@ -519,7 +519,7 @@ namespace MiviTro.Geometry
 		/// </summary>
 		public static int IntersectionLL3D(gPoint p1, gPoint p2, gPoint p3, gPoint p4, gPoint result)
 		{
-			Vector u = new Vector(p1, p2), v = new Vector(p3, p4), w = new Vector(p3, p1);
+			Vector u = new Vector(p2 - p1), v = new Vector(p4 - p3), w = new Vector(p1 - p3);
 			double a = u.Dot(u), b = u.Dot(v), c = v.Dot(v), d = u.Dot(w), e = v.Dot(w);
 			double den = a * c - b * b;
 			if (a == 0.0 || c == 0.0 || Math.Abs(den) <= 1e-12 * a * c) return 0;

@@ -30,7 +30,7 @@ namespace MiviTro.Geometry
 		public Vector(gPoint pt) : base(pt) { }
 
 		/// <summary>
-		/// The vector from p1 to p2 (not normalized).
+		/// The unit vector from p1 to p2.
 		/// </summary>
 		public Vector(gPoint p1, gPoint p2) { CalculateFrom2Points(p1, p2); }
 
@@ -107,9 +107,13 @@ namespace MiviTro.Geometry
 			return true;
 		}
 
+		/// <summary>
+		/// Makes this the unit vector from p1 to p2 (zero when they are the same point).
+		/// </summary>
 		public void CalculateFrom2Points(gPoint p1, gPoint p2)
 		{
 			SetValue(p2.x - p1.x, p2.y - p1.y, p2.z - p1.z);
+			Normalize();
 		}
 
 		/// <summary>

@@ -103,12 +103,18 @@ namespace Tests.Programs
         /// <summary>A click (left unless button says) at a user point of the drawing, as the mouse gives it to the control.</summary>
         public void Click(gPoint user, MouseButtons button = MouseButtons.Left)
         {
-            gPoint world = Doc.User2WorldMatrix.Transform(user);
-            gPoint pixel = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(world);
+            gPoint pixel = MoveTo(user);
             int x = (int)Math.Round(pixel.x), y = (int)Math.Round(pixel.y);
-            Mouse("OnMouseMove", MouseButtons.None, x, y);
             Mouse("OnMouseDown", button, x, y);
             Mouse("OnMouseUp", button, x, y);
+        }
+
+        /// <summary>The mouse moved, no button pressed, over a user point of the drawing; its pixel.</summary>
+        public gPoint MoveTo(gPoint user)
+        {
+            gPoint pixel = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(Doc.User2WorldMatrix.Transform(user));
+            Mouse("OnMouseMove", MouseButtons.None, (int)Math.Round(pixel.x), (int)Math.Round(pixel.y));
+            return pixel;
         }
 
         /// <summary>A left drag from one user point of the drawing to another (pixels taken from the view at the start).</summary>

@@ -771,8 +771,8 @@ namespace MiviTro.Professional.ActionUtilities
             Document.UndoHistory.StoreUndoGroup(true, "CHAMFER");
             if (trim)
             {
-                if (new Vector(ip, l1.StartPoint).Dot(dir1) < new Vector(ip, l1.EndPoint).Dot(dir1)) l1.StartPoint = c1; else l1.EndPoint = c1;
-                if (new Vector(ip, l2.StartPoint).Dot(dir2) < new Vector(ip, l2.EndPoint).Dot(dir2)) l2.StartPoint = c2; else l2.EndPoint = c2;
+                if (new Vector(l1.StartPoint - ip).Dot(dir1) < new Vector(l1.EndPoint - ip).Dot(dir1)) l1.StartPoint = c1; else l1.EndPoint = c1;
+                if (new Vector(l2.StartPoint - ip).Dot(dir2) < new Vector(l2.EndPoint - ip).Dot(dir2)) l2.StartPoint = c2; else l2.EndPoint = c2;
                 l1.Update();
                 l2.Update();
             }

@@ -414,7 +414,7 @@ namespace MiviTro.Professional.vdFigures
                         after.Normalize();
                         if ((plane + after).Length > 1e-9) plane = plane + after;
                         double d = along.Dot(plane);
-                        foreach (gPoint p in carried) next.Add(d == 0.0 ? new gPoint(p) : p + along * (new Vector(p, path[i]).Dot(plane) / d));
+                        foreach (gPoint p in carried) next.Add(d == 0.0 ? new gPoint(p) : p + along * (new Vector(path[i] - p).Dot(plane) / d));
                     }
                     carried = next;
                     VertexList.AddRange(next);
