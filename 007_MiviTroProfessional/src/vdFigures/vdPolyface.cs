@@ -492,30 +492,37 @@ namespace MiviTro.Professional.vdFigures
             return false;
         }
 
-        /// <summary>Draws the faces: their visible edges in wire modes, else filled polygons.</summary>
+        /// <summary>
+        /// Draws the faces: their visible edges in wire modes, else filled polygons; a pick that scans faces
+        /// gets both, each face under its index (ElementUserId) and edge k of face f as segment f * 4 + k.
+        /// </summary>
         public vdRender.DrawStatus DrawMeshes(vdRender render)
         {
             bool wire = render.RenderMode == vdRender.Mode.Wire2d || render.RenderMode == vdRender.Mode.Wire3d || render.RenderMode == vdRender.Mode.Wire2dGdiPlus;
+            RenderSelect isselect = render as RenderSelect;
+            bool faces = isselect != null && isselect.ScanFaces;
             for (int f = 0; f < FaceList.Count / 5; f++)
             {
                 if (render.StatusDraw == vdRender.DrawStatus.Break) break;
                 int color = FaceList[f * 5 + 4];
                 bool pushed = color >= 0 && render.Palette != null && color < render.Palette.Count;
                 if (pushed) render.PushPenstyle(render.Palette[color]);
-                if (wire)
+                if (wire || faces)
                 {
                     for (int k = 0; k < 4; k++)
                     {
                         int i1 = FaceList[f * 5 + k], i2 = FaceList[f * 5 + (k + 1) % 4];
                         if (i2 == 0) i2 = FaceList[f * 5];
                         if (i1 <= 0 || i1 == i2 || Math.Abs(i1) > VertexList.Count || Math.Abs(i2) > VertexList.Count || i2 == 0) continue;
-                        render.DrawLine(this, VertexList[i1 - 1], VertexList[Math.Abs(i2) - 1]);
+                        render.DrawLine(this, VertexList[i1 - 1], VertexList[Math.Abs(i2) - 1], f * 4 + k);
                     }
                 }
-                else
+                if (!wire || faces)
                 {
                     gPoints p = FacePoints(f);
+                    if (faces) isselect.ElementUserId = f;
                     if (p.Count >= 3) render.DrawSolidPolygon(this, p, vdRender.PolygonType.polygonNormal);
+                    if (faces) isselect.ElementUserId = -1;
                 }
                 if (pushed) render.PopPenstyle();
             }

@@ -60,6 +60,7 @@ namespace MiviTro.Render
             public bool anyIn, anyOut, cross, picked;
             public vdArray<RenterSelectObject.SEGMENT_ID> segments;
             public double dist = float.MaxValue;
+            public double faceZ = double.MinValue;
         }
 
         SelectingMode mMode = SelectingMode.Pick;
@@ -110,6 +111,13 @@ namespace MiviTro.Render
         public PickEntityMode PickMode { get { return mPickMode; } }
         public vdglTypes.ScanFlag ScanMode { get { return mScanFlag; } }
         public bool IsSinglePointSelect { get { return mMode == SelectingMode.Pick; } }
+
+        /// <summary>
+        /// A pick that takes the faces of a polyface (SCAN_MODEL_FACES or SCAN_EVERYTHING): the face drawn under
+        /// ElementUserId nearest to the eye under the pick becomes the hit's UserId, the lines drawn with a
+        /// segment within the pick size its segments.
+        /// </summary>
+        public bool ScanFaces { get { return mMode == SelectingMode.Pick && (mScanFlag & (vdglTypes.ScanFlag.SCAN_MODEL_FACES | vdglTypes.ScanFlag.SCAN_EVERYTHING)) != 0; } }
 
         /// <summary>The items hit, filled by Finish.</summary>
         public RenterSelectObjectArray SelectedObjects { get { return mSelectedObjects; } }
@@ -282,6 +290,28 @@ namespace MiviTro.Render
             mCurrentSender = prev;
         }
 
+        /// <summary>A line that is the segment-th part of its figure: while faces are scanned, a segment within the pick size is recorded.</summary>
+        public override void DrawLine(object sender, gPoint sp, gPoint ep, int segment)
+        {
+            object prev = mCurrentSender;
+            if (sender != null) mCurrentSender = sender;
+            HitState h = ScanFaces ? CurrentState() : null;
+            if (h != null && mPixelPolygon.Count > 0)
+            {
+                Matrix w2p = World2Pixelmatrix;
+                gPoint p1 = w2p.Transform(sp), p2 = w2p.Transform(ep);
+                double z;
+                if (SegmentDistance(mPixelPolygon[0], p1, p2, out z) <= mPickSize / 2.0)
+                {
+                    h.picked = true;
+                    if (h.segments == null) h.segments = new vdArray<RenterSelectObject.SEGMENT_ID>();
+                    h.segments.AddItem(new RenterSelectObject.SEGMENT_ID(segment, -1, 0, segment / 4, z));
+                }
+            }
+            base.DrawLine(sender, sp, ep, segment);
+            mCurrentSender = prev;
+        }
+
         /// <summary>Every line reaches the selection here, in pixels: it is tested against the selecting area.</summary>
         public override void PixelLineDraw(gPoint p1, gPoint p2)
         {
@@ -315,7 +345,7 @@ namespace MiviTro.Render
                 mHits.Add(obj, h);
                 mHitOrder.Add(h);
             }
-            if (ElementUserId != -1) h.segment = ElementUserId;
+            if (ElementUserId != -1 && !ScanFaces) h.segment = ElementUserId;
             return h;
         }
 
@@ -339,7 +369,8 @@ namespace MiviTro.Render
                     {
                         if (mPixelPolygon.Count == 0) return;
                         gPoint c = mPixelPolygon[0];
-                        double d = SegmentDistance(c, p1, p2);
+                        double z;
+                        double d = SegmentDistance(c, p1, p2, out z);
                         if (d <= mPickSize / 2.0)
                         {
                             h.picked = true;
@@ -378,6 +409,13 @@ namespace MiviTro.Render
                 {
                     h.picked = true;
                     h.dist = 0.0;
+                    // of the faces under the pick the nearest to the eye (the greatest view z) is taken
+                    double z = ScanFaces && ElementUserId != -1 ? DepthAt(mPixelPolygon[0], pix) : double.MinValue;
+                    if (z > h.faceZ)
+                    {
+                        h.faceZ = z;
+                        h.segment = ElementUserId;
+                    }
                 }
             }
             else if (mMode == SelectingMode.CROSSINGWINDOW)
@@ -405,12 +443,30 @@ namespace MiviTro.Render
             return inside;
         }
 
-        static double SegmentDistance(gPoint p, gPoint a, gPoint b)
+        /// <summary>The z at p (x, y) of the plane of the polygon poly.</summary>
+        static double DepthAt(gPoint p, gPoints poly)
+        {
+            // the polygon's normal by Newell's sums
+            double nx = 0.0, ny = 0.0, nz = 0.0;
+            for (int i = 0, j = poly.Count - 1; i < poly.Count; j = i++)
+            {
+                gPoint a = poly[j], b = poly[i];
+                nx += (a.y - b.y) * (a.z + b.z);
+                ny += (a.z - b.z) * (a.x + b.x);
+                nz += (a.x - b.x) * (a.y + b.y);
+            }
+            if (nz == 0.0) return poly[0].z;
+            return poly[0].z - (nx * (p.x - poly[0].x) + ny * (p.y - poly[0].y)) / nz;
+        }
+
+        /// <summary>The distance in x, y of p from the segment a b; z is the segment's z at its point nearest to p.</summary>
+        static double SegmentDistance(gPoint p, gPoint a, gPoint b, out double z)
         {
             double dx = b.x - a.x, dy = b.y - a.y;
             double len2 = dx * dx + dy * dy;
             double t = len2 > 0.0 ? ((p.x - a.x) * dx + (p.y - a.y) * dy) / len2 : 0.0;
             t = Math.Max(0.0, Math.Min(1.0, t));
+            z = a.z + t * (b.z - a.z);
             double x = a.x + t * dx - p.x, y = a.y + t * dy - p.y;
             return Math.Sqrt(x * x + y * y);
         }
@@ -451,7 +507,9 @@ namespace MiviTro.Render
 
         static RenterSelectObject NewHit(HitState h)
         {
-            RenterSelectObject hit = new RenterSelectObject(h.obj, h.dist, h.mat, h.segment, h.stack);
+            // a face taken by its depth is the hit's UserId only: its segments are the lines picked
+            RenterSelectObject hit = new RenterSelectObject(h.obj, h.dist, h.mat, h.faceZ > double.MinValue ? -1 : h.segment, h.stack);
+            hit.segmentIndex = h.segment;
             if (h.segments != null) hit.segments.AddRange(h.segments);
             // a figure that names no part of it is hit as a whole: one segment, -1 for any
             if (hit.segments.Count == 0) hit.segments.AddItem(new RenterSelectObject.SEGMENT_ID(-1, -1, 0, 0, 0.0));
