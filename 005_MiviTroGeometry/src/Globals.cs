@@ -624,11 +624,12 @@ namespace MiviTro.Geometry
 		/// <summary>
 		/// The center of the circle through three xy points; false if they are on a line.
 		/// </summary>
-		/// <summary>The center of the circle through the 3 points; null when they are on a line.</summary>
+		/// <summary>The center of the circle through the 3 points; p1 (a circle of radius 0) when they are on a line, as its callers take a point.</summary>
 		public static gPoint getCircleCenFrom3Pts(gPoint p1, gPoint p2, gPoint p3)
 		{
-			gPoint c = new gPoint();
-			return getCircleCenFrom3Pts(p1, p2, p3, c) ? c : null;
+			gPoint c = new gPoint(p1);
+			getCircleCenFrom3Pts(p1, p2, p3, c);
+			return c;
 		}
 
 		public static bool getCircleCenFrom3Pts(gPoint p1, gPoint p2, gPoint p3, gPoint center)

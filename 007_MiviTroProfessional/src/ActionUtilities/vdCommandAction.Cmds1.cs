@@ -1,6 +1,7 @@
 using System;
 using MiviTro.Actions;
 using MiviTro.Geometry;
+using MiviTro.Professional.Actions;
 using MiviTro.Professional.CommandActions;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.vdCollections;
@@ -110,6 +111,35 @@ namespace MiviTro.Professional.ActionUtilities
 
         #endregion
 
+        /// <summary>
+        /// Runs command (part 007's ActionGroupCommand) on the active layout and waits until it has ended; true when
+        /// it ended with its figure added (the document's ActionEnd of name), false on its ActionError.
+        /// </summary>
+        bool RunGroupCommand(ActionGroupCommand command, string name, params object[] parameters)
+        {
+            if (Document == null || Document.ActiveLayOut == null) return false;
+            bool? ended = null;
+            vdDocument.ActionEndEventHandler end = delegate(object sender, string actionName) { if (actionName == name) ended = true; };
+            vdDocument.ActionErrorEventHandler error = delegate(object sender, string actionName) { if (actionName == name) ended = false; };
+            Document.ActionEnd += end;
+            Document.ActionError += error;
+            try
+            {
+                command.Run(Document.ActiveLayOut, parameters);
+                while (ended == null)
+                {
+                    System.Windows.Forms.Application.DoEvents();
+                    System.Threading.Thread.Sleep(1);
+                }
+            }
+            finally
+            {
+                Document.ActionEnd -= end;
+                Document.ActionError -= error;
+            }
+            return ended.Value;
+        }
+
         /// <summary>Cancels the last action that runs on the active layout (the startup action stays).</summary>
         public void Cancel1()
         {
@@ -117,43 +147,12 @@ namespace MiviTro.Professional.ActionUtilities
         }
 
         /// <summary>
-        /// Draws a circle of CenterPoint (user coordinates) and Radius; the center is picked and
-        /// the radius dragged when null.
+        /// Draws a circle of CenterPoint (user coordinates) and Radius (CommandCircle); those given as null or
+        /// "USER" are asked, the centre also as 2p or 3p for a circle through two or three points.
         /// </summary>
         public bool CmdCircle(object CenterPoint, object Radius)
         {
-            if (Document == null) return false;
-            if (Document.RaiseActionStart("CmdCircle")) return false;
-            gPoint center = ArgPoint(CenterPoint, "CenterPoint: ", null);
-            if (center == null) goto error;
-            double radius;
-            if (IsObjectUser(Radius))
-            {
-                ActionCircle actl = new ActionCircle(center, Document.ActiveLayOut);
-                Document.ActionAdd(actl);
-                Prompt("Radius:");
-                StatusCode code = Document.ActionWaitToFinish(actl, true);
-                Prompt(null);
-                if (code != StatusCode.Success || !(actl.Value is double)) goto error;
-                radius = (double)actl.Value;
-            }
-            else
-            {
-                object r = GetUserDefaultValueDouble(Radius);
-                if (r == null) goto error;
-                radius = (double)r;
-            }
-            vdCircle cir = new vdCircle();
-            cir.SetUnRegisterDocument(Document);
-            cir.InitializeProperties();
-            cir.Center = center;
-            cir.Radius = Math.Abs(radius);
-            AddNewFigure(cir, true);
-            Document.RaiseActionEnd("CmdCircle");
-            return true;
-        error:
-            Document.RaiseActionError("CmdCircle");
-            return false;
+            return RunGroupCommand(new CommandCircle(), "CmdCircle", CenterPoint, Radius);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using MiviTro.Actions;
 using MiviTro.Geometry;
+using MiviTro.Professional.Actions;
 using MiviTro.Professional.CommandActions;
 using MiviTro.Professional.Constants;
 using MiviTro.Professional.vdFigures;
@@ -9,31 +10,12 @@ namespace MiviTro.Professional.ActionUtilities
     public sealed partial class vdCommandAction
     {
         /// <summary>
-        /// Draws a polyline through the points of ParamList (gPoints, user coordinates), or
-        /// through points the user picks when it is null or "USER" (Enter ends, Undo drops the
-        /// last point, Close closes it).
+        /// Draws a polyline (CommandPLine) through points the user picks when ParamList is null or "USER": lines and
+        /// arcs (Arc, CEnter, Angle, Radius, Tangential, Line), Close closes it, Undo drops the last point, Enter ends.
         /// </summary>
         public bool CmdPolyLine(object ParamList)
         {
-            if (Document == null) return false;
-            if (Document.RaiseActionStart("CmdPolyLine")) return false;
-            vdPolyline pl;
-            if (IsObjectUser(ParamList)) pl = getUserPolyline(false);
-            else
-            {
-                gPoints pts = ParamList as gPoints;
-                pl = (pts == null || pts.Count < 2) ? null : new vdPolyline(Document, pts);
-                if (pl != null) pl.setDocumentDefaults();
-            }
-            if (pl == null || pl.VertexList.Count < 2)
-            {
-                Document.RaiseActionError("CmdPolyLine");
-                return false;
-            }
-            pl.Transformby(Document.User2WorldMatrix);
-            AddCmdFigure(pl);
-            Document.RaiseActionEnd("CmdPolyLine");
-            return true;
+            return RunGroupCommand(new CommandPLine(), "CmdPolyLine", ParamList);
         }
 
         /// <summary>A polyline (user coordinates, not added to the document) through points the user picks; null when cancelled at the first point.</summary>

@@ -40,6 +40,20 @@ namespace MiviTro.Professional.CommandActions
 		}
 
 		/// <summary>
+		/// Enter alone at a prompt of key words with no default ends the polyline as a right click does: the action is
+		/// cancelled (CommandPLine ends the polyline on that; a value "" it takes as no point and asks again).
+		/// </summary>
+		public override bool Parse(string value, Matrix user2world, LUnits lunits, AUnits aunits)
+		{
+			if (value == "" && IsStarted && DefaultValue == null && AcceptedStringValues != null)
+			{
+				CancelAction(this);
+				return true;
+			}
+			return base.Parse(value, user2world, lunits, aunits);
+		}
+
+		/// <summary>
 		/// A picked point as the last vertex with the bulge of the arc segment that ends there (kept on the vertex
 		/// before it); other values as they are.
 		/// </summary>
