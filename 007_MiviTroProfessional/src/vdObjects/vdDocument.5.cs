@@ -1215,51 +1215,37 @@ namespace MiviTro.Professional.vdObjects
         }
 
         /// <summary>
-        /// Compares the figures of the models by handle: a figure of both with the same compare hash
-        /// is common, with another hash modified, in one drawing only exclusive; a figure without a
-        /// handle is incomparable. NumberofDiffs counts the modified and exclusive ones.
+        /// Compares the figures of the models through vdFigureComparer.GetDifferences2: a figure whose content
+        /// the other drawing also holds is common, one paired by type and handle with other content modified,
+        /// one with no pair exclusive, one whose compare hash is 0 incomparable. NumberofDiffs is its count,
+        /// -1 when the models can't be compared.
         /// </summary>
         public IvdCompareResults Compare(vdDocument with)
         {
             vdCompareResults res = new vdCompareResults();
             if (with == null) return res;
-            Dictionary<ulong, vdFigure> others = new Dictionary<ulong, vdFigure>();
-            foreach (vdFigure f in with.Model.Entities)
+            ObjectCompareStatus[] flags1, flags2;
+            res.mNumberofDiffs = vdFigureComparer.GetDifferences2(Model.Entities, with.Model.Entities, MeterProgress, out flags1, out flags2);
+            if (res.mNumberofDiffs < 0) return res;
+            AddCompareResults(flags1, res.mDrawing1Common, res.mDrawing1Modified, res.mDrawing1Exclusive, res.mDrawing1Incomparable);
+            AddCompareResults(flags2, res.mDrawing2Common, res.mDrawing2Modified, res.mDrawing2Exclusive, res.mDrawing2Incomparable);
+            return res;
+        }
+
+        static void AddCompareResults(ObjectCompareStatus[] flags, vdSelection common, vdSelection modified, vdSelection exclusive, vdSelection incomparable)
+        {
+            foreach (ObjectCompareStatus flag in flags)
             {
-                if (f.Deleted) continue;
-                if (f.HandleId == 0 || others.ContainsKey(f.HandleId)) res.mDrawing2Incomparable.AddItem(f);
-                else others.Add(f.HandleId, f);
-            }
-            int diffs = 0;
-            foreach (vdFigure f in Model.Entities)
-            {
-                if (f.Deleted) continue;
-                vdFigure o;
-                if (f.HandleId == 0) res.mDrawing1Incomparable.AddItem(f);
-                else if (!others.TryGetValue(f.HandleId, out o)) { res.mDrawing1Exclusive.AddItem(f); diffs++; }
-                else
+                if (flag.IsDeleted) continue;
+                vdFigure fig = (vdFigure)flag.sourceobject;
+                switch (flag.mStatus)
                 {
-                    others.Remove(f.HandleId);
-                    if (o.GetType() == f.GetType() && o.GetCompareHash() == f.GetCompareHash())
-                    {
-                        res.mDrawing1Common.AddItem(f);
-                        res.mDrawing2Common.AddItem(o);
-                    }
-                    else
-                    {
-                        res.mDrawing1Modified.AddItem(f);
-                        res.mDrawing2Modified.AddItem(o);
-                        diffs++;
-                    }
+                    case ObjectCompareStatus.CompareStatusFlags.Same: common.AddItem(fig); break;
+                    case ObjectCompareStatus.CompareStatusFlags.Different: modified.AddItem(fig); break;
+                    case ObjectCompareStatus.CompareStatusFlags.Incomparable: incomparable.AddItem(fig); break;
+                    default: exclusive.AddItem(fig); break;
                 }
             }
-            foreach (vdFigure o in others.Values)
-            {
-                res.mDrawing2Exclusive.AddItem(o);
-                diffs++;
-            }
-            res.mNumberofDiffs = diffs;
-            return res;
         }
 
         public int Purge()
@@ -1793,18 +1779,14 @@ namespace MiviTro.Professional.vdObjects
             return SaveAs(fileName, PreviewImage, null);
         }
 
-        /// <summary>The drawing as .vdml text in memory (gzip compressed when compress).</summary>
+        /// <summary>The drawing as .vdml text in memory, or as a .vdcl (a zip of its .vdml) when compress.</summary>
         public MemoryStream ToStream(bool compress)
         {
             MemoryStream ms = new MemoryStream();
-            using (Serializer serializer = new Serializer(ms)) WriteTo(serializer);
+            string entry = (string.IsNullOrEmpty(mFileName) ? "drawing" : Path.GetFileNameWithoutExtension(mFileName)) + ".vdml";
+            using (Serializer serializer = compress ? new Serializer(ms, entry) : new Serializer(ms)) WriteTo(serializer);
             ms.Position = 0;
-            if (!compress) return ms;
-            MemoryStream zipped = new MemoryStream();
-            using (System.IO.Compression.GZipStream gz = new System.IO.Compression.GZipStream(zipped, System.IO.Compression.CompressionMode.Compress, true))
-                ms.CopyTo(gz);
-            zipped.Position = 0;
-            return zipped;
+            return ms;
         }
 
         public MemoryStream ToStream()
@@ -1817,15 +1799,9 @@ namespace MiviTro.Professional.vdObjects
             if (stream == null) return false;
             try
             {
-                if (iscompressed)
-                {
-                    MemoryStream plain = new MemoryStream();
-                    using (System.IO.Compression.GZipStream gz = new System.IO.Compression.GZipStream(stream, System.IO.Compression.CompressionMode.Decompress, true))
-                        gz.CopyTo(plain);
-                    plain.Position = 0;
-                    stream = plain;
-                }
-                return ReadFrom(act => new DeSerializer(stream, act));
+                // a .vdcl is read from its start, also when it was just written to the stream
+                if (iscompressed && stream.CanSeek) stream.Position = 0;
+                return ReadFrom(act => new DeSerializer(stream, act, iscompressed));
             }
             catch (Exception ex)
             {

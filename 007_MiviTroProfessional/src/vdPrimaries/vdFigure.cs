@@ -17,7 +17,7 @@ namespace MiviTro.Professional.vdPrimaries
     /// The base of the drawing figures: pen, layer, visibility, grips and the drawing frame every figure shares.
     /// </summary>
     [ComVisible(true), ClassInterface(ClassInterfaceType.None), ComDefaultInterface(typeof(IvdFigure))]
-    public abstract class vdFigure : vdPrimary, IvdFigure, IRenderListItem, IDraw3DFlag, IBoundingBox
+    public abstract class vdFigure : vdPrimary, IvdFigure, IRenderListItem, IDraw3DFlag, IBoundingBox, ICompareHash
     {
         /// <summary>
         /// Flags that the render global properties hold for figures
@@ -625,6 +625,12 @@ namespace MiviTro.Professional.vdPrimaries
         public virtual int GetCompareHash()
         {
             return GetType().GetHashCode();
+        }
+
+        /// <summary>The compare hash the figure comparer asks for: GetCompareHash.</summary>
+        int ICompareHash.GetCompareHashCode()
+        {
+            return GetCompareHash();
         }
 
         /// <summary>The point of the figure nearest to givenPoint (from its sampled outline).</summary>

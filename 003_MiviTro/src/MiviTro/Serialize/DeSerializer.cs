@@ -22,8 +22,21 @@ namespace MiviTro.Serialize
 		/// Reads the stream; the stream stays open after Dispose. A null activator knows the types of this library.
 		/// </summary>
 		public DeSerializer(Stream stream, Activator activator)
+			: this(stream, activator, false)
 		{
-			mTextReader = new StreamReader(stream, System.Text.Encoding.UTF8, true, 4096, true);
+		}
+
+		/// <summary>
+		/// Reads the stream, a zip as a .vdcl file when zipped; the stream stays open after Dispose.
+		/// </summary>
+		public DeSerializer(Stream stream, Activator activator, bool zipped)
+		{
+			if (zipped)
+				mTextReader = zipUtil.getZipFileReader(stream, false);
+			else
+				mTextReader = new StreamReader(stream, System.Text.Encoding.UTF8, true, 4096, true);
+			if (mTextReader == null)
+				throw new InvalidDataException("The stream holds no drawing.");
 			SetActivator(activator);
 		}
 

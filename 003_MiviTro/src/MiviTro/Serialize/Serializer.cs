@@ -45,6 +45,15 @@ namespace MiviTro.Serialize
 		}
 
 		/// <summary>
+		/// Writes to the stream a .vdcl, a zip holding the one entry vdmlEntryName (as the file constructor writes it); the stream stays open after Dispose.
+		/// </summary>
+		public Serializer(Stream stream, string vdmlEntryName)
+		{
+			mTextWriter = zipUtil.getZipFileWriter(vdmlEntryName, stream, false);
+			mLatin1 = true;
+		}
+
+		/// <summary>
 		/// Writes the file fileName: a zip holding one .vdml entry when its extension is .vdcl, else plain XML.
 		/// </summary>
 		public Serializer(string fileName)

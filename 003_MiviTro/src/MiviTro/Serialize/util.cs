@@ -11,7 +11,14 @@ namespace MiviTro.Serialize
 	{
 		public static StreamWriter getZipFileWriter(string fileName,string zipFileName)
 		{	
-			ZipOutputStream s = new ZipOutputStream(File.Create(zipFileName));
+			return getZipFileWriter(fileName, File.Create(zipFileName), true);
+		}
+
+		/// <summary>The writer of the one entry fileName of a zip written to stream; closing it finishes the zip, and closes stream when isStreamOwner.</summary>
+		public static StreamWriter getZipFileWriter(string fileName, Stream stream, bool isStreamOwner)
+		{
+			ZipOutputStream s = new ZipOutputStream(stream);
+			s.IsStreamOwner = isStreamOwner;
 
 			ZipEntry entry = new ZipEntry(fileName);
 			s.PutNextEntry(entry);
@@ -23,7 +30,14 @@ namespace MiviTro.Serialize
 
 		public static StreamReader getZipFileReader(string fileName)
 		{	
-				ZipInputStream s = new ZipInputStream(File.OpenRead(fileName));
+				return getZipFileReader(File.OpenRead(fileName), true);
+		}
+
+		/// <summary>The reader of the first entry of the zip read from stream; closing it closes stream when isStreamOwner.</summary>
+		public static StreamReader getZipFileReader(Stream stream, bool isStreamOwner)
+		{
+				ZipInputStream s = new ZipInputStream(stream);
+				s.IsStreamOwner = isStreamOwner;
 
 				ZipEntry entry = s.GetNextEntry();
 		        // Only the first entry is read. A missing entry or a directory entry gives null.
