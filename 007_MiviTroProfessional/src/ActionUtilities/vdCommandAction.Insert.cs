@@ -1,6 +1,7 @@
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdPrimaries;
+using MiviTro.Professional.vdObjects;
 
 namespace MiviTro.Professional.ActionUtilities
 {
@@ -18,7 +19,8 @@ namespace MiviTro.Professional.ActionUtilities
         }
 
         /// <summary>
-        /// Shows the insert block dialog and inserts the block it gives; what it leaves open is picked on screen.
+        /// Shows the insert block dialog and inserts the block it gives (a drawing file chosen is first added as a block
+        /// named after the file); what it leaves open is picked on screen.
         /// With Ask values each attribute's value is asked at its prompt; with Explode the insert is exploded.
         /// </summary>
         public bool CmdInsertBlockDialog()
@@ -29,6 +31,15 @@ namespace MiviTro.Professional.ActionUtilities
             bool explode, askAttributes;
             MiviTro.Professional.Dialogs.FenberelDialogs dialogs = new MiviTro.Professional.Dialogs.FenberelDialogs(Document, Document.ActiveActionControl);
             if (!dialogs.CmdInsertBlockDialog(out name, out ins, out scales, out rot, out explode, out askAttributes)) return false;
+            if (Document.Blocks.FindName(name) == null && System.IO.File.Exists(name))
+            {
+                // the drawing file chosen is read and added as a block named after the file
+                vdDocument drawing = new vdDocument(true);
+                if (!drawing.Open(name)) { drawing.Dispose(); return false; }
+                name = MiviTro.Professional.Utilities.vdGlobals.GetFileNameWithoutExtension(name);
+                Document.Blocks.AddFromDocument(name, drawing, vdDocument.MergeTablesFlags.CreateNew);
+                drawing.Dispose();
+            }
             gPoint s = scales as gPoint;
             if (rot is double) rot = (double)rot * System.Math.PI / 180.0;
             if (!CmdInsert(name, ins, MiviTro.Professional.CommandActions.FollowMode.None, null, s != null ? (object)s.x : null, s != null ? (object)s.y : null, s != null ? (object)s.z : null, rot)) return false;

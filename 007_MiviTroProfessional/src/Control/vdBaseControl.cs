@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using MiviTro.Professional.vdObjects;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.vdCollections;
+using MiviTro.Professional.DragDrop;
 
 namespace MiviTro.Professional.Control
 {
@@ -198,18 +199,33 @@ namespace MiviTro.Professional.Control
 		protected override void OnDragEnter(DragEventArgs e)
 		{
 			base.OnDragEnter(e);
-			if (e.Data.GetDataPresent(DataFormats.FileDrop)) e.Effect = DragDropEffects.Copy;
+			if (mDocument == null) return;
+			e.Effect = DropTarget.GetDefualtEffect(e, mDocument.ActiveLayOut);
+			mDocument.ActiveLayOut.DropImplement.OnDragEnter(e);
 		}
 
-		/// <summary>Opens the first dropped file unless a vdDragDrop handler cancels.</summary>
+		protected override void OnDragOver(DragEventArgs e)
+		{
+			base.OnDragOver(e);
+			if (mDocument == null) return;
+			e.Effect = DropTarget.GetDefualtEffect(e, mDocument.ActiveLayOut);
+			mDocument.ActiveLayOut.DropImplement.OnDragOver(e);
+		}
+
+		protected override void OnDragLeave(EventArgs e)
+		{
+			base.OnDragLeave(e);
+			if (mDocument != null) mDocument.ActiveLayOut.DropImplement.OnDragLeave(e);
+		}
+
+		/// <summary>Drops on the active layout unless a vdDragDrop handler cancels.</summary>
 		protected override void OnDragDrop(DragEventArgs e)
 		{
 			base.OnDragDrop(e);
 			bool cancel = false;
 			if (vdDragDrop != null) vdDragDrop(e, ref cancel);
 			if (cancel || mDocument == null) return;
-			string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
-			if (files != null && files.Length > 0 && mDocument.Open(files[0])) mDocument.Redraw(true);
+			mDocument.ActiveLayOut.DropImplement.OnDragDrop(e);
 		}
 
 		protected override void Dispose(bool disposing)

@@ -93,7 +93,7 @@ namespace MiviTro.Professional.DragDrop
             if (ms == null)
             {
                 //try add file
-                System.Windows.Forms.DataObject dataobject = new System.Windows.Forms.DataObject(e.Data);
+                System.Windows.Forms.DataObject dataobject = e.Data as System.Windows.Forms.DataObject ?? new System.Windows.Forms.DataObject(e.Data);
                 if (ContainsValidDropFile(dataobject,this.mLayout))
                 {
                     StringCollection files = dataobject.GetFileDropList();
@@ -374,7 +374,7 @@ namespace MiviTro.Professional.DragDrop
         /// <returns>the DragDropEffects means Copy or Move</returns>
         public static System.Windows.Forms.DragDropEffects GetDefualtEffect(DragEventArgs e, vdLayout layout)
         {
-            System.Windows.Forms.DataObject dataobject = new System.Windows.Forms.DataObject(e.Data);
+            System.Windows.Forms.DataObject dataobject = e.Data as System.Windows.Forms.DataObject ?? new System.Windows.Forms.DataObject(e.Data);
             if ((dataobject.GetDataPresent(vdDocument.ClipboardVDMLFormat) || dataobject.GetDataPresent(vdDocument.ClipboardVDMLBytesFormat)) || ContainsValidDropFile(dataobject,layout))
             {
                 // Key-state bit 8 is the Control key, so Ctrl forces Copy when it is allowed;

@@ -98,14 +98,14 @@ namespace MiviTro.Professional.vdCollections
         {
             return PurgeUnused(vdTableDependeciesArgs.TableTypes.Blocks, a => a.Blocks);
         }
-            /// <summary>A block named name holding copies of the model figures of document (its tables merged into this document); an existing block of that name is returned unless flag is CreateNew, which fills it anew (as a bound external reference).</summary>
+            /// <summary>A block named name holding copies of the model figures of document (its tables merged into this document); an existing block of that name is returned unless flag is CreateNew, which fills it anew (as a bound external reference); an empty name gives a block of no table (a preview).</summary>
         public vdBlock AddFromDocument(string name, vdDocument document, vdDocument.MergeTablesFlags flag)
         {
             if (document == null || Document == null) return null;
             vdBlock blk = FindName(name);
             if (blk != null && flag != vdDocument.MergeTablesFlags.CreateNew) return blk;
             if (blk != null) blk.Entities.RemoveAll();
-            else blk = new vdBlock(Document, name);
+            else blk = string.IsNullOrEmpty(name) ? new vdBlock(Document) : new vdBlock(Document, name);
             blk.InsUnits = document.InsUnits;
             foreach (vdPrimaries.vdFigure fig in document.Model.Entities)
             {
@@ -113,7 +113,7 @@ namespace MiviTro.Professional.vdCollections
                 vdPrimaries.vdFigure copy = fig.Clone(Document) as vdPrimaries.vdFigure;
                 if (copy != null) blk.Entities.AddItem(copy);
             }
-            AddItem(blk);
+            if (!string.IsNullOrEmpty(name)) AddItem(blk);
             blk.Update();
             return blk;
         }

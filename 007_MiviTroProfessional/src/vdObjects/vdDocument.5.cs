@@ -942,10 +942,10 @@ namespace MiviTro.Professional.vdObjects
         public void ZoomScale(double scalefactor) { ActiveRenderingView.ZoomScale(scalefactor); }
         public bool ZoomPrevious() { return ActiveLayOut.ZoomPrevious(); }
 
-        /// <summary>True when the document reads the file's format (.vdml, .vdcl, or a format a handler of OnIsValidOpenFormat accepts).</summary>
+        /// <summary>True when Open reads the file's format (.vdml, .vdcl, .dxf through the DXF reader, .ifc through the IFC manager, or a format a handler of OnIsValidOpenFormat accepts).</summary>
         public bool IsvalidOpenFormat(string fileName)
         {
-            if (IsVdmlFile(fileName)) return true;
+            if (IsVdmlFile(fileName) || MiviTro.Serialize.Activator.IsExtensionOf(fileName, ".dxf") || MiviTro.Professional.Utilities.Reflections.IsSupportedIFCExtension(fileName)) return true;
             bool success = false;
             if (OnIsValidOpenFormat != null) OnIsValidOpenFormat(this, Path.GetExtension(fileName), ref success);
             return success;
@@ -1128,6 +1128,8 @@ namespace MiviTro.Professional.vdObjects
             }
             vdInsert ins = new vdInsert(this, block, insertionpoint ?? new gPoint(), 0.0, 1.0, 1.0, 1.0);
             (EntitiesCollectionToAdd ?? Model.Entities).AddItem(ins);
+            ins.Update();
+            ins.Invalidate();
             return ins;
         }
 

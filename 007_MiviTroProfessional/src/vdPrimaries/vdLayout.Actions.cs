@@ -377,6 +377,9 @@ namespace MiviTro.Professional.vdPrimaries
             if (action != null) action.MouseLeave();
         }
 
+        /// <summary>The drop of the layout: drawing data dragged over it and drawing files dropped on it.</summary>
+        internal MiviTro.Professional.DragDrop.DropTarget DropImplement { get { return mDropImplement; } }
+
         public virtual void KeyDown(object sender, KeyEventArgs e)
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.KeyDown, e);

@@ -183,7 +183,7 @@ namespace SimpleCAD
             if (!System.IO.Directory.Exists(TestDrawingDir))
                 return;
 
-            DataObject dataObject = new DataObject(drgevent.Data);
+            DataObject dataObject = drgevent.Data as DataObject ?? new DataObject(drgevent.Data);
             if (dataObject.GetDataPresent("FIleDrop"))
             {
                 // The log name uses the machine name, so runs on different machines write to
