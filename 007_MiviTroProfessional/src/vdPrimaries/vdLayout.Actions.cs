@@ -260,9 +260,10 @@ namespace MiviTro.Professional.vdPrimaries
             control.Cursor = cursor != null ? cursor : Cursors.Default;
         }
 
-        /// <summary>Shows the finished drawing and the actions on control again.</summary>
+        /// <summary>Shows the finished drawing and the actions on control (null: the layout's own) again.</summary>
         public void RefreshGraphicsControl(System.Windows.Forms.Control control)
         {
+            if (control == null) control = ActiveActionRender.control;
             if (control == null || control.IsDisposed) return;
             control.Invalidate();
             control.Update();
