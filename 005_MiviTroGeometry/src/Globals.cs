@@ -377,11 +377,12 @@ namespace MiviTro.Geometry
 		}
 
 		/// <summary>
-		/// The distance of pt from the line through p1 and p2 (from the segment when bounded).
+		/// The distance of pt from the whole line through p1 and p2 (past the points too); with use2d measured in xy.
 		/// </summary>
-		public static double distPointFromLine(gPoint pt, gPoint p1, gPoint p2, bool bounded)
+		public static double distPointFromLine(gPoint pt, gPoint p1, gPoint p2, bool use2d)
 		{
-			return LineNearestTo(p1, p2, pt, bounded).Distance3D(pt);
+			gPoint nearest = LineNearestTo(p1, p2, pt, false, use2d);
+			return use2d ? nearest.Distance2D(pt) : nearest.Distance3D(pt);
 		}
 
 		/// <summary>

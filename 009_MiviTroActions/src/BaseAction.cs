@@ -362,6 +362,8 @@ namespace MiviTro.Actions
         /// <summary>An extension snap the user locked; tracking measures from it.</summary>
         public OsnapPoint LockOsnapExtension { get; set; }
         public OsnapPoints TemporaryOsnaps { get; set; } = new OsnapPoints();
+        /// <summary>The points the object snaps of the owner track (OsnapTrack), set by the owner; null for none.</summary>
+        internal OsnapTrackingList OsnapTracking { get; set; }
         public OsnapPoints ExtensionMarks { get; set; } = new OsnapPoints();
         public gPoint ExtensionReferencePoint { get; set; }
         public double ParalleAngle { get; set; }
@@ -554,7 +556,8 @@ namespace MiviTro.Actions
         public virtual void MouseMove(MouseEventArgs e, gPoint cursorpos, gPoint orthoPoint)
         {
             if (!mIsStarted) return;
-            mMouseArgs = new BaseActionMouseEventArgs(this, e);
+            // the owner gives the event with the entities under the cursor filled
+            mMouseArgs = e as BaseActionMouseEventArgs ?? new BaseActionMouseEventArgs(this, e);
             Hide();
             if (e != null) mGdiMouseLocation = new Point(e.X, e.Y);
             mMouseLocation = new gPoint(cursorpos);
@@ -564,6 +567,12 @@ namespace MiviTro.Actions
                 OsnapPoints pts = null;
                 OnGetOsnapPoints(this, mGdiMouseLocation, mMouseLocation, ref pts);
                 SetOsnapPoints(pts, null);
+                // a point tracked from the snaps the cursor passed takes the place of the snap
+                if (OsnapTracking != null)
+                {
+                    OsnapTracking.UpdateActionOsnap(this);
+                    if (OsnapTracking.ActiveOsnap != null) mCurrentOsnap = OsnapTracking.ActiveOsnap;
+                }
             }
             if (OnMouseMoveEvent != null) OnMouseMoveEvent(mMouseArgs);
             OnPositionChanged(OsnapOrthoMouseLocation);
@@ -672,6 +681,11 @@ namespace MiviTro.Actions
             DrawAxis();
             DrawPick();
             if (HasOsnapPoint) PureDrawOsnaps(mCurrentOsnap, mRender);
+            if (OsnapTracking != null && SupportOsnaps)
+            {
+                OsnapTracking.DrawAllSelectedCross(mRender);
+                OsnapTracking.DrawOsnap(mCurrentOsnap, this);
+            }
         }
         /// <summary>Paints on the screen image of the render, under every action.</summary>
         public virtual void ScreenPaint(ActionWrapperRender render)

@@ -145,6 +145,15 @@ namespace MiviTro.Professional.Actions
         protected override void PureDraw()
         {
             base.PureDraw();
+            // the figure under the cursor is drawn in the highlight color of the selecting actions while the render previews selections
+            vdFigure fig = SelectedEntity as vdFigure;
+            if (fig != null && (Render.GlobalProperties.SelectionPreview & vdRenderGlobalProperties.SelectionPreviewFlags.Highlight) != 0)
+            {
+                Render.LockPenStyle = new vdGdiPenStyle(Color.FromArgb(255, 0, 128, 255));
+                fig.Draw(Render);
+                Render.LockPenStyle = null;
+            }
+            DrawToolTip(Render);
         }
 
         /// <summary>

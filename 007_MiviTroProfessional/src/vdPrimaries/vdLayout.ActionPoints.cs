@@ -8,6 +8,9 @@ namespace MiviTro.Professional.vdPrimaries
         /// <summary>The cursor of an action on the grid snap, and its ortho or polar tracking point.</summary>
         partial void FixActionPoint(BaseAction action, ref gPoint cursor, ref gPoint ortho)
         {
+            // a cursor in the box of a shown grip is locked on the grip (the document's GripSnap)
+            System.Drawing.Point gdi = System.Drawing.Point.Empty;
+            if (StartUpManager != null && StartUpManager.FixGripPos(ref gdi, ref cursor, ref ortho, true)) return;
             cursor = GetMouseGridPos(cursor);
             ortho = new gPoint(cursor);
             if (action == null || action.ReferencePoint == null) return;

@@ -18,6 +18,8 @@ namespace MiviTro.Professional.vdPrimaries
         ActionCollection mActions = new ActionCollection();
         ActionWrapperRender mActionRender;
         MiviTro.Professional.ActionUtility.Utility mActionUtility;
+        // the points tracked from the object snaps the cursor passed, for every action of the layout
+        OsnapTrackingList mOsnapTracking = new OsnapTrackingList((int)BaseAction.OsnapTrakingMarksMarksCount);
 
         // Implemented beside the parts of the layout they use (vdLayout.ActionSupport.cs).
         partial void CreateStartUpAction(ref BaseAction action);
@@ -132,6 +134,7 @@ namespace MiviTro.Professional.vdPrimaries
             action.OnMouseLeave += action_OnMouseLeave;
             action.OnFinish += action_Ended;
             action.OnCancel += action_Ended;
+            action.OsnapTracking = mOsnapTracking;
             mActions.Add(action);
             action.Start();
         }
@@ -168,6 +171,8 @@ namespace MiviTro.Professional.vdPrimaries
             action.OnFinish -= action_Ended;
             action.OnCancel -= action_Ended;
             mActions.RemoveAt(index);
+            // the points tracked while the actions over the startup action ran are dropped with them
+            if (mActions.Count == 1) mOsnapTracking.Clear();
             if (index == mActions.Count && mActions.Count > 0) mActions[mActions.Count - 1].Activated();
         }
 
@@ -326,13 +331,26 @@ namespace MiviTro.Professional.vdPrimaries
             gPoint cursor = action.PixelToWorld(new Point(e.X, e.Y));
             gPoint ortho = new gPoint(cursor);
             FixActionPoint(action, ref cursor, ref ortho);
-            action.MouseMove(e, cursor, ortho);
+            // the action gets the entities under the cursor; the startup action shows the tool tip or link of one
+            BaseAction.BaseActionMouseEventArgs args = new BaseAction.BaseActionMouseEventArgs(action, e);
+            RenderSelect.RenterSelectObjectArray selected;
+            args.EntityDrawStatus = Select3d(true, vdglTypes.ScanFlag.NoMode, OsnapMode.NONE, null, vdDocument.LockLayerMethodEnum.EnableAll, new Point(e.X, e.Y), PickSizePixels, false, out selected);
+            args.SelectedEntities = args.InnerEntityTree = selected;
+            MiviTro.Professional.Actions.ActionManager manager = action as MiviTro.Professional.Actions.ActionManager;
+            if (manager != null) manager.UpdateToolTipUrl(args);
+            action.MouseMove(args, cursor, ortho);
         }
 
         public virtual void MouseDown(object sender, MouseEventArgs e)
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseDown, e);
             if (action == null) return;
+            // the document's osnap dialog key held with its button opens the object snap dialog
+            if (Document != null && e.Button == Document.OsnapDialogButton && (BaseAction.PressedKeyCode & Document.OsnapDialogKey) == Document.OsnapDialogKey)
+            {
+                new MiviTro.Professional.Dialogs.FenberelDialogs(Document, Document.ActiveActionControl).GetOsnapDialog();
+                return;
+            }
             // the document's pan button starts a pan over the running action (one that pans on its scene itself excepted)
             if (Document != null && e.Button != MouseButtons.None && e.Button == (MouseButtons)Document.PanMouseButton
                 && !(action is MiviTro.Professional.ActionUtility.ActionPan) && (action.ValueTypeProp & BaseAction.valueType.panOnSceneAllowed) == 0)

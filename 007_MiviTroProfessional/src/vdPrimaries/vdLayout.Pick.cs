@@ -169,7 +169,7 @@ namespace MiviTro.Professional.vdPrimaries
             foreach (RenderSelect.RenterSelectObject item in selected)
             {
                 vdFigure fig = item.obj as vdFigure;
-                if (fig != null && (!string.IsNullOrEmpty(fig.ToolTip) || !string.IsNullOrEmpty(fig.URL))) ret = fig;
+                if (Document != null && Document.HasToolTipOrUrl(fig, true)) ret = fig;
             }
             return ret;
         }

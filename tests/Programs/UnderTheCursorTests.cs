@@ -1,0 +1,165 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using MiviTro.Geometry;
+using MiviTro.Professional.Dialogs;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Render;
+using Xunit;
+
+namespace Tests.Programs
+{
+    /// <summary>What the layout does with the figures and snaps under the cursor, in SimpleCAD.</summary>
+    [Collection("GDI+ drawing")]
+    public class UnderTheCursorTests
+    {
+        static Point Pixel(SimpleCadSession s, gPoint user)
+        {
+            gPoint p = s.Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(s.Doc.User2WorldMatrix.Transform(user));
+            return new Point((int)Math.Round(p.x), (int)Math.Round(p.y));
+        }
+
+        static void Mouse(SimpleCadSession s, string method, MouseEventArgs e)
+        {
+            typeof(Control).GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
+                .Invoke(s.Framed.BaseControl, new object[] { e });
+        }
+
+        static void Move(SimpleCadSession s, gPoint user)
+        {
+            Point p = Pixel(s, user);
+            Mouse(s, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
+        }
+
+        /// <summary>The pixels of the screen's action image within two pixels of a user point that differ from the drawing's image there.</summary>
+        static Color[] Shown(SimpleCadSession s, gPoint user)
+        {
+            Point p = Pixel(s, user);
+            BitmapWrapper context = s.Doc.ActiveLayOut.Render.GraphicsContext;
+            return (from x in Enumerable.Range(p.X - 2, 5) from y in Enumerable.Range(p.Y - 2, 5)
+                    where context.ActionBitmap.GetPixel(x, y) != context.MemoryBitmap.GetPixel(x, y) select context.ActionBitmap.GetPixel(x, y)).ToArray();
+        }
+
+        [Fact]
+        public void TheLineUnderTheIdleCursorIsDrawnHighlighted()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("zoom e");
+                Move(s, new gPoint(5, 0));
+                Assert.Contains(Color.FromArgb(0, 128, 255).ToArgb(), Shown(s, new gPoint(8, 0)).Select(c => c.ToArgb()));
+                s.Doc.GlobalRenderProperties.SelectionPreview = vdRenderGlobalProperties.SelectionPreviewFlags.None;
+                Move(s, new gPoint(5, 0));
+                Assert.Empty(Shown(s, new gPoint(8, 0)));
+            }
+        }
+
+        [Fact]
+        public void AFigureShowsItsToolTipUnderTheCursorAndOpensItsLinkOnADoubleClick()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("zoom e");
+                vdLine line = s.Doc.Model.Entities.OfType<vdLine>().Single();
+                line.ToolTip = "the first line";
+                line.URL = "http://files.example/line";
+                string opened = null;
+                s.Doc.OnOpenUrl += delegate (object sender, ref string url, ref bool cancel) { opened = url; cancel = true; };
+                // the tool tip's box is drawn a few pixels right of and below the cursor
+                Point at = Pixel(s, new gPoint(5, 0));
+                Func<int> tip = () => s.Doc.ActiveLayOut.Render.GraphicsContext.ActionBitmap.GetPixel(at.X + 10, at.Y + 10).ToArgb();
+                Move(s, new gPoint(5, 1));
+                Assert.NotEqual(Color.WhiteSmoke.ToArgb(), tip());
+                Move(s, new gPoint(5, 0));
+                Assert.Equal(Color.WhiteSmoke.ToArgb(), tip());
+                Mouse(s, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, at.X, at.Y, 0));
+                Assert.Equal("http://files.example/line", opened);
+            }
+        }
+
+        [Fact]
+        public void FilletShowsTheArcWhileTheCursorIsOverTheSecondLine()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "30,0", "");
+                s.Type("line", "30,0", "30,30", "");
+                s.Type("zoom e");
+                // the arc of radius 5 at the corner passes through its middle, (25,5) + 5 at -45 degrees
+                gPoint middle = new gPoint(25 + 5 / Math.Sqrt(2), 5 - 5 / Math.Sqrt(2));
+                int away = -1, over = -1;
+                s.Type("filletrad", "5", new gPoint(10, 0), (Action)(() =>
+                {
+                    Move(s, new gPoint(20, 20));
+                    away = Shown(s, middle).Length;
+                    Move(s, new gPoint(30, 10));
+                    over = Shown(s, middle).Length;
+                }), new gPoint(30, 10));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(0, away);
+                Assert.NotEqual(0, over);
+            }
+        }
+
+        [Fact]
+        public void APointTakenOnTheExtensionOfALineEndsOnIt()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("zoom e");
+                s.Doc.OsnapMode = OsnapMode.END;
+                // the cursor rests on the end of the line, then a click two pixels above its extension
+                double pixel = s.Doc.ActiveLayOut.Render.PixelSize;
+                s.Type("line", (Action)(() => Move(s, new gPoint(10, 0))), new gPoint(12, 2 * pixel), "15,5", "");
+                Assert.Equal(0, s.Unanswered);
+                vdLine line = s.Doc.Model.Entities.OfType<vdLine>().Last();
+                Assert.Equal(0.0, line.StartPoint.y, 9);
+                Assert.Equal(12.0, line.StartPoint.x, 1);
+            }
+        }
+
+        [Fact]
+        public void AGripDraggedNearAnotherFiguresGripEndsOnItWhileGripSnapIsOn()
+        {
+            foreach (bool snap in new[] { true, false })
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    s.Type("line", "0,0", "10,0", "");
+                    s.Type("line", "20,5", "30,5", "");
+                    s.Type("zoom e");
+                    s.Doc.GripSnap = snap;
+                    vdLine first = s.Doc.Model.Entities.OfType<vdLine>().First();
+                    // both lines show their grips; the end grip of the first goes two pixels off the start grip of the second
+                    s.Click(new gPoint(5, 0));
+                    s.Click(new gPoint(25, 5));
+                    double pixel = s.Doc.ActiveLayOut.Render.PixelSize;
+                    gPoint near = new gPoint(20 + 2 * pixel, 5 - 2 * pixel);
+                    s.Drag(new gPoint(10, 0), near);
+                    s.Click(near);
+                    Assert.Equal(snap, first.EndPoint.AreEqual(new gPoint(20, 5), 1e-9));
+                    Assert.True(first.EndPoint.Distance2D(new gPoint(20, 5)) < 4 * pixel);
+                }
+        }
+
+        [Fact]
+        public void CtrlWithTheRightButtonOverTheDrawingOpensTheOsnapDialog()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                bool shown = false;
+                s.Press(Keys.ControlKey | Keys.Control, hold: true);
+                s.Run(() => { s.Click(new gPoint(0, 0), MouseButtons.Right); return true; },
+                    (Func<bool>)(() => Application.OpenForms.OfType<OSnapDialog>().Any(f => f.Visible)),
+                    (Action)(() => { shown = true; Application.OpenForms.OfType<OSnapDialog>().First().Close(); }));
+                s.Release(Keys.ControlKey);
+                Assert.True(shown);
+                Assert.Equal(0, s.Unanswered);
+                Assert.True(s.Doc.ActiveLayOut.OverAllActiveAction.IsStartUpAction);
+            }
+        }
+    }
+}
