@@ -645,6 +645,9 @@ namespace MiviTro.Actions
         /// <summary>Hides the graphics of the action when hide, else draws them onto its render; false when nothing was drawn.</summary>
         public virtual bool Draw(bool hide)
         {
+            // the document's OnActionDraw may draw instead of the action
+            MiviTro.Professional.vdObjects.vdDocument doc = OwnerDocument;
+            if (doc != null && doc.RaiseOnActionDraw(this, hide)) return false;
             if (hide) { Hide(); return true; }
             if (mRender == null || !mIsStarted) return false;
             mRender.StartDraw(true);
@@ -672,6 +675,28 @@ namespace MiviTro.Actions
             DrawAxis();
             DrawPick();
             if (HasOsnapPoint) PureDrawOsnaps(mCurrentOsnap, mRender);
+            if (IsPolarTrackOn && mReferencePoint != null) DrawPolarTrackToolTip();
+        }
+        /// <summary>The document of the owner of the action (null for none).</summary>
+        MiviTro.Professional.vdObjects.vdDocument OwnerDocument
+        {
+            get { IHasDocument owner = mOwner as IHasDocument; return owner == null ? null : owner.DocProperties as MiviTro.Professional.vdObjects.vdDocument; }
+        }
+        /// <summary>The distance and angle of the tracked cursor from the reference point in the tooltip of the document's PolarTrackDispProps; its OnPolarTrackToolTip may change the text or cancel it.</summary>
+        void DrawPolarTrackToolTip()
+        {
+            IHasDocument owner = mOwner as IHasDocument;
+            IDocumentProperties doc = owner == null ? null : owner.DocProperties;
+            if (doc == null) return;
+            Matrix w2u = RaiseOnWorldToUserMatrix();
+            gPoint from = w2u.Transform(mReferencePoint), to = w2u.Transform(OrthoPoint);
+            LUnits lu;
+            AUnits au;
+            GetUnits(out lu, out au);
+            string text = lu.FormatLength(from.Distance2D(to)) + " < " + au.FormatAngle(Globals.GetAngle(from, to));
+            bool cancel = false;
+            doc.RaisePolaTrackToolTip(mReferencePoint, OrthoPoint, ref text, ref cancel);
+            if (!cancel) doc.PolarTrackDispProps.Draw(mRender, mGdiMouseLocation, text);
         }
         /// <summary>Paints on the screen image of the render, under every action.</summary>
         public virtual void ScreenPaint(ActionWrapperRender render)
@@ -705,7 +730,8 @@ namespace MiviTro.Actions
         /// <summary>The mark of an object snap: a box around its point.</summary>
         public virtual void PureDrawOsnaps(OsnapPoint osnap, vdRender render)
         {
-            if (osnap == null || render == null) return;
+            MiviTro.Professional.vdObjects.vdDocument doc = OwnerDocument;
+            if (osnap == null || render == null || (doc != null && doc.RaiseOnActionDrawOsnap(osnap.Mode, render))) return;
             gPoint p = render.World2Pixelmatrix.Transform(osnap.GetPosition(OsnapPoint.PointCoordSystem.Default));
             render.DrawGdiBox(new Point((int)p.x, (int)p.y), 10);
         }

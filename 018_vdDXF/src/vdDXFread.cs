@@ -17,7 +17,8 @@ namespace vdDXF
     /// <summary>
     /// Reads an ASCII DXF file into a document: the code page of the header, the LAYER, LTYPE and STYLE
     /// tables, the blocks, and the LINE, CIRCLE, ARC, LWPOLYLINE, POLYLINE, ELLIPSE, POINT, TEXT, MTEXT,
-    /// INSERT (with its ATTRIBs) and 3DFACE figures. Other sections, tables and figures are skipped.
+    /// INSERT (with its ATTRIBs) and 3DFACE figures. Other sections and tables are skipped; other figures go to
+    /// the document's LoadUnknownObjects, which may convert them.
     /// </summary>
     public partial class vdDXFopen
     {
@@ -131,7 +132,7 @@ namespace vdDXF
                     case "BLOCK": entities = ReadBlock(group); break;
                     case "ENDBLK": entities = null; break;
                     default:
-                        vdFigure fig = ReadFigure(type, group);
+                        vdFigure fig = entities == null ? null : ReadFigure(type, group);
                         // the figures of paper space (67 = 1) are left out
                         if (fig != null && entities != null && Int(group, 67, 0) == 0)
                             entities.AddItem(fig);
@@ -206,11 +207,32 @@ namespace vdDXF
                 case "MTEXT": fig = ReadMText(group); break;
                 case "INSERT": fig = ReadInsert(group); break;
                 case "3DFACE": fig = new vd3DFace(doc, Pt(group, 10), Pt(group, 11), Pt(group, 12), Pt(group, 13), Int(group, 70, 0)); break;
-                default: return null;
+                default:
+                    // a figure the reader does not know goes with its records to the document's LoadUnknownObjects, which may convert it
+                    LoadUnknownObjectsEventArgs args = new LoadUnknownObjectsEventArgs(new DxfRecords(type, group));
+                    doc.RaiseLoadUnknownObjects(args);
+                    return args.ConvertedObject as vdFigure;
             }
             if (fig != null)
                 SetCommon(fig, group);
             return fig;
+        }
+
+        /// <summary>The records of a group, its code 0 record (the type) first, as a LoadUnknownObjects handler reads them.</summary>
+        sealed class DxfRecords : IDxfRecords
+        {
+            readonly List<Record> mRecords;
+            internal DxfRecords(string type, List<Record> group) { mRecords = new List<Record>(group); mRecords.Insert(0, new Record { CodeStr = 0, ValueStr = type }); }
+            public int Count { get { return mRecords.Count; } }
+            public IDxfRecord this[int index] { get { return new DxfRecord(mRecords[index]); } }
+        }
+
+        sealed class DxfRecord : IDxfRecord
+        {
+            readonly Record mRecord;
+            internal DxfRecord(Record record) { mRecord = record; }
+            public short CodeStr { get { return mRecord.CodeStr; } }
+            public string ValueStr { get { return mRecord.ValueStr; } }
         }
 
         /// <summary>The layer (8), line type (6) and color (62) of a figure.</summary>

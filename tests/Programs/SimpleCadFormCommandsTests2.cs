@@ -123,7 +123,7 @@ namespace Tests.Programs
         }
 
         /// <summary>Types fileName in the file dialog the program shows and presses its Save button.</summary>
-        static Func<bool> SaveAs(string fileName)
+        internal static Func<bool> SaveAs(string fileName)
         {
             return delegate
             {

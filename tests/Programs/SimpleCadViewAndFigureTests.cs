@@ -17,7 +17,7 @@ namespace Tests.Programs
             using (SimpleCadSession s = new SimpleCadSession())
             {
                 int count = s.Doc.Model.Entities.Count;
-                s.Type("spline", "0,0", "10,10", "20,0", "30,10", "");
+                s.Type("spline", "0,0", "10,10", "20,0", "30,10", "", "", "");
                 Assert.Equal(0, s.Unanswered);
                 vdPolyline pl = (vdPolyline)s.Doc.Model.Entities[s.Doc.Model.Entities.Count - 1];
                 Assert.Equal(count + 1, s.Doc.Model.Entities.Count);

@@ -84,7 +84,7 @@ namespace Tests.Programs
         }
 
         /// <summary>Closes main, answering No to each drawing's "Save changes" question.</summary>
-        static void Close(vdfCAD.MainForm main)
+        internal static void Close(vdfCAD.MainForm main)
         {
             using (Timer timer = new Timer())
             {

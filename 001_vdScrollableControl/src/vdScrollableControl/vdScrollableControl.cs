@@ -116,11 +116,8 @@ namespace vdScrollableControl
 			double step = layout.ViewSize / 20.0 * (e.NewValue - e.OldValue);
 			if (step != 0.0)
 			{
-				gPoint center = new gPoint(layout.ViewCenter);
-				if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll) center.x += step;
-				else center.y -= step;
-				layout.ViewCenter = center;
-				doc.Redraw(true);
+				if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll) doc.ScrollActiveActionRenderView(step, 0.0, true);
+				else doc.ScrollActiveActionRenderView(0.0, -step, true);
 			}
 			if (e.Type == ScrollEventType.EndScroll) ((ScrollBar)sender).Value = 0;
 			UpdateRulers();

@@ -95,6 +95,18 @@ namespace MiviTro.Professional.ActionUtilities
             return verts;
         }
 
+        /// <summary>The start (mode 0) or end (mode 1) tangent of the spline through verts that the user points at (ActionSpLineGetTangent); null for Enter or cancel.</summary>
+        Vector GetCmdTangent(string prompt, Vertexes verts, VdConstSplineFlag flag, int mode, Vector startTangent)
+        {
+            ActionSpLineGetTangent action = new ActionSpLineGetTangent(new gPoint(verts[mode == 0 ? 0 : verts.Count - 1]), new Vertexes(verts), Document.ActiveLayOut, flag, mode, startTangent);
+            Prompt(prompt);
+            Document.ActionAdd(action);
+            StatusCode code = Document.ActionWaitToFinish(action, true);
+            Prompt(null);
+            if (code != StatusCode.Success || !(action.Value is gPoint)) return null;
+            return mode == 0 ? ((vdPolyline)action.Entity).StartTangent : ((vdPolyline)action.Entity).EndTangent;
+        }
+
         /// <summary>The vertexes of a gPoints/Vertexes argument; null when it is neither.</summary>
         static Vertexes ToCmdVertexes(object arg)
         {
@@ -279,6 +291,11 @@ namespace MiviTro.Professional.ActionUtilities
             if (verts == null || verts.Count < 2) return CmdError("CmdSpline");
             vdPolyline pl = new vdPolyline(Document, verts);
             pl.SPlineFlag = flag;
+            if (IsObjectUser(ParamList) && flag == VdConstSplineFlag.SFlagFITTING)
+            {
+                pl.StartTangent = GetCmdTangent("Start Tangent:", verts, flag, 0, null);
+                pl.EndTangent = GetCmdTangent("End Tangent:", verts, flag, 1, pl.StartTangent);
+            }
             pl.Transformby(Document.User2WorldMatrix);
             AddCmdFigure(pl);
             Document.RaiseActionEnd("CmdSpline");

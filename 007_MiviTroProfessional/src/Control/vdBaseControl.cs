@@ -97,7 +97,7 @@ namespace MiviTro.Professional.Control
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged(e);
-			if (mDocument != null && IsHandleCreated && ClientSize.Width > 0 && ClientSize.Height > 0)
+			if (mDocument != null && IsHandleCreated && ClientSize.Width > 0 && ClientSize.Height > 0 && !mDocument.RaiseOnResizeControlWindow(ClientSize.Width, ClientSize.Height))
 			{
 				mDocument.ActionControl = this;
 				mDocument.ActiveLayOut.SizeChanged(this, e);

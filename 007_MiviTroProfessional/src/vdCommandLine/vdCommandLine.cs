@@ -70,6 +70,8 @@ namespace MiviTro.Professional.vdCommandLine
 
         void AddHistory(string text)
         {
+            // a prompt of a worker thread (a job's report) is written by the thread of the control
+            if (mHistory.InvokeRequired) { mHistory.BeginInvoke(new Action<string>(AddHistory), text); return; }
             mHistory.AppendText(text.Replace("\r\n", "\n").Replace("\n", Environment.NewLine) + Environment.NewLine);
         }
 

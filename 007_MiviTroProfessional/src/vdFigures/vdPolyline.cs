@@ -177,10 +177,12 @@ namespace MiviTro.Professional.vdFigures
             if (ctrl.Count < 3) { ret.AddRange(ctrl); return ret; }
             if (mSPlineFlag == VdConstSplineFlag.SFlagFITTING)
             {
-                // Catmull-Rom through the points.
+                // Catmull-Rom through the points; a start or end tangent sets the direction at its end.
                 for (int i = 0; i < ctrl.Count - 1; i++)
                 {
                     gPoint p0 = ctrl[Math.Max(i - 1, 0)], p1 = ctrl[i], p2 = ctrl[i + 1], p3 = ctrl[Math.Min(i + 2, ctrl.Count - 1)];
+                    if (i == 0 && mStartTangent != null) p0 = p2 - 2.0 * p1.Distance3D(p2) * mStartTangent;
+                    if (i == ctrl.Count - 2 && mEndTangent != null) p3 = p1 + 2.0 * p1.Distance3D(p2) * mEndTangent;
                     for (int s = 0; s < steps; s++)
                     {
                         double t = (double)s / steps, t2 = t * t, t3 = t2 * t;

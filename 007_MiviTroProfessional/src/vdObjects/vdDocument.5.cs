@@ -178,6 +178,7 @@ namespace MiviTro.Professional.vdObjects
 
             public string MethodName { get { return mMethodName; } }
             public Thread Thread { get { return mThread; } }
+            public override string ToString() { return mMethodName + " (thread " + mThread.ManagedThreadId + ")"; }
 
             internal void Clear()
             {
@@ -916,6 +917,7 @@ namespace MiviTro.Professional.vdObjects
         /// <summary>Moves the view of the active layout by dx, dy drawing units (and redraws it when redraw).</summary>
         public void ScrollActiveActionRenderView(double dx, double dy, bool redraw)
         {
+            if (RaiseOnScroll(ActiveLayOut.ActiveRender, ref dx, ref dy)) return;
             IvdRenderingView view = ActiveRenderingView;
             gPoint c = view.ViewCenter;
             view.ViewCenter = new gPoint(c.x + dx, c.y + dy, c.z);
@@ -1053,10 +1055,14 @@ namespace MiviTro.Professional.vdObjects
             ActiveLayOut.Invalidate();
         }
 
+        /// <summary>Draws the figures of entities over the view until the user types, presses Enter or Escape, or right-clicks (ActionDrawScreenSelection).</summary>
         public void DrawScreenTemporary(vdSelection entities)
         {
             if (mModel == null) return;
+            MiviTro.Professional.ActionUtility.ActionDrawScreenSelection action = new MiviTro.Professional.ActionUtility.ActionDrawScreenSelection(entities, ActiveLayOut);
+            ActionAdd(action);
             ActiveLayOut.Invalidate();
+            ActionWaitToFinish(action, true);
         }
 
         public vdSelection GetGripSelection()

@@ -1061,6 +1061,9 @@ namespace MiviTro.Professional.vdObjects
         /// </summary>
         internal void EndThread()
         {
+            // the last EndThread of a worker tells of its finished job, while the worker still has its own state
+            thread_Fields finished = getActive_thread_Fields();
+            if (finished != m_thread_Field && finished.count == 1) RaiseThreadFinished(finished);
             lock (m_thread_Fields)
             {
                 if (m_thread_Fields.Count == 0) return;

@@ -18,6 +18,7 @@ namespace MiviTro.Professional.vdObjects
     /// How a closed figure is filled: solid, hatch pattern, image, block or gradient, with its colors, angle, scale and origin.
     /// </summary>
     [TypeConverter(typeof(ExpandableObjectConverter))]
+    [Editor(typeof(vdHatchPropertiesEditor), typeof(System.Drawing.Design.UITypeEditor))]
     [System.Runtime.InteropServices.ComVisible(true),
     System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None),
     System.Runtime.InteropServices.Guid("6E1F3A92-4D7B-4C85-9A30-B2E7C1D58F09"),

@@ -36,6 +36,7 @@ namespace MiviTro.Professional.vdObjects
 			set
 			{
 				if (mDeleted == value) return;
+				if (value && Document != null && Document.RaiseOnEraseObject(this)) return;
 				if (!RaiseOnBeforeModify("Deleted", value)) return;
 				AddHistory("Deleted", mDeleted);
 				mDeleted = value;

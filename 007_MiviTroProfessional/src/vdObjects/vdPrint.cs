@@ -55,6 +55,7 @@ namespace MiviTro.Professional.vdObjects
         public override vdDocument Document { get { return mLayout != null ? mLayout.Document : base.Document; } }
 
         /// <summary>The printer name; empty for the default printer. A name ending with a file extension exports to that file.</summary>
+        [TypeConverter(typeof(PrinterNameTypeConverter))]
         public string PrinterName
         {
             get { return mPrinterName; }
@@ -69,6 +70,7 @@ namespace MiviTro.Professional.vdObjects
         public Box PrintWindow { get { return mPrintWindow; } set { mPrintWindow = value == null ? new Box() : new Box(value); } }
         public vdPrintStyleTable PrintStyleTable { get { return mPrintStyleTable; } }
         public int Copies { get; set; }
+        [TypeConverter(typeof(ResolutionTypeConverter))]
         public int Resolution { get; set; }
         public bool LandScape { get; set; }
         /// <summary>True when the drawing is printed turned by 180 degrees.</summary>

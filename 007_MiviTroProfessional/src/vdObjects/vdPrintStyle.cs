@@ -7,7 +7,7 @@ namespace MiviTro.Professional.vdObjects
 {
     /// <summary>The pen a color index of the drawing is printed with (an entry of a vdPrintStyleTable).</summary>
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class vdPrintStyle : IvdPrintStyle, IVDSerialise
+    public class vdPrintStyle : IvdPrintStyle, IvdPrintStyleValues, IVDSerialise
     {
         int mIndex = -1;
 
@@ -42,6 +42,15 @@ namespace MiviTro.Professional.vdObjects
         public bool IsEmpty
         {
             get { return !useColor && Intensity == 100 && !GrayScale && LineWeight <= 0.0; }
+        }
+
+        /// <summary>The color a figure of color is printed in: red, green, blue when useColor, gray when GrayScale, faded toward white by Intensity.</summary>
+        public System.Drawing.Color PrintColor(System.Drawing.Color color)
+        {
+            if (useColor) color = System.Drawing.Color.FromArgb(color.A, red, green, blue);
+            int l = (color.R * 299 + color.G * 587 + color.B * 114) / 1000, i = Math.Max(0, Math.Min(100, Intensity));
+            if (GrayScale) color = System.Drawing.Color.FromArgb(color.A, l, l, l);
+            return System.Drawing.Color.FromArgb(color.A, 255 - (255 - color.R) * i / 100, 255 - (255 - color.G) * i / 100, 255 - (255 - color.B) * i / 100);
         }
 
         internal void setIndex(int index, vdPrintStyleTable table)

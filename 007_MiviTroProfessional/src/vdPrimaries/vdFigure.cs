@@ -379,6 +379,8 @@ namespace MiviTro.Professional.vdPrimaries
             if (c.ByLayer && mLayer != null) c = mLayer.PenColor;
             c.CopyToPenStyle(pen);
             pen.color = Color.FromArgb(255, GetRenderColor(render));
+            // a color of the palette is printed with the print style of its index
+            if (c.ByColorIndex && render != null && render.Palette != null && c.ColorIndex >= 0 && c.ColorIndex < render.Palette.Count) pen.PrintingExtra = render.Palette[c.ColorIndex].PrintingExtra;
             vdLineType lt = mLineType;
             if (lt != null && lt.IsByLayer() && mLayer != null) lt = mLayer.LineType;
             if (lt != null && !lt.IsByLayer() && !lt.IsByBlock()) pen.LineType = lt.GetgrLineType();

@@ -381,10 +381,12 @@ namespace MiviTro.Professional.vdPrimaries
         #endregion
 
         #region pictures of the layout
-        /// <summary>Draws the figures of the layout into gr: the view is the layout's, showing the area (world, the extents when null) in width x height pixels.</summary>
+        /// <summary>Draws the figures of the layout into gr: the view is the layout's, showing the area (world, the extents when null) in width x height pixels; a worker thread draws with a state of its own in the document (OnThreadFinished tells when it is done).</summary>
         public void RenderToGraphics(Graphics gr, Box renderingArea, int width, int height)
         {
-            RenderToGraphics(gr, renderingArea, width, height, null, null);
+            Document.StartThread("RenderToGraphics");
+            try { RenderToGraphics(gr, renderingArea, width, height, null, null); }
+            finally { Document.EndThread(); }
         }
 
         /// <summary>As RenderToGraphics; with a printer, on white paper in the printer's color display (black and white as bmColor), applied to bmp, the image of gr.</summary>
@@ -411,6 +413,7 @@ namespace MiviTro.Professional.vdPrimaries
                 r.MemoryBitmap = bmp;
                 r.Palette = Document.Palette.AsSystemPalette();
                 r.Palette.SetBkColorFixForground(Color.White);
+                printer.PrintStyleTable.UpdateRenderPalette(r.Palette);
                 r.ColorPalette = printer.OutInBlackWhite ? vdRender.ColorDisplay.bmColor : printer.ColorPalette;
             }
             DrawEntitiesWith(r, printer != null);

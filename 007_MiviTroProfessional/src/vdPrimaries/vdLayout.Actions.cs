@@ -207,17 +207,33 @@ namespace MiviTro.Professional.vdPrimaries
             return sel;
         }
 
-        /// <summary>Waits until action ends, running the messages of the application; returns how it ended.</summary>
+        /// <summary>Waits until action ends, running the messages of the application (each goes first to the document's OnActionJobLoop events); returns how it ended.</summary>
         public StatusCode ActionWaitToFinish(BaseAction action)
         {
             if (action == null) return StatusCode.Cancel;
+            ActionJobLoopFilter filter = new ActionJobLoopFilter(this, action);
+            Application.AddMessageFilter(filter);
             while (!action.IsFinish && action.IsStarted)
             {
                 Application.DoEvents();
                 action.OnIdle();
                 System.Threading.Thread.Sleep(1);
             }
+            Application.RemoveMessageFilter(filter);
             return action.Status;
+        }
+
+        /// <summary>Gives the window messages run while an action waits on top of the layout to the document's OnActionJobLoop events; a cancel there keeps the message from its window.</summary>
+        sealed class ActionJobLoopFilter : IMessageFilter
+        {
+            readonly vdLayout mLayout;
+            readonly BaseAction mAction;
+            internal ActionJobLoopFilter(vdLayout layout, BaseAction action) { mLayout = layout; mAction = action; }
+            public bool PreFilterMessage(ref Message m)
+            {
+                return mLayout.Document != null && mLayout.OverAllActiveAction == mAction
+                    && mLayout.Document.RaiseOnActionJobLoop(mAction, MiviTro.WinMessages.MessageManager.MSG.Create(m.HWnd, m.Msg, m.WParam, m.LParam));
+            }
         }
 
         void action_OnWorldToUserMatrix(BaseAction sender, ref Matrix world2user)
@@ -423,6 +439,7 @@ namespace MiviTro.Professional.vdPrimaries
             r.MemoryBitmap = null;
             e.Graphics.DrawImageUnscaled(context.MemoryBitmap, 0, 0);
             SyncActionRender();
+            ScreenPaint(ActiveActionRender);
             BaseAction action = OverAllActiveAction;
             if (action != null && action.ShowOnPaint) action.Draw();
         }

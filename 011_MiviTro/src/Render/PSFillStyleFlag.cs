@@ -24,5 +24,9 @@ namespace MiviTro.Render
 	public interface IvdPrintStyleValues
 	{
 		PSFillStyleFlag FillStyle { get; }
+		/// <summary>The line weight in millimetres (0 or less: the pen's own).</summary>
+		double LineWeight { get; }
+		/// <summary>The color a pen of color is printed with.</summary>
+		System.Drawing.Color PrintColor(System.Drawing.Color color);
 	}
 }

@@ -9,7 +9,7 @@ namespace MiviTro.Render
 	/// The pens of a document's color indexes as a renderer draws them, with the background and
 	/// forground colors of the view.
 	/// </summary>
-	public class SystemPalette : vdArray<vdGdiPenStyle>
+	public class SystemPalette : vdGdiPenStyles
 	{
 		Color mBackground = Color.White;
 		Color mForground = Color.Black;

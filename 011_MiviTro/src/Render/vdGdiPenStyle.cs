@@ -182,7 +182,7 @@ namespace MiviTro.Render
 		public float GetPixelWidth(vdRender render)
 		{
 			double dpi = (render != null) ? render.DpiY : 96.0;
-			double w = mLineWeight / 100.0 / 25.4 * dpi;
+			double w = (mPrintingExtra != null && mPrintingExtra.LineWeight > 0.0 ? mPrintingExtra.LineWeight * 100.0 : mLineWeight) / 100.0 / 25.4 * dpi;
 			if (mPenWidth > 0.0) w = Math.Max(w, (mWidthInWorld && render != null && render.PixelSize > 0) ? mPenWidth / render.PixelSize : mPenWidth);
 			return (float)Math.Max(1.0, w);
 		}

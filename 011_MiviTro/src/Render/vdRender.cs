@@ -1034,6 +1034,7 @@ namespace MiviTro.Render
 				vdGdiPenStyle pen = PenStyle;
 				Color c = pen.color;
 				if (c.IsEmpty) c = (mPalette != null) ? mPalette.Forground : Color.Black;
+				if (pen.PrintingExtra != null) c = pen.PrintingExtra.PrintColor(c);
 				return Color.FromArgb(pen.AlphaBlending, c.R, c.G, c.B);
 			}
 		}
