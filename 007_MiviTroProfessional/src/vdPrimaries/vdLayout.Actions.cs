@@ -60,8 +60,28 @@ namespace MiviTro.Professional.vdPrimaries
                 // the layout draws on the control of its document, through the document's global render properties
                 vdRender r = Render;
                 if (Document != null && r.GlobalProperties != Document.GlobalRenderProperties) r.GlobalProperties = Document.GlobalRenderProperties;
-                return r;
+                // and through the render that they name, made again when the name changes
+                if (r.GlobalProperties.CustomRenderTypeName != mCustomRenderTypeName)
+                {
+                    mCustomRenderTypeName = r.GlobalProperties.CustomRenderTypeName;
+                    mRender.RenderType = CustomRenderType(mCustomRenderTypeName);
+                }
+                return r.ActiveRender;
             }
+        }
+        string mCustomRenderTypeName = "";
+
+        /// <summary>
+        /// The type of the render that CustomRenderTypeName names: "nolist" and "nolist_2d" the renders without lists,
+        /// "type#dll" the type of that dll; null ("" or a type not found) for the layout's own render.
+        /// </summary>
+        static Type CustomRenderType(string name)
+        {
+            if (name == "nolist") return typeof(vdrawglRender_nolist);
+            if (name == "nolist_2d") return typeof(vdrawglRender_nolist_2d);
+            string[] parts = name.Split('#');
+            System.Reflection.Assembly asm = parts.Length == 2 ? MiviTro.Serialize.Activator.LoadAssembly(parts[1]) : null;
+            return asm != null ? asm.GetType(parts[0], false) : null;
         }
 
         /// <summary>The render the actions draw their rubber graphics with, over the drawing of ActiveRender.</summary>
@@ -278,7 +298,14 @@ namespace MiviTro.Professional.vdPrimaries
         /// <summary>Sets the render of the layout up for a drawing on its control: the size of the control and the view of the layout.</summary>
         internal virtual void PrepareRenderStartDraw()
         {
-            vdRender r = ActiveRender;
+            // the render that draws for the layout's render takes the same
+            vdRender active = ActiveRender;
+            PrepareRenderStartDraw(Render);
+            if (active != Render) PrepareRenderStartDraw(active);
+        }
+
+        void PrepareRenderStartDraw(vdRender r)
+        {
             BitmapWrapper context = r.GraphicsContext;
             System.Windows.Forms.Control control = context != null ? context.control : null;
             if (control != null)
@@ -290,6 +317,7 @@ namespace MiviTro.Professional.vdPrimaries
             r.ViewCenter = ViewCenter;
             r.ViewSize = ViewSize;
             r.CurrentMatrix = World2ViewMatrix;
+            r.RenderMode = RenderMode;
             r.BkColor = vdRender.IsColorEmpty(BkColorEx) && Document != null ? Document.Palette.Background : BkColorEx;
             if (Document != null) r.Palette = Document.Palette.AsSystemPalette();
         }

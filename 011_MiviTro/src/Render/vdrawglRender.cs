@@ -410,6 +410,8 @@ namespace MiviTro.Render
 				int size = 0;
 				Rectangle drawnBox = Rectangle.Empty;
 				OnFinish(ref bytes, ref size, ref drawnBox);
+				// drawing for a layout's render (its ActiveRender), it ends with that render's notice
+				if (LayoutRender != null && LayoutRender.ActiveRender == this) DrawEvTxt();
 			}
 			base.EndDraw();
 		}

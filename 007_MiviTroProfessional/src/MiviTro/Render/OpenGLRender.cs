@@ -121,8 +121,8 @@ namespace MiviTro.Render
 
         /// <summary>True while the render draws the ids of the figures for a selection.</summary>
         protected bool IsSetSelectingMode { get; set; }
-        /// <summary>True when the pen being drawn is transparent (the transparent figures are drawn in their own pass).</summary>
-        protected bool TestTransparent { get { return PenStyle != null && PenStyle.AlphaBlending != 255; } }
+        /// <summary>True when the pen being drawn belongs to the pass being drawn: an opaque pen outside the blending pass, a transparent one in it.</summary>
+        protected bool TestTransparent { get { return PenStyle != null && (PenStyle.AlphaBlending != 255) == IsBlendingOn; } }
         /// <summary>True while the highlight filter of the render is not None.</summary>
         protected bool IsActiveHighLightFilterOn { get { return ActiveHighLightFilter != HighLightFilter.None; } }
         bool mBlending;
