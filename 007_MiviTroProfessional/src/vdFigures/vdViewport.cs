@@ -421,12 +421,8 @@ namespace MiviTro.Professional.vdFigures
             render.PushMatrix(Model2PaperMatrix);
             try
             {
-                foreach (vdFigure fig in Document.Model.Entities)
-                {
-                    if (render.StatusDraw == vdRender.DrawStatus.Break) break;
-                    if (fig == null || !fig.IsVisible() || !CheckFigureVisibility(fig)) continue;
-                    fig.Draw(render);
-                }
+                // the section clips of the paper stay on the render: the model's are in other coordinates
+                Document.Model.Entities.Draw(render, null, Document.Lights, false);
             }
             finally
             {

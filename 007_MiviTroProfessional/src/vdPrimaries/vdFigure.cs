@@ -403,7 +403,7 @@ namespace MiviTro.Professional.vdPrimaries
             return h * mLineTypeScale;
         }
 
-        /// <summary>Starts drawing: returns Successed when the figure is to be drawn, with its pen pushed and itself on the render's figure list.</summary>
+        /// <summary>Starts drawing: returns Successed when the figure is to be drawn (visible, and not cancelled by the document's OnDrawFigure), with its pen pushed and itself on the render's figure list.</summary>
         public virtual vdRender.DrawStatus Draw(vdRender render)
         {
             return vdFigureDraw(render);
@@ -415,19 +415,21 @@ namespace MiviTro.Professional.vdPrimaries
             if (render == null) return vdRender.DrawStatus.Break;
             if (render.StatusDraw == vdRender.DrawStatus.Break) return vdRender.DrawStatus.Break;
             if (!IsVisible()) return vdRender.DrawStatus.Clipped;
+            if (Document != null && !Document.RaiseOnDrawFigure(this, render)) return vdRender.DrawStatus.Clipped;
             render.PushPenstyle(GetRenderPenStyle(render));
             render.PushDrawFigureList(this);
             mPenPushed++;
             return vdRender.DrawStatus.Successed;
         }
 
-        /// <summary>Ends drawing: pops the pen and the figure list entry Draw pushed.</summary>
+        /// <summary>Ends drawing: pops the pen and the figure list entry Draw pushed, then raises the document's OnDrawAfterFigure.</summary>
         public virtual void AfterDraw(vdRender render)
         {
             if (mPenPushed <= 0 || render == null) return;
             mPenPushed--;
             render.PopDrawFigureList();
             render.PopPenstyle();
+            if (Document != null) Document.RaiseOnDrawAfterFigure(this, render);
         }
 
         /// <summary>Makes what Draw needs before it draws (figures that cache drawing data override it); returns the draw status.</summary>
@@ -481,7 +483,7 @@ namespace MiviTro.Professional.vdPrimaries
 
         internal vdRender.DrawStatus PureDrawGrips(vdRender render)
         {
-            DrawGrips(render);
+            if (Document == null || !Document.RaiseOnFigureDrawGrips(this, render)) DrawGrips(render);
             return render.StatusDraw;
         }
 

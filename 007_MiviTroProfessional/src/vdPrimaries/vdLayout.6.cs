@@ -372,11 +372,36 @@ namespace MiviTro.Professional.vdPrimaries
         {
         }
 
-        /// <summary>Draws the axis of the user coordinate system over the drawing.</summary>
+        /// <summary>Draws the axis of the user coordinate system over the drawing, at its origin, while the document and the layout show it.</summary>
         internal virtual void DrawOverAllAxis(vdRender render)
         {
-            if (!ShowUCSAxis || render == null) return;
-            DrawCCSAxis(render, true, true, true, true, Color.Red, Color.Green, Color.Blue, true, false);
+            if (render == null || Document == null || !Document.ShowUCSAxis || !ShowUCSAxis) return;
+            DrawCCSAxis(render, true, true, true, true, Color.Red, Color.Green, Color.Blue);
+        }
+
+        /// <summary>
+        /// Draws the layout on the started render r: the document's OnDraw may draw it instead; the background (unless OnDrawBackground
+        /// drew it), the printer's paper, the grid under and over the figures, OnDrawAfter, the axis, then OnDrawOverAll over all.
+        /// </summary>
+        void DrawLayout(vdRender r)
+        {
+            if (Document != null && Document.RaiseOnDraw(r)) return;
+            if (Document == null || !Document.RaiseOnDrawBackground(r)) r.Clear(r.BkColor);
+            if (CanDrawPrinterPaper(r) && !Printer.PrintWindow.IsEmpty) r.DrawBoundBox(this, Printer.PrintWindow);
+            DrawGrid(r, true);
+            DrawFigures(r, true);
+            DrawGrid(r, false);
+            if (Document != null) Document.RaiseOnDrawAfter(r);
+            DrawOverAllAxis(r);
+            if (Document != null) Document.RaiseOnDrawOverAll(r);
+        }
+
+        /// <summary>Draws the figures of the layout on the started render r, cut by the layout's section clips and lit by the document's lights.</summary>
+        void DrawFigures(vdRender r, bool FireMeterProgress)
+        {
+            vdSectionClips sections = AppliedSections();
+            vdRender.DrawStatus status = Entities.Draw(r, sections, Document != null ? Document.Lights : null, FireMeterProgress);
+            DrawSectionOffsetEntities(Entities, r, sections, FireMeterProgress, ref status);
         }
         #endregion
 
@@ -442,12 +467,7 @@ namespace MiviTro.Professional.vdPrimaries
             r.StartDraw(true);
             if (!r.Started) return;
             r.Clear(bk);
-            foreach (vdFigure fig in Entities)
-            {
-                if (fig.Deleted || !fig.IsVisible()) continue;
-                fig.Draw(r);
-            }
-            r.ApplyColorPalette();
+            DrawFigures(r, false);
             r.EndDraw();
         }
         #endregion

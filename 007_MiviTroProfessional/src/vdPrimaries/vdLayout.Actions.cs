@@ -395,7 +395,7 @@ namespace MiviTro.Professional.vdPrimaries
             if (action != null) action.KeyPress(e);
         }
 
-        /// <summary>Draws the layout on the memory image of its control, shows it, then the actions over it.</summary>
+        /// <summary>Draws the layout on the memory image of its control, shows it, then what the actions paint on the screen and the action over it.</summary>
         public virtual void Paint(object sender, PaintEventArgs e)
         {
             vdRender r = ActiveRender;
@@ -409,20 +409,14 @@ namespace MiviTro.Professional.vdPrimaries
             r.StartDraw(true);
             if (r.Started)
             {
-                r.Clear(r.BkColor);
-                vdEntities entities = Entities;
-                if (entities != null)
-                    foreach (vdFigure fig in entities)
-                    {
-                        if (fig.Deleted || !fig.IsVisible()) continue;
-                        fig.Draw(r);
-                    }
+                DrawLayout(r);
                 r.EndDraw();
             }
             r.graphics = null;
             r.MemoryBitmap = null;
             e.Graphics.DrawImageUnscaled(context.MemoryBitmap, 0, 0);
             SyncActionRender();
+            ScreenPaint(ActiveActionRender);
             BaseAction action = OverAllActiveAction;
             if (action != null && action.ShowOnPaint) action.Draw();
         }

@@ -114,13 +114,16 @@ namespace MiviTro.Render
 		public override void DrawPLine(object sender, gPoints points)
 		{
 			if (graphics == null || points == null || points.Count < 2) return;
-			if (!PenStyle.LineType.IsDrawSolid(this))
+			foreach (gPoints run in SectionClipRuns(points))
 			{
-				PenStyle.LineType.DrawPLine(sender, this, points, 0.0);
-				return;
+				if (!PenStyle.LineType.IsDrawSolid(this))
+				{
+					PenStyle.LineType.DrawPLine(sender, this, run, 0.0);
+					continue;
+				}
+				using (Pen pen = GdiPen)
+					graphics.DrawLines(pen, ToPixels(run));
 			}
-			using (Pen pen = GdiPen)
-				graphics.DrawLines(pen, ToPixels(points));
 			TestTimerEvent();
 		}
 

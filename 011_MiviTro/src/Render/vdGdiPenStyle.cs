@@ -57,12 +57,13 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// A pen of color and alpha; penWidth is in drawing units when widthInWorld, else in pixels.
+		/// A pen of color and alpha; penWidth is in drawing units when widthInWorld, else a line weight in
+		/// hundredths of a millimetre (25 is 0.25 mm).
 		/// </summary>
 		public vdGdiPenStyle(Color color, byte alpha, bool widthInWorld, double penWidth)
 			: this(color, alpha)
 		{
-			mPenWidth = penWidth;
+			if (widthInWorld) mPenWidth = penWidth; else mLineWeight = Math.Max(0.0, penWidth);
 			mWidthInWorld = widthInWorld;
 		}
 

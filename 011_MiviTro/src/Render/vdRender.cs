@@ -409,11 +409,21 @@ namespace MiviTro.Render
 		}
 
 		/// <summary>
-		/// True when what is drawn inside bound must be clipped; the base renderer does not clip.
+		/// True when the bound (in the coordinates drawn) meets the drawing area, so what lies in it is drawn; an empty
+		/// bound is taken as meeting it.
 		/// </summary>
 		public virtual bool IsBoundaryClip(Box bound)
 		{
-			return false;
+			if (bound == null || bound.IsEmpty) return true;
+			Box pix = new Box();
+			Matrix w2p = World2Pixelmatrix;
+			foreach (gPoint p in bound.TogPoints())
+			{
+				pix.AddPoint(w2p.Transform(p));
+				pix.AddPoint(w2p.Transform(new gPoint(p.x, p.y, bound.Max.z)));
+			}
+			Point ul = UpperLeft;
+			return !(pix.Max.x < ul.X || pix.Min.x > ul.X + Width || pix.Max.y < ul.Y || pix.Min.y > ul.Y + Height);
 		}
 
 		/// <summary>
@@ -562,7 +572,7 @@ namespace MiviTro.Render
 		public VdConstSnapIso SnapIso { get; set; }
 		/// <summary>The rotation of the snap and grid, in radians.</summary>
 		public double SnapAngle { get; set; }
-		public bool ShowUCSAxis { get; set; }
+		public bool ShowUCSAxis { get; set; } = true;
 		public RenderingFilterFlag RenderingFilter { get; set; }
 		/// <summary>The angle of view of the perspective camera, in radians.</summary>
 		public double LensAngle { get; set; } = 60.0 * Math.PI / 180.0;
@@ -728,6 +738,30 @@ namespace MiviTro.Render
 		public virtual void ApplySectionClips(ISectionClips sections)
 		{
 			mSectionClips = sections;
+		}
+
+		/// <summary>
+		/// The runs of the polyline (in the coordinates drawn) that the section clips keep: the polyline itself when
+		/// no clip applies.
+		/// </summary>
+		protected List<gPoints> SectionClipRuns(gPoints points)
+		{
+			List<gPoints> runs = new List<gPoints>();
+			if (mSectionClips == null || mSectionClips.NumofValid == 0) { runs.Add(points); return runs; }
+			Matrix toWorld = new Matrix(mCurrentMatrix);
+			toWorld.Multiply(World2ViewMatrix.GetInvertion());
+			Matrix fromWorld = toWorld.GetInvertion();
+			gPoints run = null;
+			for (int i = 1; i < points.Count; i++)
+			{
+				gPoint p1 = toWorld.Transform(points[i - 1]), p2 = toWorld.Transform(points[i]);
+				gPoint n1 = new gPoint(), n2 = new gPoint();
+				if (!mSectionClips.ClipLine(p1, p2, ref n1, ref n2)) { run = null; continue; }
+				if (run == null) { run = new gPoints(); run.Add(fromWorld.Transform(n1)); runs.Add(run); }
+				run.Add(fromWorld.Transform(n2));
+				if (!n2.AreEqual(p2)) run = null;
+			}
+			return runs;
 		}
 
 		public virtual PolygonModeEnum PolygonMode { get; set; }
@@ -1246,18 +1280,21 @@ namespace MiviTro.Render
 		public virtual void DrawPLine(object sender, gPoints points)
 		{
 			if (points == null || points.Count < 2) return;
-			if (!PenStyle.LineType.IsDrawSolid(this))
+			foreach (gPoints run in SectionClipRuns(points))
 			{
-				PenStyle.LineType.DrawPLine(sender, this, points, 0.0);
-				return;
-			}
-			Matrix w2p = World2Pixelmatrix;
-			gPoint p1 = w2p.Transform(points[0]);
-			for (int i = 1; i < points.Count; i++)
-			{
-				gPoint p2 = w2p.Transform(points[i]);
-				PixelLineDraw(p1, p2);
-				p1 = p2;
+				if (!PenStyle.LineType.IsDrawSolid(this))
+				{
+					PenStyle.LineType.DrawPLine(sender, this, run, 0.0);
+					continue;
+				}
+				Matrix w2p = World2Pixelmatrix;
+				gPoint p1 = w2p.Transform(run[0]);
+				for (int i = 1; i < run.Count; i++)
+				{
+					gPoint p2 = w2p.Transform(run[i]);
+					PixelLineDraw(p1, p2);
+					p1 = p2;
+				}
 			}
 			TestTimerEvent();
 		}
@@ -1404,13 +1441,13 @@ namespace MiviTro.Render
 			DrawSolidPolygon(sender, new gPoints(points), ptype);
 		}
 
-		/// <summary>Pushes a pen of color penWidth pixels wide.</summary>
+		/// <summary>Pushes a pen of color and line weight penWidth (hundredths of a millimetre).</summary>
 		public void PushPenstyle(Color color, double penWidth)
 		{
 			PushPenstyle(new vdGdiPenStyle(color, 255, false, penWidth));
 		}
 
-		/// <summary>Pushes a pen of the color and width; the linetype is kept when null.</summary>
+		/// <summary>Pushes a pen of the color and line weight (hundredths of a millimetre); the linetype is kept when null.</summary>
 		public void PushPenstyle(Color color, double penWidth, LineType linetype)
 		{
 			vdGdiPenStyle pen = new vdGdiPenStyle(color, 255, false, penWidth);
@@ -1666,10 +1703,10 @@ namespace MiviTro.Render
 		{
 		}
 
-		/// <summary>True when the drawing may show its progress in the document's progress meter.</summary>
+		/// <summary>True when the drawing may show its progress in the document's progress meter: it draws the image of the control (not a picture apart).</summary>
 		public virtual bool CanUseProgressMeter
 		{
-			get { return GraphicsContext != null; }
+			get { return GraphicsContext != null && MemoryBitmap != null && MemoryBitmap == GraphicsContext.MemoryBitmap; }
 		}
 
 		/// <summary>Draws the scene (the figures of a layout).</summary>

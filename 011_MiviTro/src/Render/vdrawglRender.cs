@@ -352,23 +352,6 @@ namespace MiviTro.Render
 		{
 			return false;
 		}
-
-		/// <summary>
-		/// True when the bound is not wholly inside the drawing area, so what is drawn of it must
-		/// be clipped.
-		/// </summary>
-		public override bool IsBoundaryClip(Box bound)
-		{
-			if (bound == null || bound.IsEmpty) return false;
-			Matrix w2p = World2Pixelmatrix;
-			Point ul = UpperLeft;
-			foreach (gPoint p in new gPoint[] { bound.Min, bound.Max, new gPoint(bound.Min.x, bound.Max.y, bound.Min.z), new gPoint(bound.Max.x, bound.Min.y, bound.Max.z) })
-			{
-				gPoint px = w2p.Transform(p);
-				if (px.x < ul.X || px.y < ul.Y || px.x > ul.X + Width || px.y > ul.Y + Height) return true;
-			}
-			return false;
-		}
 		#endregion
 
 		#region drawing cycle
