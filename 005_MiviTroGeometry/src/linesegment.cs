@@ -32,10 +32,11 @@ namespace MiviTro.Geometry
 			return new linesegment(mat.Transform(mp1), mat.Transform(mp2), customObj);
 		}
 
+		/// <summary>A segment between copies of p1 and p2; a null end is left unset (null), as a run of visible pixels starts.</summary>
 		public linesegment(gPoint p1, gPoint p2)
 		{
-			mp1.CopyFrom(p1);
-			mp2.CopyFrom(p2);
+			mp1 = p1 == null ? null : new gPoint(p1);
+			mp2 = p2 == null ? null : new gPoint(p2);
 		}
 
 		public gPoint StartPoint { get { return mp1; } }

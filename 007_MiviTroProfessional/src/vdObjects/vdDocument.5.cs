@@ -1137,30 +1137,24 @@ namespace MiviTro.Professional.vdObjects
             return ActiveLayOut.AppliedSections();
         }
 
-        /// <summary>The outlines of the curves of the model seen from ViewOrigin along VisibleDirection (turned by twistAngle), as 2d segments.</summary>
+        /// <summary>
+        /// The visible edges of the model seen from ViewOrigin + VisibleDirection towards ViewOrigin (turned by twistAngle), as segments
+        /// of that view: the primitives of PrimitivesExport with their hidden lines removed at GlobalRenderProperties.Model2dProjectionSize.
+        /// </summary>
         public MiviTro.Geometry.linesegments GetModel2dProjection(gPoint ViewOrigin, Vector VisibleDirection, double twistAngle)
         {
-            MiviTro.Geometry.linesegments ret = new MiviTro.Geometry.linesegments();
-            Matrix m = new Matrix();
-            if (ViewOrigin != null) m.TranslateMatrix(-ViewOrigin.x, -ViewOrigin.y, -ViewOrigin.z);
-            if (VisibleDirection != null) m.ApplyWCS2ECS(VisibleDirection);
-            m.RotateZMatrix(twistAngle);
-            foreach (vdFigure fig in Model.Entities)
-            {
-                vdCurve curve = fig as vdCurve;
-                if (curve == null || fig.Deleted || !fig.IsVisible()) continue;
-                gPoints pts = curve.GetSamplePoints(0, 0);
-                if (pts == null || pts.Count < 2) continue;
-                gPoint prev = null;
-                foreach (gPoint p in pts)
-                {
-                    gPoint q = m.Transform(fig.ECSMatrix.Transform(p));
-                    q.z = 0.0;
-                    if (prev != null) ret.AddItem(new MiviTro.Geometry.linesegment(prev, q));
-                    prev = q;
-                }
-            }
-            return ret;
+            PrimitivesExport.RenderProperties model = PrimitivesExport.Export3d(this, RenderFormats.PrimitiveRender3d.DrawFlags.NONE);
+            gPoint camera = ViewOrigin + (gPoint)VisibleDirection;
+            // the view, a square about ViewOrigin, holds the extents of the model
+            Matrix w2v = new Matrix();
+            w2v.SetLookAt(camera, ViewOrigin, twistAngle);
+            Box extents = new Box(model.Primitives.extents);
+            extents.TransformBy(w2v);
+            double size = 2.0 * Math.Max(Math.Max(Math.Abs(extents.Min.x), Math.Abs(extents.Max.x)), Math.Max(Math.Abs(extents.Min.y), Math.Abs(extents.Max.y)));
+            if (extents.IsEmpty || !(size > 0.0)) return new MiviTro.Geometry.linesegments();
+            PrimitivesExport.RenderProperties view = new PrimitivesExport.RenderProperties(model.Primitives, false, model.FocalLength, model.LensAngle, size, 1.0, twistAngle, camera, ViewOrigin);
+            view.mglobalRenderProperties = GlobalRenderProperties;
+            return view.GetRenderingLineSegments(true, false, false, MeterProgress);
         }
 
         public bool ExportScript(string filename, object lics, object parameters)
