@@ -47,11 +47,9 @@ namespace MiviTro.Geometry
         {
             get
             {
-                // Copies only the first Count slots, since the backing array may be longer than
-                // the number of stored items.
-                linesegment[] items = new linesegment[this.Count];
-                Array.Copy(mItems.ArrayItems, 0, items, 0, this.Count);
-                return items;
+                // The backing array itself, which may be longer than Count, so that the segments
+                // can be sorted in place (over their first Count slots).
+                return mItems.ArrayItems;
             }
         }
 

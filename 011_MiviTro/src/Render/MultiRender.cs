@@ -1,4 +1,6 @@
+using System.Drawing;
 using MiviTro.Actions;
+using MiviTro.Geometry;
 
 namespace MiviTro.Render
 {
@@ -58,10 +60,46 @@ namespace MiviTro.Render
             }
         }
 
-        /// <summary>Ends the drawing of the layout with the notice of the render properties over it.</summary>
+        /// <summary>
+        /// Starts the drawing; with a RenderType its render (made from this render, so with its view) starts too, on this
+        /// render's graphics and bitmap and with its drawing extents, and the clears, faces and depths below go to it.
+        /// </summary>
+        public override void StartDraw(bool updateproperties)
+        {
+            base.StartDraw(updateproperties);
+            vdRender r = ActiveRender;
+            if (r == this) return;
+            r.graphics = graphics;
+            r.MemoryBitmap = MemoryBitmap;
+            r.DrawingExtents = DrawingExtents;
+            r.StartDraw(updateproperties);
+        }
+
+        public override void Clear(Color color, bool applyGradient)
+        {
+            if (ActiveRender != this) ActiveRender.Clear(color, applyGradient);
+            else base.Clear(color, applyGradient);
+        }
+
+        public override void DrawFace4(object sender, gPoint p1, gPoint p2, gPoint p3, gPoint p4, bool visible1, bool visible2, bool visible3, bool visible4)
+        {
+            if (ActiveRender != this) ActiveRender.DrawFace4(sender, p1, p2, p3, p4, visible1, visible2, visible3, visible4);
+            else base.DrawFace4(sender, p1, p2, p3, p4, visible1, visible2, visible3, visible4);
+        }
+
+        public override double GetDepthAtPixel(int x, int y)
+        {
+            return (ActiveRender != this) ? ActiveRender.GetDepthAtPixel(x, y) : base.GetDepthAtPixel(x, y);
+        }
+
+        /// <summary>Ends the drawing of the layout (and of the render of RenderType) with the notice of the render properties over it.</summary>
         public override void EndDraw()
         {
-            if (Started) DrawEvTxt();
+            if (Started)
+            {
+                if (ActiveRender != this) ActiveRender.EndDraw();
+                DrawEvTxt();
+            }
             base.EndDraw();
         }
 

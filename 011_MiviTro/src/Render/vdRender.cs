@@ -764,7 +764,7 @@ namespace MiviTro.Render
 			Invalidate(false);
 		}
 
-		/// <summary>The view z of what is drawn at the pixel; 0 without a depth buffer.</summary>
+		/// <summary>The depth (as ViewDepth gives it) of what is drawn at the pixel of the area; 0 without a depth buffer.</summary>
 		public virtual double GetDepthAtPixel(int x, int y)
 		{
 			return 0.0;
@@ -788,10 +788,13 @@ namespace MiviTro.Render
 		}
 		bool mCoordCorrection = true;
 
-		/// <summary>The view point of a pixel point (z is the view depth).</summary>
+		/// <summary>The view point of a pixel point whose z is a depth from -1 to 1, as View2PixelD gives it.</summary>
 		public gPoint UnprojectPixel2View(gPoint pixel)
 		{
-			return Pixel2ViewMatrix.Transform(pixel);
+			gPoint p = Pixel2ViewMatrix.Transform(new gPoint(pixel.x, pixel.y, 0.0));
+			gPoint nearFar = GetNearFarHeight();
+			p.z = nearFar.x - (pixel.z + 1.0) / 2.0 * (nearFar.x - nearFar.y);
+			return p;
 		}
 
 		/// <summary>The point of the pixel point p through the projection proj (the view to pixel matrix when null); to is not used.</summary>
@@ -1579,10 +1582,19 @@ namespace MiviTro.Render
 			get { return Globals.RadiansToDegrees(2.0 * Math.Atan(Math.Tan(LensAngle / 2.0) * AspectRatio)); }
 		}
 
-		/// <summary>The pixel of a view point, with its view z.</summary>
+		/// <summary>The pixel of a view point; its z the depth of the view z from -1 (nearest) to 1 (farthest), as 2 ViewDepth - 1.</summary>
 		public gPoint View2PixelD(gPoint view)
 		{
-			return View2PixelMatrix.Transform(view);
+			gPoint p = View2PixelMatrix.Transform(view);
+			p.z = 2.0 * ViewDepth(view.z) - 1.0;
+			return p;
+		}
+
+		/// <summary>The depth of a view z as a depth buffer keeps it: 0 at the nearest and 1 at the farthest of GetNearFarHeight.</summary>
+		public double ViewDepth(double z)
+		{
+			gPoint nearFar = GetNearFarHeight();
+			return (nearFar.x - z) / (nearFar.x - nearFar.y);
 		}
 
 		/// <summary>pt through world (world to view) and then proj (view to pixels; View2PixelMatrix when null).</summary>
@@ -1592,11 +1604,11 @@ namespace MiviTro.Render
 			return ((proj != null) ? proj : View2PixelMatrix).Transform(p);
 		}
 
-		/// <summary>The view point under the pixel, at the depth of what is drawn there (size is not used).</summary>
+		/// <summary>The view point under the pixel, at the depth of what is drawn there (view z 0 without a depth buffer; size is not used).</summary>
 		public gPoint GetPixel3dProjection(Point pixel, int size)
 		{
 			gPoint p = Pixel2View(pixel);
-			p.z = GetDepthAtPixel(pixel.X, pixel.Y);
+			if (IsDepthBufferEnable) p.z = UnprojectPixel2View(new gPoint(pixel.X, pixel.Y, 2.0 * GetDepthAtPixel(pixel.X, pixel.Y) - 1.0)).z;
 			return p;
 		}
 

@@ -214,6 +214,15 @@ namespace MiviTro.Render
 			return old;
 		}
 
+		/// <summary>
+		/// The depth the context keeps at the pixel of the area (1 where nothing is drawn).
+		/// </summary>
+		public override double GetDepthAtPixel(int x, int y)
+		{
+			if (vdContext == IntPtr.Zero) return base.GetDepthAtPixel(x, y);
+			return vdgl.GetDepthAtPixel(vdContext, x, y);
+		}
+
 		public override bool IsDepthBufferEnable
 		{
 			get
@@ -648,13 +657,13 @@ namespace MiviTro.Render
 
 		/// <summary>
 		/// Adds the point, in the coordinates of the items drawn, as a pixel vertex of the
-		/// context, whose pixels count from UpperLeft.
+		/// context, whose pixels count from UpperLeft, at its depth (ViewDepth).
 		/// </summary>
 		internal void ElementSetVertex(IntPtr context, IntPtr element, gPoint pt, FLAG_VERTEX flag, int id)
 		{
 			gPoint p = World2Pixelmatrix.Transform(pt);
 			Point ul = UpperLeft;
-			vdgl.ElementSetVertex(context, element, p.x - ul.X, p.y - ul.Y, p.z, flag);
+			vdgl.ElementSetVertex(context, element, p.x - ul.X, p.y - ul.Y, ViewDepth(p.z * PixelSize), flag);
 		}
 
 		internal void ElementDraw(IntPtr context, IntPtr element)
@@ -701,8 +710,8 @@ namespace MiviTro.Render
 			}
 			Point ul = UpperLeft;
 			IntPtr pElement = vdgl.ElementInit(vdContext, FLAG_ELEMENT.PRIMITIVE_LINES);
-			vdgl.ElementSetVertex(vdContext, pElement, p1.x - ul.X, p1.y - ul.Y, p1.z, FLAG_VERTEX.DEFAULT);
-			vdgl.ElementSetVertex(vdContext, pElement, p2.x - ul.X, p2.y - ul.Y, p2.z, FLAG_VERTEX.DEFAULT);
+			vdgl.ElementSetVertex(vdContext, pElement, p1.x - ul.X, p1.y - ul.Y, ViewDepth(p1.z * PixelSize), FLAG_VERTEX.DEFAULT);
+			vdgl.ElementSetVertex(vdContext, pElement, p2.x - ul.X, p2.y - ul.Y, ViewDepth(p2.z * PixelSize), FLAG_VERTEX.DEFAULT);
 			vdgl.ElementDraw(vdContext, pElement);
 		}
 

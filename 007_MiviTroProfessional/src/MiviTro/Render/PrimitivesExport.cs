@@ -944,8 +944,6 @@ namespace MiviTro.Render
                     mp1.z = 0.0;
                     mp2.z = 0.0;
                     Vector lineDir = new Vector(mp1, mp2);
-                    // t below is a length along the line, so the direction is a unit vector
-                    lineDir.Normalize();
                     double clippedlength = gPoint.Distance3D(mp1, mp2);
                     // divide that line to pixels and ask for visibility.
                     gPoint ipt = mp1;
