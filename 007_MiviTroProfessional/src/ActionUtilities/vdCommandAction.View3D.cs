@@ -1,4 +1,5 @@
 using System;
+using MiviTro.Actions;
 using MiviTro.Geometry;
 using MiviTro.Render;
 
@@ -8,8 +9,9 @@ namespace MiviTro.Professional.ActionUtilities
     {
         /// <summary>
         /// Sets the view or the render mode of the active layout by name: VTOP, VBOTTOM, VFRONT,
-        /// VBACK, VLEFT, VRIGHT, VISE, VISW, VINE, VINW (isometric), VWORLD; WIRE2D, WIRE, HIDE,
-        /// SHADE, SHADEON, RENDER, RENDERON (asked when null). False for another name.
+        /// VBACK, VLEFT, VRIGHT, VISE, VISW, VINE, VINW (isometric), VWORLD; VROT and VCROT (continuous)
+        /// turn it with the mouse until Escape; WIRE2D, WIRE, HIDE, SHADE, SHADEON, RENDER, RENDERON
+        /// (asked when null). False for another name.
         /// </summary>
         public bool View3D(object mode)
         {
@@ -17,11 +19,17 @@ namespace MiviTro.Professional.ActionUtilities
             if (Document.RaiseActionStart("View3D")) return false;
             if (IsObjectUser(mode))
             {
-                Prompt("View [VTOP/VBOTTOM/VFRONT/VBACK/VLEFT/VRIGHT/VISE/VISW/VINE/VINW/VWORLD] or mode [WIRE2D/WIRE/HIDE/SHADE/SHADEON/RENDER/RENDERON]:");
+                Prompt("View [VTOP/VBOTTOM/VFRONT/VBACK/VLEFT/VRIGHT/VISE/VISW/VINE/VINW/VWORLD/VROT/VCROT] or mode [WIRE2D/WIRE/HIDE/SHADE/SHADEON/RENDER/RENDERON]:");
                 mode = Document.ActionUtility.getUserString();
                 Prompt(null);
             }
             string name = (mode as string ?? "").Trim().ToUpperInvariant();
+            if (name == "VROT" || name == "VCROT")
+            {
+                StatusCode code = Document.ActionUtility.getUserDynamicRotEx(name == "VCROT");
+                Document.RaiseActionEnd("View3D");
+                return code == StatusCode.Success;
+            }
             Vector dir = null;
             vdRender.Mode renderMode = Document.RenderMode;
             bool isMode = true;

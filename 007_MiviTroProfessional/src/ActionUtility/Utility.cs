@@ -357,6 +357,19 @@ namespace MiviTro.Professional.ActionUtility
             return Run(Make("pan", null), out value);
         }
 
+        /// <summary>Turns the view with a drag of the left button until Escape.</summary>
+        public StatusCode getUserDynamicRot()
+        {
+            return getUserDynamicRotEx(false);
+        }
+
+        /// <summary>As getUserDynamicRot; with continuous_orbit the view keeps turning by the last move while no button is down.</summary>
+        public StatusCode getUserDynamicRotEx(bool continuous_orbit)
+        {
+            object value;
+            return Run(new ActionUserDynamicRot(mLayout, continuous_orbit, MouseButtons.Left), out value);
+        }
+
         partial void NewWalkThroughAction(double step, ref BaseAction action);
 
         /// <summary>Walks through the drawing with the arrow keys; step is the move of one key (negative: a fraction of the view).</summary>

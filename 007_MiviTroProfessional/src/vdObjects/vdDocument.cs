@@ -96,6 +96,7 @@ namespace MiviTro.Professional.vdObjects
             mFreezeActionsStack.Push(false);
             mLockLayerMethodStack.Push(LockLayerMethodEnum.Default);
             mCommandAction = new vdCommandAction(this);
+            mScreenBlock = new vdViewCube(this);
             mOpenSaveDlg = new vdOpenSaveDialog(this);
             mActivePenColor.SetDocument(this, true);
             mIsDocumentRegister = true;

@@ -187,14 +187,18 @@ namespace MiviTro.Professional.vdObjects
             r.ViewSize = size;
             return r;
         }
-        /// <summary>Draws the block over the view.</summary>
+        /// <summary>Draws the block over the view, in the pixels of its area as its own view shows it.</summary>
         public override void ScreenPaint(ActionWrapperRender render)
         {
             if (render == null || !IsBlockVisible()) return;
             vdRender r = CreateBlockRender(render);
-            DrawBlockEntities(r, new Matrix());
+            render.LockToPixelMatrix();
+            render.PushMatrix(r.World2Pixelmatrix);
+            DrawBlockEntities(render, new Matrix());
+            render.PopMatrix();
+            render.UnLockToPixelMatrix();
         }
-        /// <summary>The parts of the block under the pixel pt, or null when none.</summary>
+        /// <summary>The parts of the block under the pixel pt (the id of each is that of its face nearest to the eye), or null when none.</summary>
         internal RenderSelect.RenterSelectObjectArray HitTestEx2(vdDocument doc, Point pt)
         {
             vdRender layoutRender = GetRender();
@@ -204,7 +208,7 @@ namespace MiviTro.Professional.vdObjects
             RenderSelect sel = new RenderSelect(r);
             gPoints poly = new gPoints();
             poly.Add(r.View2PixelMatrix.GetInvertion().Transform(new gPoint(pt.X, pt.Y, 0.0)));
-            sel.SetSelectionProperties(true, RenderSelect.SelectingMode.Pick, PickEntityMode.Auto, poly, vdglTypes.ScanFlag.NoMode, false);
+            sel.SetSelectionProperties(true, RenderSelect.SelectingMode.Pick, PickEntityMode.Auto, poly, vdglTypes.ScanFlag.SCAN_MODEL_FACES, false);
             sel.StartDraw(true);
             DrawBlockEntities(sel, new Matrix());
             sel.EndDraw();

@@ -126,6 +126,9 @@ namespace MiviTro.Professional.vdPrimaries
 
 		private bool ContainsScreenPaints()
 		{
+			// the document's screen block (the view cube) paints on the screen while it is shown
+			if (Document != null && Document.getScreenBlock() != null)
+				return true;
 			if (OverAllActiveActions == null)
 				return false;
 			foreach(MiviTro.Actions.BaseAction action in OverAllActiveActions)
@@ -144,6 +147,9 @@ namespace MiviTro.Professional.vdPrimaries
 				foreach(BaseAction action in OverAllActiveActions)
 					action.ScreenPaint(render);
 			}
+			MiviTro.Professional.vdObjects.vdScreenCube3D screen = Document.getScreenBlock();
+			if (screen != null)
+				screen.ScreenPaint(render);
 		}
 	
 	    /// <summary>

@@ -276,13 +276,29 @@ namespace MiviTro.Professional.vdPrimaries
         }
 
         #region window messages
-        /// <summary>The action a window message goes to; null when the layout has no action or no render.</summary>
+        /// <summary>
+        /// The action a window message goes to; null when the layout has no action or no render. The mouse over the document's
+        /// screen block (the view cube) goes to the block, or to the action it starts, unless a pan or a rotation runs (it keeps the
+        /// mouse it drags); leaving the block, the running action takes the mouse again.
+        /// </summary>
         internal BaseAction GetActionForWindowMessage(object sender, MessageType msgType, EventArgs args)
         {
             BaseAction action = OverAllActiveAction;
             if (action == null) return null;
             if (action.Render == null) action.Render = ActiveActionRender;
             SyncActionRender();
+            vdScreenCube3D screen = Document != null ? Document.getScreenBlock() : null;
+            MouseEventArgs e = args as MouseEventArgs;
+            if (screen == null || e == null || action is MiviTro.Professional.ActionUtility.ActionPan || action is MiviTro.Professional.ActionUtility.ActionUserDynamicRot) return action;
+            screen.Owner = this;
+            screen.Render = ActiveActionRender;
+            if (Document.ViewCube.ContainsMouse(e.X, e.Y))
+            {
+                BaseAction taken = screen.SetLayoutAction(this, action, msgType, args);
+                if (taken == screen && !screen.IsFocused) screen.Activated();
+                return taken;
+            }
+            if (screen.IsFocused && screen.DeActivated()) action.Activated();
             return action;
         }
 
@@ -395,6 +411,13 @@ namespace MiviTro.Professional.vdPrimaries
             {
                 new MiviTro.Professional.Dialogs.FenberelDialogs(Document, Document.ActiveActionControl).GetOsnapDialog();
                 return;
+            }
+            // the document's orbit key with its button starts a rotation of the view over the running action, as the pan button starts a pan
+            if (Document != null && Document.OrbitActionKey.IsPressed(BaseAction.PressedKeyCode, e.Button) && !(action is MiviTro.Professional.ActionUtility.ActionUserDynamicRot))
+            {
+                MiviTro.Professional.ActionUtility.ActionDynamicRot rot = new MiviTro.Professional.ActionUtility.ActionDynamicRot(new Point(e.X, e.Y), this, e.Button);
+                ActionAdd(rot);
+                if (rot.IsStarted) { rot.MouseDown(e); return; }
             }
             // the document's pan button starts a pan over the running action (one that pans on its scene itself excepted)
             if (Document != null && e.Button != MouseButtons.None && e.Button == (MouseButtons)Document.PanMouseButton

@@ -290,6 +290,12 @@ namespace MiviTro.Render
             mCurrentSender = prev;
         }
 
+        /// <summary>A quadrilateral is a face: a pick inside it takes it, as inside a filled polygon.</summary>
+        public override void DrawFace4(object sender, gPoint p1, gPoint p2, gPoint p3, gPoint p4, bool visible1, bool visible2, bool visible3, bool visible4)
+        {
+            DrawSolidPolygon(sender, new gPoints(new gPoint[] { p1, p2, p3, p4 }), PolygonType.polygonNormal);
+        }
+
         /// <summary>A line that is the segment-th part of its figure: while faces are scanned, a segment within the pick size is recorded.</summary>
         public override void DrawLine(object sender, gPoint sp, gPoint ep, int segment)
         {
