@@ -622,9 +622,6 @@ namespace MiviTro.Geometry
 			return p1.z - (n.x * (pt.x - p1.x) + n.y * (pt.y - p1.y)) / n.z;
 		}
 
-		/// <summary>
-		/// The center of the circle through three xy points; false if they are on a line.
-		/// </summary>
 		/// <summary>The center of the circle through the 3 points; p1 (a circle of radius 0) when they are on a line, as its callers take a point.</summary>
 		public static gPoint getCircleCenFrom3Pts(gPoint p1, gPoint p2, gPoint p3)
 		{
@@ -633,6 +630,9 @@ namespace MiviTro.Geometry
 			return c;
 		}
 
+		/// <summary>
+		/// The center of the circle through three xy points; false if they are on a line.
+		/// </summary>
 		public static bool getCircleCenFrom3Pts(gPoint p1, gPoint p2, gPoint p3, gPoint center)
 		{
 			double ax = p2.x - p1.x, ay = p2.y - p1.y, bx = p3.x - p1.x, by = p3.y - p1.y;

@@ -699,8 +699,7 @@ namespace MiviTro.Actions
         /// <summary>The distance and angle of the tracked cursor from the reference point in the tooltip of the document's PolarTrackDispProps; its OnPolarTrackToolTip may change the text or cancel it.</summary>
         void DrawPolarTrackToolTip()
         {
-            IHasDocument owner = mOwner as IHasDocument;
-            IDocumentProperties doc = owner == null ? null : owner.DocProperties;
+            IDocumentProperties doc = OwnerDocument;
             if (doc == null) return;
             Matrix w2u = RaiseOnWorldToUserMatrix();
             gPoint from = w2u.Transform(mReferencePoint), to = w2u.Transform(OrthoPoint);

@@ -22,18 +22,6 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void CircleByCentreAndTypedRadius()
-        {
-            using (SimpleCadSession s = new SimpleCadSession())
-            {
-                Assert.True(s.Type("circle", "3,4", "2.5"));
-                Assert.Contains("CenterPoint or [2p,3p]:", SimpleCadSession.Field<TextBox>(s.Framed.CommandLine, "mHistory").Text);
-                Assert.True(Circle(s).Center.AreEqual(new gPoint(3, 4), 1e-9));
-                Assert.Equal(2.5, Circle(s).Radius, 9);
-            }
-        }
-
-        [Fact]
         public void Circle2pThroughTwoTypedPoints()
         {
             using (SimpleCadSession s = new SimpleCadSession())

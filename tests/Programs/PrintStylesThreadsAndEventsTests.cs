@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests.Programs
 {
-    /// <summary>The print styles, the property grid's editors and lists, the spline's tangents, the thread jobs, the temporary drawing and the document's events, as the programs' users reach them.</summary>
+    /// <summary>The print styles, the property grid's editors and lists, the spline's tangents, the temporary drawing and the document's events, as the programs' users reach them (the thread jobs' reports: SimpleCadViewAndFigureTests).</summary>
     [Collection("GDI+ drawing")]
     public class PrintStylesThreadsAndEventsTests
     {
@@ -147,36 +147,6 @@ namespace Tests.Programs
                 gPoints pts = pl.GetSamplePoints(0, 0);
                 Assert.True(pts[1].y > 0 && Math.Abs(pts[1].x) < pts[1].y, pts[1].ToString());
                 Assert.True(pts[pts.Count - 2].y < 0 && Math.Abs(pts[pts.Count - 2].x - 20) < -pts[pts.Count - 2].y, pts[pts.Count - 2].ToString());
-            }
-        }
-
-        [Fact]
-        public void ThreadReportsEachFinishedJobInTheCommandLine()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "thread" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string cwd = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = dir;
-            try
-            {
-                using (SimpleCadSession s = new SimpleCadSession())
-                {
-                    s.Type("line", "0,0", "10,10", "");
-                    s.Type("thread");
-                    TextBox history = SimpleCadSession.Field<TextBox>(s.Framed.CommandLine, "mHistory");
-                    Func<int> reports = () => history.Text.Split('\n').Count(l => l.Contains("RenderToGraphics (thread"));
-                    for (int wait = 0; wait < 400 && reports() < 16; wait++)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(25);
-                    }
-                    Assert.Equal(16, reports());
-                }
-            }
-            finally
-            {
-                Environment.CurrentDirectory = cwd;
-                Directory.Delete(dir, true);
             }
         }
 

@@ -117,16 +117,16 @@ namespace Tests.Programs
             return pixel;
         }
 
-        /// <summary>A left drag from one user point of the drawing to another (pixels taken from the view at the start).</summary>
-        public void Drag(gPoint from, gPoint to)
+        /// <summary>A drag (left unless button says) from one user point of the drawing to another (pixels taken from the view at the start).</summary>
+        public void Drag(gPoint from, gPoint to, MouseButtons button = MouseButtons.Left)
         {
             gPoint p1 = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(Doc.User2WorldMatrix.Transform(from));
             gPoint p2 = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(Doc.User2WorldMatrix.Transform(to));
             int x1 = (int)Math.Round(p1.x), y1 = (int)Math.Round(p1.y), x2 = (int)Math.Round(p2.x), y2 = (int)Math.Round(p2.y);
             Mouse("OnMouseMove", MouseButtons.None, x1, y1);
-            Mouse("OnMouseDown", MouseButtons.Left, x1, y1);
-            Mouse("OnMouseMove", MouseButtons.Left, x2, y2);
-            Mouse("OnMouseUp", MouseButtons.Left, x2, y2);
+            Mouse("OnMouseDown", button, x1, y1);
+            Mouse("OnMouseMove", button, x2, y2);
+            Mouse("OnMouseUp", button, x2, y2);
         }
 
         void Mouse(string method, MouseButtons button, int x, int y)

@@ -108,7 +108,7 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void ThreadRendersTheDrawingInItsBitmaps()
+        public void ThreadRendersTheDrawingInItsBitmapsAndReportsEachFinishedJob()
         {
             string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "thread" + System.Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(dir);
@@ -124,8 +124,11 @@ namespace Tests.Programs
                     // the jobs save D:\Trampa\Trampa2\<n>.bmp: here a file of that name in the current folder; each is read
                     // when its job has written it: the line runs corner to corner, so the middle pixel is drawn, not background
                     List<string> drawn = new List<string>();
-                    for (int wait = 0; wait < 200 && drawn.Count < 16; wait++)
+                    // and each finished job is reported in the command line (OnThreadFinished)
+                    System.Func<int> reports = () => SimpleCadSession.Field<TextBox>(s.Framed.CommandLine, "mHistory").Text.Split('\n').Count(l => l.Contains("RenderToGraphics (thread"));
+                    for (int wait = 0; wait < 200 && (drawn.Count < 16 || reports() < 16); wait++)
                     {
+                        Application.DoEvents();
                         System.Threading.Thread.Sleep(50);
                         foreach (string file in System.IO.Directory.GetFiles(dir, "*.bmp"))
                             try
@@ -136,6 +139,7 @@ namespace Tests.Programs
                             catch (System.Exception) { } // not written yet
                     }
                     Assert.Equal(16, drawn.Count);
+                    Assert.Equal(16, reports());
                 }
             }
             finally

@@ -33,6 +33,7 @@ namespace Tests.Programs
                 s.Type("circle", "300,0", "15");
                 Assert.Equal(0, s.Unanswered);
                 Assert.Equal(15.0, Last<vdCircle>(s).Radius, 6);
+                Assert.True(Last<vdCircle>(s).Center.AreEqual(new gPoint(300, 0), 1e-9));
             }
         }
 

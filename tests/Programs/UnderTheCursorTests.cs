@@ -26,12 +26,6 @@ namespace Tests.Programs
                 .Invoke(s.Framed.BaseControl, new object[] { e });
         }
 
-        static void Move(SimpleCadSession s, gPoint user)
-        {
-            Point p = Pixel(s, user);
-            Mouse(s, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
-        }
-
         /// <summary>The pixels of the screen's action image within two pixels of a user point that differ from the drawing's image there.</summary>
         static Color[] Shown(SimpleCadSession s, gPoint user)
         {
@@ -48,10 +42,10 @@ namespace Tests.Programs
             {
                 s.Type("line", "0,0", "10,0", "");
                 s.Type("zoom e");
-                Move(s, new gPoint(5, 0));
+                s.MoveTo(new gPoint(5, 0));
                 Assert.Contains(Color.FromArgb(0, 128, 255).ToArgb(), Shown(s, new gPoint(8, 0)).Select(c => c.ToArgb()));
                 s.Doc.GlobalRenderProperties.SelectionPreview = vdRenderGlobalProperties.SelectionPreviewFlags.None;
-                Move(s, new gPoint(5, 0));
+                s.MoveTo(new gPoint(5, 0));
                 Assert.Empty(Shown(s, new gPoint(8, 0)));
             }
         }
@@ -71,9 +65,9 @@ namespace Tests.Programs
                 // the tool tip's box is drawn a few pixels right of and below the cursor
                 Point at = Pixel(s, new gPoint(5, 0));
                 Func<int> tip = () => s.Doc.ActiveLayOut.Render.GraphicsContext.ActionBitmap.GetPixel(at.X + 10, at.Y + 10).ToArgb();
-                Move(s, new gPoint(5, 1));
+                s.MoveTo(new gPoint(5, 1));
                 Assert.NotEqual(Color.WhiteSmoke.ToArgb(), tip());
-                Move(s, new gPoint(5, 0));
+                s.MoveTo(new gPoint(5, 0));
                 Assert.Equal(Color.WhiteSmoke.ToArgb(), tip());
                 Mouse(s, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, at.X, at.Y, 0));
                 Assert.Equal("http://files.example/line", opened);
@@ -93,9 +87,9 @@ namespace Tests.Programs
                 int away = -1, over = -1;
                 s.Type("filletrad", "5", new gPoint(10, 0), (Action)(() =>
                 {
-                    Move(s, new gPoint(20, 20));
+                    s.MoveTo(new gPoint(20, 20));
                     away = Shown(s, middle).Length;
-                    Move(s, new gPoint(30, 10));
+                    s.MoveTo(new gPoint(30, 10));
                     over = Shown(s, middle).Length;
                 }), new gPoint(30, 10));
                 Assert.Equal(0, s.Unanswered);
@@ -114,7 +108,7 @@ namespace Tests.Programs
                 s.Doc.OsnapMode = OsnapMode.END;
                 // the cursor rests on the end of the line, then a click two pixels above its extension
                 double pixel = s.Doc.ActiveLayOut.Render.PixelSize;
-                s.Type("line", (Action)(() => Move(s, new gPoint(10, 0))), new gPoint(12, 2 * pixel), "15,5", "");
+                s.Type("line", (Action)(() => s.MoveTo(new gPoint(10, 0))), new gPoint(12, 2 * pixel), "15,5", "");
                 Assert.Equal(0, s.Unanswered);
                 vdLine line = s.Doc.Model.Entities.OfType<vdLine>().Last();
                 Assert.Equal(0.0, line.StartPoint.y, 9);

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
@@ -14,28 +13,6 @@ namespace Tests.Programs
     [Collection("GDI+ drawing")]
     public class ViewRotationTests
     {
-        /// <summary>A drag with button between user points of the drawing (pixels taken from the view at the start), as the mouse gives it to the control.</summary>
-        static void Drag(SimpleCadSession s, MouseButtons button, gPoint from, gPoint to)
-        {
-            Point p1 = Pixel(s, from), p2 = Pixel(s, to);
-            Mouse(s, "OnMouseMove", MouseButtons.None, p1);
-            Mouse(s, "OnMouseDown", button, p1);
-            Mouse(s, "OnMouseMove", button, p2);
-            Mouse(s, "OnMouseUp", button, p2);
-        }
-
-        static Point Pixel(SimpleCadSession s, gPoint user)
-        {
-            gPoint p = s.Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(s.Doc.User2WorldMatrix.Transform(user));
-            return new Point((int)Math.Round(p.x), (int)Math.Round(p.y));
-        }
-
-        static void Mouse(SimpleCadSession s, string method, MouseButtons button, Point p)
-        {
-            MouseEventArgs e = new MouseEventArgs(button, button == MouseButtons.None ? 0 : 1, p.X, p.Y, 0);
-            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null).Invoke(s.Framed.BaseControl, new object[] { e });
-        }
-
         /// <summary>The angle in degrees between two directions.</summary>
         static double Degrees(Vector a, Vector b)
         {
@@ -69,7 +46,7 @@ namespace Tests.Programs
                 s.Type("line", (Action)(() =>
                 {
                     s.Press(Keys.ShiftKey | Keys.Shift, hold: true);
-                    Drag(s, MouseButtons.Middle, c, new gPoint(c.x, c.y + d));
+                    s.Drag(c, new gPoint(c.x, c.y + d), MouseButtons.Middle);
                     s.Release(Keys.ShiftKey);
                     turned = new Vector(s.Doc.ActiveLayOut.ViewDir);
                 }), "0,0", "10,0", "");

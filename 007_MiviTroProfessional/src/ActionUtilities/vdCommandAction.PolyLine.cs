@@ -10,8 +10,9 @@ namespace MiviTro.Professional.ActionUtilities
     public sealed partial class vdCommandAction
     {
         /// <summary>
-        /// Draws a polyline (CommandPLine) through points the user picks when ParamList is null or "USER": lines and
-        /// arcs (Arc, CEnter, Angle, Radius, Tangential, Line), Close closes it, Undo drops the last point, Enter ends.
+        /// Draws a polyline (CommandPLine) through the points of ParamList (gPoints or Vertexes, user coordinates), or through
+        /// points the user picks when it is null or "USER": lines and arcs (Arc, CEnter, Angle, Radius, Tangential, Line),
+        /// Close closes it, Undo drops the last point, Enter ends.
         /// </summary>
         public bool CmdPolyLine(object ParamList)
         {
