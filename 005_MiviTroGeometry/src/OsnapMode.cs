@@ -101,7 +101,7 @@ namespace MiviTro.Geometry
         Center = CEN, Centre = CEN, Insert = INS, Insertion = INS, Perpendicular = PER, Perpedicular = PER,
         Nearest = NEA, NearestTo = NEA, NearestOnPath = NEA_3D, OSnapNearest = NEA, Intersection = INTERS, IntersectionOSnap = INTERS,
         Node = NODE, Quadrant = QUA, QuadrantOSnap = QUA, Tangent = TANG, ApparentIntersection = APPARENTINT,
-        Extension = EXTENSION, OSnapExtension = EXTENSION, Tracking = TRACK, NONE_OVERRIDE = DISABLE,
+        Extension = EXTENSION, NONE_OVERRIDE = DISABLE,
         endPerpTangent = END | PER | TANG,
         /// <summary>Picks the entity nearest to the eye among those under the cursor.</summary>
         NearDepthSelection = 1 << 16,
@@ -109,6 +109,8 @@ namespace MiviTro.Geometry
         Parallel = 1 << 17, ParallelLines = Parallel,
         /// <summary>Snaps that the application adds.</summary>
         Custom = 1 << 18,
+        /// <summary>A point on the lines the object snap tracking follows (OsnapTrackingList makes it Custom, with its track data).</summary>
+        OSnapExtension = Custom, Tracking = Custom,
         /// <summary>A one-point snap mode typed for the next point only.</summary>
         TempOsnap = 1 << 19,
         /// <summary>Snaps only on the points of point figures.</summary>

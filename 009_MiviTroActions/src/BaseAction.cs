@@ -80,8 +80,10 @@ namespace MiviTro.Actions
             /// <summary>While the action runs the screen objects (as the view cube) take no mouse.</summary>
             DisableAllAction = 1L << 40,
             // other names callers use for the same requests
-            Point = POINT, point = POINT, usePoints = POINT, useOsnapPoints = POINT, RealWorldPoint = POINT, World = POINT,
+            Point = POINT, point = POINT, usePoints = POINT, RealWorldPoint = POINT, World = POINT,
             RefPoint = REFPOINT, ReferencePoint = REFPOINT, point_dist = POINT | DISTANCE,
+            /// <summary>The polyline's next points: "@" input and a length typed go from the last vertex, the reference point.</summary>
+            useOsnapPoints = REFPOINT,
             /// <summary>The circle, ellipse and helix actions add it: their value is the length from the centre, picked or typed.</summary>
             Angle = DISTANCE,
             /// <summary>ActionCircle given it alone gives the point picked or typed from the centre (the helix's radius and start angle).</summary>

@@ -251,9 +251,8 @@ namespace MiviTro.Actions
 				{
 					mUserValue = lunits.LengthFromString(pt2str[0]);
 					retPoint = world2user.Transform(ReferencePoint);
-					// Scales the vector from the reference point to the ortho point by the typed
-					// value, so the result depends on how far away the cursor is. Distance 2 with
-					// the cursor 3 units away gives a point 6 units out.
+					// Goes the typed value along the unit direction from the reference point to the
+					// ortho point, however far away the cursor is. Distance 2 gives a point 2 units out.
 					retPoint = retPoint + (new Vector(retPoint, world2user.Transform(OrthoPoint)) * (double)mUserValue);
 				}
 				else if (pt2str.Length == 1 && (ValueTypeProp & valueType.REFPOINT) != 0)
@@ -334,8 +333,7 @@ namespace MiviTro.Actions
 					else
 					{
 						// With no special snap, the typed length is measured along the
-						// reference-to-ortho direction, scaled by the current cursor distance in
-						// the same way as the DISTANCE case.
+						// reference-to-ortho direction, as in the DISTANCE case.
 						retPoint = world2user.Transform(ReferencePoint);
 						retPoint = retPoint + (new Vector(retPoint, world2user.Transform(OrthoPoint)) * distance);
 					}

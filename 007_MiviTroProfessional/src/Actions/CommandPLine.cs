@@ -188,6 +188,8 @@ namespace MiviTro.Professional.Actions
 					// prompt.
 					if (theAction.Value is gPoint)
 					{
+						// the segment to the new point is a line, also after an arc
+						((Vertexes)this.vertexes).Last().Bulge = 0.0;
 						((Vertexes)this.vertexes).Add((gPoint)theAction.Value);
 					}
 					this.ActionAdd(new ActionPolyLine(((Vertexes)this.vertexes).Last().AsgPoint(), (Vertexes)this.vertexes, this.Document.ActiveLayOut), BaseAction.valueType.useOsnapPoints, ((Vertexes)this.vertexes).Last().AsgPoint(), ValuePointCoordinateSystem.UCS, "Specify Next Point or [Arc,Close,Undo]:", new string[]

@@ -153,8 +153,8 @@ namespace MiviTro.Professional.CommandActions
         /// <summary>
         /// Reads typed input: a point ("x,y[,z]", or "@dx,dy[,dz]" and "@length&lt;angle" from the
         /// base point, in user coordinates) is taken as a picked one; a number is an angle in the
-        /// document's angle units when the selection turns, else the number itself; Enter and key
-        /// words as the base reads them.
+        /// document's angle units when the selection turns, a length toward the cursor when it moves
+        /// from a reference point, else the number itself; Enter and key words as the base reads them.
         /// </summary>
         public override bool Parse(string value, Matrix user2world, LUnits lunits, AUnits aunits)
         {
@@ -171,6 +171,14 @@ namespace MiviTro.Professional.CommandActions
             }
             else if (text != "" && AcceptedKeyword(text) == null && (mParameter == ActionTransformParameter.Rotation || mParameter == ActionTransformParameter.RotationRef || mParameter == ActionTransformParameter.Direction))
                 mUserValue = aunits.AngleFromString(text);
+            else if (text != "" && AcceptedKeyword(text) == null && mParameter == ActionTransformParameter.Translation && (ValueTypeProp & valueType.REFPOINT) != 0 && ReferencePoint != null)
+            {
+                // a length goes that far from the base point toward the cursor
+                Hide();
+                MouseLocation = ReferencePoint + new Vector(ReferencePoint, OrthoPoint) * lunits.LengthFromString(text);
+                OrthoPoint = new gPoint(MouseLocation);
+                SetOsnapPoints(null, null);
+            }
             else if (!base.Parse(value, user2world, lunits, aunits)) return false;
             mIsParsed = true;
             FinishAction(this);

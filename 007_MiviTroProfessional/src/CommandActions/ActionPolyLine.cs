@@ -27,6 +27,8 @@ namespace MiviTro.Professional.CommandActions
 			pline.setDocumentDefaults();
 			if (vertexes != null)
 				foreach (Vertex v in vertexes) pline.VertexList.Add(new Vertex(v));
+			// the segment to the cursor is straight (the arc actions bulge it as they follow the cursor)
+			if (pline.VertexList.Count > 0) pline.VertexList[pline.VertexList.Count - 1].Bulge = 0.0;
 			pline.VertexList.Add(new Vertex(reference != null ? reference : new gPoint()));
 		}
 
@@ -42,12 +44,21 @@ namespace MiviTro.Professional.CommandActions
 		/// <summary>
 		/// Enter alone at a prompt of key words with no default ends the polyline as a right click does: the action is
 		/// cancelled (CommandPLine ends the polyline on that; a value "" it takes as no point and asks again).
+		/// A number at the prompt of a number alone (the arc's included angle) is an angle in the document's units.
 		/// </summary>
 		public override bool Parse(string value, Matrix user2world, LUnits lunits, AUnits aunits)
 		{
 			if (value == "" && IsStarted && DefaultValue == null && AcceptedStringValues != null)
 			{
 				CancelAction(this);
+				return true;
+			}
+			if (ValueTypeProp == valueType.useDouble && IsStarted && value.Trim() != "" && AcceptedKeyword(value) == null)
+			{
+				// the included angle of an arc, in the document's angle units
+				mUserValue = aunits.AngleFromString(value);
+				mIsParsed = true;
+				FinishAction(this);
 				return true;
 			}
 			return base.Parse(value, user2world, lunits, aunits);

@@ -389,7 +389,8 @@ namespace MiviTro.Professional.vdPrimaries
         {
             BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseMove, e);
             if (action == null) return;
-            gPoint cursor = action.PixelToWorld(new Point(e.X, e.Y));
+            // the cursor is the point of the user plane under the pixel, as a pick in a turned view lands on it
+            gPoint cursor = RealWorldToRealUCSPoint(action.PixelToWorld(new Point(e.X, e.Y)));
             gPoint ortho = new gPoint(cursor);
             FixActionPoint(action, ref cursor, ref ortho);
             // the action gets the entities under the cursor; the startup action shows the tool tip or link of one

@@ -42,6 +42,13 @@ namespace MiviTro.DrawElements
 			vdrawglRender gl = render as vdrawglRender;
 			if (_pattern != null && gl != null)
 				gl.DrawHatchedPolyPolygon(this, loops, _pattern, null, vdglTypes.FLAG_ELEMENT.PRIMITIVE_BUFFER, false, null);
+			else if (_pattern == null && loops.Count > 1)
+			{
+				// the loops filled as one polygon (even-odd): a loop inside another leaves its hole unfilled
+				gPoints all = new gPoints();
+				foreach (gPoints loop in loops) all.AddRange(loop);
+				render.DrawPolygon(this, all, null, true);
+			}
 			else
 				foreach (gPoints loop in loops) render.DrawPolygon(this, loop, null, _pattern == null);
 			return render.StatusDraw;

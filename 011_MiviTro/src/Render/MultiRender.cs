@@ -45,7 +45,12 @@ namespace MiviTro.Render
             get
             {
                 if (mRenderType == null) return this;
-                if (mDrawRender == null) mDrawRender = (vdRender)System.Activator.CreateInstance(mRenderType, this);
+                if (mDrawRender == null)
+                {
+                    // made for the same owner (the layout, whose grid it draws)
+                    mDrawRender = (vdRender)System.Activator.CreateInstance(mRenderType, this);
+                    mDrawRender.OwnerObject = OwnerObject;
+                }
                 return mDrawRender;
             }
         }

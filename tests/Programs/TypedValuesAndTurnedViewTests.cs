@@ -1,0 +1,131 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using MiviTro.Geometry;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdObjects;
+using Xunit;
+
+namespace Tests.Programs
+{
+    /// <summary>Values typed at SimpleCAD's point prompts beyond the line's, and points clicked in a turned view.</summary>
+    [Collection("GDI+ drawing")]
+    public class TypedValuesAndTurnedViewTests
+    {
+        static SimpleCadSession Session()
+        {
+            SimpleCadSession s = new SimpleCadSession();
+            s.Doc.ViewCenter = new gPoint(25, 0);
+            s.Doc.ViewSize = 200;
+            Application.DoEvents();
+            return s;
+        }
+
+        [Fact]
+        public void PolylineTakesATypedLengthAlongTheCursorAndARelativePointFromItsLastVertex()
+        {
+            using (SimpleCadSession s = Session())
+            {
+                s.Type("polyline", "0,0", (Action)(() => s.MoveTo(new gPoint(50, 0))), "10", "@0,5", "");
+                vdPolyline pl = s.Doc.Model.Entities.OfType<vdPolyline>().Single();
+                Assert.True(pl.VertexList[1].AreEqual(new gPoint(10, 0), 1e-6), pl.VertexList[1].ToString());
+                Assert.True(pl.VertexList[2].AreEqual(new gPoint(10, 5), 1e-6), pl.VertexList[2].ToString());
+            }
+        }
+
+        [Fact]
+        public void PolylineArcOfATypedIncludedAngleInDegreesThenALineStraight()
+        {
+            using (SimpleCadSession s = Session())
+            {
+                s.Type("polyline", "0,0", "10,0", "Arc", "Angle", "180", "10,10", "Line", "0,10", "");
+                Assert.Equal(0, s.Unanswered);
+                vdPolyline pl = s.Doc.Model.Entities.OfType<vdPolyline>().Single();
+                Assert.Equal(4, pl.VertexList.Count);
+                Assert.Equal(1.0, pl.VertexList[1].Bulge, 9);
+                Assert.Equal(0.0, pl.VertexList[2].Bulge, 9);
+            }
+        }
+
+        [Fact]
+        public void MoveTakesATypedLengthAlongTheCursor()
+        {
+            using (SimpleCadSession s = Session())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("move", "all", "", "0,0", (Action)(() => s.MoveTo(new gPoint(0, 60))), "7");
+                vdLine line = s.Doc.Model.Entities.OfType<vdLine>().Single();
+                Assert.Equal(7.0, line.StartPoint.Distance3D(new gPoint(0, 0)), 6);
+                Assert.True(line.StartPoint.y > 6.99, line.StartPoint.ToString());
+            }
+        }
+
+        [Fact]
+        public void ALengthTypedWhileTrackingTheExtensionOfALineGoesAlongIt()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("zoom w", "-5,-10", "30,10");
+                s.Doc.OsnapMode = OsnapMode.END;
+                // the cursor rests on the end of the line, then moves out along its extension
+                double pixel = s.Doc.ActiveLayOut.Render.PixelSize;
+                Action track = () => { s.MoveTo(new gPoint(10, 0)); s.MoveTo(new gPoint(13, pixel)); s.MoveTo(new gPoint(18, 2 * pixel)); };
+                s.Type("line", "0,5", track, "5", "");
+                Assert.True(s.Doc.Model.Entities.OfType<vdLine>().Last().EndPoint.AreEqual(new gPoint(15, 0), 1e-9));
+            }
+        }
+
+        [Fact]
+        public void PointsClickedInAnIsometricViewLandOnThePlaneUnderTheCursor()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("view3d", "vise");
+                s.Type("zoom w", "-10,-10", "50,40");
+                s.Type("line", new gPoint(20, 0), new gPoint(40, 30), "");
+                vdLine line = s.Doc.Model.Entities.OfType<vdLine>().Single();
+                double pixel = s.Doc.ActiveLayOut.Render.PixelSize;
+                Assert.True(line.StartPoint.Distance3D(new gPoint(20, 0)) < 2 * pixel, line.StartPoint.ToString());
+                Assert.True(line.EndPoint.Distance3D(new gPoint(40, 30)) < 2 * pixel, line.EndPoint.ToString());
+            }
+        }
+
+        [Fact]
+        public void TheViewCubesCompassRingLeavesTheCubeInItsMiddleUncovered()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("view3d", "wire");
+                s.Type("view3d", "vise");
+                s.Doc.ViewCube.Display = vdViewCube.ViewCubeDisplayFlags.CubeAndCompass;
+                s.Framed.BaseControl.Refresh();
+                Bitmap screen = s.Doc.ActiveLayOut.Render.GraphicsContext.ActionBitmap;
+                Rectangle cube = s.Doc.ViewCube.ViewRect;
+                Point c = new Point(cube.X + cube.Width / 2, cube.Y + cube.Height / 2);
+                // the ring's colour is the one drawn most in the cube's area
+                int back = screen.GetPixel(cube.X + 1, cube.Y + 1).ToArgb();
+                int ring = (from x in Enumerable.Range(cube.X, cube.Width) from y in Enumerable.Range(cube.Y, cube.Height)
+                            let p = screen.GetPixel(x, y).ToArgb() where p != back group p by p into g orderby g.Count() descending select g.Key).First();
+                int covered = (from x in Enumerable.Range(c.X - 10, 21) from y in Enumerable.Range(c.Y - 10, 21) where screen.GetPixel(x, y).ToArgb() == ring select x).Count();
+                Assert.True(covered < 21 * 21 / 2, covered.ToString());
+            }
+        }
+        [Fact]
+        public void TheGridShowsThroughTheRenderWithoutLists()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("nolist_2d");
+                s.Type("zoom w", "-2,-2", "12,8");
+                SimpleCadSession.Field<ToolStripButton>(s.Framed, "mGridButton").PerformClick();
+                s.Framed.BaseControl.Refresh();
+                Bitmap screen = s.Doc.ActiveLayOut.Render.GraphicsContext.MemoryBitmap;
+                gPoint p = s.Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(new gPoint(5, 5));
+                int grid = s.Doc.GlobalRenderProperties.GridColor.ToArgb();
+                Assert.Contains(grid, from dx in new[] { -1, 0, 1 } from dy in new[] { -1, 0, 1 } select screen.GetPixel((int)Math.Round(p.x) + dx, (int)Math.Round(p.y) + dy).ToArgb());
+            }
+        }
+    }
+}
