@@ -100,6 +100,8 @@ namespace MiviTro.Professional.vdObjects
         }
         void Apply()
         {
+            // the view is drawn again, so a setting changed (as in the property grid) shows
+            if (Document != null) Document.Invalidate();
             if (mScreenCube == null) return;
             mScreenCube.Size = mSize;
             mScreenCube.AlphaBlending = mOpacity;
