@@ -5,8 +5,8 @@ using MiviTro.Professional.vdCollections;
 
 namespace MiviTro.Professional.Tools.PropertyGrid
 {
-    /// <summary>A property grid that shows a selection as its objects, at most MaxSelectedObjectDisplay of them.</summary>
-    public class vdPropertyGrid : System.Windows.Forms.PropertyGrid
+    /// <summary>The framed control's property grid (a value set reaches the objects shown and the view) that shows a selection as its objects, at most MaxSelectedObjectDisplay of them.</summary>
+    public class vdPropertyGrid : vdControls.vdPropertyGrid
     {
         private int mMaxSelectedObjectDisplay = 100;
 

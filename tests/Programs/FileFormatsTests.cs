@@ -223,7 +223,7 @@ namespace Tests.Programs
         }
 
         /// <summary>Runs call while a timer types fileName in the first file dialog it shows and presses its Open or Save button.</summary>
-        static void AnswerFileDialog(string fileName, Action call)
+        internal static void AnswerFileDialog(string fileName, Action call)
         {
             using (Timer timer = new Timer { Interval = 30 })
             {

@@ -29,7 +29,7 @@ namespace Tests.UI
         }
 
         /// <summary>The row of the property grid with that label (a property of the object shown, not of a value expanded in it).</summary>
-        static GridItem Row(PropertyGrid grid, string label)
+        internal static GridItem Row(PropertyGrid grid, string label)
         {
             GridItem root = grid.SelectedGridItem;
             while (root.Parent != null) root = root.Parent;
@@ -59,7 +59,7 @@ namespace Tests.UI
         }
 
         /// <summary>Selects the row of the grid, types text in its value box and presses Enter (mono's grid: the text box of its view).</summary>
-        static void TypeIn(PropertyGrid grid, GridItem row, string text)
+        internal static void TypeIn(PropertyGrid grid, GridItem row, string text)
         {
             Assert.True(row.Select());
             object view = typeof(PropertyGrid).GetField("property_grid_view", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid);

@@ -646,8 +646,9 @@ namespace MiviTro.Professional.vdPrimaries
             serializer.Serialize(World2UserMatrix, "World2UserMatrix");
             serializer.Serialize(ViewCenter, "ViewCenter");
             serializer.Serialize(ViewSize, "ViewSize");
-            serializer.Serialize(BkColorEx.ToArgb(), "BkColorEx");
-            serializer.Serialize(mEdgeColor.ToArgb(), "EdgeColor");
+            // an empty color is left out, so the reader keeps it empty (Color.FromArgb(0) is transparent black)
+            if (mBkColorEx != Color.Empty) serializer.Serialize(mBkColorEx.ToArgb(), "BkColorEx");
+            if (mEdgeColor != Color.Empty) serializer.Serialize(mEdgeColor.ToArgb(), "EdgeColor");
             serializer.Serialize(mLimits, "Limits");
             serializer.Serialize(mGridSpaceX, "mGridSpaceX");
             serializer.Serialize(mGridSpaceY, "mGridSpaceY");
@@ -667,7 +668,7 @@ namespace MiviTro.Professional.vdPrimaries
             serializer.Serialize(mDisableShowPrinterPaper, "DisableShowPrinterPaper");
             serializer.Serialize(ColorPalette, "ColorPalette");
             serializer.Serialize(RenderingFilter, "RenderingFilter");
-            serializer.Serialize(BkGradientColor.ToArgb(), "BkGradientColor");
+            if (BkGradientColor != Color.Empty) serializer.Serialize(BkGradientColor.ToArgb(), "BkGradientColor");
             serializer.Serialize(BkGradientAngle, "BkGradientAngle");
             serializer.Serialize(CurveResolution, "CurveResolution");
             serializer.Serialize(SnapStyle, "SnapStyle");

@@ -1,0 +1,81 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MiviTro.Geometry;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Professional.vdObjects;
+using Tests.UI;
+using Xunit;
+
+namespace Tests.Programs
+{
+    /// <summary>A value typed in SimpleCAD's property grid reaches the figure and the screen; a drawing vdfCAD saved opens with its background.</summary>
+    [Collection("GDI+ drawing")]
+    public class GridEditAndBackgroundTests
+    {
+        [Fact]
+        public void ARadiusTypedInThePropertyGridDrawsTheCircleAtIt()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "0,0", "2");
+                s.Type("zoom w", "-10,-10", "10,10");
+                vdCircle circle = s.Doc.Model.Entities.OfType<vdCircle>().Single();
+                s.Type("props", new gPoint(2, 0), "");
+                DialogsTests.TypeIn(s.Framed.vdGrid, DialogsTests.Row(s.Framed.vdGrid, "Radius"), "5");
+                for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                Assert.Equal(5.0, circle.Radius, 9);
+                // no other repaint: the screen shows the circle through 5,0 and 0,-5 and none left where it was
+                Bitmap screen = s.Doc.ActiveLayOut.Render.GraphicsContext.MemoryBitmap;
+                Color back = screen.GetPixel(screen.Width - 1, screen.Height - 1);
+                Func<gPoint, bool> drawn = world =>
+                {
+                    gPoint p = s.Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(world);
+                    return (from dx in new[] { -1, 0, 1 } from dy in new[] { -1, 0, 1 } select screen.GetPixel((int)Math.Round(p.x) + dx, (int)Math.Round(p.y) + dy)).Any(c => c != back);
+                };
+                Assert.True(drawn(new gPoint(5, 0)));
+                Assert.True(drawn(new gPoint(0, -5)));
+                Assert.False(drawn(new gPoint(-Math.Sqrt(2), -Math.Sqrt(2))));
+            }
+        }
+
+        static vdDocument ActiveDocument(vdfCAD.MainForm main)
+        {
+            return SimpleCadSession.Field<vdScrollableControl.vdScrollableControl>(main.ActiveMdiChild, "vdScrollableControl1").BaseControl.ActiveDocument;
+        }
+
+        [Fact]
+        public void ADrawingSavedAndOpenedAgainRendersWithItsBackground()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "vdfcad_background_" + Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+                {
+                    main.Show();
+                    SimpleCadSession.Field<ToolStripMenuItem>(main, "menuNew").PerformClick();
+                    Application.DoEvents();
+                    vdDocument doc = ActiveDocument(main);
+                    Assert.True(doc.CommandAction.CmdCircle(new gPoint(3, 4), 2.5));
+                    FileFormatsTests.AnswerFileDialog(file, SimpleCadSession.Field<ToolStripMenuItem>(main, "menuSaveAs").PerformClick);
+                    FileFormatsTests.AnswerFileDialog(file, SimpleCadSession.Field<ToolStripMenuItem>(main, "menuOpen").PerformClick);
+                    vdDocument opened = ActiveDocument(main);
+                    Assert.NotSame(doc, opened);
+                    Assert.Equal(file, opened.FileName);
+                    using (Bitmap bmp = new Bitmap(200, 100))
+                    {
+                        opened.ActiveLayOut.RenderToBitmap(bmp);
+                        Assert.Equal(opened.Palette.Background.ToArgb(), bmp.GetPixel(0, 0).ToArgb());
+                    }
+                    VdfCadTests.Close(main);
+                }
+            }
+            finally
+            {
+                if (File.Exists(file)) File.Delete(file);
+            }
+        }
+    }
+}
