@@ -13,9 +13,7 @@ namespace MiviTro.Actions
 		RenderView,
 		/// <summary>The coordinate system of the entity the action works on.</summary>
 		ECS,
-		/// <summary>The user system turned by the snap angle.</summary>
-		Rotated,
-		// other names callers use for the user system
-		UCS = User, ucs = User, UserCS = User, UCSSystem = User,
+		// other names callers use for the user system (Rotated: the polyline's arc ends, which go with its user points)
+		UCS = User, ucs = User, UserCS = User, UCSSystem = User, Rotated = User,
 	}
 }

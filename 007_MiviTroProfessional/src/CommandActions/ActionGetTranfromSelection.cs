@@ -10,8 +10,8 @@ namespace MiviTro.Professional.CommandActions
 {
     /// <summary>
     /// Asks for the point that moves, scales or turns a selection around a base point, and shows
-    /// the selection so transformed while the mouse moves. Its value is the picked point (world),
-    /// a typed number or a key word.
+    /// the selection so transformed while the mouse moves. The base point is given and the picked point
+    /// (its value, or a typed number or a key word) comes back in user coordinates.
     /// </summary>
     public class ActionGetTranfromSelection : BaseAction, IBaseActionMatrix
     {
@@ -35,7 +35,7 @@ namespace MiviTro.Professional.CommandActions
             mLayout = layout;
             mSelection = selection;
             mParameter = parameter;
-            if (basePoint != null) ReferencePoint = new gPoint(basePoint);
+            if (basePoint != null) ReferencePoint = layout.Document.User2WorldMatrix.Transform(basePoint);
             ValueTypeProp = valueType.REFPOINT | valueType.useDouble;
         }
 
@@ -53,6 +53,15 @@ namespace MiviTro.Professional.CommandActions
             if (direction != null) mRefAngle = Math.Atan2(direction.y, direction.x);
         }
 
+        public override object Value
+        {
+            get
+            {
+                gPoint p = base.Value as gPoint;
+                return p != null ? RaiseOnWorldToUserMatrix().Transform(p) : base.Value;
+            }
+        }
+
         public override bool UserWaiting { get { return true; } }
         public override bool WaitingPoint { get { return true; } }
 
@@ -68,13 +77,17 @@ namespace MiviTro.Professional.CommandActions
             mBounding = boundingAction;
         }
 
-        /// <summary>The matrix that takes the selection from the base point to the point under the cursor.</summary>
+        /// <summary>The matrix that takes the selection from the base point to the point under the cursor (turned, scaled and mirrored in the user system).</summary>
         public Matrix GetMatrix()
         {
             Matrix m = new Matrix();
+            Matrix w2u = RaiseOnWorldToUserMatrix();
             gPoint rp = ReferencePoint;
             gPoint p = OsnapOrthoMouseLocation;
             if (rp == null || p == null) return m;
+            rp = w2u.Transform(rp);
+            p = w2u.Transform(p);
+            m.Multiply(w2u);
             double dist = rp.Distance2D(p);
             double angle = Globals.GetAngle(rp, p);
             double scale = mScaleMode == ScaleModeFlag.FitToUserDefine ? dist / mRefValue : dist;
@@ -83,6 +96,7 @@ namespace MiviTro.Professional.CommandActions
             {
                 case ActionTransformParameter.Translation:
                     m.TranslateMatrix(p.x - rp.x, p.y - rp.y, p.z - rp.z);
+                    m.Multiply(w2u.GetInvertion());
                     return m;
                 case ActionTransformParameter.ScaleXY:
                     m.TranslateMatrix(-rp.x, -rp.y, -rp.z);
@@ -108,6 +122,7 @@ namespace MiviTro.Professional.CommandActions
                     break;
             }
             m.TranslateMatrix(rp.x, rp.y, rp.z);
+            m.Multiply(w2u.GetInvertion());
             return m;
         }
 

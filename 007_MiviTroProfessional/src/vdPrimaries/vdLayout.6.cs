@@ -298,19 +298,19 @@ namespace MiviTro.Professional.vdPrimaries
             get { return Document == null ? null : Document.GlobalRenderProperties.GraphicsContext; }
         }
 
-        /// <summary>The point of the user plane (elevation 0) that shows where the world point does.</summary>
+        /// <summary>The point of the user plane (elevation 0) that shows where the world point does, in user coordinates.</summary>
         internal gPoint RealWorldToRealUCSPoint(gPoint realWorldPoint)
         {
             return RealWorldToRealUCSPoint(realWorldPoint, 0.0);
         }
 
-        /// <summary>The world point on the plane of the user coordinate system, at elevation, that shows at the view point.</summary>
+        /// <summary>The point on the plane of the user coordinate system, at elevation, that shows at the view point, in user coordinates.</summary>
         internal gPoint ViewToRealUCSPoint(gPoint viewPoint, double elevation)
         {
             return ViewToRealUCSPoint(viewPoint, elevation, World2ViewMatrix.GetInvertion(), World2UserMatrix, Render);
         }
 
-        /// <summary>The view ray through viewPoint cut by the plane z = elevation of the user system (world2user); the view point itself when the ray runs in that plane.</summary>
+        /// <summary>The view ray through viewPoint cut by the plane z = elevation of the user system (world2user), in user coordinates; the view point itself when the ray runs in that plane.</summary>
         internal static gPoint ViewToRealUCSPoint(gPoint viewPoint, double elevation, Matrix view2world, Matrix world2user, vdRender render)
         {
             gPoint w1 = view2world.Transform(new gPoint(viewPoint.x, viewPoint.y, viewPoint.z));
@@ -318,10 +318,9 @@ namespace MiviTro.Professional.vdPrimaries
             gPoint u1 = world2user.Transform(w1);
             gPoint u2 = world2user.Transform(w2);
             double dz = u2.z - u1.z;
-            if (Math.Abs(dz) < 1e-12) return w1;
+            if (Math.Abs(dz) < 1e-12) return u1;
             double t = (elevation - u1.z) / dz;
-            gPoint u = new gPoint(u1.x + t * (u2.x - u1.x), u1.y + t * (u2.y - u1.y), elevation);
-            return world2user.GetInvertion().Transform(u);
+            return new gPoint(u1.x + t * (u2.x - u1.x), u1.y + t * (u2.y - u1.y), elevation);
         }
 
         /// <summary>The viewport of the layout under the pixel (the last drawn one first); null when none.</summary>

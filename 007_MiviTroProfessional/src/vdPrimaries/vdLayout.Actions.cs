@@ -185,7 +185,7 @@ namespace MiviTro.Professional.vdPrimaries
         {
             int index = mActions.IndexOf(action);
             if (index < 0) return;
-            action.OnWorldToUserMatrix -= action_OnWorldToUserMatrix;
+            // the user system stays known to the action: its callers read its point Value in user coordinates after it ends
             action.OnGetOsnapPoints -= action_OnGetOsnapPoints;
             action.OnMouseLeave -= action_OnMouseLeave;
             action.OnFinish -= action_Ended;
@@ -390,7 +390,7 @@ namespace MiviTro.Professional.vdPrimaries
             BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseMove, e);
             if (action == null) return;
             // the cursor is the point of the user plane under the pixel, as a pick in a turned view lands on it
-            gPoint cursor = RealWorldToRealUCSPoint(action.PixelToWorld(new Point(e.X, e.Y)));
+            gPoint cursor = User2WorldMatrix.Transform(RealWorldToRealUCSPoint(action.PixelToWorld(new Point(e.X, e.Y))));
             gPoint ortho = new gPoint(cursor);
             FixActionPoint(action, ref cursor, ref ortho);
             // the action gets the entities under the cursor; the startup action shows the tool tip or link of one
