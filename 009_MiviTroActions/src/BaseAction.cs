@@ -88,7 +88,7 @@ namespace MiviTro.Actions
             Angle = DISTANCE,
             /// <summary>ActionCircle given it alone gives the point picked or typed from the centre (the helix's radius and start angle).</summary>
             Radius = REFPOINT,
-            Select = OBJECTSELECT, String = STRING, eString = STRING, useOsnapPointsOrDouble = POINT | useDouble,
+            Select = OBJECTSELECT, String = STRING, eString = STRING, useOsnapPointsOrDouble = POINT | DISTANCE,
             /// <summary>ActionArc adds it: its value is the angle from the centre, picked or typed (in the document's angle units).</summary>
             _DOUBLE = ANGLE,
         }

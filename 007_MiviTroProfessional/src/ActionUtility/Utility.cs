@@ -72,6 +72,9 @@ namespace MiviTro.Professional.ActionUtility
             mLayout.ActionAdd(action);
             StatusCode code = mLayout.ActionWaitToFinish(action);
             if (code == StatusCode.Success) value = action.Value;
+            // the point the user gave (world; a key word or Enter gives none) is the document's LastPoint, as the offset reads its side
+            if (code == StatusCode.Success && !(value is string) && mLayout.Document != null && (action.ValueTypeProp & (BaseAction.valueType.POINT | BaseAction.valueType.REFPOINT)) != 0)
+                mLayout.Document.LastPoint = action.OsnapOrthoMouseLocation;
             return code;
         }
 
