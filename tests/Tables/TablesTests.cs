@@ -316,6 +316,44 @@ namespace Tests.Tables
         }
 
         [Fact]
+        public void ASolidPolyhatchLeavesItsIslandUnfilled()
+        {
+            vdDocument doc = NewDocument();
+            vdCurves curves = new vdCurves();
+            foreach (double[] sq in new[] { new double[] { 0, 10 }, new double[] { 3, 7 } })
+            {
+                Vertexes v = new Vertexes();
+                v.Add(new Vertex(sq[0], sq[0], 0)); v.Add(new Vertex(sq[1], sq[0], 0)); v.Add(new Vertex(sq[1], sq[1], 0)); v.Add(new Vertex(sq[0], sq[1], 0));
+                vdPolyline pl = new vdPolyline(doc, v);
+                pl.Flag = MiviTro.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
+                curves.AddItem(pl);
+            }
+            vdPolyCurves polycurves = new vdPolyCurves();
+            polycurves.AddItem(curves);
+            vdPolyhatch ph = new vdPolyhatch(doc, polycurves, new vdColor(System.Drawing.Color.Red), false);
+            ph.Update();
+
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(100, 100, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            MiviTro.Render.GDIPlusRender r = new MiviTro.Render.GDIPlusRender(null);
+            r.MemoryBitmap = bmp;
+            r.graphics = System.Drawing.Graphics.FromImage(bmp);
+            r.Width = 100;
+            r.Height = 100;
+            r.ViewCenter = new gPoint(5, 5);
+            r.ViewSize = 10;
+            r.Init();
+            r.StartDraw(false);
+            r.Clear(System.Drawing.Color.White, false);
+            ph.Draw(r);
+            r.EndDraw();
+            r.graphics.Dispose();
+
+            System.Drawing.Color ring = bmp.GetPixel(15, 50), island = bmp.GetPixel(50, 50);
+            Assert.True(ring.R > 200 && ring.G < 60, ring.ToString());
+            Assert.True(island.R > 200 && island.G > 200, island.ToString());
+        }
+
+        [Fact]
         public void ViewportDrawsTheModelInsideItsFrameOnly()
         {
             vdDocument doc = NewDocument();

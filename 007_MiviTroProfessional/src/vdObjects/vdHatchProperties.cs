@@ -536,8 +536,10 @@ namespace MiviTro.Professional.vdObjects
                         if (mSolid2dTransparency != 0)
                             pen.AlphaBlending = (byte)(255 - mSolid2dTransparency);
                         render.PushPenstyle(pen);
-                        foreach (gPoints loop in loops)
-                            render.DrawSolidPolygon(sender, loop, loops.Count > 1 ? vdRender.PolygonType.Complex : vdRender.PolygonType.polygonNormal);
+                        if (loops.Count > 1)
+                            render.DrawSolidPolygon(sender, MiviTro.DrawElements.grHatch.EvenOddLoops(loops), vdRender.PolygonType.Complex);
+                        else
+                            render.DrawSolidPolygon(sender, loops[0], vdRender.PolygonType.polygonNormal);
                         render.PopPenstyle();
                         break;
                     }

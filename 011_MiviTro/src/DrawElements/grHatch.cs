@@ -32,6 +32,22 @@ namespace MiviTro.DrawElements
 		public grPattern _pattern;
 
 		/// <summary>
+		/// The loops as one polygon to fill even-odd, so that a loop inside another leaves its hole unfilled: each loop
+		/// closed and joined to the first point of the first loop there and back.
+		/// </summary>
+		internal static gPoints EvenOddLoops(vdArray<gPoints> loops)
+		{
+			gPoints all = new gPoints();
+			foreach (gPoints loop in loops)
+			{
+				all.AddRange(loop);
+				all.Add(loop[0]);
+				all.Add(loops[0][0]);
+			}
+			return all;
+		}
+
+		/// <summary>
 		/// Fills the loops with the pattern (solid without one); a renderer without pattern fill
 		/// draws the loops as outlines.
 		/// </summary>
@@ -44,10 +60,7 @@ namespace MiviTro.DrawElements
 				gl.DrawHatchedPolyPolygon(this, loops, _pattern, null, vdglTypes.FLAG_ELEMENT.PRIMITIVE_BUFFER, false, null);
 			else if (_pattern == null && loops.Count > 1)
 			{
-				// the loops filled as one polygon (even-odd): a loop inside another leaves its hole unfilled
-				gPoints all = new gPoints();
-				foreach (gPoints loop in loops) all.AddRange(loop);
-				render.DrawPolygon(this, all, null, true);
+				render.DrawPolygon(this, EvenOddLoops(loops), null, true);
 			}
 			else
 				foreach (gPoints loop in loops) render.DrawPolygon(this, loop, null, _pattern == null);
