@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.Programs
 {
-    /// <summary>Values typed at SimpleCAD's point prompts beyond the line's, and points clicked in a turned view.</summary>
+    /// <summary>Values typed and points given at SimpleCAD's prompts: lengths along the cursor, the offset side from the point given last, points clicked in a turned view.</summary>
     [Collection("GDI+ drawing")]
     public class TypedValuesAndTurnedViewTests
     {
@@ -125,6 +125,58 @@ namespace Tests.Programs
                 gPoint p = s.Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(new gPoint(5, 5));
                 int grid = s.Doc.GlobalRenderProperties.GridColor.ToArgb();
                 Assert.Contains(grid, from dx in new[] { -1, 0, 1 } from dy in new[] { -1, 0, 1 } select screen.GetPixel((int)Math.Round(p.x) + dx, (int)Math.Round(p.y) + dy).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void LineTakesATypedLengthAlongTheCursor()
+        {
+            using (SimpleCadSession s = Session())
+            {
+                s.Type("line", "0,0", (System.Action)delegate { s.MoveTo(new gPoint(50, 0)); }, "10", "");
+                vdLine line = s.Doc.Model.Entities.OfType<vdLine>().Last();
+                Assert.Equal(10.0, line.Length(), 6);
+                Assert.True(line.EndPoint.AreEqual(new gPoint(10, 0)), line.EndPoint.ToString());
+            }
+        }
+
+        [Fact]
+        public void HelixTakesATypedBaseRadiusWithTheCursorAway()
+        {
+            using (SimpleCadSession s = Session())
+            {
+                s.Type("helix", "50,0", (System.Action)delegate { s.MoveTo(new gPoint(0, 0)); }, "10", "3", "10");
+                Assert.Equal(10.0, s.Doc.Model.Entities.OfType<vdHelix>().Last().BaseRadius, 6);
+            }
+        }
+
+        [Fact]
+        public void OffGoesToTheSideOfTheDistanceClick()
+        {
+            foreach (double y in new[] { 10.0, -10.0 })
+                using (SimpleCadSession s = Session())
+                {
+                    s.Type("line", "0,0", "100,0", "");
+                    s.Type("off", new gPoint(50, 0), new gPoint(50, y));
+                    Assert.Equal(0, s.Unanswered);
+                    Box box = s.Doc.Model.Entities.OfType<vdPolyline>().Single().BoundingBox;
+                    // the click lands on a pixel: within a fraction of a unit of y
+                    Assert.True(box.Min.AreEqual(new gPoint(0, y), 0.2) && box.Max.AreEqual(new gPoint(100, y), 0.2), box.Min + " " + box.Max);
+                }
+        }
+
+        [Fact]
+        public void PolylineTangentialArcGoesOnFromTheLine()
+        {
+            using (SimpleCadSession s = Session())
+            {
+                // from 10,0 heading along x to 20,10: a quarter circle turning left
+                Assert.True(s.Type("polyline", "0,0", "10,0", "Arc", "T", "20,10", ""));
+                Assert.Equal(0, s.Unanswered);
+                vdPolyline pl = s.Doc.Model.Entities.OfType<vdPolyline>().Single();
+                Assert.Equal(3, pl.VertexList.Count);
+                Assert.Equal(System.Math.Tan(System.Math.PI / 8), pl.VertexList[1].Bulge, 9);
+                Assert.True(pl.VertexList[2].AreEqual(new gPoint(20, 10), 1e-9), pl.VertexList[2].ToString());
             }
         }
     }

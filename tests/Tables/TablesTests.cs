@@ -333,20 +333,7 @@ namespace Tests.Tables
             vdPolyhatch ph = new vdPolyhatch(doc, polycurves, new vdColor(System.Drawing.Color.Red), false);
             ph.Update();
 
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(100, 100, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-            MiviTro.Render.GDIPlusRender r = new MiviTro.Render.GDIPlusRender(null);
-            r.MemoryBitmap = bmp;
-            r.graphics = System.Drawing.Graphics.FromImage(bmp);
-            r.Width = 100;
-            r.Height = 100;
-            r.ViewCenter = new gPoint(5, 5);
-            r.ViewSize = 10;
-            r.Init();
-            r.StartDraw(false);
-            r.Clear(System.Drawing.Color.White, false);
-            ph.Draw(r);
-            r.EndDraw();
-            r.graphics.Dispose();
+            System.Drawing.Bitmap bmp = Drawn(ph, 100, 100, new gPoint(5, 5), 10);
 
             System.Drawing.Color ring = bmp.GetPixel(15, 50), island = bmp.GetPixel(50, 50);
             Assert.True(ring.R > 200 && ring.G < 60, ring.ToString());
@@ -367,20 +354,7 @@ namespace Tests.Tables
             vp.ViewCenter = new gPoint(0, 0);
             vp.ViewSize = 20;
 
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(100, 50, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-            MiviTro.Render.GDIPlusRender r = new MiviTro.Render.GDIPlusRender(null);
-            r.MemoryBitmap = bmp;
-            r.graphics = System.Drawing.Graphics.FromImage(bmp);
-            r.Width = 100;
-            r.Height = 50;
-            r.ViewCenter = new gPoint(50, 25);
-            r.ViewSize = 50;
-            r.Init();
-            r.StartDraw(false);
-            r.Clear(System.Drawing.Color.White, false);
-            vp.Draw(r);
-            r.EndDraw();
-            r.graphics.Dispose();
+            System.Drawing.Bitmap bmp = Drawn(vp, 100, 50, new gPoint(50, 25), 50);
 
             // the model x axis crosses the viewport (paper x 30..70) at paper y 25, pixel row 25
             System.Drawing.Color inside = bmp.GetPixel(50, 25);
@@ -389,23 +363,29 @@ namespace Tests.Tables
             Assert.True(outside.R > 200 && outside.G > 200, outside.ToString());
         }
 
-        static System.Drawing.Color ViewportPixelAtItsCenter(vdViewport vp)
+        /// <summary>figure drawn by a GDI+ render on a white bitmap of width by height pixels, showing size units about center.</summary>
+        static System.Drawing.Bitmap Drawn(vdFigure figure, int width, int height, gPoint center, double size)
         {
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(100, 50, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             MiviTro.Render.GDIPlusRender r = new MiviTro.Render.GDIPlusRender(null);
             r.MemoryBitmap = bmp;
             r.graphics = System.Drawing.Graphics.FromImage(bmp);
-            r.Width = 100;
-            r.Height = 50;
-            r.ViewCenter = new gPoint(50, 25);
-            r.ViewSize = 50;
+            r.Width = width;
+            r.Height = height;
+            r.ViewCenter = center;
+            r.ViewSize = size;
             r.Init();
             r.StartDraw(false);
             r.Clear(System.Drawing.Color.White, false);
-            vp.Draw(r);
+            figure.Draw(r);
             r.EndDraw();
             r.graphics.Dispose();
-            return bmp.GetPixel(50, 25);
+            return bmp;
+        }
+
+        static System.Drawing.Color ViewportPixelAtItsCenter(vdViewport vp)
+        {
+            return Drawn(vp, 100, 50, new gPoint(50, 25), 50).GetPixel(50, 25);
         }
 
         [Fact]
