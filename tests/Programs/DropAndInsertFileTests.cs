@@ -33,13 +33,10 @@ namespace Tests.Programs
             Assert.True(doc.SaveAs(file));
         }
 
+        /// <summary>The files as the platform's drop from a file manager gives them: FileDrop as a string[].</summary>
         static DataObject Files(params string[] files)
         {
-            DataObject data = new DataObject();
-            StringCollection list = new StringCollection();
-            list.AddRange(files);
-            data.SetFileDropList(list);
-            return data;
+            return new DataObject(DataFormats.FileDrop, files);
         }
 
         /// <summary>Drags data over the drawing to the user point at and drops it there, as the control gets it; the drag's event args.</summary>
@@ -140,8 +137,10 @@ namespace Tests.Programs
                 using (SimpleCadSession s = new SimpleCadSession())
                 {
                     typeof(SimpleCAD.Form1).GetField("TestDrawingDir", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(s.Form, dir);
-                    // the log is then opened with the shell, which mono here can't do
-                    try { Drop(s, Files(vdml, dxf), new gPoint(5, 5)); }
+                    // the list as SetFileDropList stores it, which Form1's batch open reads; the log is then opened with the shell, which mono here can't do
+                    DataObject files = new DataObject();
+                    files.SetFileDropList(new StringCollection { vdml, dxf });
+                    try { Drop(s, files, new gPoint(5, 5)); }
                     catch (Win32Exception) { }
                     Assert.Equal(dxf, s.Doc.FileName);
                     Assert.Equal(20, s.Doc.Model.Entities.GetBoundingBox(true, false).Width, 6);

@@ -96,7 +96,7 @@ namespace MiviTro.Professional.DragDrop
                 System.Windows.Forms.DataObject dataobject = e.Data as System.Windows.Forms.DataObject ?? new System.Windows.Forms.DataObject(e.Data);
                 if (ContainsValidDropFile(dataobject,this.mLayout))
                 {
-                    StringCollection files = dataobject.GetFileDropList();
+                    StringCollection files = DroppedFiles(dataobject);
                     foreach (string filename in files)
                     {
                         mLayout.Document.XrefAttach(filename, new gPoint(), mLayout.LayoutOrViewPortEntities());
@@ -349,6 +349,20 @@ namespace MiviTro.Professional.DragDrop
         }
 
         /// <summary>
+        /// The dropped file names, as a file manager's drop gives them (string[]) or as
+        /// SetFileDropList stores them (StringCollection).
+        /// </summary>
+        static StringCollection DroppedFiles(System.Windows.Forms.DataObject dataobject)
+        {
+            object data = dataobject.GetData(System.Windows.Forms.DataFormats.FileDrop);
+            if (!(data is string[]))
+                return (StringCollection)data;
+            StringCollection files = new StringCollection();
+            files.AddRange((string[])data);
+            return files;
+        }
+
+        /// <summary>
         /// True when at least one dropped file has a format the top-most document can open.
         /// </summary>
         static bool ContainsValidDropFile(System.Windows.Forms.DataObject dataobject, vdLayout layout)
@@ -357,7 +371,7 @@ namespace MiviTro.Professional.DragDrop
                 return false;
             if (layout == null || layout.Document == null)
                 return false;
-            StringCollection files = dataobject.GetFileDropList();
+            StringCollection files = DroppedFiles(dataobject);
             foreach (string file in files)
             {
                 if (layout.Document.TopMostDocumet.IsvalidOpenFormat(file))
