@@ -117,6 +117,22 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void APointClickedOutsideThePickBoxAndInsideTheSnapBoxOfALinesEndIsTheEnd()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("zoom e");
+                s.Doc.OsnapMode = OsnapMode.END;
+                // four pixels off the end: out of the 5-pixel pick box, in the 10-pixel snap box
+                double pixel = s.Doc.ActiveLayOut.Render.PixelSize;
+                s.Type("line", new gPoint(10 - 4 * pixel, 4 * pixel), "15,5", "");
+                Assert.Equal(0, s.Unanswered);
+                Assert.True(s.Doc.Model.Entities.OfType<vdLine>().Last().StartPoint.AreEqual(new gPoint(10, 0), 1e-9));
+            }
+        }
+
+        [Fact]
         public void AGripDraggedNearAnotherFiguresGripEndsOnItWhileGripSnapIsOn()
         {
             foreach (bool snap in new[] { true, false })

@@ -396,7 +396,10 @@ namespace MiviTro.Professional.vdPrimaries
             // the action gets the entities under the cursor; the startup action shows the tool tip or link of one
             BaseAction.BaseActionMouseEventArgs args = new BaseAction.BaseActionMouseEventArgs(action, e);
             RenderSelect.RenterSelectObjectArray selected;
-            args.EntityDrawStatus = Select3d(true, vdglTypes.ScanFlag.NoMode, OsnapMode.NONE, null, vdDocument.LockLayerMethodEnum.EnableAll, new Point(e.X, e.Y), PickSizePixels, false, out selected);
+            // the action's snaps are searched in these entities (GetOsnapPoints), so while it takes snaps they are taken in the osnap box where that is the larger
+            OsnapMode snaps = action.SupportOsnaps && Document != null ? Document.ActionOsnapMode(action) : OsnapMode.NONE;
+            int size = snaps != OsnapMode.NONE && snaps != OsnapMode.NONE_OVERRIDE ? System.Math.Max(PickSizePixels, ActiveRender.GlobalProperties.OsnapSizeScaled) : PickSizePixels;
+            args.EntityDrawStatus = Select3d(true, vdglTypes.ScanFlag.NoMode, OsnapMode.NONE, null, vdDocument.LockLayerMethodEnum.EnableAll, new Point(e.X, e.Y), size, false, out selected);
             args.SelectedEntities = args.InnerEntityTree = selected;
             MiviTro.Professional.Actions.ActionManager manager = action as MiviTro.Professional.Actions.ActionManager;
             if (manager != null) manager.UpdateToolTipUrl(args);
