@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using MiviTro.Actions;
@@ -55,18 +58,37 @@ namespace Tests.Programs
             finally { mTimer.Stop(); Application.DoEvents(); }
         }
 
-        /// <summary>A key pressed over the drawing (down, its character when it has one, up), as the control gets it; a held key waits for Release.</summary>
+        /// <summary>A key pressed over the drawing (down, its character when it has one, up), as the control gets it; a held key waits for Release.
+        /// A held Ctrl, Shift or Alt is held on the keyboard itself, so the program reads it in Control.ModifierKeys as a user's.</summary>
         public void Press(Keys key, char keyChar = '\0', bool hold = false)
         {
+            if (hold && Keyboard(key, true)) return;
             Invoke("OnKeyDown", new KeyEventArgs(key));
             if (keyChar != '\0') Invoke("OnKeyPress", new KeyPressEventArgs(keyChar));
             if (!hold) Release(key);
         }
 
-        /// <summary>A held key let go over the drawing.</summary>
+        /// <summary>A held key let go over the drawing, or on the keyboard, wherever the focus is, for a held Ctrl, Shift or Alt.</summary>
         public void Release(Keys key)
         {
-            Invoke("OnKeyUp", new KeyEventArgs(key));
+            if (!Keyboard(key, false)) Invoke("OnKeyUp", new KeyEventArgs(key));
+        }
+
+        static readonly Dictionary<Keys, Keys> Modifiers = new Dictionary<Keys, Keys> { { Keys.ControlKey, Keys.Control }, { Keys.ShiftKey, Keys.Shift }, { Keys.Menu, Keys.Alt } };
+        readonly List<Keys> mHeld = new List<Keys>();
+
+        /// <summary>Presses or lets go a modifier key on the X keyboard (xdotool) and waits until the program reads it; false for other keys.
+        /// The pointer goes over the window that has the focus first, as the keys go under it where no window manager gives the focus.</summary>
+        bool Keyboard(Keys key, bool down)
+        {
+            Keys modifier;
+            if (!Modifiers.TryGetValue(key & Keys.KeyCode, out modifier) || (!down && !mHeld.Remove(key & Keys.KeyCode))) return false;
+            if (down) mHeld.Add(key & Keys.KeyCode);
+            Form focused = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.ContainsFocus) ?? Form;
+            Point p = focused.PointToScreen(new Point(focused.ClientSize.Width / 2, focused.ClientSize.Height / 2));
+            using (Process x = Process.Start("xdotool", string.Format("mousemove {0} {1} {2} {3}_L", p.X, p.Y, down ? "keydown" : "keyup", modifier))) x.WaitForExit();
+            for (int i = 0; i < 200 && ((Control.ModifierKeys & modifier) != 0) != down; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+            return true;
         }
 
         BaseAction Waiting
@@ -100,13 +122,14 @@ namespace Tests.Programs
             else if (action != null && ++mIdleTicks > 100) action.CancelAction(action);
         }
 
-        /// <summary>A click (left unless button says) at a user point of the drawing, as the mouse gives it to the control.</summary>
-        public void Click(gPoint user, MouseButtons button = MouseButtons.Left)
+        /// <summary>A click (left unless button says) at a user point of the drawing, as the mouse gives it to the control;
+        /// up false gives the press alone, as the control gets no release after a press that opened a dialog.</summary>
+        public void Click(gPoint user, MouseButtons button = MouseButtons.Left, bool up = true)
         {
             gPoint pixel = MoveTo(user);
             int x = (int)Math.Round(pixel.x), y = (int)Math.Round(pixel.y);
             Mouse("OnMouseDown", button, x, y);
-            Mouse("OnMouseUp", button, x, y);
+            if (up) Mouse("OnMouseUp", button, x, y);
         }
 
         /// <summary>The mouse moved, no button pressed, over a user point of the drawing; its pixel.</summary>
@@ -147,6 +170,8 @@ namespace Tests.Programs
         public void Dispose()
         {
             mTimer.Dispose();
+            // a key still held when a test failed is let go, so the next tests don't see it
+            foreach (Keys key in mHeld.ToArray()) Release(key);
             Form.Close();
             Form.Dispose();
         }

@@ -171,5 +171,23 @@ namespace Tests.Programs
                 Assert.True(s.Doc.ActiveLayOut.OverAllActiveAction.IsStartUpAction);
             }
         }
+
+        [Fact]
+        public void ARightClickAfterCtrlWasLetGoOverTheOsnapDialogDoesNotOpenItAgain()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                Func<bool> open = () => Application.OpenForms.OfType<OSnapDialog>().Any(f => f.Visible);
+                Action close = () => Application.OpenForms.OfType<OSnapDialog>().First().Close();
+                bool again = false;
+                s.Press(Keys.ControlKey | Keys.Control, hold: true);
+                // the press opens the dialog; its release and Ctrl's go to the dialog
+                s.Run(() => { s.Click(new gPoint(0, 0), MouseButtons.Right, up: false); return true; }, open, (Action)(() => s.Release(Keys.ControlKey)), close);
+                Assert.Equal(0, s.Unanswered);
+                // the dialog, if it opens again, is closed so the click returns
+                s.Run(() => { s.Click(new gPoint(0, 0), MouseButtons.Right); return true; }, (Func<bool>)(() => again = open()), close);
+                Assert.False(again);
+            }
+        }
     }
 }

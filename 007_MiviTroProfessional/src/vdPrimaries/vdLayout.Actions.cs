@@ -408,6 +408,8 @@ namespace MiviTro.Professional.vdPrimaries
 
         public virtual void MouseDown(object sender, MouseEventArgs e)
         {
+            // the keys held now, as the action's MouseDown reads them: a key let go over a dialog or pressed in the command line never reached the drawing
+            BaseAction.PressedKeyCode = System.Windows.Forms.Control.ModifierKeys;
             BaseAction action = GetActionForWindowMessage(sender, MessageType.MouseDown, e);
             if (action == null) return;
             // the document's osnap dialog key held with its button opens the object snap dialog
