@@ -94,10 +94,12 @@ namespace MiviTro.Geometry
 		public IvdRenderViewProperties RenderingObject { get { return mRender; } }
 
 		/// <summary>
-		/// The point in the world system.
+		/// The point in the world system: with a render, its point in the view taken to the world by the render, as Object2view
+		/// takes the point from where the object lies (a part of a figure, a figure in a block) to the view.
 		/// </summary>
 		gPoint WorldPoint()
 		{
+			if (mRender != null) return mRender.View2Worldmatrix.Transform(GetPosition(PointCoordSystem.View));
 			switch (mCoordSystem)
 			{
 				case PointCoordSystem.ECS: return mObject2World.Transform(this);
@@ -112,11 +114,11 @@ namespace MiviTro.Geometry
 		public gPoint GetPosition(PointCoordSystem ptcs)
 		{
 			if (ptcs == mCoordSystem) return new gPoint(this);
+			if (ptcs == PointCoordSystem.View) return mObject2View.Transform(mCoordSystem == PointCoordSystem.ECS ? this : mObject2World.GetInvertion().Transform(this));
 			gPoint w = WorldPoint();
 			switch (ptcs)
 			{
 				case PointCoordSystem.ECS: return mObject2World.GetInvertion().Transform(w);
-				case PointCoordSystem.View: return mObject2View.Transform(mObject2World.GetInvertion().Transform(w));
 				default: return w;
 			}
 		}

@@ -133,6 +133,37 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void APointClickedAFewPixelsOffTheSnapsOfArcsCirclesAndRectanglesIsTheSnap()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "70,50", "10");
+                s.Type("arc", "50,70", "8", "0", "180");
+                s.Type("line", "40,40", "90,60", "");
+                s.Type("rect", "80,70", "90,76");
+                s.Type("zoom e");
+                s.Doc.OsnapMode = OsnapMode.END | OsnapMode.MID | OsnapMode.QUA | OsnapMode.INTERS;
+                // two pixels off the arc's end and middle, the circle's top quadrant, where the line crosses the circle and the rectangle's corner
+                double pixel = s.Doc.ActiveLayOut.Render.PixelSize;
+                foreach (gPoint near in new[] { new gPoint(58, 70), new gPoint(50, 78), new gPoint(70, 60), new gPoint(78.43, 55.37), new gPoint(90, 76) })
+                    s.Type("line", new gPoint(near.x - 2 * pixel, near.y + 2 * pixel), "0,0", "");
+                // the nearest point, two pixels outside the circle
+                s.Doc.OsnapMode = OsnapMode.NEA;
+                double off = (10 + 2 * pixel) / Math.Sqrt(2);
+                s.Type("line", new gPoint(70 - off, 50 + off), "0,0", "");
+                Assert.Equal(0, s.Unanswered);
+                gPoint[] starts = s.Doc.Model.Entities.OfType<vdLine>().Skip(1).Select(l => l.StartPoint).ToArray();
+                Assert.True(starts[0].AreEqual(new gPoint(58, 70), 1e-9));
+                Assert.True(starts[1].AreEqual(new gPoint(50, 78), 1e-9));
+                Assert.True(starts[2].AreEqual(new gPoint(70, 60), 1e-9));
+                Assert.Equal(10.0, starts[3].Distance2D(new gPoint(70, 50)), 9);
+                Assert.Equal(40 + 0.4 * (starts[3].x - 40), starts[3].y, 9);
+                Assert.True(starts[4].AreEqual(new gPoint(90, 76), 1e-9));
+                Assert.Equal(10.0, starts[5].Distance2D(new gPoint(70, 50)), 9);
+            }
+        }
+
+        [Fact]
         public void AGripDraggedNearAnotherFiguresGripEndsOnItWhileGripSnapIsOn()
         {
             foreach (bool snap in new[] { true, false })

@@ -371,8 +371,8 @@ namespace MiviTro.Professional.vdFigures
                 case OsnapMode.NEA:
                     if (pickPoi != null)
                     {
-                        gPoint p = getClosestPointTo(object2viewcs.GetInvertion().Transform(pickPoi));
-                        if (p != null) osnaps.AddItem(new OsnapPoint(p, mode, object2viewcs, Matrix.Identity, OsnapPoint.PointCoordSystem.WCS, this, rp));
+                        gPoint p = getClosestPointTo(ECSMatrix.Transform(object2viewcs.GetInvertion().Transform(pickPoi)));
+                        if (p != null) osnaps.AddItem(new OsnapPoint(p, mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.WCS, this, rp));
                     }
                     break;
             }

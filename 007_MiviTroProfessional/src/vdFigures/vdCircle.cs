@@ -265,7 +265,7 @@ namespace MiviTro.Professional.vdFigures
                     break;
                 case OsnapMode.NEA:
                     if (pickPoi != null)
-                        osnaps.AddItem(new OsnapPoint(getClosestPointTo(object2viewcs.GetInvertion().Transform(pickPoi)), mode, object2viewcs, Matrix.Identity, OsnapPoint.PointCoordSystem.WCS, this, rp));
+                        osnaps.AddItem(new OsnapPoint(getClosestPointTo(ECSMatrix.Transform(object2viewcs.GetInvertion().Transform(pickPoi))), mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.WCS, this, rp));
                     break;
             }
             return osnaps.Count > start;

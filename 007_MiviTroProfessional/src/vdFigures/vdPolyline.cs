@@ -941,7 +941,9 @@ namespace MiviTro.Professional.vdFigures
             for (int i = 0; i < v.Count - 1; i++)
             {
                 if (SegCount >= 0 && SegCount != i) continue;
-                SegmentFigure(v, i).getOsnapPoints(object2viewcs, mode, pickPoi, LastPoi, -1, osnaps);
+                // a segment's own coordinates go to the polyline's under its ECSMatrix (an arc's is at its centre)
+                vdCurve seg = SegmentFigure(v, i);
+                seg.getOsnapPoints(seg.ECSMatrix * object2viewcs, mode, pickPoi, LastPoi, -1, osnaps);
             }
             return osnaps.Count > start;
         }

@@ -211,11 +211,12 @@ namespace MiviTro.Render
         }
 
         #region figure stack
-        /// <summary>A figure starts drawing: the items drawn until PopDrawFigureList belong to it.</summary>
+        /// <summary>A figure starts drawing: the items drawn until PopDrawFigureList belong to it; its stack matrix takes its coordinates, which it draws under its ECSMatrix, to view.</summary>
         public override DrawStatus PushDrawFigureList(object obj)
         {
             base.PushDrawFigureList(obj);
-            mFigureStack.Push(new FigureStackItem(obj, CurrentMatrix));
+            IObjectToWorldMatrix fig = obj as IObjectToWorldMatrix;
+            mFigureStack.Push(new FigureStackItem(obj, fig != null ? fig.ECSMatrix * CurrentMatrix : CurrentMatrix));
             return StatusDraw;
         }
 
