@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
@@ -137,10 +136,8 @@ namespace Tests.Programs
                 using (SimpleCadSession s = new SimpleCadSession())
                 {
                     typeof(SimpleCAD.Form1).GetField("TestDrawingDir", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(s.Form, dir);
-                    // the list as SetFileDropList stores it, which Form1's batch open reads; the log is then opened with the shell, which mono here can't do
-                    DataObject files = new DataObject();
-                    files.SetFileDropList(new StringCollection { vdml, dxf });
-                    try { Drop(s, files, new gPoint(5, 5)); }
+                    // the files as a file manager drops them; the log is then opened with the shell, which mono here can't do
+                    try { Drop(s, Files(vdml, dxf), new gPoint(5, 5)); }
                     catch (Win32Exception) { }
                     Assert.Equal(dxf, s.Doc.FileName);
                     Assert.Equal(20, s.Doc.Model.Entities.GetBoundingBox(true, false).Width, 6);

@@ -129,6 +129,8 @@ namespace Tests.Programs
                 Assert.True(doc.Open(file));
 
                 Assert.Equal(before, doc.Model.Entities.Cast<vdFigure>().Select(Describe).ToArray());
+                // layer 0 keeps its foreground color (7), which its line and circle ByLayer draw in
+                Assert.Equal(7, doc.Layers.FindName("0").PenColor.OldColorIndex);
                 vdInsert read = doc.Model.Entities.OfType<vdInsert>().Single();
                 Assert.Equal("90", read.Attributes.FindTagName("WIDTH").ValueString);
                 Assert.IsType<vdArc>(read.Block.Entities[0]);

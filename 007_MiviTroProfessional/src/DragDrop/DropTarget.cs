@@ -352,7 +352,7 @@ namespace MiviTro.Professional.DragDrop
         /// The dropped file names, as a file manager's drop gives them (string[]) or as
         /// SetFileDropList stores them (StringCollection).
         /// </summary>
-        static StringCollection DroppedFiles(System.Windows.Forms.DataObject dataobject)
+        public static StringCollection DroppedFiles(System.Windows.Forms.DataObject dataobject)
         {
             object data = dataobject.GetData(System.Windows.Forms.DataFormats.FileDrop);
             if (!(data is string[]))

@@ -122,8 +122,8 @@ namespace MiviTro.Professional.vdObjects
 		}
 
 		/// <summary>
-		/// The index in the AutoCAD numbering: 1 to 255 are palette colors, 0 is ByLayer and
-		/// 256 is ByBlock.
+		/// The index in the AutoCAD numbering: 1 to 255 are palette colors, 0 is ByLayer,
+		/// 256 is ByBlock and 7 the foreground.
 		/// </summary>
 		[Browsable(false)]
 		public short OldColorIndex
@@ -134,6 +134,7 @@ namespace MiviTro.Professional.vdObjects
 				{
 					case ColorType.ByLayer: return 0;
 					case ColorType.ByBlock: return 256;
+					case ColorType.Foreground: return 7;
 					case ColorType.ByColorIndex: return (short)(mColorIndex + 1);
 				}
 				return (short)(Palette.GetNearestIndex(mSystemColor) + 1);

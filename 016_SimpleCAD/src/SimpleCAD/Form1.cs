@@ -194,7 +194,7 @@ namespace SimpleCAD
                 // files.
                 cancel = true;
 
-                System.Collections.Specialized.StringCollection lstfiles = dataObject.GetFileDropList();
+                System.Collections.Specialized.StringCollection lstfiles = MiviTro.Professional.DragDrop.DropTarget.DroppedFiles(dataObject);
                 int countfiles = lstfiles.Count;
                 int i = 0;
                 foreach (string fileName in lstfiles)
