@@ -171,7 +171,7 @@ namespace vdfCAD
             success = true;
             string format;
             string fileName = document.GetSaveFileNameDlg(document.FileName, out format);
-            if (fileName != null) document.SaveAs(fileName, null, format);
+            if (fileName != null && document.SaveAs(fileName, null, format)) ActiveMdiChild.Text = document.FileName;
         }
 
         private void menuExport_Click(object sender, EventArgs e)

@@ -59,23 +59,28 @@ namespace Tests.Programs
             }
         }
 
-        /// <summary>Runs call while a timer types fileName in the file dialog it opens and presses its Save button.</summary>
+        /// <summary>Runs call while a timer answers Yes to the question it asks, types fileName (null keeps the suggested name) in the file dialog it opens, presses its Save button and answers OK when asked to replace the file.</summary>
         static void AnswerFileDialog(string fileName, Action call)
         {
             using (Timer timer = new Timer())
             {
                 timer.Interval = 50;
+                bool saved = false;
                 timer.Tick += delegate
                 {
-                    foreach (Form f in Application.OpenForms)
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                     {
+                        Button answer = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes" || b.Text == "OK");
                         Control[] names = f.Controls.OfType<ComboBox>().Where(c => c.DropDownStyle == ComboBoxStyle.DropDown).ToArray();
                         Button save = f.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Save");
-                        if (names.Length == 0 || save == null) continue;
-                        timer.Stop();
-                        names[0].Text = fileName;
-                        save.PerformClick();
-                        return;
+                        if (answer != null) answer.PerformClick();
+                        else if (!saved && names.Length > 0 && save != null)
+                        {
+                            saved = true;
+                            if (fileName != null) names[0].Text = fileName;
+                            // pressed from the message loop, not in this tick, so the timer still answers the question it asks
+                            f.BeginInvoke(new Action(save.PerformClick));
+                        }
                     }
                 };
                 timer.Start();
@@ -100,28 +105,37 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void SaveAsWritesADrawingThatOpensAgain()
+        public void SaveAsWritesADrawingThatOpensAgainAndAChangeClosedWithYesIsSavedInItsFolder()
         {
-            string file = Path.Combine(Path.GetTempPath(), "vdfcad_saveas_" + Guid.NewGuid().ToString("N") + ".vdml");
+            string folder = Path.Combine(Path.GetTempPath(), "vdfcad_saveas_" + Guid.NewGuid().ToString("N"));
+            string file = Path.Combine(folder, "drawing.vdml");
+            Directory.CreateDirectory(folder);
             try
             {
                 using (vdfCAD.MainForm main = new vdfCAD.MainForm())
                 {
                     main.Show();
-                    vdDocument doc = Drawing(NewDrawing(main)).ActiveDocument;
+                    vdfCAD.Childform child = NewDrawing(main);
+                    vdDocument doc = Drawing(child).ActiveDocument;
                     Assert.True(doc.CommandAction.CmdCircle(new gPoint(3, 4), 2.5));
                     AnswerFileDialog(file, () => Field<ToolStripMenuItem>(main, "menuSaveAs").PerformClick());
                     Assert.True(File.Exists(file));
+                    Assert.Equal(file, child.Text);
                     vdDocument opened = new vdDocument();
                     Assert.True(opened.Open(file));
                     vdCircle circle = opened.Model.Entities.OfType<vdCircle>().Single();
                     Assert.Equal(2.5, circle.Radius, 9);
+                    // closing the changed drawing, Yes and the suggested name save it over its file
+                    Assert.True(doc.CommandAction.CmdCircle(new gPoint(9, 4), 1));
+                    AnswerFileDialog(null, () => child.Close());
+                    Assert.True(opened.Open(file));
+                    Assert.Equal(2, opened.Model.Entities.OfType<vdCircle>().Count());
                     Close(main);
                 }
             }
             finally
             {
-                if (File.Exists(file)) File.Delete(file);
+                Directory.Delete(folder, true);
             }
         }
 

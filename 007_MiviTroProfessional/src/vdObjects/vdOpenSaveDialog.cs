@@ -54,7 +54,12 @@ namespace MiviTro.Professional.vdObjects
                 if (f == "") f = DrawingFilter;
                 if (mDocument != null) mDocument.RaiseOnGetSaveFileFilterFormat(ref f);
                 dlg.Filter = f;
-                if (!string.IsNullOrEmpty(defaultFileName)) dlg.FileName = Path.GetFileName(defaultFileName);
+                if (!string.IsNullOrEmpty(defaultFileName))
+                {
+                    dlg.FileName = Path.GetFileName(defaultFileName);
+                    string dir = Path.GetDirectoryName(defaultFileName);
+                    if (!string.IsNullOrEmpty(dir)) dlg.InitialDirectory = dir;
+                }
                 if (dlg.ShowDialog(owner) != DialogResult.OK) return null;
                 selectedFormat = Path.GetExtension(dlg.FileName);
                 return dlg.FileName;
