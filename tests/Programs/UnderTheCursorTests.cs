@@ -51,6 +51,31 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void TheZoomWindowBeingDrawnLeavesTheFiguresInsideItVisible()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("zoom e");
+                int[] onLine = null;
+                int inside = 0, under = 0;
+                s.Type("zoom w", new gPoint(2, -2), (Action)(() =>
+                {
+                    s.MoveTo(new gPoint(8, 2));
+                    BitmapWrapper context = s.Doc.ActiveLayOut.Render.GraphicsContext;
+                    Point p = Pixel(s, new gPoint(5, 0)), q = Pixel(s, new gPoint(5, 1));
+                    onLine = (from dy in Enumerable.Range(-1, 3) select context.ActionBitmap.GetPixel(p.X, p.Y + dy).ToArgb()).ToArray();
+                    inside = context.ActionBitmap.GetPixel(q.X, q.Y).ToArgb();
+                    under = context.MemoryBitmap.GetPixel(q.X, q.Y).ToArgb();
+                }), new gPoint(8, 2));
+                Assert.Equal(0, s.Unanswered);
+                // the window is shown over the empty drawing inside it, and the line shows through it
+                Assert.NotEqual(under, inside);
+                Assert.Contains(onLine, c => c != inside);
+            }
+        }
+
+        [Fact]
         public void AFigureShowsItsToolTipUnderTheCursorAndOpensItsLinkOnADoubleClick()
         {
             using (SimpleCadSession s = new SimpleCadSession())

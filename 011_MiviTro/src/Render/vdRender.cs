@@ -1089,6 +1089,8 @@ namespace MiviTro.Render
 			if (mPenStack.Count == 0) return;
 			vdGdiPenStyle previous = mPenStyle;
 			mPenStyle = mPenStack.Pop();
+			// a pen pushed with lockcolor holds the lock until it is popped
+			if (mLockPenStyle == previous) mLockPenStyle = null;
 			PenStyleChanged(previous);
 		}
 
