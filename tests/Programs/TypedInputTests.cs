@@ -211,6 +211,31 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void TextEditShowsTheTextWhileTypingAndKeepsWhatIsTyped()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                ShowDrawing(s);
+                s.Type("text", "10,30", "5", "", "Hello World");
+                Assert.Equal(0, s.Unanswered);
+                vdText text = Last<vdText>(s), editing = null;
+                // picked a pixel or two left of the text, the caret put before its first letter, "Big " typed, Enter
+                s.Type("textedit", new gPoint(9.5, 31), (Action)delegate
+                {
+                    s.Click(new gPoint(8, 31));
+                    foreach (char c in "Big ") s.Press(c == ' ' ? Keys.Space : Keys.A + (char.ToLower(c) - 'a'), c);
+                    editing = SimpleCadSession.Field<vdText>(s.Doc.ActiveLayOut.OverAllActiveAction, "EditText");
+                    s.Press(Keys.Enter, '\r');
+                });
+                Assert.Equal(0, s.Unanswered);
+                // the copy the editor draws in place of the hidden text is visible
+                Assert.True(editing.IsVisible());
+                Assert.Equal("Big Hello World", text.TextString);
+                Assert.True(text.IsVisible());
+            }
+        }
+
+        [Fact]
         public void DimLineMeasuresAPickedLine()
         {
             using (SimpleCadSession s = new SimpleCadSession())

@@ -124,7 +124,6 @@ namespace MiviTro.Professional.vdFigures
         bool mBackgroundMaskBorder;
         VdConstLineWeight mBackGroundMaskBorderPenWidth = VdConstLineWeight.LW_0;
         vdColor mBackGroundMaskBorderColor;
-        string mDisplayString;
 
         public vdText() { }
         public vdText(vdDocument document)
@@ -162,11 +161,10 @@ namespace MiviTro.Professional.vdFigures
                 RaiseOnAfterModify("TextString");
             }
         }
-        /// <summary>The string that is drawn in place of TextString while it is set (used by the text editing actions).</summary>
         internal virtual string DisplayString
         {
-            get { return mDisplayString != null ? mDisplayString : TextString; }
-            set { mDisplayString = value; }
+            get { return TextString; }
+            set { TextString = value; }
         }
         [GlobalizedCategory("Geometry")]
         public gPoint InsertionPoint
@@ -577,7 +575,6 @@ namespace MiviTro.Professional.vdFigures
             mBackGroundMask = false;
             mBackGroundMaskOffset = 0.0;
             mBackgroundMaskBorder = false;
-            mDisplayString = null;
             base.InitializeProperties();
         }
         public override void MatchProperties(vdPrimary _from, vdDocument thisdocument)

@@ -725,7 +725,6 @@ namespace MiviTro.Professional.vdPrimaries
             mPenWidth = from.mPenWidth;
             mToolTip = from.mToolTip;
             mURL = from.mURL;
-            mVisibility = from.mVisibility;
             mDraw3DFlag = from.mDraw3DFlag;
             mTransparencyMethod = from.mTransparencyMethod;
             mFadeEffect = from.mFadeEffect;
