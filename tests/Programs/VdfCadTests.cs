@@ -205,24 +205,35 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void TheLayerComboShowsAndSetsTheActiveDrawingsLayer()
+        public void TheLayerComboShowsAndSetsTheActiveDrawingsLayerOrTheGrippedFiguresLayer()
         {
             using (vdfCAD.MainForm main = new vdfCAD.MainForm())
             {
                 main.Show();
-                vdDocument doc = Drawing(NewDrawing(main)).ActiveDocument;
+                MiviTro.Professional.Control.vdBaseControl drawing = Drawing(NewDrawing(main));
+                vdDocument doc = drawing.ActiveDocument;
                 doc.Layers.Add("Walls");
                 ComboBox shown = Field<ComboBox>(Field<Control>(main, "mLayersComboBox"), "MaincomboBox");
                 Assert.Equal(doc.ActiveLayer.Name, shown.Items[0].ToString());
                 // the combo's drop-down shows the layers in its popup list; a click on a name picks it
-                Raise(shown, "OnDropDown", EventArgs.Empty);
-                Form popup = Field<Form>(Field<Control>(main, "mLayersComboBox"), "frm");
-                for (int i = 0; i < 100 && !popup.Visible; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
-                ListBox list = Field<ListBox>(popup, "MainlistBox");
-                list.SelectedIndex = list.Items.Cast<MiviTro.Professional.vdPrimaries.vdLayer>().ToList().FindIndex(l => l.Name == "Walls");
-                Raise(list, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 80, 5, 0));
+                Action<string> pick = name =>
+                {
+                    Raise(shown, "OnDropDown", EventArgs.Empty);
+                    Form popup = Field<Form>(Field<Control>(main, "mLayersComboBox"), "frm");
+                    for (int i = 0; i < 100 && !popup.Visible; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                    ListBox list = Field<ListBox>(popup, "MainlistBox");
+                    list.SelectedIndex = list.Items.Cast<MiviTro.Professional.vdPrimaries.vdLayer>().ToList().FindIndex(l => l.Name == name);
+                    Raise(list, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 80, 5, 0));
+                };
+                pick("Walls");
                 Assert.Equal("Walls", doc.ActiveLayer.Name);
                 Assert.Same(doc.ActiveLayer, shown.Items[0]);
+                // with figures gripped the layer picked is theirs
+                Assert.True(doc.CommandAction.CmdCircle(new gPoint(3, 4), 2.5));
+                Press(drawing, Keys.Control | Keys.A);
+                pick("0");
+                Assert.Equal("0", doc.Model.Entities.OfType<vdCircle>().Single().Layer.Name);
+                Assert.Equal("Walls", doc.ActiveLayer.Name);
                 Close(main);
             }
         }

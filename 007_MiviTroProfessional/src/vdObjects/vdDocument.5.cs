@@ -484,6 +484,7 @@ namespace MiviTro.Professional.vdObjects
             HatchPatterns.AddStandards();
             UndoHistory.PopEnable();
             IsModified = false;
+            RaiseOnActionLayoutActivated(null, ActionLayout);
             RaiseOnAfterNewDocument(this);
         }
 
@@ -1728,6 +1729,7 @@ namespace MiviTro.Professional.vdObjects
             mFileName = found;
             IsModified = false;
             UndoHistory.Clear();
+            RaiseOnActionLayoutActivated(null, ActionLayout);
             RaiseOnAfterOpenDocument(this);
             return true;
         }
