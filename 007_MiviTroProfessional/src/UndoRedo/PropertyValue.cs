@@ -36,7 +36,7 @@ namespace MiviTro.Professional.UndoRedo
 			return ModificationHistory.CopyOf(p.GetValue(ObjectOfProperty, null));
 		}
 
-		/// <summary>Gives the property back its stored value, and redraws the object when invalidate is set.</summary>
+		/// <summary>Gives the property back its stored value; update recalculates the object and invalidate redraws it.</summary>
 		public void UpdateObjectPropertyValue(bool invalidate, bool update)
 		{
 			if (ObjectOfProperty is UndoGroup) return;
@@ -51,7 +51,10 @@ namespace MiviTro.Professional.UndoRedo
 				}
 				p.SetValue(ObjectOfProperty, v, null);
 			}
+			vdObjects.vdBaseObject obj = ObjectOfProperty as vdObjects.vdBaseObject;
+			if (update && obj != null) obj.Update();
 			if (invalidate && ObjectOfProperty is IInvalidate) ((IInvalidate)ObjectOfProperty).Invalidate();
+			else if (invalidate && obj != null) obj.Invalidate();
 		}
 	}
 }
