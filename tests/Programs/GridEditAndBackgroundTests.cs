@@ -16,11 +16,12 @@ namespace Tests.Programs
     public class GridEditAndBackgroundTests
     {
         [Fact]
-        public void ARadiusTypedInThePropertyGridDrawsTheCircleAtIt()
+        public void ARadiusTypedInThePropertyGridDrawsTheCircleAtItAndZoomExtentsFitsIt()
         {
             using (SimpleCadSession s = new SimpleCadSession())
             {
                 s.Type("circle", "0,0", "2");
+                s.Type("zoom e");
                 s.Type("zoom w", "-10,-10", "10,10");
                 vdCircle circle = s.Doc.Model.Entities.OfType<vdCircle>().Single();
                 s.Type("props", new gPoint(2, 0), "");
@@ -38,6 +39,9 @@ namespace Tests.Programs
                 Assert.True(drawn(new gPoint(5, 0)));
                 Assert.True(drawn(new gPoint(0, -5)));
                 Assert.False(drawn(new gPoint(-Math.Sqrt(2), -Math.Sqrt(2))));
+                // zoom e fits the circle as it is now
+                s.Type("zoom e");
+                Assert.Equal(10 * 1.05, s.Doc.ActiveLayOut.ViewSize, 6);
             }
         }
 

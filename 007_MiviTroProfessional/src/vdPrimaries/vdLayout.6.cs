@@ -533,10 +533,10 @@ namespace MiviTro.Professional.vdPrimaries
             ViewSize = size * margin;
         }
 
-        /// <summary>Shows all the figures of the layout.</summary>
+        /// <summary>Shows all the figures of the layout, their extents calculated again.</summary>
         public void ZoomExtents()
         {
-            Box b = GetExtents();
+            Box b = new Box(Entities.GetBoundingBox(true, true));
             if (b == null || b.IsEmpty) b = new Box(Limits);
             ZoomViewBox(ViewBoxOf(b));
         }
