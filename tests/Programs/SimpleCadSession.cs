@@ -41,6 +41,9 @@ namespace Tests.Programs
         /// <summary>The answers not taken when the last command ended.</summary>
         public int Unanswered { get { return mAnswers.Count; } }
 
+        /// <summary>True when the last command still waited after every answer was given (and was cancelled).</summary>
+        public bool Stuck { get; private set; }
+
         /// <summary>Types command in the command line, answering its prompts with answers; the command line's result.</summary>
         public bool Type(string command, params object[] answers)
         {
@@ -53,6 +56,7 @@ namespace Tests.Programs
             mAnswers.Clear();
             foreach (object a in answers) mAnswers.Enqueue(a);
             mIdleTicks = 0;
+            Stuck = false;
             mTimer.Start();
             try { return call(); }
             finally { mTimer.Stop(); Application.DoEvents(); }
@@ -119,7 +123,7 @@ namespace Tests.Programs
                 else Framed.CommandLine.ExecuteCommand((string)answer);
             }
             // a command that still waits when every answer is given is cancelled, so a test fails and does not hang
-            else if (action != null && ++mIdleTicks > 100) action.CancelAction(action);
+            else if (action != null && ++mIdleTicks > 100) { Stuck = true; action.CancelAction(action); }
         }
 
         /// <summary>A click (left unless button says) at a user point of the drawing, as the mouse gives it to the control;

@@ -75,6 +75,27 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void TrimExtendAndFilletEndOnEnter()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "5,-5", "5,5", "");
+                s.Type("line", "0,2", "3,2", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                System.Action away = () => s.MoveTo(new gPoint(20, 20));
+                // the cutting edge, Enter, the piece to cut, Enter over empty space ends the trim
+                Assert.True(s.Type("trim", new gPoint(5, 3), "", new gPoint(8, 0), away, ""));
+                Assert.False(s.Stuck);
+                Assert.True(s.Type("extend", new gPoint(5, 3), "", new gPoint(2.5, 2), away, ""));
+                Assert.False(s.Stuck);
+                Assert.Equal(new[] { 5.0, 5.0 }, s.Doc.Model.Entities.OfType<vdLine>().Where(l => l.StartPoint.y == l.EndPoint.y).Select(l => Math.Round(Math.Max(l.StartPoint.x, l.EndPoint.x), 6)));
+                s.Type("filletrad", "1", new gPoint(3, 0), away, "");
+                Assert.False(s.Stuck);
+            }
+        }
+
+        [Fact]
         public void RectDrawsARectangleFromTheTwoTypedCorners()
         {
             using (SimpleCadSession s = new SimpleCadSession())

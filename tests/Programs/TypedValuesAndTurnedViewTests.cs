@@ -163,6 +163,16 @@ namespace Tests.Programs
                     // the click lands on a pixel: within a fraction of a unit of y
                     Assert.True(box.Min.AreEqual(new gPoint(0, y), 0.2) && box.Max.AreEqual(new gPoint(100, y), 0.2), box.Min + " " + box.Max);
                 }
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                // a circle (radius 5) and an arc (radius 3) clicked inside, 3 and 2 from the picks: radii 2 and 1
+                s.Type("circle", "30,5", "5");
+                s.Type("off", new gPoint(35, 5), new gPoint(32, 5));
+                s.Type("arc", "20,12", "3", "0", "180");
+                s.Type("off", new gPoint(20, 15), new gPoint(20, 13));
+                double[] widths = s.Doc.Model.Entities.OfType<vdPolyline>().Select(p => p.BoundingBox.Width).ToArray();
+                Assert.True(widths.Length == 2 && Math.Abs(widths[0] - 4) < 0.2 && Math.Abs(widths[1] - 2) < 0.2, string.Join(" ", widths));
+            }
         }
 
         [Fact]

@@ -528,9 +528,9 @@ namespace MiviTro.Professional.ActionUtilities
                     vdFigure fig;
                     gPoint pt;
                     Prompt("Select object to extend:");
-                    StatusCode code = MiviTro.Professional.ActionUtility.ActionExtend.getUserEntityOneClick(false, bounds, Document.ActiveLayOut, out fig, out pt);
+                    StatusCode code = MiviTro.Professional.ActionUtility.ActionExtend.getUserEntityOneClick(true, bounds, Document.ActiveLayOut, out fig, out pt);
                     Prompt(null);
-                    if (code != StatusCode.Success || fig == null || pt == null) break;
+                    if (code != StatusCode.Success || pt == null) break;
                     vdCurve curve = fig as vdCurve;
                     if (curve == null) continue;
                     gPoint wp = curve.getClosestPointTo(Document.User2WorldMatrix.Transform(pt));

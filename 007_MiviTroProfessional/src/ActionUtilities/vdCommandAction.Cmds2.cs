@@ -752,9 +752,10 @@ namespace MiviTro.Professional.ActionUtilities
                     vdFigure fig;
                     gPoint pt;
                     Prompt("Select object to trim:");
-                    StatusCode code = MiviTro.Professional.ActionUtility.ActionTrim.getUserEntityOneClick(false, edges, Document.ActiveLayOut, out fig, out pt);
+                    StatusCode code = MiviTro.Professional.ActionUtility.ActionTrim.getUserEntityOneClick(true, edges, Document.ActiveLayOut, out fig, out pt);
                     Prompt(null);
-                    if (code != StatusCode.Success || !(fig is vdCurve) || pt == null) break;
+                    if (code != StatusCode.Success || pt == null) break;
+                    if (!(fig is vdCurve)) continue;
                     if (TrimCurve(edges, (vdCurve)fig, pt, EdgeTrim)) count++;
                 }
             }

@@ -48,7 +48,7 @@ namespace MiviTro.Professional.ActionUtilities
             if (curve1 != null && curve2 == null)
             {
                 Prompt("Select second curve:");
-                StatusCode code = MiviTro.Professional.ActionUtility.ActionFillet.getUserEntityOneClick(false, radius, pt1, curve1, Document.ActiveLayOut, out fig, out pt2);
+                StatusCode code = MiviTro.Professional.ActionUtility.ActionFillet.getUserEntityOneClick(true, radius, pt1, curve1, Document.ActiveLayOut, out fig, out pt2);
                 Prompt(null);
                 curve2 = code == StatusCode.Success ? fig as vdCurve : null;
                 if (pt2 != null) pt2 = Document.User2WorldMatrix.Transform(pt2);

@@ -228,7 +228,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override double TestOffsetSide(gPoint pt)
         {
-            return EcsCenter.Distance2D(ECSMatrix.GetInvertion().Transform(pt)) < mRadius ? -1 : 1;
+            return EcsCenter.Distance2D(ECSMatrix.GetInvertion().Transform(pt)) < mRadius ? 1 : -1;
         }
 
         public override gPoints GetSamplePoints(int CurveResolution, double PixelSize)
@@ -387,10 +387,10 @@ namespace MiviTro.Professional.vdFigures
         public override vdCurves getOffsetCurve(double offsetDist)
         {
             vdCurves ret = new vdCurves();
-            if (mRadius + offsetDist <= 0) return ret;
+            if (mRadius - offsetDist <= 0) return ret;
             vdArc a = new vdArc(Document);
             a.MatchProperties(this, Document);
-            a.Radius = mRadius + offsetDist;
+            a.Radius = mRadius - offsetDist;
             ret.AddItem(a);
             return ret;
         }

@@ -154,7 +154,7 @@ namespace MiviTro.Professional.vdFigures
 
         public override double TestOffsetSide(gPoint pt)
         {
-            return EcsCenter.Distance2D(ECSMatrix.GetInvertion().Transform(pt)) < mRadius ? -1 : 1;
+            return EcsCenter.Distance2D(ECSMatrix.GetInvertion().Transform(pt)) < mRadius ? 1 : -1;
         }
 
         public override gPoints GetSamplePoints(int CurveResolution, double PixelSize)
@@ -279,10 +279,10 @@ namespace MiviTro.Professional.vdFigures
         public override vdCurves getOffsetCurve(double offsetDist)
         {
             vdCurves ret = new vdCurves();
-            if (mRadius + offsetDist <= 0) return ret;
+            if (mRadius - offsetDist <= 0) return ret;
             vdCircle c = new vdCircle(Document);
             c.MatchProperties(this, Document);
-            c.Radius = mRadius + offsetDist;
+            c.Radius = mRadius - offsetDist;
             ret.AddItem(c);
             return ret;
         }
