@@ -88,6 +88,19 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void EnterAtTheFirstPointOfLineEndsIt()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                // the line ends with nothing drawn, and 8,3 typed next is no command
+                Assert.False(s.Type("line", ""));
+                Assert.False(s.Type("8,3"));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Empty(s.Doc.Model.Entities.OfType<vdLine>());
+            }
+        }
+
+        [Fact]
         public void ZoomTypedWithItsOptions()
         {
             using (SimpleCadSession s = new SimpleCadSession())

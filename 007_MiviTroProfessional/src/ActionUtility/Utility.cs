@@ -103,7 +103,8 @@ namespace MiviTro.Professional.ActionUtility
             object value;
             StatusCode code = Run(Make("point", null), out value);
             point = value as gPoint;
-            return code;
+            // Enter alone gives no point: the user ends the input, as the commands read a code other than Success
+            return code == StatusCode.Success && "".Equals(value) ? StatusCode.exit : code;
         }
 
         /// <summary>A point in view coordinates.</summary>
@@ -112,7 +113,7 @@ namespace MiviTro.Professional.ActionUtility
             object value;
             StatusCode code = Run(Make("pointDCS", null), out value);
             point = value as gPoint;
-            return code;
+            return code == StatusCode.Success && "".Equals(value) ? StatusCode.exit : code;
         }
 
         /// <summary>A point picked with a rubber line from reference (user coordinates).</summary>
@@ -126,7 +127,7 @@ namespace MiviTro.Professional.ActionUtility
             object value;
             StatusCode code = Run(Make("refpoint", reference), out value);
             point = value as gPoint;
-            return code;
+            return code == StatusCode.Success && "".Equals(value) ? StatusCode.exit : code;
         }
 
         /// <summary>A distance: from reference to a picked point, typed, or between two picked points (or typed at the first) when reference is null; null when cancelled or for Enter alone.</summary>
