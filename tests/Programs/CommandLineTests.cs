@@ -142,6 +142,10 @@ namespace Tests.Programs
                 Assert.Equal(fitted / 2, s.Doc.ViewSize, 6);
                 s.Type("zoom p");
                 Assert.Equal(fitted, s.Doc.ViewSize, 6);
+                // zoom a shows the line where it was moved to, with the limits
+                s.Type("move", new gPoint(5, 2), "", "0,0", "1000,0");
+                s.Type("zoom a");
+                Assert.InRange(s.Doc.ViewCenter.x, 400.0, 600.0);
                 Assert.Equal(0, s.Unanswered);
             }
         }

@@ -541,11 +541,11 @@ namespace MiviTro.Professional.vdPrimaries
             ZoomViewBox(ViewBoxOf(b));
         }
 
-        /// <summary>Shows the figures and the limits of the layout.</summary>
+        /// <summary>Shows the figures, their extents calculated again, and the limits of the layout.</summary>
         public void ZoomAll()
         {
             Box b = new Box(Limits);
-            Box ext = GetExtents();
+            Box ext = new Box(Entities.GetBoundingBox(true, true));
             if (ext != null && !ext.IsEmpty) b.AddBox(ext);
             ZoomViewBox(ViewBoxOf(b));
         }
