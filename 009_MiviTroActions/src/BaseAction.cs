@@ -462,7 +462,9 @@ namespace MiviTro.Actions
             if (value == "" && UserWaiting)
             {
                 // Enter: the default value, or an empty string that ends the command asking; it
-                // ends the action too (the text actions end on nothing else typed)
+                // ends the action too (the text actions end on nothing else typed). At a prompt of
+                // key words with no default it cancels the action, as a right click does.
+                if (mDefaultValue == null && mAcceptedStrings != null) { CancelAction(this); return true; }
                 mUserValue = mDefaultValue != null ? mDefaultValue : "";
                 mIsParsed = true;
                 FinishAction(this);

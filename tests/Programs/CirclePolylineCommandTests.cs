@@ -83,13 +83,18 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void EscapeAtTheFirstPromptAddsNothing()
+        public void EscapeOrEnterAtTheFirstPromptAddsNothing()
         {
             using (SimpleCadSession s = new SimpleCadSession())
             {
                 Assert.False(s.Type("circle", Keys.Escape));
                 Assert.False(s.Type("polyline", Keys.Escape));
+                // Enter alone at "CenterPoint or [2p,3p]:" ends the circle, and the next command runs
+                Assert.False(s.Type("circle", ""));
+                Assert.False(s.Stuck);
                 Assert.Equal(0, s.Doc.Model.Entities.Count);
+                Assert.True(s.Type("circle", "0,0", "5"));
+                Assert.Equal(5.0, Circle(s).Radius, 9);
             }
         }
     }

@@ -42,17 +42,10 @@ namespace MiviTro.Professional.CommandActions
 		}
 
 		/// <summary>
-		/// Enter alone at a prompt of key words with no default ends the polyline as a right click does: the action is
-		/// cancelled (CommandPLine ends the polyline on that; a value "" it takes as no point and asks again).
 		/// A number at the prompt of a number alone (the arc's included angle) is an angle in the document's units.
 		/// </summary>
 		public override bool Parse(string value, Matrix user2world, LUnits lunits, AUnits aunits)
 		{
-			if (value == "" && IsStarted && DefaultValue == null && AcceptedStringValues != null)
-			{
-				CancelAction(this);
-				return true;
-			}
 			if (ValueTypeProp == valueType.useDouble && IsStarted && value.Trim() != "" && AcceptedKeyword(value) == null)
 			{
 				// the included angle of an arc, in the document's angle units
