@@ -66,15 +66,8 @@ namespace Tests.Programs
                 vdCircle circle = s.Doc.Model.Entities.OfType<vdCircle>().Single();
                 Assert.True(circle.BoundingBox.Max.AreEqual(new gPoint(1, 1), 1e-9), circle.BoundingBox.ToString());
                 // no other repaint: the screen shows the circle through 1,0 and none through 11,0
-                Bitmap screen = s.Doc.ActiveLayOut.Render.GraphicsContext.MemoryBitmap;
-                Color back = screen.GetPixel(screen.Width - 1, screen.Height - 1);
-                Func<gPoint, bool> drawn = world =>
-                {
-                    gPoint p = s.Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(world);
-                    return (from dx in new[] { -1, 0, 1 } from dy in new[] { -1, 0, 1 } select screen.GetPixel((int)Math.Round(p.x) + dx, (int)Math.Round(p.y) + dy)).Any(c => c != back);
-                };
-                Assert.True(drawn(new gPoint(1, 0)));
-                Assert.False(drawn(new gPoint(11, 0)));
+                Assert.True(s.Drawn(new gPoint(1, 0)));
+                Assert.False(s.Drawn(new gPoint(11, 0)));
             }
         }
 

@@ -29,16 +29,9 @@ namespace Tests.Programs
                 for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
                 Assert.Equal(5.0, circle.Radius, 9);
                 // no other repaint: the screen shows the circle through 5,0 and 0,-5 and none left where it was
-                Bitmap screen = s.Doc.ActiveLayOut.Render.GraphicsContext.MemoryBitmap;
-                Color back = screen.GetPixel(screen.Width - 1, screen.Height - 1);
-                Func<gPoint, bool> drawn = world =>
-                {
-                    gPoint p = s.Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(world);
-                    return (from dx in new[] { -1, 0, 1 } from dy in new[] { -1, 0, 1 } select screen.GetPixel((int)Math.Round(p.x) + dx, (int)Math.Round(p.y) + dy)).Any(c => c != back);
-                };
-                Assert.True(drawn(new gPoint(5, 0)));
-                Assert.True(drawn(new gPoint(0, -5)));
-                Assert.False(drawn(new gPoint(-Math.Sqrt(2), -Math.Sqrt(2))));
+                Assert.True(s.Drawn(new gPoint(5, 0)));
+                Assert.True(s.Drawn(new gPoint(0, -5)));
+                Assert.False(s.Drawn(new gPoint(-Math.Sqrt(2), -Math.Sqrt(2))));
                 // zoom e fits the circle as it is now
                 s.Type("zoom e");
                 Assert.Equal(10 * 1.05, s.Doc.ActiveLayOut.ViewSize, 6);

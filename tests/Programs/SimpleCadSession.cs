@@ -136,6 +136,15 @@ namespace Tests.Programs
             if (up) Mouse("OnMouseUp", button, x, y);
         }
 
+        /// <summary>True when the screen, as last painted, shows something other than the background at a world point or a pixel beside it.</summary>
+        public bool Drawn(gPoint world)
+        {
+            Bitmap screen = Doc.ActiveLayOut.Render.GraphicsContext.MemoryBitmap;
+            Color back = screen.GetPixel(screen.Width - 1, screen.Height - 1);
+            gPoint p = Doc.ActiveLayOut.Render.World2Pixelmatrix.Transform(world);
+            return (from dx in new[] { -1, 0, 1 } from dy in new[] { -1, 0, 1 } select screen.GetPixel((int)Math.Round(p.x) + dx, (int)Math.Round(p.y) + dy)).Any(c => c != back);
+        }
+
         /// <summary>The mouse moved, no button pressed, over a user point of the drawing; its pixel.</summary>
         public gPoint MoveTo(gPoint user)
         {
