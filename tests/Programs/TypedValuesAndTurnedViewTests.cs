@@ -165,13 +165,17 @@ namespace Tests.Programs
                 }
             using (SimpleCadSession s = new SimpleCadSession())
             {
-                // a circle (radius 5) and an arc (radius 3) clicked inside, 3 and 2 from the picks: radii 2 and 1
+                // a circle (radius 5), an arc (radius 3) and an ellipse (half axes 6 and 3) clicked inside, 3, 2 and 1
+                // from the picks: radii 2 and 1, the ellipse's offset 10 wide, as offset's with 1 typed and inside clicked
                 s.Type("circle", "30,5", "5");
                 s.Type("off", new gPoint(35, 5), new gPoint(32, 5));
                 s.Type("arc", "20,12", "3", "0", "180");
                 s.Type("off", new gPoint(20, 15), new gPoint(20, 13));
+                s.Type("ellipse", "10,0", "16,0", "3");
+                s.Type("off", new gPoint(16, 0), new gPoint(15, 0));
+                s.Type("offset", new gPoint(4, 0), "1", new gPoint(10, 0));
                 double[] widths = s.Doc.Model.Entities.OfType<vdPolyline>().Select(p => p.BoundingBox.Width).ToArray();
-                Assert.True(widths.Length == 2 && Math.Abs(widths[0] - 4) < 0.2 && Math.Abs(widths[1] - 2) < 0.2, string.Join(" ", widths));
+                Assert.True(widths.Length == 4 && Math.Abs(widths[0] - 4) < 0.2 && Math.Abs(widths[1] - 2) < 0.2 && Math.Abs(widths[2] - 10) < 0.4 && Math.Abs(widths[3] - 10) < 0.05, string.Join(" ", widths));
             }
         }
 

@@ -227,6 +227,21 @@ namespace MiviTro.Professional.vdFigures
             return ClosestOnSegments(pts, givenPoint);
         }
 
+        public override double TestOffsetSide(gPoint pt)
+        {
+            gPoint p = ECSMatrix.GetInvertion().Transform(pt);
+            return Math.Pow(p.x / mMajorLength, 2) + Math.Pow(p.y / mMinorLength, 2) < 1 ? 1 : -1;
+        }
+
+        public override vdCurves getOffsetCurve(double offsetDist)
+        {
+            gPoints pts = GetSamplePoints(0, 0);
+            ECSMatrix.Transform(pts);
+            vdPolyline pl = new vdPolyline(Document, new Vertexes(pts));
+            pl.MatchProperties(this, Document);
+            return pl.getOffsetCurve(offsetDist);
+        }
+
         gPoints SamplesBetween(double from, double to, int n)
         {
             gPoints pts = new gPoints(n + 1);
