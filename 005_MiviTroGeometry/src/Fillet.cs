@@ -215,9 +215,9 @@ namespace MiviTro.Geometry
 			else
 			{
 				if (!negativearc)
-					lP1 = finalPoint;
-				else
 					lP2 = finalPoint;
+				else
+					lP1 = finalPoint;
 			}
 			return true;
 		}

@@ -114,6 +114,16 @@ namespace Tests.Programs
                 Assert.Equal(5.0, arc.Radius, 6);
                 Assert.True(arc.Center.AreEqual(new gPoint(25, 5), 1e-6));
                 Assert.Equal(5.0, s.Doc.FilletRadius);
+                // a line and an arc that cross, the arc picked first: each keeps its picked side up to the arc of 2 touching both
+                s.Type("line", "0,-20", "30,-20", "");
+                s.Type("arc", "20,-12", "10", "150", "300");
+                s.Type("zoom e");
+                s.Type("filletrad", "2", new gPoint(10, -12), new gPoint(5, -20));
+                vdArc[] arcs = s.Doc.Model.Entities.OfType<vdArc>().Where(a => !a.Deleted).ToArray();
+                vdArc fillet = arcs.Single(a => a.Radius == 2);
+                Assert.True(fillet.Center.AreEqual(new gPoint(20 - Math.Sqrt(108), -18), 1e-6));
+                Assert.Contains(s.Doc.Model.Entities.OfType<vdLine>(), l => !l.Deleted && l.StartPoint.AreEqual(new gPoint(0, -20), 1e-6) && l.EndPoint.AreEqual(fillet.getStartPoint(), 1e-6));
+                Assert.Contains(arcs, a => a.Radius == 10 && a.getStartPoint().AreEqual(new gPoint(20 - Math.Sqrt(75), -7), 1e-6) && a.getEndPoint().AreEqual(fillet.getEndPoint(), 1e-6));
             }
         }
 

@@ -17,7 +17,7 @@ namespace MiviTro.Professional.vdFigures
     /// </summary>
     [ComVisible(true), ClassInterface(ClassInterfaceType.None), ComDefaultInterface(typeof(IvdArc))]
     [Guid("B5B3C4E2-6A0D-4E0F-8F7E-1D2C3B4A5F61")]
-    public class vdArc : vdCurve, IvdArc
+    public class vdArc : vdCurve, IvdArc, IvdFillet
     {
         gPoint mCenter;
         double mRadius;
@@ -263,6 +263,41 @@ namespace MiviTro.Professional.vdFigures
                 if (owner != null) owner.AddItem(second);
             }
             if (a - mStartAngle <= Globals.DefaultAngularEquality) Deleted = true;
+            return true;
+        }
+
+        /// <summary>
+        /// Rounds the corner with a line (the line's Fillet, which trims both) or with an arc in the
+        /// same plane; the picked points keep their curves' sides. False when no arc fits.
+        /// </summary>
+        public bool Fillet(double Radius, ref vdCurve withObject, gPoint pointOnThis, gPoint pointOnWithObject, out vdArc arc)
+        {
+            arc = null;
+            vdCurve me = this;
+            if (withObject is vdLine) return ((vdLine)withObject).Fillet(Radius, ref me, pointOnWithObject, pointOnThis, out arc);
+            vdArc other = withObject as vdArc;
+            if (other == null || !other.ExtrusionVector.Equals(ExtrusionVector, Globals.DefaultPointEquality)) return false;
+            Matrix mat = ECSMatrix.GetInvertion();
+            gPoint c2 = mat.Transform(other.Center);
+            if (!Globals.AreEqual(c2.z, 0, Globals.DefaultPointEquality)) return false;//not on same plane
+            double sa1 = mStartAngle, ea1 = mEndAngle, sa2 = other.StartAngle, ea2 = other.EndAngle, r, sa, ea;
+            gPoint center;
+            if (!Geometry.Fillet.FilletArcArc(Radius, EcsCenter, mRadius, ref sa1, ref ea1, c2, other.Radius, ref sa2, ref ea2,
+                mat.Transform(pointOnThis), mat.Transform(pointOnWithObject), out center, out r, out sa, out ea)) return false;
+            StartAngle = sa1; EndAngle = ea1; Update();
+            other.StartAngle = sa2; other.EndAngle = ea2; other.Update();
+            if (r != 0)
+            {
+                arc = new vdArc();
+                arc.SetUnRegisterDocument(Document);
+                arc.MatchProperties(other, null);
+                arc.Center = ECSMatrix.Transform(center);
+                arc.Radius = r;
+                arc.StartAngle = sa;
+                arc.EndAngle = ea;
+                arc.ExtrusionVector = ExtrusionVector;
+                arc.Update();
+            }
             return true;
         }
 
