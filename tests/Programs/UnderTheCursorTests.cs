@@ -158,7 +158,7 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void APointClickedAFewPixelsOffTheSnapsOfArcsCirclesAndRectanglesIsTheSnap()
+        public void APointClickedAFewPixelsOffTheSnapsOfArcsCirclesRectanglesAndTextsIsTheSnap()
         {
             using (SimpleCadSession s = new SimpleCadSession())
             {
@@ -166,6 +166,7 @@ namespace Tests.Programs
                 s.Type("arc", "50,70", "8", "0", "180");
                 s.Type("line", "40,40", "90,60", "");
                 s.Type("rect", "80,70", "90,76");
+                s.Type("text", "100,40", "5", "0", "Hello");
                 s.Type("zoom e");
                 s.Doc.OsnapMode = OsnapMode.END | OsnapMode.MID | OsnapMode.QUA | OsnapMode.INTERS;
                 // two pixels off the arc's end and middle, the circle's top quadrant, where the line crosses the circle and the rectangle's corner
@@ -176,8 +177,24 @@ namespace Tests.Programs
                 s.Doc.OsnapMode = OsnapMode.NEA;
                 double off = (10 + 2 * pixel) / Math.Sqrt(2);
                 s.Type("line", new gPoint(70 - off, 50 + off), "0,0", "");
+                // the centre clicked on the circle's edge, the insertion point on the middle of the text
+                s.Doc.OsnapMode = OsnapMode.CEN | OsnapMode.INS;
+                foreach (gPoint near in new[] { new gPoint(80, 50), new gPoint(106, 42) })
+                    s.Type("line", new gPoint(near.x - 2 * pixel, near.y + 2 * pixel), "0,0", "");
+                // in a turned view, from a typed first point: the rectangle's side clicked away from the foot of the perpendicular, the circle near the tangent point
+                s.Type("view3d", "vise");
+                s.Type("zoom e");
+                s.Doc.OsnapMode = OsnapMode.PER | OsnapMode.TANG;
+                pixel = s.Doc.ActiveLayOut.Render.PixelSize;
+                s.Type("line", "60,73", new gPoint(80 - 2 * pixel, 75 + 2 * pixel), "");
+                s.Type("line", "70,80", new gPoint(79 - 2 * pixel, 54 + 2 * pixel), "");
                 Assert.Equal(0, s.Unanswered);
-                gPoint[] starts = s.Doc.Model.Entities.OfType<vdLine>().Skip(1).Select(l => l.StartPoint).ToArray();
+                vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().ToArray();
+                Assert.True(lines[7].StartPoint.AreEqual(new gPoint(70, 50), 1e-9));
+                Assert.True(lines[8].StartPoint.AreEqual(new gPoint(100, 40), 1e-9));
+                Assert.True(lines[9].EndPoint.AreEqual(new gPoint(80, 73), 1e-9));
+                Assert.True(lines[10].EndPoint.AreEqual(new gPoint(70 + 20 * Math.Sqrt(2) / 3, 50 + 10 / 3.0), 1e-9));
+                gPoint[] starts = lines.Skip(1).Select(l => l.StartPoint).ToArray();
                 Assert.True(starts[0].AreEqual(new gPoint(58, 70), 1e-9));
                 Assert.True(starts[1].AreEqual(new gPoint(50, 78), 1e-9));
                 Assert.True(starts[2].AreEqual(new gPoint(70, 60), 1e-9));

@@ -267,6 +267,17 @@ namespace MiviTro.Professional.vdFigures
                     if (pickPoi != null)
                         osnaps.AddItem(new OsnapPoint(getClosestPointTo(ECSMatrix.Transform(object2viewcs.GetInvertion().Transform(pickPoi))), mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.WCS, this, rp));
                     break;
+                case OsnapMode.PER:
+                case OsnapMode.TANG:
+                    if (LastPoi != null)
+                    {
+                        // the last point is in the view, as the cursor; PER gives the ends of the diameter through it, TANG the points a line from it touches
+                        gPoint l = object2viewcs.GetInvertion().Transform(LastPoi);
+                        double d = c.Distance2D(l);
+                        double[] angles = mode == OsnapMode.PER ? new[] { 0.0, Math.PI } : d > mRadius ? new[] { Math.Acos(mRadius / d), -Math.Acos(mRadius / d) } : new double[0];
+                        foreach (double a in angles) osnaps.AddItem(new OsnapPoint(c.Polar(c.GetAngle(l) + a, mRadius), mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.ECS, this, rp));
+                    }
+                    break;
             }
             return osnaps.Count > start;
         }

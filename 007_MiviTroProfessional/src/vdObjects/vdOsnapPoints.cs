@@ -51,12 +51,13 @@ namespace MiviTro.Professional.vdObjects
             set { mAllFound = value; }
         }
 
-        /// <summary>Adds item when it lies within WorldTolerance of the pick point in the view (any point when there is no pick point or tolerance), nearest the pick point first.</summary>
+        /// <summary>Adds item when it lies within WorldTolerance of the pick point in the view (any point when there is no pick point or tolerance), nearest the pick point first;
+        /// a centre, insertion, perpendicular or tangent point is added wherever it lies, as the cursor takes it on its figure.</summary>
         public override bool AddItem(OsnapPoint item)
         {
             if (PickPoint == null) return base.AddItem(item);
             double d = item.GetPosition(OsnapPoint.PointCoordSystem.View).Distance2D(PickPoint);
-            if (WorldTolerance > 0.0 && d > WorldTolerance) return false;
+            if (WorldTolerance > 0.0 && d > WorldTolerance && (item.Mode & (OsnapMode.CEN | OsnapMode.INS | OsnapMode.PER | OsnapMode.TANG)) == 0) return false;
             int i = Count;
             while (i > 0 && this[i - 1].GetPosition(OsnapPoint.PointCoordSystem.View).Distance2D(PickPoint) > d) i--;
             InsertAt(i, item);

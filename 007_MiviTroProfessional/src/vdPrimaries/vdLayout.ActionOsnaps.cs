@@ -12,7 +12,9 @@ namespace MiviTro.Professional.vdPrimaries
             if (Document == null) return;
             OsnapMode mode = Document.ActionOsnapMode(action);
             if (mode == OsnapMode.NONE || mode == OsnapMode.NONE_OVERRIDE) return;
-            points = GetOsnapPoints(location, 10, Document.ActiveRender.CurrentMatrix.Transform(cursor), action.ReferencePoint, mode, null, true, action, false);
+            // the cursor and the reference point go to the search in view coordinates, as the figures read them
+            Matrix w2v = Document.ActiveRender.CurrentMatrix;
+            points = GetOsnapPoints(location, 10, w2v.Transform(cursor), action.ReferencePoint == null ? null : w2v.Transform(action.ReferencePoint), mode, null, true, action, false);
         }
     }
 }
