@@ -45,16 +45,20 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void DimArcMeasuresTheAngleOfThePickedArc()
+        public void DimArcMeasuresTheAngleOrTheLengthOfThePickedArc()
         {
             using (SimpleCadSession s = new SimpleCadSession())
             {
                 s.Type("arc", "0,0", "5", "0", "90");
                 s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
                 Assert.True(s.Type("dimarc", new gPoint(3.5355, 3.5355), new gPoint(8, 8)));
+                // the type Length: the length of the arc itself, wherever its dimension line is placed
+                Assert.True(s.Type("dimarc", "t", "l", new gPoint(3.5355, 3.5355), new gPoint(8, 8)));
                 Assert.Equal(0, s.Unanswered);
-                vdDimension dim = s.Doc.Model.Entities.OfType<vdDimension>().Single();
-                Assert.Equal(System.Math.PI / 2, dim.DimLength, 6);
+                vdDimension[] dims = s.Doc.Model.Entities.OfType<vdDimension>().ToArray();
+                Assert.Equal(System.Math.PI / 2, dims[0].DimLength, 6);
+                Assert.Equal(MiviTro.Professional.Constants.VdConstDimAngularType.Length, dims[1].AngularType);
+                Assert.Equal(5 * System.Math.PI / 2, dims[1].DimLength, 6);
             }
         }
 

@@ -565,7 +565,7 @@ namespace MiviTro.Professional.vdFigures
                     case VdConstDimType.dim_Angular:
                         {
                             double a = Globals.FixAngle(Globals.GetAngle(mDefPoint1, mDefPoint4) - Globals.GetAngle(mDefPoint1, mDefPoint3));
-                            if (mAngularType == VdConstDimAngularType.Length) return a * gPoint.Distance(mDefPoint1, mLinePosition);
+                            if (mAngularType == VdConstDimAngularType.Length) return a * gPoint.Distance(mDefPoint1, mDefPoint3);
                             return a;
                         }
                     default:
