@@ -205,8 +205,9 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void TheLayerComboShowsAndSetsTheActiveDrawingsLayerOrTheGrippedFiguresLayer()
+        public void TheLayerComboShowsAndSetsTheActiveDrawingsLayerOrTheGrippedFiguresLayerAndFollowsAnOpenedDrawing()
         {
+            string file = Path.Combine(Path.GetTempPath(), "vdfcad_layers_" + Guid.NewGuid().ToString("N") + ".vdml");
             using (vdfCAD.MainForm main = new vdfCAD.MainForm())
             {
                 main.Show();
@@ -234,6 +235,34 @@ namespace Tests.Programs
                 pick("0");
                 Assert.Equal("0", doc.Model.Entities.OfType<vdCircle>().Single().Layer.Name);
                 Assert.Equal("Walls", doc.ActiveLayer.Name);
+                // File, Open shows the active layer of the drawing read in its new window
+                Assert.True(doc.SaveAs(file));
+                FileFormatsTests.AnswerFileDialog(file, Field<ToolStripMenuItem>(main, "menuOpen").PerformClick);
+                vdDocument opened = Drawing((vdfCAD.Childform)main.ActiveMdiChild).ActiveDocument;
+                Assert.Equal(file, opened.FileName);
+                Assert.Same(opened.ActiveLayer, shown.Items[0]);
+                Close(main);
+            }
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void AClickInTheAerialViewCentersTheDrawingOnThePlaceClicked()
+        {
+            using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+            {
+                main.Show();
+                vdDocument doc = Drawing(NewDrawing(main)).ActiveDocument;
+                Assert.True(doc.CommandAction.CmdCircle(new gPoint(0, 0), 5));
+                Assert.True(doc.CommandAction.CmdCircle(new gPoint(20, 0), 5));
+                // the aerial picture shows the figures' extents fitted and centred; the click is where the second circle's centre is
+                PictureBox aerial = Field<PictureBox>(main, "AerialView");
+                double px = 0, py = 0;
+                main.CalculatePictureCenter(doc.Model.Entities.GetBoundingBox(true, false), aerial.Width, aerial.Height, ref px, ref py, new gPoint(20, 0));
+                Raise(aerial, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, (int)px, (int)py, 0));
+                Assert.Equal(20.0, doc.ActiveLayOut.ViewCenter.x, 0);
+                Assert.Equal(0.0, doc.ActiveLayOut.ViewCenter.y, 0);
+                Assert.Equal((int)px, main.PrevX);
                 Close(main);
             }
         }
