@@ -121,20 +121,6 @@ namespace vdfCAD
             py = height - ((center.y - box.Bottom) * scale + (height - box.Height * scale) / 2.0);
         }
 
-        /// <summary>A click in the aerial view centers the active drawing's view on the place clicked in its picture.</summary>
-        private void AerialView_MouseClick(object sender, MouseEventArgs e)
-        {
-            vdDocument document = ActiveDocument;
-            if (document == null) return;
-            Box box = document.ActiveLayOut.Entities.GetBoundingBox(true, false);
-            if (box == null || box.IsEmpty || box.Width <= 0 || box.Height <= 0) return;
-            double scale = Math.Min(AerialView.Width / box.Width, AerialView.Height / box.Height);
-            double x = box.Left + (e.X - (AerialView.Width - box.Width * scale) / 2.0) / scale;
-            double y = box.Bottom + (AerialView.Height - e.Y - (AerialView.Height - box.Height * scale) / 2.0) / scale;
-            document.ActiveLayOut.ViewCenter = new gPoint(x, y);
-            document.Redraw(true);
-        }
-
         /// <summary>Shows the aerial image with a mark at the view center (PrevX, PrevY).</summary>
         public void DrawRect()
         {
@@ -311,7 +297,6 @@ namespace vdfCAD
             AerialView.Dock = DockStyle.Top;
             AerialView.Height = 160;
             AerialView.BorderStyle = BorderStyle.FixedSingle;
-            AerialView.MouseClick += new MouseEventHandler(AerialView_MouseClick);
             vdPropertyGrid1 = new vdPropertyGrid();
             vdPropertyGrid1.Dock = DockStyle.Fill;
             panel2 = new Panel();

@@ -247,27 +247,6 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void AClickInTheAerialViewCentersTheDrawingOnThePlaceClicked()
-        {
-            using (vdfCAD.MainForm main = new vdfCAD.MainForm())
-            {
-                main.Show();
-                vdDocument doc = Drawing(NewDrawing(main)).ActiveDocument;
-                Assert.True(doc.CommandAction.CmdCircle(new gPoint(0, 0), 5));
-                Assert.True(doc.CommandAction.CmdCircle(new gPoint(20, 0), 5));
-                // the aerial picture shows the figures' extents fitted and centred; the click is where the second circle's centre is
-                PictureBox aerial = Field<PictureBox>(main, "AerialView");
-                double px = 0, py = 0;
-                main.CalculatePictureCenter(doc.Model.Entities.GetBoundingBox(true, false), aerial.Width, aerial.Height, ref px, ref py, new gPoint(20, 0));
-                Raise(aerial, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, (int)px, (int)py, 0));
-                Assert.Equal(20.0, doc.ActiveLayOut.ViewCenter.x, 0);
-                Assert.Equal(0.0, doc.ActiveLayOut.ViewCenter.y, 0);
-                Assert.Equal((int)px, main.PrevX);
-                Close(main);
-            }
-        }
-
-        [Fact]
         public void TheGridSnapAndOrthoButtonsTurnTheActiveDrawingsModesOn()
         {
             using (vdfCAD.MainForm main = new vdfCAD.MainForm())
