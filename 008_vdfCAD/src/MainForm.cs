@@ -152,7 +152,13 @@ namespace vdfCAD
             Childform child = NewChild();
             vdDocument document = child.vdScrollableControl1.BaseControl.ActiveDocument;
             string fileName = document.GetOpenFileNameDlg(0, "", 0) as string;
-            if (fileName == null || !document.Open(fileName)) child.Close();
+            if (fileName == null || !document.Open(fileName))
+            {
+                child.Close();
+                return;
+            }
+            // the combos show the active layer, line weight, line type and colour of the drawing read
+            mLayersComboBox.LayersDocument = mLineWeightComboBox.LineWeightDocument = mLinetypeComboBox.LinetypesDocument = mColorComboBox.ColorDocument = document;
         }
 
         private void menuSaveAs_Click(object sender, EventArgs e)

@@ -205,8 +205,9 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void TheLayerComboShowsAndSetsTheActiveDrawingsLayerOrTheGrippedFiguresLayer()
+        public void TheLayerComboShowsAndSetsTheActiveDrawingsLayerOrTheGrippedFiguresLayerAndFollowsAnOpenedDrawing()
         {
+            string file = Path.Combine(Path.GetTempPath(), "vdfcad_layers_" + Guid.NewGuid().ToString("N") + ".vdml");
             using (vdfCAD.MainForm main = new vdfCAD.MainForm())
             {
                 main.Show();
@@ -234,8 +235,15 @@ namespace Tests.Programs
                 pick("0");
                 Assert.Equal("0", doc.Model.Entities.OfType<vdCircle>().Single().Layer.Name);
                 Assert.Equal("Walls", doc.ActiveLayer.Name);
+                // File, Open shows the active layer of the drawing read in its new window
+                Assert.True(doc.SaveAs(file));
+                FileFormatsTests.AnswerFileDialog(file, Field<ToolStripMenuItem>(main, "menuOpen").PerformClick);
+                vdDocument opened = Drawing((vdfCAD.Childform)main.ActiveMdiChild).ActiveDocument;
+                Assert.Equal(file, opened.FileName);
+                Assert.Same(opened.ActiveLayer, shown.Items[0]);
                 Close(main);
             }
+            File.Delete(file);
         }
 
         [Fact]
