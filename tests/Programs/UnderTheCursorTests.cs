@@ -167,6 +167,7 @@ namespace Tests.Programs
                 s.Type("line", "40,40", "90,60", "");
                 s.Type("rect", "80,70", "90,76");
                 s.Type("text", "100,40", "5", "0", "Hello");
+                s.Type("ellipse", "120,60", "130,60", "4");
                 s.Type("zoom e");
                 s.Doc.OsnapMode = OsnapMode.END | OsnapMode.MID | OsnapMode.QUA | OsnapMode.INTERS;
                 // two pixels off the arc's end and middle, the circle's top quadrant, where the line crosses the circle and the rectangle's corner
@@ -177,23 +178,35 @@ namespace Tests.Programs
                 s.Doc.OsnapMode = OsnapMode.NEA;
                 double off = (10 + 2 * pixel) / Math.Sqrt(2);
                 s.Type("line", new gPoint(70 - off, 50 + off), "0,0", "");
-                // the centre clicked on the circle's edge, the insertion point on the middle of the text
+                // the centre clicked on the circle's edge, the insertion point on the middle of the text; a line's centre (its start) only near it
                 s.Doc.OsnapMode = OsnapMode.CEN | OsnapMode.INS;
-                foreach (gPoint near in new[] { new gPoint(80, 50), new gPoint(106, 42) })
+                foreach (gPoint near in new[] { new gPoint(80, 50), new gPoint(106, 42), new gPoint(85, 58) })
                     s.Type("line", new gPoint(near.x - 2 * pixel, near.y + 2 * pixel), "0,0", "");
-                // in a turned view, from a typed first point: the rectangle's side clicked away from the foot of the perpendicular, the circle near the tangent point
+                double plainPixel = pixel;
+                // in a turned view, from a typed first point: the rectangle's side clicked away from the foot of the perpendicular, the circle and the ellipse near
+                // the tangent point, the ellipse near the foot of a perpendicular
                 s.Type("view3d", "vise");
                 s.Type("zoom e");
                 s.Doc.OsnapMode = OsnapMode.PER | OsnapMode.TANG;
                 pixel = s.Doc.ActiveLayOut.Render.PixelSize;
                 s.Type("line", "60,73", new gPoint(80 - 2 * pixel, 75 + 2 * pixel), "");
                 s.Type("line", "70,80", new gPoint(79 - 2 * pixel, 54 + 2 * pixel), "");
+                s.Type("line", "120,75", new gPoint(129.6 - 2 * pixel, 61 + 2 * pixel), "");
+                s.Type("line", "120,75", new gPoint(127 - 2 * pixel, 57.1 + 2 * pixel), "");
                 Assert.Equal(0, s.Unanswered);
                 vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().ToArray();
                 Assert.True(lines[7].StartPoint.AreEqual(new gPoint(70, 50), 1e-9));
                 Assert.True(lines[8].StartPoint.AreEqual(new gPoint(100, 40), 1e-9));
-                Assert.True(lines[9].EndPoint.AreEqual(new gPoint(80, 73), 1e-9));
-                Assert.True(lines[10].EndPoint.AreEqual(new gPoint(70 + 20 * Math.Sqrt(2) / 3, 50 + 10 / 3.0), 1e-9));
+                Assert.True(lines[9].StartPoint.Distance2D(new gPoint(85, 58)) < 4 * plainPixel);
+                Assert.True(lines[10].EndPoint.AreEqual(new gPoint(80, 73), 1e-9));
+                Assert.True(lines[11].EndPoint.AreEqual(new gPoint(70 + 20 * Math.Sqrt(2) / 3, 50 + 10 / 3.0), 1e-9));
+                // on the ellipse, the line from 120,75 along its tangent there, then along its normal
+                foreach (int i in new[] { 12, 13 })
+                {
+                    gPoint e = lines[i].EndPoint, n = new gPoint((e.x - 120) / 100, (e.y - 60) / 16), v = lines[i].EndPoint - lines[i].StartPoint;
+                    Assert.Equal(1.0, 100 * n.x * n.x + 16 * n.y * n.y, 9);
+                    Assert.Equal(0.0, i == 12 ? v.x * n.x + v.y * n.y : v.x * n.y - v.y * n.x, 9);
+                }
                 gPoint[] starts = lines.Skip(1).Select(l => l.StartPoint).ToArray();
                 Assert.True(starts[0].AreEqual(new gPoint(58, 70), 1e-9));
                 Assert.True(starts[1].AreEqual(new gPoint(50, 78), 1e-9));

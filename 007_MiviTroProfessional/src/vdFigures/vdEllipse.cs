@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using MiviTro.Generics;
 using MiviTro.Geometry;
@@ -369,6 +370,28 @@ namespace MiviTro.Professional.vdFigures
                 case OsnapMode.NEA:
                     if (pickPoi != null)
                         osnaps.AddItem(new OsnapPoint(getClosestPointTo(ECSMatrix.Transform(object2viewcs.GetInvertion().Transform(pickPoi))), mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.WCS, this, rp));
+                    break;
+                case OsnapMode.PER:
+                case OsnapMode.TANG:
+                    if (LastPoi != null)
+                    {
+                        // the last point is in the view, as the cursor; TANG gives the points a line from it touches (those of the unit circle the ellipse
+                        // is stretched from), PER the feet of the normals through it, where (l - P(t)).P'(t) changes sign
+                        gPoint l = object2viewcs.GetInvertion().Transform(LastPoi);
+                        double a = mMajorLength, b = mMinorLength, u = Math.Sqrt(l.x * l.x / (a * a) + l.y * l.y / (b * b)), ut = Math.Atan2(l.y / b, l.x / a), step = Globals.TwoPI / 64;
+                        Func<double, double> g = t => -l.x * a * Math.Sin(t) + l.y * b * Math.Cos(t) + (a * a - b * b) * Math.Sin(t) * Math.Cos(t);
+                        List<double> ts = new List<double>();
+                        if (mode == OsnapMode.TANG && u > 1) ts.AddRange(new[] { ut + Math.Acos(1 / u), ut - Math.Acos(1 / u) });
+                        for (int i = 0; mode == OsnapMode.PER && i < 64; i++)
+                        {
+                            double lo = i * step, hi = lo + step;
+                            if (g(lo) * g(hi) > 0 || g(hi) == 0) continue;
+                            for (int k = 0; k < 60; k++) { double m = (lo + hi) / 2; if (g(lo) * g(m) <= 0) hi = m; else lo = m; }
+                            ts.Add(lo);
+                        }
+                        foreach (double t in ts)
+                            if (IsFull || Globals.FixAngle(t - mStartAngle) <= Sweep) osnaps.AddItem(new OsnapPoint(EcsPointAt(t), mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.ECS, this, rp));
+                    }
                     break;
             }
             return osnaps.Count > start;

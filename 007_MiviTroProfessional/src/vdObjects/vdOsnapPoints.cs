@@ -52,12 +52,12 @@ namespace MiviTro.Professional.vdObjects
         }
 
         /// <summary>Adds item when it lies within WorldTolerance of the pick point in the view (any point when there is no pick point or tolerance), nearest the pick point first;
-        /// a centre, insertion, perpendicular or tangent point is added wherever it lies, as the cursor takes it on its figure.</summary>
+        /// a centre (not a line's, which is its start point), insertion, perpendicular or tangent point is added wherever it lies, as the cursor takes it on its figure.</summary>
         public override bool AddItem(OsnapPoint item)
         {
             if (PickPoint == null) return base.AddItem(item);
             double d = item.GetPosition(OsnapPoint.PointCoordSystem.View).Distance2D(PickPoint);
-            if (WorldTolerance > 0.0 && d > WorldTolerance && (item.Mode & (OsnapMode.CEN | OsnapMode.INS | OsnapMode.PER | OsnapMode.TANG)) == 0) return false;
+            if (WorldTolerance > 0.0 && d > WorldTolerance && ((item.Mode & (OsnapMode.CEN | OsnapMode.INS | OsnapMode.PER | OsnapMode.TANG)) == 0 || item.Mode == OsnapMode.CEN && item.ObjectSnap is ILineSegment)) return false;
             int i = Count;
             while (i > 0 && this[i - 1].GetPosition(OsnapPoint.PointCoordSystem.View).Distance2D(PickPoint) > d) i--;
             InsertAt(i, item);
