@@ -54,7 +54,7 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void UndoTypedAfterAMoveDrawsTheCircleBackWhereItWas()
+        public void UndoTypedAfterAMoveOrALayerFreezeDrawsTheCircleBackWhereItWas()
         {
             using (SimpleCadSession s = new SimpleCadSession())
             {
@@ -68,6 +68,12 @@ namespace Tests.Programs
                 // no other repaint: the screen shows the circle through 1,0 and none through 11,0
                 Assert.True(s.Drawn(new gPoint(1, 0)));
                 Assert.False(s.Drawn(new gPoint(11, 0)));
+                // the circle's layer frozen (laf) and the freeze undone: the circle is drawn again
+                circle.Layer = s.Doc.Layers.Add("Walls");
+                s.Type("laf", new gPoint(1, 0));
+                Assert.False(s.Drawn(new gPoint(0, -1)));
+                s.Type("undo");
+                Assert.True(s.Drawn(new gPoint(0, -1)));
             }
         }
 

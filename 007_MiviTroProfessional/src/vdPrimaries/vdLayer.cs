@@ -195,6 +195,12 @@ namespace MiviTro.Professional.vdPrimaries
 			}
 		}
 
+		/// <summary>Redraws the view, where the figures of the layer are (an undone freeze shows them again).</summary>
+		public override void Invalidate()
+		{
+			if (Document != null) Document.Invalidate();
+		}
+
 		public override void GetTableDependecies(vdTableDependeciesArgs args)
 		{
 			if (!args.AddSearchObject(this)) return;
