@@ -202,10 +202,9 @@ namespace AldaVio.GlobalDataAccess
 			{
 				Dictionary<string, object> extraColumns = new Dictionary<string, object>();
 
-				// Each value is cast to Int32, so an extra column holding any other type throws
-				// InvalidCastException; a duplicate key throws ArgumentException.
+				// A duplicate key throws ArgumentException.
 				for(int i = 0; i < value.Length; i++)
-					extraColumns.Add((string)value[i].Key, (Int32)value[i].Value);
+					extraColumns.Add((string)value[i].Key, value[i].Value);
 
 				this.Entity.SetExtraColumns(extraColumns);
 			}

@@ -114,6 +114,7 @@ namespace EntitySpaces.DynamicQuery
 		}
 	}
 
+	[Serializable]
 	public class esComparison
 	{
 		internal esComparison(string columnName, string op, object value)

@@ -68,6 +68,14 @@ namespace EntitySpaces.Core
 		}
 
 		/// <summary>
+		/// Attaches an entity; the collection data contract of the generated collections reads items back through it.
+		/// </summary>
+		public void Add(T entity)
+		{
+			this.AttachEntity(entity);
+		}
+
+		/// <summary>
 		/// Saves every entity, the deleted ones last, which then leave the collection.
 		/// </summary>
 		public void Save()

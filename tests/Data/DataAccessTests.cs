@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
 using AldaVio.GlobalDataAccess;
 using EntitySpaces.Interfaces;
@@ -232,6 +234,46 @@ namespace Tests.Data
                 var loaded = new IORelationsTombstonesCollection();
                 loaded.Query.Load();
                 Assert.Equal(gone, loaded.Single().DeletedPK);
+            }
+        }
+
+        [Fact]
+        public void BinaryCopy_OfALoadedEntity_SavesItsChange()
+        {
+            using (new TempDatabase())
+            {
+                Guid key = NewRelation(Guid.NewGuid(), 1).IorelationsGUID.Value;
+                var rel = new IORelations();
+                rel.LoadByPrimaryKey(key);
+                var formatter = new BinaryFormatter();
+                var stream = new MemoryStream();
+                formatter.Serialize(stream, rel);
+                stream.Position = 0;
+                var copy = (IORelations)formatter.Deserialize(stream);
+                copy.ModifiedBy = 6;
+                copy.Save();
+                var again = new IORelations();
+                again.LoadByPrimaryKey(key);
+                Assert.Equal(6, again.ModifiedBy);
+            }
+        }
+
+        [Fact]
+        public void WcfPacket_CarriesACollectionThroughDataContracts()
+        {
+            using (new TempDatabase())
+            {
+                var tombs = new IORelationsTombstonesCollection();
+                tombs.AttachEntity(new IORelationsTombstones { DeletedPK = Guid.Empty, DeletedDate = Created });
+                var serializer = new DataContractSerializer(typeof(IORelationsTombstonesCollection.IORelationsTombstonesCollectionWCFPacket));
+                var stream = new MemoryStream();
+                serializer.WriteObject(stream, (IORelationsTombstonesCollection.IORelationsTombstonesCollectionWCFPacket)tombs);
+                stream.Position = 0;
+                IORelationsTombstonesCollection back = (IORelationsTombstonesCollection.IORelationsTombstonesCollectionWCFPacket)serializer.ReadObject(stream);
+                back.Save();
+                var loaded = new IORelationsTombstonesCollection();
+                loaded.Query.Load();
+                Assert.Equal(Created, loaded.Single().DeletedDate);
             }
         }
     }

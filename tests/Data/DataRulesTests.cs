@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
@@ -71,6 +72,14 @@ namespace Tests.Data
             tomb.SetProperty("Id", input);
             Assert.Equal(input, tomb.Id);
             Assert.Equal("" + input, tomb.str().Id);
+        }
+
+        [Fact]
+        public void ProxyStub_CarriesExtraColumnsOfAnyType()
+        {
+            var stub = new IORelationsProxyStub(new IORelations { ModifiedBy = 1 });
+            stub.esExtraColumns = new Dictionary<string, object> { { "Note", "text" } };
+            Assert.Equal("text", DataAccessTests.RoundTrip(stub).esExtraColumns["Note"]);
         }
     }
 }
