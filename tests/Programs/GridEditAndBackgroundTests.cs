@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using MiviTro.Geometry;
+using MiviTro.Professional.Constants;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdObjects;
 using Tests.UI;
@@ -35,6 +36,28 @@ namespace Tests.Programs
                 // zoom e fits the circle as it is now
                 s.Type("zoom e");
                 Assert.Equal(10 * 1.05, s.Doc.ActiveLayOut.ViewSize, 6);
+            }
+        }
+
+        [Fact]
+        public void ALineWeightShowsOnTheScreenOnlyWhileLineWeightDisplayIsOn()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                // the document's grid: new figures 2 mm wide, drawn with lineweight display off
+                DialogsTests.TypeIn(s.Framed.vdGrid, DialogsTests.Row(s.Framed.vdGrid, "ActiveLineWeight"), "LW_200");
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("zoom w", "-20,-20", "20,20");
+                Assert.Equal(VdConstLineWeight.LW_200, s.Doc.Model.Entities.OfType<vdLine>().Single().LineWeight);
+                gPoint beside = new gPoint(5, 3 * s.Doc.ActiveLayOut.Render.PixelSize);   // 3 pixels above the line
+                Assert.True(s.Drawn(new gPoint(5, 0)));
+                Assert.False(s.Drawn(beside));
+                DialogsTests.TypeIn(s.Framed.vdGrid, DialogsTests.Row(s.Framed.vdGrid, "LineWeightDisplay"), "True");
+                for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+                Assert.True(s.Drawn(beside));
+                s.Type("undo");
+                Assert.False(s.Doc.LineWeightDisplay);
+                Assert.False(s.Drawn(beside));
             }
         }
 

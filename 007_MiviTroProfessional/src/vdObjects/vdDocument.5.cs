@@ -509,7 +509,7 @@ namespace MiviTro.Professional.vdObjects
             ActiveLayOut.Redraw(doitNow);
         }
 
-        public void Invalidate()
+        public override void Invalidate()
         {
             if (mModel == null) return;
             ActiveLayOut.Invalidate();

@@ -387,7 +387,8 @@ namespace MiviTro.Professional.vdPrimaries
             pen.LineTypeScale = mLineTypeScale;
             double lw = (double)mLineWeight;
             if (mLineWeight == VdConstLineWeight.LW_BYLAYER && mLayer != null) lw = (double)mLayer.LineWeight;
-            if (lw > 0) pen.SetLwWidth(lw);
+            // line weights show while the document's LineWeightDisplay (its render's) is on
+            if (lw > 0 && (render == null || render.GlobalProperties.LineWeightDisplay)) pen.SetLwWidth(lw);
             if (mHighLight) pen.LineType = MiviTro.Render.LineType.DPI_Hidden;
             return pen;
         }
