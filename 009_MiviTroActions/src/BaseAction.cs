@@ -368,7 +368,8 @@ namespace MiviTro.Actions
         internal OsnapTrackingList OsnapTracking { get; set; }
         public OsnapPoints ExtensionMarks { get; set; } = new OsnapPoints();
         public gPoint ExtensionReferencePoint { get; set; }
-        public double ParalleAngle { get; set; }
+        /// <summary>The direction the cursor is tracked parallel to (vdLayout.FixPolarTrackPoint); negative for none.</summary>
+        public double ParalleAngle { get; set; } = -1.0;
         public void SetOsnapPoints(OsnapPoints points, OsnapPoint current)
         {
             mOsnapPoints = points;

@@ -229,6 +229,48 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void AGripClickedAndMovedEditsItsFigureOnTheObjectSnapUndoPutsItBackAndShiftClickDropsTheGrips()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "20,10", "25,10", "");
+                s.Type("circle", "30,0", "3");
+                s.Type("zoom w", "-10,-10", "40,20");
+                double pixel = s.Doc.ActiveLayOut.Render.PixelSize;
+                vdLine line = s.Doc.Model.Entities.OfType<vdLine>().First();
+                vdCircle circle = s.Doc.Model.Entities.OfType<vdCircle>().Single();
+                // the circle clicked shows its grips; its centre grip clicked, then a click up and (more) right moves the circle there
+                s.Click(new gPoint(30, 3));
+                s.Click(new gPoint(30, 0));
+                s.Click(new gPoint(32, 1));
+                Assert.True(circle.Center.Distance2D(new gPoint(32, 1)) < pixel, circle.Center.ToString());
+                Assert.Equal(3.0, circle.Radius, 9);
+                s.Press(Keys.Escape);
+                Assert.Equal(0, s.Doc.GetGripSelection().Count);
+                s.Type("undo");
+                Assert.True(circle.Center.AreEqual(new gPoint(30, 0), 1e-9), circle.Center.ToString());
+                // with END on, the line's end grip clicked two pixels off the other line's start ends on it
+                s.Doc.OsnapMode = OsnapMode.END;
+                s.Click(new gPoint(5, 0));
+                s.Click(new gPoint(10, 0));
+                s.Click(new gPoint(20 + 2 * pixel, 10 - 2 * pixel));
+                Assert.True(line.EndPoint.AreEqual(new gPoint(20, 10), 1e-9), line.EndPoint.ToString());
+                s.Type("undo");
+                Assert.True(line.EndPoint.AreEqual(new gPoint(10, 0), 1e-9), line.EndPoint.ToString());
+                // Shift+click on a gripped figure drops its grips, Escape the rest
+                s.Click(new gPoint(30, 3));
+                s.Press(Keys.ShiftKey | Keys.Shift, hold: true);
+                s.Click(new gPoint(5, 0));
+                s.Release(Keys.ShiftKey);
+                Assert.False(line.ShowGrips);
+                Assert.Same(circle, s.Doc.GetGripSelection().Cast<vdCircle>().Single());
+                s.Press(Keys.Escape);
+                Assert.Equal(0, s.Doc.GetGripSelection().Count);
+            }
+        }
+
+        [Fact]
         public void CtrlWithTheRightButtonOverTheDrawingOpensTheOsnapDialog()
         {
             using (SimpleCadSession s = new SimpleCadSession())

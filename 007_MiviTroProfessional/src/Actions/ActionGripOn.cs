@@ -13,7 +13,7 @@ namespace MiviTro.Professional.Actions
 {
     /// <summary>
     /// The grips of the startup action: a click on an entity shows its grips, a click on a grip
-    /// starts moving it (ActionMoveGrips), Escape hides them all.
+    /// starts moving it (ActionMoveGrips), Shift+click on a figure hides its grips, Escape hides them all.
     /// </summary>
     internal class ActionGripOn : IDisposable
     {
@@ -85,7 +85,7 @@ namespace MiviTro.Professional.Actions
                 if (grips == null) continue;
                 for (int i = 0; i < grips.Count; i++)
                 {
-                    gPoint w = fig.ECSMatrix.Transform(grips[i]);
+                    gPoint w = new gPoint(grips[i]);
                     gPoint p = r.World2Pixelmatrix.Transform(w);
                     if (Math.Abs(p.x - pixel.X) <= half && Math.Abs(p.y - pixel.Y) <= half)
                     {
@@ -116,6 +116,17 @@ namespace MiviTro.Professional.Actions
             }
             fig = mLayout.GetEntityFromPoint(e.Location, mLayout.PickSizePixels, false);
             if (fig == null) return;
+            // Shift+click leaves the figure out again, as the selecting actions do
+            if ((System.Windows.Forms.Control.ModifierKeys & Keys.Shift) != 0)
+            {
+                if (GripSelection().RemoveItem(fig))
+                {
+                    fig.ShowGrips = false;
+                    GripSelection().RaiseOnUserChanged();
+                    mLayout.Redraw(true);
+                }
+                return;
+            }
             if (GripSelection().AddItem(fig, true, vdSelection.AddItemCheck.RemoveInVisibleEntities))
             {
                 fig.ShowGrips = true;

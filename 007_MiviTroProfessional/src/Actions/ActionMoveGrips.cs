@@ -79,8 +79,8 @@ namespace MiviTro.Professional.Actions
             base.MouseMove(e, cursorpos, orthoPoint);
         }
         /// <summary>
-        /// Returns the ortho point, so the offset applied on finish follows the ortho-adjusted
-        /// position, not the raw cursor.
+        /// Returns the picked point (the object snap under the cursor, else the ortho point), so the offset
+        /// applied on finish follows it, not the raw cursor; the cursor points stay as they were.
         /// </summary>
         public override object Value
         {
@@ -88,9 +88,10 @@ namespace MiviTro.Professional.Actions
             {
                 gPoint point1 = new gPoint(MouseLocation);
                 gPoint point2 = new gPoint(OrthoPoint);
+                object value = base.Value;
                 MouseLocation.CopyFrom(point1);
                 OrthoPoint.CopyFrom(point2);
-                return OrthoPoint;
+                return value;
             }
         }
         /// <summary>

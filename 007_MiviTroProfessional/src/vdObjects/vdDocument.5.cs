@@ -1087,7 +1087,7 @@ namespace MiviTro.Professional.vdObjects
                 if (pts == null) continue;
                 for (int i = 0; i < pts.Count; i++)
                 {
-                    gPoint v = w2v.Transform(fig.ECSMatrix.Transform(pts[i]));
+                    gPoint v = w2v.Transform(pts[i]);
                     if (Math.Abs(v.x - ptViewCS.x) <= tol && Math.Abs(v.y - ptViewCS.y) <= tol)
                     {
                         index = i;
