@@ -146,6 +146,19 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void DivideToPointsOfACircleGivesOnePointAtEachDivision()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("circle", "0,0", "10");
+                s.Type("dividetopoints", new gPoint(10, 0), "4");
+                Assert.Equal(0, s.Unanswered);
+                // the circle ends where it starts: four points, none twice
+                Assert.Equal(new[] { "10,0", "0,10", "-10,0", "0,-10" }, s.Doc.Model.Entities.OfType<vdPoint>().Select(p => Math.Round(p.InsertionPoint.x, 6) + "," + Math.Round(p.InsertionPoint.y, 6)));
+            }
+        }
+
+        [Fact]
         public void TheEvaluationNoticeShowsOnTheScreen()
         {
             using (SimpleCadSession s = new SimpleCadSession())

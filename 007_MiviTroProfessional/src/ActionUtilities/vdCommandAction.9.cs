@@ -381,6 +381,8 @@ namespace MiviTro.Professional.ActionUtilities
 				pnts=curve.Divide(numSeg);
 				if (pnts!=null && pnts.Count>=2)
 				{
+					// A closed curve ends where it starts, so its last division point is dropped.
+					if (closed) pnts.RemoveLast();
 					// All points created by one call are undone together.
 					Document.UndoHistory.StoreUndoGroup(true,"CmdDivideToPoints");
 					foreach (gPoint ppp in pnts)
