@@ -157,8 +157,11 @@ namespace vdfCAD
                 child.Close();
                 return;
             }
-            // the combos show the active layer, line weight, line type and colour of the drawing read
+            // the combos and the grid, snap and ortho buttons show the settings of the drawing read
             mLayersComboBox.LayersDocument = mLineWeightComboBox.LineWeightDocument = mLinetypeComboBox.LinetypesDocument = mColorComboBox.ColorDocument = document;
+            Toggle(toolGrid, "GRID", document.GridMode);
+            Toggle(toolSnap, "SNAP", document.SnapMode);
+            Toggle(toolOrtho, "ORTHO", document.OrthoMode);
         }
 
         private void menuSaveAs_Click(object sender, EventArgs e)

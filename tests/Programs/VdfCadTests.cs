@@ -247,8 +247,9 @@ namespace Tests.Programs
         }
 
         [Fact]
-        public void TheGridSnapAndOrthoButtonsTurnTheActiveDrawingsModesOn()
+        public void TheGridSnapAndOrthoButtonsTurnTheActiveDrawingsModesOnAndShowAnOpenedDrawingsModes()
         {
+            string file = Path.Combine(Path.GetTempPath(), "vdfcad_modes_" + Guid.NewGuid().ToString("N") + ".vdml");
             using (vdfCAD.MainForm main = new vdfCAD.MainForm())
             {
                 main.Show();
@@ -258,8 +259,20 @@ namespace Tests.Programs
                 Field<ToolStripButton>(main, "toolOrtho").PerformClick();
                 Assert.True(doc.GridMode && doc.SnapMode && doc.OrthoMode);
                 Assert.Equal("ORTHO ON", Field<ToolStripButton>(main, "toolOrtho").Text);
+                // File, Open of a drawing with the grid on shows GRID ON in its new window, and a click turns its grid off
+                Field<ToolStripButton>(main, "toolSnap").PerformClick();
+                Assert.True(doc.SaveAs(file));
+                FileFormatsTests.AnswerFileDialog(file, Field<ToolStripMenuItem>(main, "menuOpen").PerformClick);
+                vdDocument opened = Drawing((vdfCAD.Childform)main.ActiveMdiChild).ActiveDocument;
+                Assert.Equal(file, opened.FileName);
+                Assert.Equal("GRID ON", Field<ToolStripButton>(main, "toolGrid").Text);
+                Assert.Equal("SNAP OFF", Field<ToolStripButton>(main, "toolSnap").Text);
+                Field<ToolStripButton>(main, "toolGrid").PerformClick();
+                Assert.False(opened.GridMode);
+                Assert.Equal("GRID OFF", Field<ToolStripButton>(main, "toolGrid").Text);
                 Close(main);
             }
+            File.Delete(file);
         }
 
         [Fact]
