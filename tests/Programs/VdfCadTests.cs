@@ -159,6 +159,24 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void ARightClickWithNoCommandRunningRepeatsTheLastCommand()
+        {
+            using (vdfCAD.MainForm main = new vdfCAD.MainForm())
+            {
+                main.Show();
+                MiviTro.Professional.Control.vdBaseControl drawing = Drawing(NewDrawing(main));
+                vdDocument doc = drawing.ActiveDocument;
+                Assert.True(Field<MiviTro.Professional.vdCommandLine.vdCommandLine>(main, "commandLine").ExecuteCommand("circle 3,4 2"));
+                MouseEventArgs click = new MouseEventArgs(MouseButtons.Right, 1, drawing.Width / 2, drawing.Height / 2, 0);
+                Raise(drawing, "OnMouseDown", click);
+                Raise(drawing, "OnMouseUp", click);
+                Application.DoEvents();
+                Assert.Equal(2, doc.Model.Entities.OfType<vdCircle>().Count(c => c.Center.AreEqual(new gPoint(3, 4), 1e-9) && c.Radius == 2));
+                Close(main);
+            }
+        }
+
+        [Fact]
         public void AGripSelectionShowsInThePropertyGrid()
         {
             using (vdfCAD.MainForm main = new vdfCAD.MainForm())

@@ -124,6 +124,8 @@ namespace MiviTro.Professional.Control
 			base.OnMouseDown(e);
 			if (!Focused) Focus();
 			bool cancel = false;
+			// the handlers read the keys held with this press
+			MiviTro.Actions.BaseAction.PressedKeyCode = ModifierKeys;
 			if (vdMouseDown != null) vdMouseDown(e, ref cancel);
 			if (cancel || mDocument == null) return;
 			mDocument.ActiveLayOut.MouseDown(this, e);

@@ -27,6 +27,7 @@ namespace MiviTro.Professional.vdCommandLine
         TextBox mHistory = new TextBox();
         TextBox mInput = new TextBox();
         vdDocument mDocument;
+        string mLastCommand;
         int mHistoryLines = 3;
 
         public event CommandExecuteEventHandler CommandExecute;
@@ -192,6 +193,8 @@ namespace MiviTro.Professional.vdCommandLine
             if (text == null) text = "";
             text = text.Trim();
             BaseAction action = (mDocument != null && mDocument.ActiveLayOut != null) ? mDocument.ActiveLayOut.OverAllActiveAction : null;
+            // Enter or a right click with no command running repeats the last command
+            if (text == "" && (action == null || action.IsStartUpAction)) text = mLastCommand ?? "";
             if (text == "" && (action == null || action.IsStartUpAction)) return false;
             AddHistory(text);
             // the document's ActionParse sees the input first; what the action does not take may run as a command
@@ -206,6 +209,7 @@ namespace MiviTro.Professional.vdCommandLine
             MethodInfo method = FindCommand(words[0]);
             bool success = false;
             if (CommandExecute != null) CommandExecute(text, method != null, ref success);
+            if (success || method != null) mLastCommand = text;
             if (success || method == null || mDocument == null) return success;
             object[] args = Arguments(method, words);
             object result = method.Invoke(mDocument.CommandAction, args);
