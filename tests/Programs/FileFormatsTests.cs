@@ -146,6 +146,40 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void HatchOfACircleSavedAsVdmlOpensWithItsPatternDrawn()
+        {
+            string file = Path.Combine(mFolder, "hatch.vdml");
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Doc.ViewCenter = new gPoint(50, 50);
+                s.Doc.ViewSize = 200;
+                s.Type("circle", "50,50", "30");
+                // ANSI31 at scale 40: lines at 45 degrees 5 apart, one through the centre (the hatch origin is 0,0)
+                s.Type("bhatch", (Func<bool>)delegate
+                {
+                    MiviTro.Professional.Dialogs.frmGetHatchDialog dlg = Application.OpenForms.OfType<MiviTro.Professional.Dialogs.frmGetHatchDialog>().FirstOrDefault();
+                    if (dlg == null) return false;
+                    vdHatchProperties hatch = (vdHatchProperties)SimpleCadSession.Field<PropertyGrid>(dlg, "gridHatch").SelectedObject;
+                    hatch.FillMode = VdConstFill.VdFillModePattern;
+                    hatch.HatchPattern = s.Doc.HatchPatterns.FindName("ANSI31");
+                    hatch.HatchScale = 40;
+                    SimpleCadSession.Field<Button>(dlg, "buttonOK").PerformClick();
+                    return true;
+                }, new gPoint(50, 50));
+                Assert.Equal(0, s.Unanswered);
+                Assert.True(s.Doc.SaveAs(file));
+                Assert.True(s.Doc.Open(file));
+                s.Doc.ViewCenter = new gPoint(50, 50);
+                s.Doc.ViewSize = 200;
+                s.Doc.Redraw(true);
+                Application.DoEvents();
+                Assert.Equal("ANSI31", s.Doc.Model.Entities.OfType<vdPolyline>().Last().HatchProperties.HatchPattern.Name);
+                Assert.True(s.Doc.ActiveLayOut != null && s.Drawn(new gPoint(50, 50)) && s.Drawn(new gPoint(57.07, 50)));
+                Assert.False(s.Drawn(new gPoint(53.5, 50)));
+            }
+        }
+
+        [Fact]
         public void IfcSavesAndOpensThroughTheDocument()
         {
             string file = Path.Combine(mFolder, "building.ifc");

@@ -211,6 +211,21 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void MTextIsDrawnWithItsStylesWidthFactor()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("textstyle NARROW DejaVuSans.ttf 0 1");
+                s.Type("mtext hi 0 0,0 2");
+                double narrow = Last<vdMText>(s).BoundingBox.Width;
+                s.Type("textstyle WIDE DejaVuSans.ttf 0 2");
+                s.Type("mtext hi 0 0,20 2");
+                Assert.Equal("WIDE", Last<vdMText>(s).Style.Name);
+                Assert.Equal(2 * narrow, Last<vdMText>(s).BoundingBox.Width, 6);
+            }
+        }
+
+        [Fact]
         public void TextEditShowsTheTextWhileTypingAndKeepsWhatIsTyped()
         {
             using (SimpleCadSession s = new SimpleCadSession())

@@ -486,7 +486,7 @@ namespace MiviTro.Professional.vdFigures
                 case "Radius": mRadius = (double)value; return true;
                 case "StartAngle": mStartAngle = (double)value; return true;
                 case "EndAngle": mEndAngle = (double)value; return true;
-                case "HatchProperties": mHatchProperties = (vdHatchProperties)value; return true;
+                case "HatchProperties": mHatchProperties = (vdHatchProperties)value; if (mHatchProperties != null) mHatchProperties.InternalSetOwner(this); return true;
             }
             return false;
         }

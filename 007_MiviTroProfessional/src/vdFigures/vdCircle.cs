@@ -336,7 +336,7 @@ namespace MiviTro.Professional.vdFigures
             {
                 case "Center": mCenter = (gPoint)value; return true;
                 case "Radius": mRadius = (double)value; return true;
-                case "HatchProperties": mHatchProperties = (vdHatchProperties)value; return true;
+                case "HatchProperties": mHatchProperties = (vdHatchProperties)value; if (mHatchProperties != null) mHatchProperties.InternalSetOwner(this); return true;
             }
             return false;
         }

@@ -343,6 +343,7 @@ namespace MiviTro.Professional.vdFigures
                     if (start < text.Length && line.Colors[start] >= 0) txt.PenColor.ColorIndex = (short)line.Colors[start];
                     txt.LineWeight = VdConstLineWeight.LW_BYBLOCK;
                     txt.Style = mStyle;
+                    txt.WidthFactor = 0.0; // the style's, as TextWidth lays the runs out
                     txt.Height = (start < text.Length) ? line.Heights[start] : mHeight;
                     txt.Thickness = mThickness;
                     txt.Flag = mFlag;

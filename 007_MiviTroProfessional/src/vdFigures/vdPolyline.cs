@@ -1026,7 +1026,7 @@ namespace MiviTro.Professional.vdFigures
                 case "Widths": mWidths = (DoubleArray)value; return true;
                 case "StartTangent": mStartTangent = (Vector)value; return true;
                 case "EndTangent": mEndTangent = (Vector)value; return true;
-                case "HatchProperties": mHatchProperties = (vdHatchProperties)value; return true;
+                case "HatchProperties": mHatchProperties = (vdHatchProperties)value; if (mHatchProperties != null) mHatchProperties.InternalSetOwner(this); return true;
             }
             return false;
         }
