@@ -183,5 +183,37 @@ namespace Tests.Programs
                 Assert.Equal(10.0, ml.VertexList[2].y, 9);
             }
         }
+
+        /// <summary>A left click of the real mouse at a point of a control, as on the screen; the program runs until done gives true.</summary>
+        static void ClickOn(Control control, System.Drawing.Point at, System.Drawing.Point? dragTo, System.Func<bool> done)
+        {
+            System.Drawing.Point p = control.PointToScreen(at), q = control.PointToScreen(dragTo ?? at);
+            using (System.Diagnostics.Process x = System.Diagnostics.Process.Start("xdotool", string.Format("mousemove {0} {1} mousedown 1 mousemove {2} {3} mouseup 1", p.X, p.Y, q.X, q.Y))) x.WaitForExit();
+            for (int i = 0; i < 200 && !done(); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+        }
+
+        [Fact]
+        public void TheScrollBarsPanTheViewAStepAnArrowAndAlongTheThumbDraggedAndGoBackToTheMiddle()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("zoom w", "-10,-10", "10,10");
+                double step = s.Doc.ActiveLayOut.ViewSize / 20.0;
+                ScrollBar v = s.Framed.ScrollableControl.Controls.OfType<VScrollBar>().Single(), h = s.Framed.ScrollableControl.Controls.OfType<HScrollBar>().Single();
+                // the down arrow of the right bar pans the view down
+                ClickOn(v, new System.Drawing.Point(v.Width / 2, v.Height - 5), null, () => s.Doc.ActiveLayOut.ViewCenter.y < -step / 2);
+                Assert.Equal(-step, s.Doc.ActiveLayOut.ViewCenter.y, 9);
+                Assert.Equal(0, s.Doc.ActiveLayOut.ViewCenter.x, 9);
+                // the left arrow of the bottom bar pans it left
+                ClickOn(h, new System.Drawing.Point(5, h.Height / 2), null, () => s.Doc.ActiveLayOut.ViewCenter.x < -step / 2);
+                Assert.Equal(-step, s.Doc.ActiveLayOut.ViewCenter.x, 9);
+                // the bottom bar's thumb dragged right pans it right
+                ClickOn(h, new System.Drawing.Point(h.Width / 2, h.Height / 2), new System.Drawing.Point(h.Width / 2 + 40, h.Height / 2), () => s.Doc.ActiveLayOut.ViewCenter.x > step / 2);
+                Assert.True(s.Doc.ActiveLayOut.ViewCenter.x > step / 2);
+                Assert.Equal(-step, s.Doc.ActiveLayOut.ViewCenter.y, 9);
+                Assert.Equal(0, v.Value);
+                Assert.Equal(0, h.Value);
+            }
+        }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Windows.Forms;
 using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
 using Xunit;
@@ -89,6 +91,26 @@ namespace Tests.Programs
                 s.Type("move", "all", "", "0,0", "0,1");
                 vdLine line = s.Doc.Model.Entities.OfType<vdLine>().Single();
                 AssertAt(new gPoint(3 - Diagonal, 2 + Diagonal), line.StartPoint, 1e-9);
+            }
+        }
+
+        [Fact]
+        public void TheStatusBarShowsTheCursorAndItsDistanceAndAngleFromTheFirstPointInTheUcs()
+        {
+            using (SimpleCadSession s = Session())
+            {
+                ToolStripStatusLabel coords = SimpleCadSession.Field<ToolStripStatusLabel>(s.Framed, "mCoords");
+                Func<double[]> shown = () => coords.Text.Split(',', '<').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                double pixel = 2 * s.Doc.ActiveLayOut.ViewSize / s.Framed.BaseControl.Height;
+                s.MoveTo(new gPoint(4, 1));
+                Assert.Equal(4, shown()[0], pixel);
+                Assert.Equal(1, shown()[1], pixel);
+                s.Framed.DisplayPolarCoord = true;
+                double[] polar = null;
+                s.Type("line", new gPoint(1, 1), (Func<bool>)(() => s.Doc.ActiveLayOut.OverAllActiveAction.ReferencePoint != null),
+                    (Action)(() => { s.MoveTo(new gPoint(4, 5)); polar = shown(); }), Keys.Escape);
+                Assert.Equal(5, polar[0], 2 * pixel);
+                Assert.Equal(Math.Atan2(4, 3) * 180 / Math.PI, polar[1], 1.0);
             }
         }
     }

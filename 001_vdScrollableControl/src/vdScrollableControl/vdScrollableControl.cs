@@ -107,19 +107,22 @@ namespace vdScrollableControl
 			mLeftRuler.Invalidate();
 		}
 
-		/// <summary>A scroll moves the view by a twentieth of its size per step; the bar goes back to the middle when the scroll ends.</summary>
+		/// <summary>A scroll moves the view by a twentieth of its size per step; the bar goes back to the middle when the scroll ends.
+		/// The step is taken from the value the bar's last scroll gave (its Tag), as mono gives no OldValue nor ScrollOrientation and sets Value before a ThumbTrack.</summary>
 		void scrollBar_Scroll(object sender, ScrollEventArgs e)
 		{
 			vdDocument doc = mBaseControl.ActiveDocument;
 			if (doc == null) return;
 			vdLayout layout = doc.ActiveLayOut;
-			double step = layout.ViewSize / 20.0 * (e.NewValue - e.OldValue);
+			ScrollBar bar = (ScrollBar)sender;
+			double step = layout.ViewSize / 20.0 * (e.NewValue - (bar.Tag is int ? (int)bar.Tag : 0));
+			bar.Tag = e.NewValue;
 			if (step != 0.0)
 			{
-				if (e.ScrollOrientation == ScrollOrientation.HorizontalScroll) doc.ScrollActiveActionRenderView(step, 0.0, true);
+				if (bar == mHScroll) doc.ScrollActiveActionRenderView(step, 0.0, true);
 				else doc.ScrollActiveActionRenderView(0.0, -step, true);
 			}
-			if (e.Type == ScrollEventType.EndScroll) ((ScrollBar)sender).Value = 0;
+			if (e.Type == ScrollEventType.EndScroll) bar.Tag = e.NewValue = bar.Value = 0;
 			UpdateRulers();
 		}
 

@@ -166,14 +166,18 @@ namespace vdControls
 
 		void BaseControl_OnActionMouseMove(object sender, BaseAction action)
 		{
+			vdDocument doc = BaseControl.ActiveDocument;
 			if (action == null) return;
 			gPoint pt = action.OsnapOrthoMouseLocation;
 			if (pt == null) return;
+			// the cursor and the reference point are shown in the user coordinate system, where points are typed
+			pt = doc.World2UserMatrix.Transform(pt);
 			short stype = 0;
 			double x = pt.x, y = pt.y, z = pt.z;
 			gPoint rf = action.ReferencePoint;
 			if (mDisplayPolarCoord && rf != null)
 			{
+				rf = doc.World2UserMatrix.Transform(rf);
 				stype = 1;
 				x = rf.Distance3D(pt);
 				y = rf.GetAngle(pt) * 180.0 / Math.PI;
