@@ -113,7 +113,8 @@ namespace Tests.Programs
                 if (((Func<bool>)mAnswers.Peek())()) { mAnswers.Dequeue(); mIdleTicks = 0; }
                 else if (action != null && ++mIdleTicks > 100) action.CancelAction(action);
             }
-            else if (mAnswers.Count > 0 && (action != null || mAnswers.Peek() is Action))
+            // an Action with no action waiting runs a few ticks on, once the command had the time to ask its next point
+            else if (mAnswers.Count > 0 && (action != null || mAnswers.Peek() is Action && ++mIdleTicks > 3))
             {
                 mIdleTicks = 0;
                 object answer = mAnswers.Dequeue();
