@@ -413,14 +413,8 @@ namespace MiviTro.Professional.vdFigures
                 case OsnapMode.PER:
                 case OsnapMode.TANG:
                     if (LastPoi != null)
-                    {
-                        // the last point is in the view, as the cursor; PER gives the ends of the diameter through it, TANG the points a line from it touches
-                        gPoint l = object2viewcs.GetInvertion().Transform(LastPoi);
-                        double d = c.Distance2D(l);
-                        double[] angles = mode == OsnapMode.PER ? new[] { 0.0, Math.PI } : d > mRadius ? new[] { Math.Acos(mRadius / d), -Math.Acos(mRadius / d) } : new double[0];
-                        foreach (double a in angles)
-                            if (Globals.FixAngle(c.GetAngle(l) + a - mStartAngle) <= SweepAngle) add(c.Polar(c.GetAngle(l) + a, mRadius));
-                    }
+                        foreach (double a in vdCircle.PerTangAngles(mode, c, mRadius, object2viewcs.GetInvertion().Transform(LastPoi)))
+                            if (Globals.FixAngle(a - mStartAngle) <= SweepAngle) add(c.Polar(a, mRadius));
                     break;
             }
             return osnaps.Count > start;

@@ -270,16 +270,19 @@ namespace MiviTro.Professional.vdFigures
                 case OsnapMode.PER:
                 case OsnapMode.TANG:
                     if (LastPoi != null)
-                    {
-                        // the last point is in the view, as the cursor; PER gives the ends of the diameter through it, TANG the points a line from it touches
-                        gPoint l = object2viewcs.GetInvertion().Transform(LastPoi);
-                        double d = c.Distance2D(l);
-                        double[] angles = mode == OsnapMode.PER ? new[] { 0.0, Math.PI } : d > mRadius ? new[] { Math.Acos(mRadius / d), -Math.Acos(mRadius / d) } : new double[0];
-                        foreach (double a in angles) osnaps.AddItem(new OsnapPoint(c.Polar(c.GetAngle(l) + a, mRadius), mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.ECS, this, rp));
-                    }
+                        foreach (double a in PerTangAngles(mode, c, mRadius, object2viewcs.GetInvertion().Transform(LastPoi)))
+                            osnaps.AddItem(new OsnapPoint(c.Polar(a, mRadius), mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.ECS, this, rp));
                     break;
             }
             return osnaps.Count > start;
+        }
+
+        /// <summary>The angles from the centre c of the PER points (the ends of the diameter through the last point l, which is in the view
+        /// as the cursor) or of the TANG points (where a line from l touches) of a circle of radius r.</summary>
+        internal static double[] PerTangAngles(OsnapMode mode, gPoint c, double r, gPoint l)
+        {
+            double d = c.Distance2D(l), a = c.GetAngle(l);
+            return mode == OsnapMode.PER ? new[] { a, a + Math.PI } : d > r ? new[] { a + Math.Acos(r / d), a - Math.Acos(r / d) } : new double[0];
         }
 
         public override bool IntersectWith(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
