@@ -8,6 +8,7 @@ using MiviTro.Geometry;
 using MiviTro.Professional.vdFigures;
 using MiviTro.Professional.vdPrimaries;
 using MiviTro.Professional.Dialogs;
+using MiviTro.Professional.Constants;
 using Tests.Programs;
 using Xunit;
 
@@ -208,6 +209,79 @@ namespace Tests.UI
                 Assert.Equal(0, s.Unanswered);
                 Assert.True(okShows);
                 Assert.Equal(1, layer.PenColor.ColorIndex);
+            }
+        }
+
+        /// <summary>A click of the layers dialog's cell (MouseUp on the list), run after the answer so the dialog it opens is answered next.</summary>
+        static void ClickLayerCell(LayersDialog dlg, vdLayer layer, int column)
+        {
+            ListView list = SimpleCadSession.Field<ListView>(dlg, "lstLayers");
+            Rectangle cell = list.Items.Cast<ListViewItem>().Single(item => item.Tag == layer).SubItems[column].Bounds;
+            dlg.BeginInvoke((Action)(() => Mouse(list, "OnMouseUp", cell.X + cell.Width / 2, cell.Y + cell.Height / 2)));
+        }
+
+        [Fact]
+        public void LayerControlsLineWeightDialogShowsTheOriginalInMillimetresAndSetsTheNew()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                vdLayer layer = s.Doc.Layers.FindName("0");
+                layer.LineWeight = VdConstLineWeight.LW_50;
+                string original = null;
+                s.Type("layercontrol", OnDialog<LayersDialog>(dlg => ClickLayerCell(dlg, layer, 8)),
+                    OnDialog<GetLineWeightDialog>(dlg =>
+                    {
+                        original = SimpleCadSession.Field<Label>(dlg, "label1").Text;
+                        SimpleCadSession.Field<ListView>(dlg, "lvLineWeights").Items.Cast<ListViewItem>().Single(item => item.Text == "LW_100").Selected = true;
+                        SimpleCadSession.Field<Button>(dlg, "bOK").PerformClick();
+                    }),
+                    OnDialog<LayersDialog>(dlg => SimpleCadSession.Field<Button>(dlg, "Ok").PerformClick()));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal("Original: 0.50 mm", original);
+                Assert.Equal(VdConstLineWeight.LW_100, layer.LineWeight);
+            }
+        }
+
+        [Fact]
+        public void LayersFilterWithItsLineWeightClearedListsEveryLayer()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Doc.Layers.Add("Walls").LineWeight = VdConstLineWeight.LW_50;
+                s.Doc.Layers.Add("Doors");
+                s.Type("layercontrol", OnDialog<LayersDialog>(dlg =>
+                {
+                    // a right click on the tree's "All" node, then its menu's Create Filter
+                    TreeView tree = SimpleCadSession.Field<TreeView>(dlg, "treeFilters");
+                    Rectangle all = tree.Nodes.Find("All", false)[0].Bounds;
+                    typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
+                        .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Right, 1, all.X + 3, all.Y + all.Height / 2, 0) });
+                    ContextMenuStrip menu = SimpleCadSession.Field<ContextMenuStrip>(dlg, "contextMenuStrip1");
+                    menu.Close();
+                    dlg.BeginInvoke((Action)(() => menu.Items["createFilterToolStripMenuItem"].PerformClick()));
+                }),
+                    OnDialog<frmCreateLayersFilter>(dlg =>
+                    {
+                        Rectangle cell = SimpleCadSession.Field<ListView>(dlg, "listFilters").Items[0].SubItems[7].Bounds;
+                        dlg.BeginInvoke((Action)(() => Mouse(SimpleCadSession.Field<ListView>(dlg, "listFilters"), "OnMouseUp", cell.X + 5, cell.Y + cell.Height / 2)));
+                    }),
+                    OnDialog<GetLineWeightDialog>(dlg =>
+                    {
+                        SimpleCadSession.Field<ListView>(dlg, "lvLineWeights").Items.Cast<ListViewItem>().Single(item => item.Text == "LW_50").Selected = true;
+                        SimpleCadSession.Field<Button>(dlg, "bOK").PerformClick();
+                    }),
+                    OnDialog<frmCreateLayersFilter>(dlg =>
+                    {
+                        // the button at the right of the line weight cell clears it
+                        ListView criteria = SimpleCadSession.Field<ListView>(dlg, "listFilters");
+                        Rectangle cell = criteria.Items[0].SubItems[7].Bounds;
+                        Mouse(criteria, "OnMouseUp", cell.Right - 5, cell.Y + cell.Height / 2);
+                        SimpleCadSession.Field<Button>(dlg, "Ok").PerformClick();
+                    }),
+                    OnDialog<LayersDialog>(dlg => SimpleCadSession.Field<Button>(dlg, "Ok").PerformClick()));
+                Assert.Equal(0, s.Unanswered);
+                vdLayersFilter filter = s.Doc.Layers.LayersFilters.FindName("Properties Filter 1");
+                Assert.Equal(s.Doc.Layers.Count, filter.GetFilteredLayers().Count);
             }
         }
 

@@ -136,9 +136,8 @@ namespace MiviTro.Professional.Dialogs
             string realLineweight = "";
             if (realValue >= 0)
             {
-                // Unlike the list rows, this figure is not divided by 100, so "LW_25" reads here
-                // as "25 mm".
-                realLineweight = realValue.ToString() + " mm";
+                // Hundredths of a millimetre, as the list rows show them: "LW_25" reads "0.25 mm".
+                realLineweight = (realValue / 100).ToString("0.00") + " mm";
             }
             else
             {

@@ -246,9 +246,10 @@ namespace MiviTro.Professional.vdPrimaries
             set
             {
                 // The value must not be null, since StartsWith would throw. A value without the
-                // prefix, checked ignoring case, gets it added, so "25" becomes "LW_25".
+                // prefix, checked ignoring case, gets it added, so "25" becomes "LW_25"; "" stays
+                // "", no constraint.
                 mLineWeight = value;
-                if (!mLineWeight.StartsWith("LW_", StringComparison.InvariantCultureIgnoreCase))
+                if (mLineWeight != "" && !mLineWeight.StartsWith("LW_", StringComparison.InvariantCultureIgnoreCase))
                     mLineWeight = "LW_" + mLineWeight;
             }
         }
