@@ -189,5 +189,38 @@ namespace Tests.Programs
             }
             finally { File.Delete(file); }
         }
+    
+
+        [Fact]
+        public void ABlockWrittenWithItsFileNameTypedIsInsertedFromTheFileAtItsBasePoint()
+        {
+            string file = NewFile(".vdml");
+            try
+            {
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    s.Type("line", "0,0", "4,0", "");
+                    s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                    Assert.True(s.Type("makeblock", "Bar", "2,0", new gPoint(1, 0), ""));
+                    Assert.True(s.Type("writeblock Bar 0,0 " + file));
+                    s.Doc.Model.Entities.RemoveAll();
+                    Action work = delegate
+                    {
+                        InsertBlockDialog dlg = Application.OpenForms.OfType<InsertBlockDialog>().Single();
+                        SimpleCadSession.Field<RadioButton>(dlg, "rBlockFile2").Checked = true;
+                        SimpleCadSession.Field<ComboBox>(dlg, "comboBox1").Text = file;
+                        SimpleCadSession.Field<TextBox>(dlg, "txtInsX").Text = "5";
+                        SimpleCadSession.Field<TextBox>(dlg, "txtInsY").Text = "5";
+                        SimpleCadSession.Field<Button>(dlg, "bOK").PerformClick();
+                    };
+                    Assert.True(s.Type("insertblockdialog", work));
+                    // the base point 2,0 of the written block lies at the insertion point 5,5
+                    vdInsert ins = Assert.IsType<vdInsert>(s.Doc.ActiveLayOut.Entities.Cast<object>().Single());
+                    Assert.Equal(3.0, ins.BoundingBox.Min.x, 6);
+                    Assert.Equal(7.0, ins.BoundingBox.Max.x, 6);
+                }
+            }
+            finally { File.Delete(file); }
+        }
     }
 }

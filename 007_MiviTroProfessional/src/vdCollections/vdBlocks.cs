@@ -107,6 +107,7 @@ namespace MiviTro.Professional.vdCollections
             if (blk != null) blk.Entities.RemoveAll();
             else blk = string.IsNullOrEmpty(name) ? new vdBlock(Document) : new vdBlock(Document, name);
             blk.InsUnits = document.InsUnits;
+            blk.Origin = new MiviTro.Geometry.gPoint(document.BasePoint);
             foreach (vdPrimaries.vdFigure fig in document.Model.Entities)
             {
                 if (fig.Deleted) continue;

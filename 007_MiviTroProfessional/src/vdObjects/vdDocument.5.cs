@@ -1554,6 +1554,7 @@ namespace MiviTro.Professional.vdObjects
             serializer.Serialize(mHandleCurrent, "HandleCurrent");
             serializer.Serialize(Palette, "Palette");
             serializer.Serialize((int)mInsUnits, "InsUnits");
+            serializer.Serialize(mBasePoint, "BasePoint");
             serializer.Serialize(mLineTypeScale, "LineTypeScale");
             serializer.Serialize(mPointStyleMode, "PointStyleMode");
             serializer.Serialize(mPointStyleSize, "PointStyleSize");
@@ -1591,6 +1592,7 @@ namespace MiviTro.Professional.vdObjects
                 case "HandleCurrent": mHandleCurrent = Convert.ToUInt64(value); break;
                 case "Palette": if (value is vdPalette) mPalette = (vdPalette)value; break;
                 case "InsUnits": mInsUnits = (InsUnitsEnum)Convert.ToInt32(value); break;
+                case "BasePoint": BasePoint = value as gPoint; break;
                 case "LineTypeScale": mLineTypeScale = Convert.ToDouble(value); break;
                 case "PointStyleMode": mPointStyleMode = Convert.ToInt32(value); break;
                 case "PointStyleSize": mPointStyleSize = Convert.ToDouble(value); break;
