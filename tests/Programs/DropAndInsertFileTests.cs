@@ -160,6 +160,20 @@ namespace Tests.Programs
             }
         }
 
+        /// <summary>Works the open insert dialog: the drawing file chosen, inserted at 5,5, OK.</summary>
+        static Action InsertFileAt55(string file)
+        {
+            return delegate
+            {
+                InsertBlockDialog dlg = Application.OpenForms.OfType<InsertBlockDialog>().Single();
+                SimpleCadSession.Field<RadioButton>(dlg, "rBlockFile2").Checked = true;
+                SimpleCadSession.Field<ComboBox>(dlg, "comboBox1").Text = file;
+                SimpleCadSession.Field<TextBox>(dlg, "txtInsX").Text = "5";
+                SimpleCadSession.Field<TextBox>(dlg, "txtInsY").Text = "5";
+                SimpleCadSession.Field<Button>(dlg, "bOK").PerformClick();
+            };
+        }
+
         [Fact]
         public void InsertDialogWithAFileInsertsItsDrawingAsABlock()
         {
@@ -169,16 +183,7 @@ namespace Tests.Programs
                 SaveLines(file, new gPoint(1, 0), new gPoint(0, 1));
                 using (SimpleCadSession s = new SimpleCadSession())
                 {
-                    Action work = delegate
-                    {
-                        InsertBlockDialog dlg = Application.OpenForms.OfType<InsertBlockDialog>().Single();
-                        SimpleCadSession.Field<RadioButton>(dlg, "rBlockFile2").Checked = true;
-                        SimpleCadSession.Field<ComboBox>(dlg, "comboBox1").Text = file;
-                        SimpleCadSession.Field<TextBox>(dlg, "txtInsX").Text = "5";
-                        SimpleCadSession.Field<TextBox>(dlg, "txtInsY").Text = "5";
-                        SimpleCadSession.Field<Button>(dlg, "bOK").PerformClick();
-                    };
-                    Assert.True(s.Type("insertblockdialog", work));
+                    Assert.True(s.Type("insertblockdialog", InsertFileAt55(file)));
                     Assert.Equal(0, s.Unanswered);
                     vdInsert ins = Assert.IsType<vdInsert>(s.Doc.ActiveLayOut.Entities.Cast<object>().Single());
                     Assert.Equal(Path.GetFileNameWithoutExtension(file), ins.Block.Name);
@@ -189,7 +194,6 @@ namespace Tests.Programs
             }
             finally { File.Delete(file); }
         }
-    
 
         [Fact]
         public void ABlockWrittenWithItsFileNameTypedIsInsertedFromTheFileAtItsBasePoint()
@@ -204,16 +208,7 @@ namespace Tests.Programs
                     Assert.True(s.Type("makeblock", "Bar", "2,0", new gPoint(1, 0), ""));
                     Assert.True(s.Type("writeblock Bar 0,0 " + file));
                     s.Doc.Model.Entities.RemoveAll();
-                    Action work = delegate
-                    {
-                        InsertBlockDialog dlg = Application.OpenForms.OfType<InsertBlockDialog>().Single();
-                        SimpleCadSession.Field<RadioButton>(dlg, "rBlockFile2").Checked = true;
-                        SimpleCadSession.Field<ComboBox>(dlg, "comboBox1").Text = file;
-                        SimpleCadSession.Field<TextBox>(dlg, "txtInsX").Text = "5";
-                        SimpleCadSession.Field<TextBox>(dlg, "txtInsY").Text = "5";
-                        SimpleCadSession.Field<Button>(dlg, "bOK").PerformClick();
-                    };
-                    Assert.True(s.Type("insertblockdialog", work));
+                    Assert.True(s.Type("insertblockdialog", InsertFileAt55(file)));
                     // the base point 2,0 of the written block lies at the insertion point 5,5
                     vdInsert ins = Assert.IsType<vdInsert>(s.Doc.ActiveLayOut.Entities.Cast<object>().Single());
                     Assert.Equal(3.0, ins.BoundingBox.Min.x, 6);

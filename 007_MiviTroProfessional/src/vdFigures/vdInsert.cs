@@ -253,9 +253,7 @@ namespace MiviTro.Professional.vdFigures
         /// <summary>INS snaps to the insertion point.</summary>
         public override bool getOsnapPoints(Matrix object2viewcs, OsnapMode mode, gPoint pickPoi, gPoint LastPoi, int SegCount, OsnapPoints osnaps)
         {
-            if (mode != OsnapMode.INS) return false;
-            osnaps.AddItem(new OsnapPoint(ECSMatrix.GetInvertion().Transform(mInsertionPoint), mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.ECS, this, osnaps.RenderingObject as IvdRenderViewProperties));
-            return true;
+            return InsertionOsnap(object2viewcs, mode, mInsertionPoint, osnaps);
         }
         public override void MoveGripPointsAt(Int32Array Indexes, double dx, double dy, double dz)
         {

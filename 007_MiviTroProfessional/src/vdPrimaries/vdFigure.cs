@@ -559,6 +559,14 @@ namespace MiviTro.Professional.vdPrimaries
             return false;
         }
 
+        /// <summary>The INS snap of a figure placed at an insertion point (world coordinates).</summary>
+        protected bool InsertionOsnap(Matrix object2viewcs, OsnapMode mode, gPoint insertionPoint, OsnapPoints osnaps)
+        {
+            if (mode != OsnapMode.INS) return false;
+            osnaps.AddItem(new OsnapPoint(ECSMatrix.GetInvertion().Transform(insertionPoint), mode, object2viewcs, ECSMatrix, OsnapPoint.PointCoordSystem.ECS, this, osnaps.RenderingObject as IvdRenderViewProperties));
+            return true;
+        }
+
         public virtual bool IntersectWith(vdFigure pEntity, VdConstInters intersectOption, gPoints intPoints)
         {
             return false;
