@@ -271,9 +271,10 @@ namespace MiviTro.Serialize
 				}
 				else
 				{
-					// With an empty newguid the old key stays in the Guid dictionary. A second
+					// With an empty newguid the old key is removed and the empty Guid is stored. A second
 					// empty key makes Add throw.
 					mHandleTableGuid_Value[obj]=newguid;
+					mHandleTableGuid_Key.Remove(objguid);
 					mHandleTableGuid_Key.Add(newguid,obj);
 					return true;
 				}
