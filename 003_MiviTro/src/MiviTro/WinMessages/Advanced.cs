@@ -61,7 +61,7 @@ namespace MiviTro.WinMessages
     public static System.Drawing.Point MousePositionFromLParam(System.IntPtr LParam)
     {
       // Screen coordinates can be negative on multi-monitor setups, hence the signed 16-bit casts.
-      return new System.Drawing.Point((int)(short)LParam.ToInt32(), (int)(short)((LParam.ToInt32() >> 16) & 0xffff));
+      return new System.Drawing.Point((int)(short)LParam.ToInt64(), (int)(short)((LParam.ToInt64() >> 16) & 0xffff));
     }
     public static void TranslateAndDispatchMessage(ref MSG msg)
     {
@@ -91,7 +91,7 @@ namespace MiviTro.WinMessages
         return;
       }
       MSG msg = new MSG();
-      while(PeekMessage(ref msg, WindowHandle, msgMin, msgMax, 1));
+      while(PeekMessage(ref msg, WindowHandle, msgMin, msgMax, 1) && msg.message != (int)Messages.WM_PAINT);
     }
     public static bool IsMessageQueEmpty(IntPtr WindowHandle, BreakMessageMethod brMethod)
     {
