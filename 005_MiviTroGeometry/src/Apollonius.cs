@@ -538,15 +538,20 @@ namespace MiviTro.Geometry
                 l3p = null;
             }
 
+            if (bisector2 == null)
+            {
+                return arr;
+            }
+
             gPoint g = new gPoint();
 
             // Each candidate centre is where a bisector from one vertex meets a bisector from
-            // another. p and p2 both lie on l2, so the nearest point on line p-p2 is the foot on
-            // l2, and the radius is the distance from the centre to l2.
+            // another. The nearest point on l2 is the foot on l2, and the radius is the distance
+            // from the centre to l2.
             if (Globals.IntersectionLL2D(bisector1.StartPoint, bisector1.EndPoint, bisector2.StartPoint, bisector2.EndPoint, g) != 0)
             {
 
-                gPoint closest = Globals.LineNearestTo(p, p2, g, false);
+                gPoint closest = Globals.LineNearestTo(l2.StartPoint, l2.EndPoint, g, false);
 
                 arr.AddItem(new Apollonius.ApolloniusCircle(g, closest));
 
@@ -555,7 +560,7 @@ namespace MiviTro.Geometry
             // excircles when all three lines cross.
             if (Globals.IntersectionLL2D(line4.StartPoint, line4.EndPoint, bisector2.StartPoint, bisector2.EndPoint, g) != 0)
             {
-                gPoint closest = Globals.LineNearestTo(p, p2, g, false);
+                gPoint closest = Globals.LineNearestTo(l2.StartPoint, l2.EndPoint, g, false);
 
                 arr.AddItem(new Apollonius.ApolloniusCircle(g, closest));
 
@@ -563,14 +568,14 @@ namespace MiviTro.Geometry
 
             if (Globals.IntersectionLL2D(line4.StartPoint, line4.EndPoint, line3.StartPoint, line3.EndPoint, g) != 0)
             {
-                gPoint closest = Globals.LineNearestTo(p, p2, g, false);
+                gPoint closest = Globals.LineNearestTo(l2.StartPoint, l2.EndPoint, g, false);
 
                 arr.AddItem(new Apollonius.ApolloniusCircle(g, closest));
 
             }
             if (Globals.IntersectionLL2D(bisector1.StartPoint, bisector1.EndPoint, line3.StartPoint, line3.EndPoint, g) != 0)
             {
-                gPoint closest = Globals.LineNearestTo(p, p2, g, false);
+                gPoint closest = Globals.LineNearestTo(l2.StartPoint, l2.EndPoint, g, false);
                 arr.AddItem(new Apollonius.ApolloniusCircle(g, closest));
             }
             return arr;
@@ -645,10 +650,19 @@ namespace MiviTro.Geometry
             double pAngle = Globals.GetAngle(pLine.StartPoint, pLine.EndPoint);
 
 
-            // two solutions
+            // two externally tangent solutions
             // the centers of the circles lie on pLine
             arr.AddItem(new Apollonius.ApolloniusCircle(ip.Polar(pAngle, x), dist1));
             arr.AddItem(new Apollonius.ApolloniusCircle(ip.Polar(pAngle, -x), dist1));
+
+            // internally tangent solutions, centre at distance |dist1 - radius| from cir.Center
+            double dist4 = Math.Abs(dist1 - cir.Radius);
+            if (dist4 >= dist2)
+            {
+                double x2 = Math.Sqrt(Math.Pow(dist4, 2) - Math.Pow(dist2, 2));
+                arr.AddItem(new Apollonius.ApolloniusCircle(ip.Polar(pAngle, x2), dist1));
+                arr.AddItem(new Apollonius.ApolloniusCircle(ip.Polar(pAngle, -x2), dist1));
+            }
 
             return arr;
         }
@@ -835,9 +849,17 @@ namespace MiviTro.Geometry
         {
             //compute intersection point
             gPoint IPA = new gPoint();
-            Globals.IntersectionLL2D(C, D, AB.StartPoint, AB.EndPoint, IPA);
+            bool hasIPA = Globals.IntersectionLL2D(C, D, AB.StartPoint, AB.EndPoint, IPA) != 0;
 
             gPoint mp = gPoint.MidPoint(C, D);
+
+            if (!hasIPA)
+            {
+                // C-D runs parallel to AB, so the only tangency point is the foot of mp on AB
+                vdArray<Apollonius.ApolloniusCircle> single = new vdArray<Apollonius.ApolloniusCircle>();
+                single.AddItem(PPP(C, D, Globals.LineNearestTo(AB.StartPoint, AB.EndPoint, mp, false)));
+                return single;
+            }
                     
             gPoint p1, p2;
             p1 = new gPoint();
@@ -1118,6 +1140,10 @@ namespace MiviTro.Geometry
             sol.AddItem(new Apollonius.ApolloniusCircle(my2, my2.DistanceFromLine(l1.StartPoint, l1.EndPoint)));
             foreach (Apollonius.ApolloniusCircle thisCircle in sol)
             {
+                if (Globals.IntersectionLC2D(line.StartPoint, line.EndPoint, thisCircle.Center, thisCircle.Radius, new gPoint(), new gPoint()) == 0)
+                {
+                    continue;
+                }
                 // intersection points of line and the current circle
                 gPoint h = Intersect1(line, thisCircle);
                 gPoint h2 = Intersect2(line, thisCircle);
