@@ -52,10 +52,11 @@ namespace MiviTro.Geometry
 			if (pos < 0)
 				return false;
 			mitems.Remove(value);
-			// Removing from the middle shifts later items in marr down, but their stored indices
-			// in mitems are not renumbered; after such a removal, FindValue and AddItem's returned
-			// index for later values refer to the old positions.
+			// Removing from the middle shifts later items in marr down, so their stored indices
+			// in mitems are renumbered to the new positions.
 			marr.RemoveAt(pos);
+			for (int i = pos; i < marr.Count; i++)
+				mitems[marr[i]] = i;
 			return true;
 		}
 
