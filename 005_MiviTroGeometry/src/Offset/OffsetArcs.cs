@@ -13,8 +13,7 @@ namespace MiviTro.Geometry.Offset
             var save_def_po = Globals.DefaultPointEquality;
             var save_def_li = Globals.DefaultLinearEquality;
             // Both tolerances are global and read by every Globals comparison below, so they are
-            // set for the whole method and restored just before the final return. The early return
-            // for a single vertex skips that restore.
+            // set for the whole method and restored just before each return.
             Globals.DefaultPointEquality = 0.0001;
             Globals.DefaultLinearEquality = 0.0001;
             // Copy before appending the closing vertex so the caller's vertex list is never
@@ -26,7 +25,11 @@ namespace MiviTro.Geometry.Offset
             var cnt1 = verts.Count;
             // A single vertex has no segment to draw. The caller gets an empty list.
             if (cnt1 == 1)
+            {
+                Globals.DefaultPointEquality = save_def_po;
+                Globals.DefaultLinearEquality = save_def_li;
                 return curvePoints;
+            }
             var segments = new MiviTro.Generics.vdArray<oSegment>();
             for (int i = 0; i < cnt1 - 1; i++)
             {
