@@ -307,13 +307,15 @@ namespace MiviTro.Geometry
                     // moving their meeting endpoints.
                     if (inter == 2 && parameter == 1)
                     {
+                        gPoint pt = seg.mp2;
                         seg.mp2 = vseg.mp1;
-                        vseg.mp1 = seg.mp2;
+                        vseg.mp1 = pt;
                     }
                     else if (inter == 1 && parameter == 2)
                     {
+                        gPoint pt = seg.mp1;
                         seg.mp1 = vseg.mp2;
-                        vseg.mp2 = seg.mp1;
+                        vseg.mp2 = pt;
                     }
                     else if (inter == 3)
                     {
