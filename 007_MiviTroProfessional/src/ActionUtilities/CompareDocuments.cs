@@ -129,10 +129,20 @@ namespace MiviTro.Professional.ActionUtilities
             }
             catch { }
             // Either copy failing ends the call with -1 before doc.New, so the current drawing is
-            // left untouched; the meters set on d1 and d2 and the open undo groups stay as they
-            // are on this path.
+            // left untouched; the meters set on d1 and d2 are restored and the open undo groups
+            // are closed and undone on this path.
             if (d1InCompared == null || d2InCompared == null)
+            {
+                d2.UndoHistory.StoreUndoGroup(false);
+                d2.UndoHistory.Undo();
+                d2.UndoHistory.PopEnable();
+                d1.UndoHistory.StoreUndoGroup(false);
+                d1.UndoHistory.Undo();
+                d1.UndoHistory.PopEnable();
+                d1.InternalSetMeterProgress(mt1);
+                d2.InternalSetMeterProgress(mt2);
                 return -1;
+            }
             ProgressMeter mt3 = d1InCompared.InternalSetMeterProgress(doc.MeterProgress);
             ProgressMeter mt4 = d2InCompared.InternalSetMeterProgress(doc.MeterProgress);
 
@@ -142,7 +152,7 @@ namespace MiviTro.Professional.ActionUtilities
             doc.UndoHistory.PushEnable(false);
 
             doc.FreezeModifyEvents.Push(true);
-            doc.FileName = string.Format("Compare " + Path.GetFileName(d1.FileName) + " with " + Path.GetFileName(d2.FileName));
+            doc.FileName = string.Format("Compare {0} with {1}", Path.GetFileName(d1.FileName), Path.GetFileName(d2.FileName));
             vdBlock block1InCompared = null;
             vdBlock block2InCompared = null;
             try
