@@ -426,6 +426,8 @@ namespace MiviTro.Professional.ActionUtilities
 				// argument. A null name means the dialog was cancelled.
 				fileName = this.Document.GetSaveFileNameDlg("",out selVersion);
 				canceled = fileName == null;
+				if (canceled)
+					this.Document.UndoHistory.StoreUndoGroup(false ,"EXPORTLAYOUTTOMODEL");
 			}
 			else 
 				fileName = (string)FileName ;
