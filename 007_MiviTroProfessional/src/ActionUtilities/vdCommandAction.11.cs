@@ -104,11 +104,11 @@ namespace MiviTro.Professional.ActionUtilities
                 else sidePoint = SidePoint as gPoint;
                 if (sidePoint != null)
                 {
-                    // The undo group opens before the count check, so an empty selection returns
-                    // false with the group still open and no end or error event raised.
-                    Document.UndoHistory.StoreUndoGroup(true, "ExTrim");
+                    // The count check comes before the undo group opens, so an empty selection
+                    // raises the error event and leaves no group open.
                     if (cutEdges == null || cutEdges.Count < 1)
-                        return false;
+                        goto L0;
+                    Document.UndoHistory.StoreUndoGroup(true, "ExTrim");
 
                     vdSelection newEntities = new vdSelection();
                     for (int i = 0; i < cutEdges.Count; i++)
