@@ -129,6 +129,7 @@ namespace MiviTro.Professional.ActionUtilities
 				// text.
 				if (txt == null || txt == "")
 				{
+					Document.UndoHistory.StoreUndoGroup(false, "AddLeader");
 					Document.RaiseActionEnd("CmdLeader");//Raise OnActionEnd event on success
 					return true;
 				}
@@ -159,6 +160,7 @@ namespace MiviTro.Professional.ActionUtilities
 			// no text is created.
 			if (txt == null || txt == "")
 			{
+				Document.UndoHistory.StoreUndoGroup(false, "AddLeader");
 				Document.RaiseActionEnd("CmdLeader");//Raise OnActionEnd event on success
 				return true;
 			}
