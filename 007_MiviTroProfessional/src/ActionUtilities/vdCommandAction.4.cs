@@ -134,6 +134,7 @@ namespace MiviTro.Professional.ActionUtilities
             Box bx = new Box();
             foreach (gPoint p in PointsWorld)
             {
+               NewGroupNames = new Dictionary<string, string>();
                // The displacement is measured in world coordinates between the destination and the
                // base point. For example, base (1,2,0) and destination (4,6,0) give a translation
                // of (3,4,0).
@@ -210,7 +211,7 @@ namespace MiviTro.Professional.ActionUtilities
                               NewGroupName = "vdCopy" + Count.ToString() + "_" + gName;
                            } while (Document.Groups.FindName(NewGroupName) != null);
                            // The new name is stored under the source group's name, so every copied
-                           // figure from that group in this pass is added to the same new group.
+                           // figure from that group for this point is added to the same new group.
                            NewGroupNames.Add(g.Name, NewGroupName);
                         }
                         vdGroup newGroup = Document.Groups.Add(NewGroupName);
@@ -424,7 +425,7 @@ namespace MiviTro.Professional.ActionUtilities
                  goto UserAborted;
          }
          else
-            ScaleFactorWorld = (double)ScaleFactor;
+            ScaleFactorWorld = (ScaleFactor is gPoint) ? BasePointWorld.Distance3D((gPoint)ScaleFactor) : (double)ScaleFactor;
 
          //step scale z direction question
          bool ScaleEntZ;
