@@ -473,9 +473,8 @@ namespace MiviTro.Professional.ActionUtilities
 				if ( insPoint != null )
 				{
 					posPoint = insPoint;
-					goto found;
 				}
-				if ( vdml != null )
+				else if ( vdml != null )
 					goto found;
 				else
 					goto Ex;
@@ -579,9 +578,8 @@ namespace MiviTro.Professional.ActionUtilities
 				if ( insPoint != null )
 				{
 					posPoint = insPoint;
-					goto found;
 				}
-				if ( vdml != null )
+				else if ( vdml != null )
 					goto found;
 				else
 					goto Ex;
@@ -715,13 +713,13 @@ namespace MiviTro.Professional.ActionUtilities
 				var fig = Document.ActiveLayOut.GetInnerEntityFromPoint( out UCS, out selfig2, pst, Document.GlobalRenderProperties.PickSizeScaled, false );
 				if ( fig is vdMText )//is a mtext
 				{
-					// Returning on a locked layer after this line leaves a begin group without a
-					// matching end.
-					if ( Document != null )
-						Document.UndoHistory.StoreUndoGroup( true, "EditTxT" );
 					vdMText vdml = ( ( vdMText ) fig );
 					if ( vdml.Layer.Lock )
 						goto Ex;
+					// The group opens only after the lock check, so a locked layer returns with no
+					// group left open.
+					if ( Document != null )
+						Document.UndoHistory.StoreUndoGroup( true, "EditTxT" );
 					selfig2.Invalidate();
 					vdml.visibility = vdFigure.VisibilityEnum.Invisible;
 					vdml.Update();
@@ -776,11 +774,11 @@ namespace MiviTro.Professional.ActionUtilities
 				}
 				else if ( fig is vdText )//is a text
 				{
-					if ( Document != null )
-						Document.UndoHistory.StoreUndoGroup( true, "EditTxT" );
 					vdText txt2 = ( ( vdText ) fig );
 					if ( txt2.Layer.Lock )
 						goto Ex;
+					if ( Document != null )
+						Document.UndoHistory.StoreUndoGroup( true, "EditTxT" );
 					selfig2.Invalidate();
 					txt2.visibility = vdFigure.VisibilityEnum.Invisible;
 					txt2.Update();
@@ -858,7 +856,7 @@ namespace MiviTro.Professional.ActionUtilities
 
 			vdDimension dim = selfig as vdDimension;
 
-			if ( dim != null )
+			if ( dim != null && posPoint != null )
 			{
 				gPoint WPPoint = Document.User2WorldMatrix.Transform( posPoint );
 				var tt = Document.World2PixelMatrix.Transform( WPPoint );
@@ -879,10 +877,10 @@ namespace MiviTro.Professional.ActionUtilities
 
 				if ( vdml != null )
 				{//it is a mtext
-					if ( Document != null )
-						Document.UndoHistory.StoreUndoGroup( true, "EditTxT" );
 					if ( !dim.Layer.Lock )
 					{
+						if ( Document != null )
+							Document.UndoHistory.StoreUndoGroup( true, "EditTxT" );
 						// Setting dimText to a space makes the dimension rebuild its inner
 						// entities before the editor opens. On cancel the whole undo group is
 						// rolled back below, which restores the original text.
