@@ -748,7 +748,7 @@ vdDimension AddDim(vdLayout lay, gPoint p1, gPoint p2, gPoint pos, double mDimRo
 				}
 			}while(result == StatusCode.Success && IsObjectUser(DimensionPoints));
 			// The handler must be removed on every path that reaches here; the goto RETURN jumps
-			// after it was attached skip this line and leave it subscribed to the document.
+			// skip this line, so the handler is also removed at RETURN when the command fails.
 			Document.OnUndoStoreValue -= new vdDocument.UndoStoreValueEventHandler(Document_OnUndoStoreValue);
 			// When the points are given, the dimensions are built without interaction; with no
 			// Position prompt, rot and offset are still 0, so offset is read again from the first
@@ -790,6 +790,8 @@ vdDimension AddDim(vdLayout lay, gPoint p1, gPoint p2, gPoint pos, double mDimRo
 			Document.UndoHistory.StoreUndoGroup(false);
 			ret = true;
             RETURN:
+			if (!ret && Document != null)
+				Document.OnUndoStoreValue -= new vdDocument.UndoStoreValueEventHandler(Document_OnUndoStoreValue);
 			if(ret == true)
 			{
 				if (Document != null) 
