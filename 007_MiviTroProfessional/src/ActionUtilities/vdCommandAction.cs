@@ -128,6 +128,7 @@ namespace MiviTro.Professional.ActionUtilities
             // when an odd number of operands hold, so with zero or three lines already handled, an
             // XOR over lines is true for exactly one line (LCC) and an XOR over circles for
             // exactly one circle (LLC).
+            if (!(fig1 is vdLine || fig1 is vdCircle) || !(fig2 is vdLine || fig2 is vdCircle) || !(fig3 is vdLine || fig3 is vdCircle)) goto cmd_exit;
             if (fig1 is vdCircle && fig2 is vdCircle && fig3 is vdCircle) ctype = 1;//CCC
             else if (fig1 is vdLine && fig2 is vdLine && fig3 is vdLine) ctype = 4;//LLL
             else if ((fig1 is vdLine) ^ (fig2 is vdLine) ^(fig3 is vdLine))
@@ -635,7 +636,8 @@ namespace MiviTro.Professional.ActionUtilities
             this.Document.UndoHistory.PopEnable();
             this.Document.ActionLayout.Entities.AddItem(cir);
             this.Document.ActionDrawFigure(cir);
-            // This success path returns without raising the action end event.
+            // This success path raises the action end event before returning.
+            if (this.Document != null) this.Document.RaiseActionEnd("CmdCircleDiameter");
             return true;
 
 
