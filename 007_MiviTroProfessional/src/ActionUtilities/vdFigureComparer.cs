@@ -162,6 +162,16 @@ namespace MiviTro.Professional.ActionUtilities
                         firstflags[k] = new ObjectCompareStatus() { mStatus = ObjectCompareStatus.CompareStatusFlags.Different, withobject = o2_2[0], sourceobject = o };
                         secondflags[indextmp] = new ObjectCompareStatus() { mStatus = ObjectCompareStatus.CompareStatusFlags.Different, withobject = o, sourceobject = o2_2[0] };
                         differences++;
+                        int h2 = ((ICompareHash)o2_2[0]).GetCompareHashCode();
+                        if (tmphash.ContainsKey(h2))
+                        {
+                            Generics.vdArray<Object> q = tmphash[h2];
+                            for (int j = 0; j < q.Count; j++)
+                            {
+                                if ((int)((object[])q[j])[1] == indextmp) { q.RemoveAt(j); break; }
+                            }
+                            if (q.Count == 0) tmphash.Remove(h2);
+                        }
                     }
                     else
                     {
