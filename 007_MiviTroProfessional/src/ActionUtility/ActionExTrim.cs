@@ -175,9 +175,9 @@ namespace MiviTro.Professional.ActionUtility
 
 
             mSide = mTrimFigure.TestOffsetSide(tmpPt);
-            // A sign change against the stored negated side means the cursor stayed on the same
-            // side; the first move (mPrevSide 0) always forces a rebuild.
-            if (mSide * mPrevSide < 0)
+            // The same sign as the stored negated side means the cursor crossed to the other
+            // side, so the pieces are rebuilt; the first move (mPrevSide 0) always forces a rebuild.
+            if (mSide * mPrevSide > 0)
                 changed = true;
             else
                 changed = false;
