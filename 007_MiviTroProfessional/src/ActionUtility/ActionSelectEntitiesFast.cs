@@ -320,7 +320,9 @@ namespace MiviTro.Professional.ActionUtility
 				vdEntities entities = mLayout.LayoutOrViewPortEntities();
 				if (entities.Count == 0) return false;
 
-				vdFigure figure = this.mLayout.Document.FindFromHandle(new vdHandle((ulong)Int64.Parse(value.Substring(2))), typeof(vdFigure)) as vdFigure;
+				long handleValue;
+				if (!Int64.TryParse(value.Substring(2), out handleValue)) return false;
+				vdFigure figure = this.mLayout.Document.FindFromHandle(new vdHandle((ulong)handleValue), typeof(vdFigure)) as vdFigure;
 
 				// Only figures in the current layout or viewport are accepted, and hidden figures
 				// are refused.
