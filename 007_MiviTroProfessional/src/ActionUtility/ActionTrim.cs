@@ -115,7 +115,7 @@ namespace MiviTro.Professional.ActionUtility
             vdCurve tempCurve = curve.Clone(Document) as vdCurve;
             // The picked curve is taken out of the cutting edges so it does not trim itself, and
             // added back afterwards so the caller's selection is restored.
-            selset.RemoveItem(curve);
+            bool wasEdge = selset.RemoveItem(curve);
             // A polyline clone is added as a cutting edge, so it can also be cut by its own
             // segments.
             if (tempCurve is vdPolyline)
@@ -123,7 +123,10 @@ namespace MiviTro.Professional.ActionUtility
             // The clone is trimmed, so the document figure stays unchanged while previewing.
             bool breakvisual = tempCurve.Trim(selset, ptTrim, out NewFig, Document.EdgeExtendTrim);
 
-            selset.AddItem(curve);
+            if (tempCurve is vdPolyline)
+                selset.RemoveItem(tempCurve);
+            if (wasEdge)
+                selset.AddItem(curve);
             if (breakvisual)
                 tempEnts.AddItem(tempCurve);
             return tempEnts;
