@@ -75,6 +75,7 @@ namespace MiviTro.Professional.ActionUtility
             // Resetting period makes the first tick after Play report zero elapsed time instead of
             // the length of the pause.
             period = 0;
+            starttick = 0;
             mTimer.Enabled = true;
         }
 
@@ -219,8 +220,8 @@ namespace MiviTro.Professional.ActionUtility
             if (!IsStarted||this.Render==null) return;			
 
             // A starttick of zero means no tick has been recorded yet, so the first tick only
-            // records the time. The field is never reset, so after a pause the next period covers
-            // the whole paused time.
+            // records the time. Play resets the field, so the paused time is not counted in the
+            // next period.
             if (starttick == 0)
             {                
 				starttick = Environment.TickCount;
