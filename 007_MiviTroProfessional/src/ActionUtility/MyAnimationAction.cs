@@ -91,7 +91,7 @@ namespace MiviTro.Professional.ActionUtility
             render.CurrentMatrix=mat;
 
             render.ViewCenter = new gPoint();
-            render.ViewSize = box.Thickness * 1.5;
+            render.ViewSize = Math.Max(Math.Max(box.Width, box.Height), box.Thickness) * 1.5;
         }
 
         /// <summary>
