@@ -155,7 +155,7 @@ namespace MiviTro.Professional.Actions
 					// changing mode.
 					if (theAction.Value.Equals("Undo"))
 					{
-						if (((Vertexes)this.vertexes).Count > 0)
+						if (((Vertexes)this.vertexes).Count > 1)
 						{
 							((Vertexes)this.vertexes).RemoveAt(((Vertexes)this.vertexes).Count - 1);
 						}
@@ -208,10 +208,11 @@ namespace MiviTro.Professional.Actions
 					}
 					if (theAction.Value.Equals("Undo"))
 					{
-						if (((Vertexes)this.vertexes).Count > 0)
+						if (((Vertexes)this.vertexes).Count > 1)
 						{
 							((Vertexes)this.vertexes).RemoveAt(((Vertexes)this.vertexes).Count - 1);
 						}
+						((Vertexes)this.vertexes).Last().Bulge = 0.0;
 						this.ActionAdd(new ActionPolyLine(((Vertexes)this.vertexes).Last().AsgPoint(), (Vertexes)this.vertexes, this.Document.ActiveLayOut), BaseAction.valueType.useOsnapPoints, ((Vertexes)this.vertexes).Last().AsgPoint(), ValuePointCoordinateSystem.UCS, "Specify Second Point of Arc or [Angle,CEnter,Close,Line,Radius,Tangential,Second pt,Undo]:", new string[]
 						{
 							"Angle;A;a",
@@ -227,6 +228,7 @@ namespace MiviTro.Professional.Actions
 					if (theAction.Value.Equals("Line"))
 					{
 						this.usertype = CommandPLine.UserGetEnum.Line;
+						((Vertexes)this.vertexes).Last().Bulge = 0.0;
 						this.ActionAdd(new ActionPolyLine(((Vertexes)this.vertexes).Last().AsgPoint(), (Vertexes)this.vertexes, this.Document.ActiveLayOut), BaseAction.valueType.useOsnapPoints, ((Vertexes)this.vertexes).Last().AsgPoint(), ValuePointCoordinateSystem.UCS, "Specify Next Point or [Arc,Close,Undo]:", new string[]
 						{
 							"Arc;A;a",
@@ -321,16 +323,14 @@ namespace MiviTro.Professional.Actions
 					}, null, null);
 					return;
 				case CommandPLine.UserGetEnum.ArcAngleRadius:
-					// This cast assumes the prompt returned a double. A point result would not
-					// convert here.
-					this.radius = (double)theAction.Value;
+					// A picked point gives the radius as its distance from the last vertex.
+					this.radius = (theAction.Value is gPoint) ? ((Vertexes)this.vertexes).Last().AsgPoint().Distance3D((gPoint)theAction.Value) : (double)theAction.Value;
 					this.usertype = CommandPLine.UserGetEnum.ArcAngleRadiusChordDir;
 					this.ActionAdd(new ActionPolyLineEndArcPtAngle_Radius_Direction(((Vertexes)this.vertexes).Last().AsgPoint(), this.includeArcAngle, this.radius, (Vertexes)this.vertexes, this.Document.ActiveLayOut), BaseAction.valueType.useOsnapPoints, ((Vertexes)this.vertexes).Last().AsgPoint(), ValuePointCoordinateSystem.UCS, "Specify direction of chord for arc:", null, null, null);
 					return;
 				case CommandPLine.UserGetEnum.ArcRadius:
-					// This cast assumes the prompt returned a double. A point result would not
-					// convert here.
-					this.radius = (double)theAction.Value;
+					// A picked point gives the radius as its distance from the last vertex.
+					this.radius = (theAction.Value is gPoint) ? ((Vertexes)this.vertexes).Last().AsgPoint().Distance3D((gPoint)theAction.Value) : (double)theAction.Value;
 					this.usertype = CommandPLine.UserGetEnum.ArcRadiusEnd_or_Angle;
 					this.ActionAdd(new ActionPolyLineEndArcPtRadius(((Vertexes)this.vertexes).Last().AsgPoint(), this.radius, (Vertexes)this.vertexes, this.Document.ActiveLayOut), BaseAction.valueType.useOsnapPoints, ((Vertexes)this.vertexes).Last().AsgPoint(), ValuePointCoordinateSystem.UCS, "Specify endpoint of arc or [Angle]:", new string[]
 					{
