@@ -80,7 +80,7 @@ namespace MiviTro.Professional.CommandActions
                 // The y test runs after the x test, so when both match the dimension ends
                 // horizontal (0) rather than vertical (π/2, 1.5707963267948). When neither
                 // matches, the rotation passed by the caller is kept.
-                if((dim.LinePosition.x<bbox.LowerRight.x) || (dim.LinePosition.x>bbox.UpperLeft.x))
+                if((dim.LinePosition.x<bbox.UpperLeft.x) || (dim.LinePosition.x>bbox.LowerRight.x))
                 {
                     rotation=1.5707963267948;                    
                 }
@@ -129,7 +129,7 @@ namespace MiviTro.Professional.CommandActions
                 bbox.AddPoint(dim.DefPoint1);
                 bbox.AddPoint(dim.DefPoint2);
                 // This runs the same tests as the constructor. The y test wins when both match.
-                if ((dim.LinePosition.x < bbox.LowerRight.x) || (dim.LinePosition.x > bbox.UpperLeft.x))
+                if ((dim.LinePosition.x < bbox.UpperLeft.x) || (dim.LinePosition.x > bbox.LowerRight.x))
                 {
                     rotation = 1.5707963267948;
                 }
