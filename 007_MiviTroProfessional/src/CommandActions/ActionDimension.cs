@@ -128,7 +128,7 @@ namespace MiviTro.Professional.CommandActions
             vdDocument doc = mLayout.Document;
             dim.SetUnRegisterDocument(doc);
             // Undo recording is turned off while the preview dimension is set up, so the preview
-            // leaves no undo entries; this method has no matching pop.
+            // leaves no undo entries; the previous state is popped once the setup is done.
             doc.UndoHistory.PushEnable(false);
             dim.InitializeProperties();
             dim.setDocumentDefaults();
@@ -138,6 +138,7 @@ namespace MiviTro.Professional.CommandActions
 			dim.LinePosition = pos;
 			dim.Rotation = mDimRotation;
 			mEntities.AddItem(dim);
+			doc.UndoHistory.PopEnable();
 		}
 
 		protected void DrawItems(MiviTro.Render.vdRender render)
