@@ -26,7 +26,7 @@ namespace MiviTro.Professional.CommandActions
         public ActionEllipse(gPoint center, gPoint axis1pos, MiviTro.Professional.vdPrimaries.vdLayout layout)
 			: base(center, layout)
         {
-			ValueTypeProp |= valueType.Angle;
+			ValueTypeProp |= valueType.DISTANCE;
 			ellipse = new vdEllipse();
             ellipse.SetUnRegisterDocument(layout.Document);
             ellipse.setDocumentDefaults();
