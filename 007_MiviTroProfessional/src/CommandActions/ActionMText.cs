@@ -555,6 +555,12 @@ namespace MiviTro.Professional.CommandActions
                 // previous one.
                 chcount = 1;
             }
+            // A click past the end of the line puts the cursor at the end of the last piece.
+            if (!outside)
+            {
+                textinlncount = this.mLines[this.mLinePosition].Count - 1;
+                chcount = textinlncount < 0 ? 0 : (this.mLines[this.mLinePosition][textinlncount] as vdText).TextString.Length;
+            }
             if (chcount < 0)
                 chcount = 0;
             this.mTextInLinePosition = textinlncount;
