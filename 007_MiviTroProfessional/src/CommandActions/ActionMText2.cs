@@ -793,9 +793,9 @@ namespace MiviTro.Professional.CommandActions
                                 }
                                 int charpos = GetRealTextPositionFromParameters();
                                 int reposition = EditMText.FindRealPosition(mLinePosition + 1, charpos);
-                                // Below 2 there is no room for a break plus text before the caret,
+                                // Below 1 there is no room for a break before the caret,
                                 // so nothing is joined.
-                                if (reposition < 2)
+                                if (reposition < 1)
                                 {
                                     return;
                                 }
