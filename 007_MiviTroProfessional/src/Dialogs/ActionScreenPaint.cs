@@ -58,6 +58,11 @@ namespace MiviTro.Professional.Dialogs
             {
                 OnDrawItems(render);
             }
+            // A draw opened by this action is closed here so the frame is finished.
+            if (!started && render.Started)
+            {
+                render.EndDraw();
+            }
             render.SetScreenMode(screenMode);
         }
     }
