@@ -463,6 +463,7 @@ namespace MiviTro.Professional.Dialogs
             if (mOriginalImage == null) return;
             if (!mRaiseEvent) return;
             trackColorsRed.Value = (int)numericUpDownColorsRed.Value;
+            pictureBox1.Image = GetFinalImage();
         }
 
         /// <summary>
@@ -492,6 +493,7 @@ namespace MiviTro.Professional.Dialogs
             if (mOriginalImage == null) return;
             if (!mRaiseEvent) return;
             trackColorsGreen.Value = (int)numericUpDownColorsGreen.Value;
+            pictureBox1.Image = GetFinalImage();
         }
 
         private void trackColorsBlue_Scroll(object sender, EventArgs e)
@@ -508,6 +510,7 @@ namespace MiviTro.Professional.Dialogs
             if (mOriginalImage == null) return;
             if (!mRaiseEvent) return;
             trackColorsBlue.Value = (int)numericUpDownColorsBlue.Value;
+            pictureBox1.Image = GetFinalImage();
         }
 
         /// <summary>
@@ -538,6 +541,7 @@ namespace MiviTro.Professional.Dialogs
             // This is the inverse of the track bar formula: value * 10 - 2. Example: 1.0 gives 8
             // and 5.0 gives 48.
             trackGammaRed.Value = (int)((double)numericUpDownGammaRed.Value * 10 - 2);
+            pictureBox1.Image = GetFinalImage();
         }
 
         private void trackGammaGreen_Scroll(object sender, EventArgs e)
@@ -554,6 +558,7 @@ namespace MiviTro.Professional.Dialogs
             if (mOriginalImage == null) return;
             if (!mRaiseEvent) return;
             trackGammaGreen.Value = (int)((double)numericUpDownGammaGreen.Value * 10 - 2);
+            pictureBox1.Image = GetFinalImage();
         }
 
         private void trackGammaBlue_Scroll(object sender, EventArgs e)
@@ -570,6 +575,7 @@ namespace MiviTro.Professional.Dialogs
             if (mOriginalImage == null) return;
             if (!mRaiseEvent) return;
             trackGammaBlue.Value = (int)((double)numericUpDownGammaBlue.Value * 10 - 2);
+            pictureBox1.Image = GetFinalImage();
         }
 
         /// <summary>
