@@ -2449,19 +2449,19 @@ namespace MiviTro.Professional.Dialogs
                                 break;
                             case "color":
 
-                                // The colour dialog edits a clone. The same colour instance is
-                                // then assigned to every marked layer, whether or not the dialog
-                                // was accepted.
+                                // The colour dialog edits a clone. When the dialog is accepted,
+                                // a copy of that colour is assigned to every marked layer.
                                 vdColor color = lay.PenColor.Clone() as vdColor ;
                                 frmColor frm = new frmColor(color);
-                                FenberelDialogs.ShowDialog(frm,mDocument,this);
+                                if (FenberelDialogs.ShowDialog(frm,mDocument,this) != DialogResult.OK)
+                                    return;
                                 
                                 foreach (ListViewItem itm in this.lstLayers.Items )
                                 {
                                     if (itm.ToolTipText.Equals("ON"))
                                     {
 										vdLayer layold=itm.Tag as vdLayer;
-										layold.PenColor=color ;
+										layold.PenColor=color.Clone() as vdColor ;
                                     }
                                 }
                                 RedrawList();
@@ -2491,9 +2491,10 @@ namespace MiviTro.Professional.Dialogs
 
                                 break;
                             case "lineweight":
-                                // The chosen weight is read and assigned however the dialog was
-                                // closed.
+                                // Leaving the line weight dialog without OK changes nothing.
                                 GetLineWeightDialog lwf=GetLineWeightDialog.Show(mDocument,this, lay.LineWeight,false);
+                                if (lwf.DialogResult != DialogResult.OK)
+                                    return;
                                 VdConstLineWeight lw = lwf.finalSelected;
                                 foreach (ListViewItem itm in this.lstLayers.Items)
                                 {
@@ -2542,7 +2543,7 @@ namespace MiviTro.Professional.Dialogs
                     return;
                 }
             }
-            else if (e.KeyCode==Keys.Delete)
+            else if (e.KeyCode==Keys.Delete && sender != this.LayerName)
             {
                 TreeNode treeitm = this.treeFilters.SelectedNode;
                 if (treeitm != null && (string)treeitm.Tag == "IsGroup")
@@ -2628,10 +2629,7 @@ namespace MiviTro.Professional.Dialogs
             bool found = false;
             try
             {
-                // The layer name is escaped before matching. Names with regex characters such as
-                // "." or "(" become "\." or "\(", so the escaped text is what the pattern must
-                // match.
-                layerName = System.Text.RegularExpressions.Regex.Escape(layerName);
+                // The layer name is matched as it is stored.
                 found= System.Text.RegularExpressions.Regex.IsMatch(layerName, filter,
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase
                 | System.Text.RegularExpressions.RegexOptions.Singleline
