@@ -710,8 +710,8 @@ namespace MiviTro.Professional.Dialogs
 				txtName.Visible = false;
 			else if (e.KeyCode == Keys.Return)
 			{
-				// Return saves here and then hides the editor, which fires LostFocus; that save
-				// runs a second time, and on the blank row it adds a second new row.
+				// Return saves here and then hides the editor with the LostFocus save held off,
+				// so the save runs only once.
 				if (lvItem != null && subitem != null)
 				{
 					vdLayersFilterClass lay = lvItem.Tag as vdLayersFilterClass;
@@ -730,7 +730,9 @@ namespace MiviTro.Professional.Dialogs
 					}
 					FillFilterResult();
 				}
+				mRaiseSelectedEvent = false;
 				txtName.Visible = false;
+				mRaiseSelectedEvent = true;
 			}
 		}
 
