@@ -501,8 +501,7 @@ namespace MiviTro.Professional.Dialogs
             FilterTypeOption item = null;
 
             // Each option stores the text of the filter-type combo as its Type; ApplyFilter
-            // matches that text against fixed names, so the combo text must stay equal to those
-            // names.
+            // matches that text against fixed names and their dictionary translations.
             switch (SelectedFilterType)
             {
                 case 0:
@@ -807,35 +806,35 @@ namespace MiviTro.Professional.Dialogs
             vdFilterObject filter = new vdFilterObject();
             foreach (FilterTypeOption item in Filters[mCurrentFilter].FilterOptions)
             {
-                if (item.Type.CompareTo("Figure Type") == 0)
+                if (IsFilterType(item.Type, "Figure Type"))
                 {
                     filter.Types.AddItem(item.Value);
                 }
-                else if (item.Type.CompareTo("Layer Name") == 0)
+                else if (IsFilterType(item.Type, "Layer Name"))
                 {
                     filter.Layers.AddItem(item.Value);
                 }
-                else if (item.Type.CompareTo("Linetype") == 0)
+                else if (IsFilterType(item.Type, "Linetype"))
                 {
                     filter.PenStyles.AddItem(item.Value);
                 }
-                else if (item.Type.CompareTo("PenColor") == 0)
+                else if (IsFilterType(item.Type, "PenColor"))
                 {
                     filter.PenColors.AddItem(item.Value);
                 }
-                else if (item.Type.CompareTo("Block Name") == 0)
+                else if (IsFilterType(item.Type, "Block Name"))
                 {
                     filter.Blocks.AddItem(item.Value);
                 }
-                else if (item.Type.CompareTo("TextStyle") == 0)
+                else if (IsFilterType(item.Type, "TextStyle"))
                 {
                     filter.TextStyles.AddItem(item.Value);
                 }
-                else if (item.Type.CompareTo("DimStyle") == 0)
+                else if (IsFilterType(item.Type, "DimStyle"))
                 {
                     filter.DimStyles.AddItem(item.Value);
                 }
-                else if (item.Type.CompareTo("xProperty") == 0)
+                else if (IsFilterType(item.Type, "xProperty"))
                 {
                     if (item.Value.Contains(" = "))
                     {
@@ -883,7 +882,7 @@ namespace MiviTro.Professional.Dialogs
             {
                 foreach (FilterTypeOption item in Filters[mCurrentFilter].FilterOptions)
                 {
-                    if (!(item.Type.CompareTo("xProperty") == 0))
+                    if (!IsFilterType(item.Type, "xProperty"))
                         continue;
                     if (!item.Value.Contains(" = "))
                         continue;
@@ -919,6 +918,11 @@ namespace MiviTro.Professional.Dialogs
             }
 
             labFilteredEntities.Text = FilteredSelSet.Count.ToString() + " Filtered Entities";
+        }
+
+        private static bool IsFilterType(string type, string name)
+        {
+            return type.CompareTo(name) == 0 || type.CompareTo(GlobalizedDictionary.Dictionary[name]) == 0;
         }
 
         #endregion Apply Filter
