@@ -60,8 +60,7 @@ namespace MiviTro.Professional.Dialogs
         /// <summary>
         /// Builds the "n)   Name" entries that comboLayouts_SelectedIndexChanged parses back by
         /// skipping ")" plus three spaces. The numbering counts only visible, non-deleted layouts,
-        /// while printing maps index n to LayOuts[n-1]. The two agree only when no layout is
-        /// skipped.
+        /// and printing maps index n back to the same layout through GetShownLayout.
         /// </summary>
         private void LoadLayouts()
         {
@@ -146,6 +145,27 @@ namespace MiviTro.Professional.Dialogs
             if (panel2 == null || panel2.Controls == null || panel2.Controls.Count == 0)
                 return null;
             return panel2.Controls[0] as frmPrintManager;
+        }
+
+        private vdLayout GetShownLayout(int index)
+        {
+            int num = 0;
+            if (mDoc.Model.VisibleOnForms && !mDoc.Model.Deleted)
+            {
+                if (num == index)
+                    return mDoc.Model;
+                num++;
+            }
+            foreach (vdLayout lvd in mDoc.LayOuts)
+            {
+                if (lvd.VisibleOnForms && !lvd.Deleted)
+                {
+                    if (num == index)
+                        return lvd;
+                    num++;
+                }
+            }
+            return null;
         }
 
         /// <summary>
@@ -381,7 +401,7 @@ namespace MiviTro.Professional.Dialogs
                         if (index == 0)
                             renderlay = mDoc.Model;
                         else
-                            renderlay = mDoc.LayOuts[index - 1];
+                            renderlay = GetShownLayout(index);
                         if (renderlay != null)
                         {
                             vdprint.CopyFrom(renderlay.Printer);
@@ -408,7 +428,7 @@ namespace MiviTro.Professional.Dialogs
                         if (index == 0)
                             renderlay = mDoc.Model;
                         else
-                            renderlay = mDoc.LayOuts[index - 1];
+                            renderlay = GetShownLayout(index);
                         if (renderlay != null)
                         {
                             vdprint.CopyFrom(renderlay.Printer);
@@ -451,7 +471,7 @@ namespace MiviTro.Professional.Dialogs
                     if (index == 0)
                         renderlay = mDoc.Model;
                     else
-                        renderlay = mDoc.LayOuts[index - 1];
+                        renderlay = GetShownLayout(index);
                     if (renderlay != null)
                     {
                         printer.CopyFrom(renderlay.Printer);
