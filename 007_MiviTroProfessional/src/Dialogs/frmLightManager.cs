@@ -145,7 +145,10 @@ namespace MiviTro.Professional.Dialogs
 					// Re-adding a name whose light was removed clears its Deleted flag, so the
 					// earlier light and its properties come back.
 					if (light.Deleted ==true)
+					{
 						light.Deleted =false;
+						FillCombo();
+					}
 					else
 						MessageBox.Show(GlobalizedDictionary.Dictionary["Name Already Exists"]);
 				}
