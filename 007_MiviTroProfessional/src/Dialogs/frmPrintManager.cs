@@ -432,6 +432,7 @@ namespace MiviTro.Professional.Dialogs
             comboSaveToFile.Items.Add("JPG");
             comboSaveToFile.Items.Add("TIF");
             comboSaveToFile.Items.Add("PNG");
+            comboSaveToFile.Items.Add("TXT");
 
 
             // The combo order must match the Is...Export checks. When no format matches, PDF
@@ -454,6 +455,8 @@ namespace MiviTro.Professional.Dialogs
                 comboSaveToFile.SelectedIndex = 7;
             else if (mprinter.IsPngExport)
                 comboSaveToFile.SelectedIndex = 8;
+            else if (mprinter.IsLinesExport)
+                comboSaveToFile.SelectedIndex = 9;
             else
                 comboSaveToFile.SelectedIndex = 1;
         }
