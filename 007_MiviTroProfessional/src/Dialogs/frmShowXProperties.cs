@@ -416,11 +416,11 @@ namespace MiviTro.Professional.Dialogs
 						valuename = "REAL";
 						break;
 					case VdConstXPropType.XD_DIST:
-						name = conv.FormatLength((double)prop.PropValue);
+						name = conv.FormatLength(Convert.ToDouble(prop.PropValue));
 						valuename = "DIST";
 						break;
 					case VdConstXPropType.XD_SCALE:
-						name = conv.FormatLength((double)prop.PropValue);
+						name = conv.FormatLength(Convert.ToDouble(prop.PropValue));
 						valuename = "SCALE";
 						break;
 					case VdConstXPropType.XD_INT:
