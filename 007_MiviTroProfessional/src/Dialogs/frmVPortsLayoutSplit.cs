@@ -213,6 +213,8 @@ namespace MiviTro.Professional.Dialogs {
         /// DrawLayout.
         /// </summary>
         private void picPreview_Click(object sender, EventArgs e) {
+            if (this.listSplitStyle.SelectedItems.Count == 0)
+                return;
             MouseEventArgs mouse = e as MouseEventArgs;
             Point pt = new Point(mouse.X, mouse.Y);
             vdViewport vp = null;
