@@ -1300,7 +1300,7 @@ namespace MiviTro.Render
         {
             if (fig == null)
                 return;
-            if (!Isvalid)
+            if (!mIsvalid)
                 return;
             // Before the first full build every entity gets compiled anyway, so changes do not
             // need to be recorded.
