@@ -1539,7 +1539,7 @@ namespace MiviTro.Render
                 delta = extents.Min.Distance3D(extents.Max) * 0.1;
                 extents.AddPoint(extents.Min - new gPoint(delta, delta, delta));
                 extents.AddPoint(extents.Max + new gPoint(delta, delta, delta));                
-                mInitialsubentities = subentities;
+                mInitialsubentities = msubentities;
                 mInitialExtents = extents;
             }
 
