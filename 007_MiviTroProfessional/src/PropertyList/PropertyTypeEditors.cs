@@ -132,10 +132,8 @@ namespace MiviTro.Professional.PropertyList
             if (orig == null) 
                 return value;
 
-            // The reference point for the rubber band has to be in user coordinates, which is why
-            // the origin is converted here. The origin passed to the Vector below is this
-            // converted point.
-            orig = doc.World2UserMatrix.Transform(orig);
+            // The origin is picked in user coordinates, which the rubber band's reference point
+            // needs, so it is passed as it is.
             doc.Prompt("Target position:");
             gPoint pt2 = doc.ActionUtility.getUserRefPoint(orig) as gPoint;
             doc.Prompt(null);
@@ -143,10 +141,10 @@ namespace MiviTro.Professional.PropertyList
             if (pt2 == null) 
                 return value;
 
-            // The target comes back in user coordinates and is converted to world before the
-            // vector is built.
+            // Both points are in user coordinates and are converted to world before the vector is
+            // built.
             pt2 = doc.User2WorldMatrix.Transform(pt2);
-            return new Geometry.Vector(orig, pt2);
+            return new Geometry.Vector(doc.User2WorldMatrix.Transform(orig), pt2);
 
         }
     }
