@@ -41,7 +41,7 @@ namespace MiviTro.Professional.Serialize
 
 			string nameofobj = swname;
 			string line2 = sr.ReadLine();
-			if (line2 != null && line2.TrimStart(' ').StartsWith("facet"))
+			if (line2 != null && line2.TrimStart().StartsWith("facet", StringComparison.OrdinalIgnoreCase))
 				bAscii = true;
 			else
 				bAscii = false;
