@@ -376,13 +376,14 @@ namespace MiviTro.Professional.vdCollections
         #region Internal Members
         /// <summary>
         /// Collects every reference of every nesting level into docs, parents before children.
-        /// AddItem skips items already in docs, so a shared file appears once.
+        /// Items already in docs are skipped, so a shared file appears once.
         /// </summary>
         internal void GetAllXrefs(vdDocuments docs)
         {
             foreach (vdDocument doc in this)
             {
-                docs.AddItem(doc);
+                if (!docs.FindItem(doc))
+                    docs.mList.AddItem(doc);
                 doc.ExternalReferences.GetAllXrefs(docs);
             }
         }
