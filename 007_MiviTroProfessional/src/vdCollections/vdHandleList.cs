@@ -174,7 +174,7 @@ namespace MiviTro.Professional.vdCollections
             int count = 0;
             foreach (IVDHandle item in this)
             {
-                vdPrimary ipr = item as vdPrimary;
+                IvdDeleted ipr = item as IvdDeleted;
                 if (ipr == null || ipr.Deleted == false)
                     count++;
             }
