@@ -573,8 +573,8 @@ namespace MiviTro.Professional.vdCollections
         }
 		/// <summary>
 		/// Reads a .lin text stream: a name record followed by a data record defines one type.
-		/// Existing names are redefined only when redefineIfExist is true; otherwise AddItem leaves
-		/// the existing one as is and only undeletes it.
+		/// Existing names are redefined only when redefineIfExist is true; otherwise the existing
+		/// one is left as is and only undeleted.
 		/// </summary>
 		public bool Load(Stream stream, bool redefineIfExist)
 		{
@@ -746,6 +746,11 @@ namespace MiviTro.Professional.vdCollections
 								if (old != null & redefineIfExist)
 								{
 									old.MatchProperties(item, Document);
+								}
+								else if (old != null)
+								{
+									if (old.Deleted)
+										old.Deleted = false;
 								}
 								else
 								{
