@@ -525,9 +525,10 @@ namespace MiviTro.Professional.vdCollections
             // An invalid index throws even when the item would have been ignored as a duplicate.
             if (!mList.IsValidInsertIndex(index))
                 throw new ArgumentOutOfRangeException("vdArray:((index < 0) || (index > this._size))");
-            // Unlike AddItem, duplicate names are not checked here. A second item with an existing
-            // name makes the dictionary's Add throw.
+            // As in AddItem, an item whose Id or name already exists is quietly ignored.
             if (FindItem(value))
+                return;
+            if (FindName(value.Name) != null)
                 return;
             if (Document != null)
                 if (IsDocumentRegister)
