@@ -175,8 +175,8 @@ namespace vdColorComboBox
         }
 
         /// <summary>
-        /// Returns lay only if every selected figure has an equal pen color, otherwise null; an
-        /// empty selection returns lay.
+        /// Returns lay only if every selected figure with a pen color has an equal one, otherwise
+        /// null; an empty selection returns lay.
         /// </summary>
         private vdColor CheckColor(vdColor lay)
         {
@@ -184,6 +184,8 @@ namespace vdColorComboBox
             foreach (vdFigure fig in mgripset)
             {
                 temp = fig.PenColor;
+                if (temp == null)
+                    continue;
                 if (!temp.Equals(lay))
                     return null;
             }
