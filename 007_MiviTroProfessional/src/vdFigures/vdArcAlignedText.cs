@@ -1904,17 +1904,18 @@ namespace MiviTro.Professional.vdFigures
     {
       // Left and Center draw with decreasing angles, so when IsClockWise is false the string is
       // read from the end to keep the reading direction. IsClockWise flips both cases.
+      string s = GetDisplayString();
       if (!IsClockWise)
       {
         if (Orientation == OrientationEnum.Center || Orientation == OrientationEnum.Left)
-          return TextString[TextString.Length - 1 - i];
-        else return TextString[i];
+          return s[s.Length - 1 - i];
+        else return s[i];
       }
       else
       {
         if (Orientation == OrientationEnum.Center || Orientation == OrientationEnum.Left)
-          return TextString[i];
-        else return TextString[TextString.Length - 1 - i];
+          return s[i];
+        else return s[s.Length - 1 - i];
       }
     }
     double GetHalfCharLength(int i)
@@ -1922,7 +1923,7 @@ namespace MiviTro.Professional.vdFigures
       // An index outside the string gives zero width. The first and last characters rely on this
       // when the neighbour before them is asked for.
       if (i < 0) return 0;
-      if (i > TextString.Length - 1) return 0;
+      if (i > GetDisplayString().Length - 1) return 0;
       // Trim makes a space measure as an empty box, so spaces take up only what GetBaseTextBox
       // returns for empty text.
       string pathxs = getChar(i).ToString().Trim();
@@ -2000,7 +2001,7 @@ namespace MiviTro.Professional.vdFigures
           break;
         case OrientationEnum.Center:
           halfangstart = this.GetHalfCharLength(0);
-          halfangend = this.GetHalfCharLength(this.TextString.Length - 1);
+          halfangend = this.GetHalfCharLength(displaystring.Length - 1);
           dang1 = mRightOffset / Radius;
           dang2 = mLeftOffset / Radius;
           ang = this.StartAngle + dang1;
@@ -2019,7 +2020,7 @@ namespace MiviTro.Professional.vdFigures
           break;
         default:
           halfangstart = this.GetHalfCharLength(0);
-          halfangend = this.GetHalfCharLength(this.TextString.Length - 1);
+          halfangend = this.GetHalfCharLength(displaystring.Length - 1);
           // In FitToArc the first and last characters are pulled in by half their own width so
           // that their centers, not their edges, sit on the ends of the span.
           dang1 = (mRightOffset + halfangstart) / Radius;
