@@ -269,10 +269,9 @@ namespace MiviTro.Professional.vdFigures
             if (!isZero)
                 points.Add(this.getStartPoint());
             double g=rest;
-            // The comparison is strict with no tolerance. When the step divides the length
-            // exactly, the last point lands at clength and is skipped, so in that case the end
-            // point is never included.
-            while (g < clength)
+            // The tolerance check lets the last point at clength be included when the step
+            // divides the length exactly, so in that case the end point is still included.
+            while (g < clength || Globals.AreEqualLength(g, clength))
             {
                 points.Add(this.getPointAtDist(g));
                 g += length;
