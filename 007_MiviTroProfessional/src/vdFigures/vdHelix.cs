@@ -473,9 +473,9 @@ namespace MiviTro.Professional.vdFigures
                     switch (mConstrain)
                     {
                         case VdConstHelixConstrain.Height:
-                            // With Height constrained, Turns is recomputed from Height and
-                            // TurnHeight, so the value just set on Turns is overwritten.
-                            mTurns = Height / TurnHeight;
+                            // With Height constrained, TurnHeight is recomputed from Height and
+                            // the new Turns.
+                            mTurnHeight = Height / Turns;
                             break;
                         case VdConstHelixConstrain.TurnHeight:
                             // TurnHeight is held, so a new turn count stretches the overall
