@@ -373,6 +373,7 @@ namespace MiviTro.Professional.vdFigures
 
 		if (!Result)
 			return false ;
+		    int countBefore = intPoints.Count;
 		    // The candidate points are filtered by the requested mode. PointOnCurve applies the
 		    // ray restriction for this line and the real extent of the other curve.
 		    foreach (gPoint item in intPointsTmp) {
@@ -395,7 +396,7 @@ namespace MiviTro.Professional.vdFigures
 					    break;
 			    }
 		    }
-		    return Result;
+		    return intPoints.Count > countBefore;
 	    }
 
 	    /// <summary>
@@ -614,9 +615,10 @@ namespace MiviTro.Professional.vdFigures
                 return;
             this.BasePoint = mat.Transform(this.BasePoint);
             // The direction is transformed as a vector, which ignores translation, and is
-            // transformed in place before being assigned back.
-            mat.TransformVector(mDirection);
-            this.Direction = mDirection;
+            // transformed on a copy before being assigned back.
+            Vector dir = new Vector(this.Direction);
+            mat.TransformVector(dir);
+            this.Direction = dir;
             base.Transformby(mat);
 		}
 	    /// <summary>
