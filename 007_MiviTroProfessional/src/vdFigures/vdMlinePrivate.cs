@@ -220,8 +220,8 @@ namespace MiviTro.Professional.vdFigures
 
 		public override void Draw(vdRender render, object sender)
 		{
-			// The arc piece itself is passed as the sender, not any caller-supplied object.
-			render.DrawArc(this, this.mCenter, this.mstartangle, this.mendangle, this.mradius);
+			// The caller-supplied object is passed as the sender.
+			render.DrawArc(sender, this.mCenter, this.mstartangle, this.mendangle, this.mradius);
 		}
 	}
 
