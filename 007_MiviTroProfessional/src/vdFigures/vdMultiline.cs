@@ -810,15 +810,31 @@ namespace MiviTro.Professional.vdFigures
             hastrimm = polyline.Trim(entities, pt, out newEntity);
             if (hastrimm)
             {
-                // When trimming splits the path, this entity takes the vertices of the polyline
-                // that was split off and no second entity is returned.
-                if ((newEntity != null) && (newEntity is vdPolyline))
+                // When trimming splits the path, this entity keeps the remaining polyline piece and
+                // the piece that was split off is returned as a new multiline. When the remaining
+                // piece is empty (the start was cut away), this entity takes the split-off piece.
+                if ((newEntity != null) && (newEntity is vdPolyline) && polyline.Deleted)
                 {
                     vdPolyline poly = newEntity as vdPolyline;
                     VertexList.RemoveAll();
                     VertexList.AddRange(poly.VertexList);
                     Update();
                     newEntity = null;
+                }
+                else if ((newEntity != null) && (newEntity is vdPolyline))
+                {
+                    vdPolyline poly = newEntity as vdPolyline;
+                    var mult = new vdMultiline();
+                    mult.MatchProperties(this, this.Document);
+                    mult.VertexList.RemoveAll();
+                    mult.VertexList.AddRange(poly.VertexList);
+                    mult.Flags = mult.Flags & ~VdConstMultilineFlags.IsClosed;
+                    polyline.VertexList.RemoveEqualPoints();
+                    VertexList.RemoveAll();
+                    VertexList.AddRange(polyline.VertexList);
+                    Flags = Flags & ~VdConstMultilineFlags.IsClosed;
+                    Update();
+                    newEntity = mult;
                 }
                 else
                 {
@@ -1023,7 +1039,7 @@ namespace MiviTro.Professional.vdFigures
         {
             vdPolyline polyline = new vdPolyline();
             polyline.VertexList.AddRange(VertexList);
-            if (!polyline.PointOnCurve(givenPoint, false))
+            if (polyline.PointOnCurve(givenPoint, false))
                 return new gPoint(givenPoint);
             return polyline.getClosestPointTo(givenPoint);
         }
@@ -1791,7 +1807,7 @@ namespace MiviTro.Professional.vdFigures
                             double minoffset = 0;
                             GetMaxMinOffsetElement(false, out minoffset);
                             GetMaxMinOffsetElement(true, out maxoffset);
-                            if (mMultilineSegments == null)
+                            if (mMultilineSegments == null || (mFillpts == null && (MultilineStyle.Flags & VdMultilineFlags.Fill_on) != 0))
                                 CalculateMultilineSegments(maxoffset, minoffset);
                             // mMaxSegment = last element's segment count times element count. For
                             // example, 3 elements with 4 segments each give 12. It is the
