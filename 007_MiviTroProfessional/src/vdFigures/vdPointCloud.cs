@@ -280,10 +280,12 @@ namespace MiviTro.Professional.vdFigures
             this.PointSize = from.PointSize;
             this.digitQuality = from.digitQuality;
             
-            // Colours are copied only when the source has them; a null source leaves this cloud's
-            // colours unchanged.
+            // Colours are copied only when the source has them; a null source clears this cloud's
+            // colours.
             if (from.Colors != null)
                 this.Colors = new Int32Array(from.Colors.ArrayItems);
+            else
+                this.Colors = null;
         }
 
         /// <summary>
@@ -331,7 +333,7 @@ namespace MiviTro.Professional.vdFigures
             ObjectForIdResult ret = ObjectForIdResult.Continue;
             if (this.OnDrawItem(render, x, y, z, red, green, blue, usecolor, half_pointsize, index))
             {
-                drawpointCros_func(render, x, y, z, red, green, blue, usecolor, half_pointsize, index);
+                ret = drawpointCros_func(render, x, y, z, red, green, blue, usecolor, half_pointsize, index);
             }
             return ret;
         }
@@ -578,9 +580,13 @@ namespace MiviTro.Professional.vdFigures
 
                         pts.Add(transformMatrix.Transform(pp));
                     }
-                    // The existing colour array is read directly here, so merging onto a cloud
-                    // without colours depends on AddRange accepting null.
-                    cols.AddRange(this.Colors);
+                    // Existing colours are carried over; a cloud without colours contributes
+                    // black entries so colours stay aligned with points.
+                    if (this.Colors != null)
+                        cols.AddRange(this.Colors);
+                    else
+                        for (int i = 0; i < pts.Count; i++)
+                            cols.AddItem(0);
                 }
                 // The object matrix becomes the file's scale and offset, so points stay in file
                 // units.
@@ -612,10 +618,12 @@ namespace MiviTro.Professional.vdFigures
 
                 MiviTro.OpenLas.Native.LAS_Reader_close(ref handle);
                 this.points = pts;
-                // Colours are kept only when at least one record has a non-black colour; an
-                // all-black file leaves the previous Colors unchanged.
-                if (no_colors > 0)
+                // Colours are kept only when at least one record has a non-black colour or merged
+                // colours exist; otherwise Colors is cleared.
+                if (no_colors > 0 || (mergePoints && this.Colors != null))
                     this.Colors = cols;
+                else
+                    this.Colors = null;
             }
             catch
             {
@@ -932,8 +940,8 @@ namespace MiviTro.Professional.vdFigures
 				{
 					if(this.pc.PointSize<=1)
 						MiviTro.Render.OpenGL.OpenGLImports.glPointSize(Math.Max(1,render.PenStyle.GetPixelWidth(render)));
-					// One glBegin is opened per section; it must be closed in FInshed, which calls
-					// glEnd only when vertices were emitted.
+					// One glBegin is opened per section; it must be closed in FInshed, which always
+					// calls glEnd.
 					MiviTro.Render.OpenGL.OpenGLImports.glBegin(this.glPrimitive);
 
 				}
@@ -944,8 +952,8 @@ namespace MiviTro.Professional.vdFigures
             {
 				if(render.IsOpenGLRender)
 				{
-					if(glvertexes>0)
-						MiviTro.Render.OpenGL.OpenGLImports.glEnd();
+					MiviTro.Render.OpenGL.OpenGLImports.glEnd();
+					this.glvertexes = 0;
 				}
 
             }
@@ -1291,8 +1299,11 @@ namespace MiviTro.Professional.vdFigures
                     this.document.Prompt("Pick Window Points:");
                     StatusCode stat = layout.ActionUtility.getUserRectViewCS(null, out box);
                     this.document.Prompt(null);
-                    viewpoints = new gPoints();
-                    viewpoints.AddRange(box);
+                    if (stat == StatusCode.Success && box != null)
+                    {
+                        viewpoints = new gPoints();
+                        viewpoints.AddRange(box);
+                    }
                 }
                 else if (string.Compare(value, "wp", true) == 0)
                 {
@@ -1486,7 +1497,7 @@ namespace MiviTro.Professional.vdFigures
 			hash=hash*23+this.GetType().GetHashCode();
 
             // If the points have a zero hash the whole object reports zero.
-            int phash = points.GetCompareHashCode();
+            int phash = points != null ? points.GetCompareHashCode() : 0;
             if (phash == 0)
                 return 0;
             hash = hash * 23 + phash;
