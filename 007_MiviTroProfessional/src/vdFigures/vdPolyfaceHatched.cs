@@ -231,11 +231,11 @@ namespace MiviTro.Professional.vdFigures
             vdPolyfaceHatched pFrom = _from as vdPolyfaceHatched;
             if (pFrom == null)
                 return;
-            // Scale and angle are copied into the fields before HatchPattern is assigned, because
-            // that setter turns and scales the cloned pattern by whatever values are stored at
-            // that moment.
-            this.mhatchScale = pFrom.mhatchScale;
-            this.mhatchAngle = pFrom.mhatchAngle;
+            // The source pattern already carries the source's angle and scale, and the
+            // HatchPattern setter turns and scales the clone by whatever values are stored at
+            // that moment, so the fields are neutral while it runs and are copied afterwards.
+            this.mhatchScale = 1.0;
+            this.mhatchAngle = 0.0;
             // The origin is shared by reference here, unlike the HatchOrigin setter, which stores
             // a clone.
             this.mhatchOrigin = pFrom.mhatchOrigin;
@@ -243,6 +243,8 @@ namespace MiviTro.Professional.vdFigures
             // binds are refreshed. If this object already holds that same pattern instance, the
             // equality check returns early and nothing is transformed.
             this.HatchPattern = pFrom.HatchPattern;
+            this.mhatchScale = pFrom.mhatchScale;
+            this.mhatchAngle = pFrom.mhatchAngle;
         }
         #endregion
         #region Overrides
