@@ -327,10 +327,10 @@ namespace MiviTro.Professional.vdFigures
 
 			if (offsetDist < 0)
 			{
-				// An inward offset of at least the width or height would make a side zero or
+				// An inward offset of at least half the width or height would make a side zero or
 				// negative, so no curve is returned; for example, a 4 by 2 rect with offset -2
 				// gives an empty result.
-				if (Math.Abs(offsetDist) >= Math.Abs(Height) || Math.Abs(offsetDist) >= Math.Abs(Width))
+				if (2 * Math.Abs(offsetDist) >= Math.Abs(Height) || 2 * Math.Abs(offsetDist) >= Math.Abs(Width))
 					return rtnVal;
 			}
 
