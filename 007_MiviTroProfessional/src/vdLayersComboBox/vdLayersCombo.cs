@@ -207,14 +207,15 @@ namespace vdLayersComboBox
             mgripset = activated.Document.GetGripSelection();
         }
         /// <summary>
-        /// Returns lay only when every figure in the current grip selection is on it. An empty
+        /// Returns lay only when every figure in the current grip selection that has a layer is on
+        /// it. Figures with no layer are skipped. An empty
         /// selection returns lay.
         /// </summary>
         private vdLayer CheckLayer(vdLayer lay)
         {
            
             foreach (vdFigure fig in mgripset)
-                if (!fig.Layer.Equals(lay))
+                if (fig.Layer != null && !fig.Layer.Equals(lay))
                     return null;
             return lay;
 
