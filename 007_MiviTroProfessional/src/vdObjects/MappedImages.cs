@@ -254,10 +254,10 @@ namespace MiviTro.Professional.vdObjects
             get
             {
                 if (this.MaterialImage == null) return new Box();
-                // The unit square from (0,0) to (1,1) mapped through MaterialMatrix gives the
-                // placed extent; for example a matrix scaling by 2 and moving by (10,5) gives
-                // (10,5)-(12,7).
-                Box res = new Box(new gPoint(0, 0, 0), new gPoint(1, 1, 0));
+                // The rectangle from (0,0) to (1,1/Aspect) mapped through MaterialMatrix gives the
+                // placed extent; for example with a square image a matrix scaling by 2 and moving
+                // by (10,5) gives (10,5)-(12,7).
+                Box res = new Box(new gPoint(0, 0, 0), new gPoint(1, 1 / this.Aspect, 0));
                 res.TransformBy(MaterialMatrix);
                 return res;
             }
