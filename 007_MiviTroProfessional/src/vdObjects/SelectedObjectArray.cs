@@ -135,7 +135,7 @@ namespace MiviTro.Professional.vdObjects
                     // A candidate is dropped if its entity is already an owner of an earlier item.
                     // An entity reached at several stack levels is therefore added at most once in
                     // that role.
-                    if (obj.SelectedEntity != null && !selArray.Contains(obj))
+                    if (obj.SelectedEntity != null && obj.SelectedEntity.Entity != null && !selArray.Contains(obj))
                         selArray.AddItem(obj);
                 }
             }
@@ -191,7 +191,7 @@ namespace MiviTro.Professional.vdObjects
         /// </summary>
         internal bool Contains(SelectedObject obj)
         {
-            if (obj.SelectedEntity == null)
+            if (obj.SelectedEntity == null || obj.SelectedEntity.Entity == null)
                 return false;
             return mdictionary.ContainsKey(obj.SelectedEntity.Entity);
         }
