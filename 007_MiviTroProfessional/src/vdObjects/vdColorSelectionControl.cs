@@ -286,6 +286,7 @@ namespace MiviTro.Professional.vdObjects
             textRGB.Text = string.Format("{0},{1},{2}", HSLpalette.CurentColor.R, HSLpalette.CurentColor.G, HSLpalette.CurentColor.B);
             mcolor.FromSystemColor(HSLpalette.CurentColor);
             Alpha = (byte)nAlpha.Value;
+            mcolor.AlphaBlending = Alpha;
             flag = false;
         }
         void SetLabelColorIndex(System.Windows.Forms.Control label, int colorindex, bool asrgb=false)
@@ -1017,6 +1018,7 @@ namespace MiviTro.Professional.vdObjects
             HSLpalette.Hue = (int)nHue.Value;
             labelColor.BackColor = HSLpalette.CurentColor;
             mcolor.FromSystemColor(HSLpalette.CurentColor);           
+            mcolor.AlphaBlending = Alpha;
         }
 
         private void nSat_ValueChanged(object sender, EventArgs e)
@@ -1026,6 +1028,7 @@ namespace MiviTro.Professional.vdObjects
             HSLpalette.Saturation = (int)nSat.Value;
             labelColor.BackColor = HSLpalette.CurentColor;
             mcolor.FromSystemColor(HSLpalette.CurentColor);
+            mcolor.AlphaBlending = Alpha;
         }
 
         private void nLum_ValueChanged(object sender, EventArgs e)
@@ -1035,6 +1038,7 @@ namespace MiviTro.Professional.vdObjects
             HSLpalette.Luminance = (int)nLum.Value;
             labelColor.BackColor = HSLpalette.CurentColor;
             mcolor.FromSystemColor(HSLpalette.CurentColor);            
+            mcolor.AlphaBlending = Alpha;
         }
 
         private void buttonOKPalette_Click(object sender, EventArgs e)
