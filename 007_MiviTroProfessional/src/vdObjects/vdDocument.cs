@@ -364,7 +364,7 @@ namespace MiviTro.Professional.vdObjects
             if (Document != null && (Document.FileProperties.FilePermissions & vdFileProperties.FilePermissionsEnum.Edit) != vdFileProperties.FilePermissionsEnum.Edit)
             {
                 Document.RaiseGenericError("Action", "File does not have permission to Edit");
-                return true;
+                return false;
             }
             bool cancel = false;
             if (OnAddItem != null) OnAddItem(item, ref cancel);
