@@ -171,6 +171,13 @@ namespace MiviTro.Professional.vdObjects
             {
                 if (mColIndex[i] == index)
                 {
+                    if (mColSize.Equals(0) || mRowSize.Equals(0))
+                    {
+                        // Not painted yet; CreateImage locates the cell from mSelIndex.
+                        Selected = new Point(-1, -1);
+                        mSelIndex = index;
+                        continue;
+                    }
                     int row = (int)Math.Floor((float)i / (float)mCols);
                     int col = i - (mCols * row);
                     Selected = new Point((int)Math.Round(col * mColSize), (int)Math.Round(row * mRowSize));
