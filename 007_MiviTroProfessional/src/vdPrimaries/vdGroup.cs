@@ -325,6 +325,7 @@ namespace MiviTro.Professional.vdPrimaries
             var fig = item as vdFigure;
             this.mdictionary.Remove(fig.Id);
             this.mList.RemoveAt(Index);
+            fig.RemoveFromGroup(this);
         }
         ///<summary>
         ///Removes the first occurrence of a specific object from the
