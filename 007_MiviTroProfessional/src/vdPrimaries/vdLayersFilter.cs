@@ -514,9 +514,11 @@ namespace MiviTro.Professional.vdPrimaries
 				foreach (string cur2 in vstrstr)
 				{
 					// Keywords are matched case-sensitively in upper case, and the first keyword
-					// found in a condition decides which field it sets; TRUE and FALSE are matched
-					// in any case.
-					if (cur2.Contains("FROZEN"))
+					// found before any double quote in a condition decides which field it sets;
+					// TRUE and FALSE are matched in any case.
+					int keyEnd = cur2.IndexOf('"');
+					string key = keyEnd != -1 ? cur2.Substring(0, keyEnd) : cur2;
+					if (key.Contains("FROZEN"))
 					{
 						if (cur2.ToUpper().Contains("TRUE"))
 							item.Frozen = "true";
@@ -526,7 +528,7 @@ namespace MiviTro.Professional.vdPrimaries
 							item.Frozen = "";
 					}
 					else
-						if (cur2.Contains("LOCKED"))
+						if (key.Contains("LOCKED"))
 						{
 							if (cur2.ToUpper().Contains("TRUE"))
 								item.Lock = "true";
@@ -536,7 +538,7 @@ namespace MiviTro.Professional.vdPrimaries
 								item.Lock = "";
 						}
 						else
-							if (cur2.Contains("PLOTTABLE"))
+							if (key.Contains("PLOTTABLE"))
 							{
 								if (cur2.ToUpper().Contains("TRUE"))
 									item.Plot = "true";
@@ -546,7 +548,7 @@ namespace MiviTro.Professional.vdPrimaries
 									item.Plot = "";
 							}
 							else
-								if (cur2.Contains("COLOR"))
+								if (key.Contains("COLOR"))
 								{
 									// The value runs from the first double quote to the end, with
 									// trailing quotes removed; a condition without a quote is
@@ -572,7 +574,7 @@ namespace MiviTro.Professional.vdPrimaries
 									}
 								}
 								else
-									if (cur2.Contains("LINETYPE"))
+									if (key.Contains("LINETYPE"))
 									{
 										int typeIndex = cur2.IndexOf('"');
 										if (typeIndex != -1)
@@ -589,7 +591,7 @@ namespace MiviTro.Professional.vdPrimaries
 										}
 									}
 									else
-										if (cur2.Contains("LINEWEIGHT"))
+										if (key.Contains("LINEWEIGHT"))
 										{
 											int colIndex = cur2.IndexOf('"');
 											if (colIndex != -1)
@@ -636,7 +638,7 @@ namespace MiviTro.Professional.vdPrimaries
 											}
 										}
 										else
-											if (cur2.Contains("OFF"))
+											if (key.Contains("OFF"))
 											{
 												// The OFF condition is inverted into the On field:
 												// OFF true stores On as "false".
@@ -647,7 +649,7 @@ namespace MiviTro.Professional.vdPrimaries
 												else
 													item.On = "";
 											}
-											else if (cur2.Contains("NAME"))
+											else if (key.Contains("NAME"))
 											{
 												int colIndex = cur2.IndexOf('"');
 												if (colIndex != -1)
