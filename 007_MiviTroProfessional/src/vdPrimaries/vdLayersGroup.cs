@@ -243,9 +243,10 @@ namespace MiviTro.Professional.vdPrimaries
 			if (this.FindItem(Object) == false)
 				return false;
 
+			vdLayer stored = this.mdictionary[Object.Id] as vdLayer;
 			this.mdictionary.Remove(Object.Id);
 
-			bool ok = this.mList.RemoveItem(Object);
+			bool ok = this.mList.RemoveItem(stored);
 
 			this.RemoveFromNextGroups(Object);
 
