@@ -453,7 +453,7 @@ namespace MiviTro.Professional.vdPrimaries
 																{
 																	referenceP = line.EndPoint;
 																}
-																isHandled = mparent.getOsnapPoints(ObjTrans, mode, pickpoi, referenceP, selecObject.segments[s].segmentIndex, osnpts);
+																isHandled = mparent.getOsnapPoints(ObjTrans, osmode, pickpoi, referenceP, selecObject.segments[s].segmentIndex, osnpts);
 															}
 															else if (glipAction.Selection[0] is vdPolyline)
 															{
@@ -470,7 +470,7 @@ namespace MiviTro.Professional.vdPrimaries
 																	{
 																		referenceP = pl.VertexList[1];
 																	}
-																	isHandled = mparent.getOsnapPoints(ObjTrans, mode, pickpoi, referenceP, selecObject.segments[s].segmentIndex, osnpts);
+																	isHandled = mparent.getOsnapPoints(ObjTrans, osmode, pickpoi, referenceP, selecObject.segments[s].segmentIndex, osnpts);
 																}
 															}
 														}
