@@ -170,9 +170,9 @@ namespace MiviTro.Professional.vdPrimaries
             viewCenter.y = tmp * gridY;
 
             int offset = 0;
-            // The row-parity flag comes from the index of the last row computed (tmp). It decides
-            // which hexagonal rows get the half-column shift.
-            if (Math.IEEERemainder(tmp, 2.0) == 0) offset = 0; else offset = 1;
+            // The row-parity flag comes from the indexes of the starting bottom row and of the
+            // starting half column. It decides which hexagonal rows get the half-column shift.
+            if (Math.IEEERemainder(Math.Round(pt_scr.y / gridY) + Math.Round(pt_scr.x / spacing), 2.0) == 0) offset = 0; else offset = 1;
 
             UR.z = 0;
 
