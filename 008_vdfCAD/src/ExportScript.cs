@@ -96,7 +96,7 @@ namespace vdfCAD
         private void CheckIfWebControlIsPresent()
         {
             // The test page option is shown only when the web control script exists.
-            if (File.Exists(Application.StartupPath + "..\\..\\vdWebControl\\webControl\\vdWebControl.js"))
+            if (File.Exists(Application.StartupPath + "\\..\\..\\vdWebControl\\webControl\\vdWebControl.js"))
             {
                 checkCreateTestPage.Visible = true;
             }
@@ -432,7 +432,7 @@ namespace vdfCAD
                 {
                     if (checkCreateTestPage.Checked)
                     {
-                        string strWebControlPath = Application.StartupPath + "..\\..\\vdWebControl\\webControl\\vdWebControl.js";
+                        string strWebControlPath = Application.StartupPath + "\\..\\..\\vdWebControl\\webControl\\vdWebControl.js";
                         // If the web control script is missing, the method returns without a
                         // message and the dialog stays open.
                         if (!File.Exists(strWebControlPath))
