@@ -114,7 +114,7 @@ namespace MiviTro.Actions
 		/// <summary>
 		/// The drag direction of the first segment sets the mode: moving left or straight up or
 		/// down gives crossing, moving right gives window. The stored points are already in view
-		/// space and are transformed again here.
+		/// space and are compared as they are.
 		/// </summary>
 		void SelectMode()
 		{
@@ -122,8 +122,8 @@ namespace MiviTro.Actions
 			{
 				return;
 			}
-			gPoint pt0 = Render.CurrentMatrix.Transform(retpts[0]);
-			gPoint pt1 = Render.CurrentMatrix.Transform(retpts[1]);
+			gPoint pt0 = retpts[0];
+			gPoint pt1 = retpts[1];
 			if (pt0.x >= pt1.x)
 			{
 				Mode = ModeEnum.SelectingCross;
