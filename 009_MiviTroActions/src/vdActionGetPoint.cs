@@ -422,7 +422,7 @@ namespace MiviTro.Actions
                                                 // FixArcOsnapExtension sets the direction. Example:
                                                 // radius 5 and length 2.5 move the point by 0.5
                                                 // radians.
-                                                p1 = m.Transform(arc.Center.Polar(Math.Abs(at) + (at < 0 ? -1 : 1) * l / arc.Radius, arc.Radius));
+                                                p1 = invm.Transform(m.Transform(arc.Center.Polar(Math.Abs(at) + (at < 0 ? -1 : 1) * l / arc.Radius, arc.Radius)));
                                             }
                                             else
                                                 return false;
