@@ -324,7 +324,7 @@ namespace MiviTro.Actions
 								double angle = BaseAction.FixArcOsnapExtension(osnap, null, ref startAngle, ref endAngle);
 								IArcSegment a = osnap.ObjectSnap as IArcSegment;
 								var m = a.ECSMatrix.GetInvertion() * osnap.Object2World;
-								retPoint = m.Transform(a.Center.Polar(System.Math.Abs(angle) + (angle < 0.0 ? -1 : 1) * distance / a.Radius, a.Radius));
+								retPoint = world2user.Transform(m.Transform(a.Center.Polar(System.Math.Abs(angle) + (angle < 0.0 ? -1 : 1) * distance / a.Radius, a.Radius)));
 							}
 							else return false;
                         }
