@@ -12,15 +12,21 @@ namespace MiviTro.Advanced
                                        int fromInclusive, int toExclusive)
         {
            ObjectForIdResult res = new ObjectForIdResult();
+           object sync = new object();
             System.Threading.Tasks.Parallel.For(
                     fromInclusive,
                     toExclusive,
                     (i, state) =>
                         {
-                                // Every iteration writes res, so the value returned is whichever
-                                // evaluation assigned it last.
-                                res = segment.Evaluate(i);
-                                if (res == ObjectForIdResult.Break)
+                                // Iterations write res under a lock; once a Break is stored,
+                                // later evaluations do not replace it.
+                                ObjectForIdResult r = segment.Evaluate(i);
+                                lock (sync)
+                                {
+                                    if (res != ObjectForIdResult.Break)
+                                        res = r;
+                                }
+                                if (r == ObjectForIdResult.Break)
                                 {
                                     // Break stops new iterations above i; lower ones still run.
                                     state.Break();
