@@ -61,6 +61,7 @@ namespace MiviTro.Actions
             {
                 Destroy(false);
             }
+            else DisposeResources();
 
             base.SelectControlWindow(controlWindow, memoryBitmap);
             // Creates nothing while the handle is missing, and then hide mode falls back to the
@@ -157,6 +158,7 @@ namespace MiviTro.Actions
                 // Takes a fresh snapshot on each Show and wraps it in a new brush, so erasing
                 // restores the current picture.
                 UpdateTexture();
+                if (mBrushHide != null) mBrushHide.Dispose();
                 mBrushHide = new System.Drawing.TextureBrush(mTextureBitmap);
 
             }
