@@ -157,7 +157,7 @@ namespace MiviTro.Actions
                 // code draws nothing.
                 if (pointTypes[i] == 0) pointTypes[i] = 6;//MoveTo
                 else if (pointTypes[i] == 1) pointTypes[i] = 2;//LineTo
-                else if (pointTypes[i] == 2) pointTypes[i] = 3;
+                else if (pointTypes[i] == 2) pointTypes[i] = 1;//CloseFigure
                 else if (pointTypes[i] == 3) pointTypes[i] = 2;
                 else pointTypes[i] = 2;
 
@@ -175,6 +175,8 @@ namespace MiviTro.Actions
                 }
                 else if (pointTypes[i] == 1)//CloseFigure
                 {
+                    System.Windows.Forms.ControlPaint.DrawReversibleLine(new System.Drawing.Point((int)currPoint.X, (int)currPoint.Y), new System.Drawing.Point((int)points[i].X, (int)points[i].Y), SystemPenColor);
+                    currPoint = points[i];
                     System.Windows.Forms.ControlPaint.DrawReversibleLine(new System.Drawing.Point((int)points[i].X, (int)points[i].Y), new System.Drawing.Point((int)lastPoint.X, (int)lastPoint.Y), SystemPenColor);
                 }
             }
