@@ -307,8 +307,8 @@ namespace MiviTro.Fonts
 
                 if ((flags & 0x0001) != 0)
                 {
-                    Arg1 = ttfreader.readUShort();
-                    Arg2 = ttfreader.readUShort();
+                    Arg1 = (flags & 0x0002) != 0 ? ttfreader.readShort() : ttfreader.readUShort();
+                    Arg2 = (flags & 0x0002) != 0 ? ttfreader.readShort() : ttfreader.readUShort();
                 }
                 else
                 {
@@ -350,11 +350,11 @@ namespace MiviTro.Fonts
 
                 if ((flags & 0x0002) != 0)
                 {
-                    glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(GlyphIndex, flags, matrix));
+                    glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(GlyphIndex, flags, matrix) { Arg1 = Arg1, Arg2 = Arg2 });
                 }
                 else
                 {
-                    glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(GlyphIndex, flags, Arg1, Arg2));
+                    glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(GlyphIndex, flags, matrix));
                 }
 
             } while ((flags & 0x0020) != 0); //MORE_COMPONENTS
