@@ -34,7 +34,7 @@ namespace MiviTro.Render
 			if (MemoryBitmap==null)return; 
 			if (IsLock)return;
 			bmpData = MemoryBitmap.LockBits(new Rectangle(0, 0,MemoryBitmap.Width, MemoryBitmap.Height),
-											System.Drawing.Imaging.ImageLockMode.ReadOnly, MemoryBitmap.PixelFormat);
+											System.Drawing.Imaging.ImageLockMode.ReadWrite, MemoryBitmap.PixelFormat);
 			memSurface =new PixelDrawingSurface(bmpData,(Palette!=null)?Palette.Background:BkColor);
 											
 		}
