@@ -13,6 +13,6 @@ namespace MiviTro.Render.GDIDraw
        /// Sequential layout keeps these fields in native order, so reordering or inserting fields
        /// would misalign every later member.
        /// </summary>
-       public BITMAP dsBm; public BITMAPINFOHEADER dsBmih; public int[] dsBitfields; public IntPtr dshSection; public int dsOffset;
+       public BITMAP dsBm; public BITMAPINFOHEADER dsBmih; [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)] public int[] dsBitfields; public IntPtr dshSection; public int dsOffset;
       }
 }
