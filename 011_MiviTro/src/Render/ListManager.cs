@@ -314,6 +314,9 @@ namespace MiviTro.Render
             OpenGLImports.glDisableClientState(OpenGLImports.Arrays.GL_EDGE_FLAG_ARRAY);
 
 
+            if (drawbuffer.bufid != 0)
+                OpenGLImports.Extension.glBindBufferARB(OpenGLImports.Extension.BufferDataType.GL_ARRAY_BUFFER_ARB, 0);
+
             // After the attribute pop, the shader flags are read back from the restored GL
             // lighting and texture state so both agree again.
             OpenGLImports.glPopAttrib();
@@ -355,6 +358,7 @@ namespace MiviTro.Render
                 OpenGLImports.Extension.glBufferDataARB(OpenGLImports.Extension.BufferDataType.GL_ARRAY_BUFFER_ARB, size + edgesSize, IntPtr.Zero, OpenGLImports.Extension.BufferDataUsage.GL_STATIC_DRAW_ARB);
                 OpenGLImports.Extension.glBufferSubDataARB(OpenGLImports.Extension.BufferDataType.GL_ARRAY_BUFFER_ARB, 0, size, newBuffer.pointer(-1));
                 OpenGLImports.Extension.glBufferSubDataARB(OpenGLImports.Extension.BufferDataType.GL_ARRAY_BUFFER_ARB, size, edgesSize, newBuffer.EdgesPtr);
+                OpenGLImports.Extension.glBindBufferARB(OpenGLImports.Extension.BufferDataType.GL_ARRAY_BUFFER_ARB, 0);
                 // The constant colour is copied out of the first vertex's doubles 4..7 because
                 // CallDrawBuffer reads color from the wrapper, not from the GPU buffer.
                 newBuffer.color = new double[] { newBuffer[4], newBuffer[5], newBuffer[6], newBuffer[7] };
