@@ -152,6 +152,16 @@ namespace MiviTro.Generics
         private Button butLinetypeImport;
 		private bool msorted=true;
         /// <summary>
+        /// A value-type entry in the list box together with its position in the collection.
+        /// </summary>
+        private class ValueListItem
+        {
+            public readonly object Value;
+            public readonly int Position;
+            public ValueListItem(object value, int position) { Value = value; Position = position; }
+            public override string ToString() { return Value == null ? "" : Value.ToString(); }
+        }
+        /// <summary>
         /// Initializes a new instance of the <see cref="vdCollectionEditor"/> class.
         /// </summary>
         public vdCollectionEditor(IEnumerable collection, bool sorted)
@@ -297,13 +307,15 @@ namespace MiviTro.Generics
             {
                 // Value-type entries are never wrapped in CollectionListItem, so they are not
                 // numbered even when unsorted.
+                int position = 0;
                 if (mValueTyleCollection != null)
                     foreach (object obj in mValueTyleCollection)
                     {
+                        position++;
                         if (obj is IvdDeleted)
                             if (((IvdDeleted)(obj)).Deleted)
                                 continue;
-                        listBox.Items.Add(obj);
+                        listBox.Items.Add(new ValueListItem(obj, position - 1));
                     }
             }
             // Set after filling. Turning sorting on also sorts the items already present.
@@ -321,7 +333,8 @@ namespace MiviTro.Generics
 			// edits them as text through Value.
 			if (this.mValueTyleCollection!=null )
 			{
-				this.propertyGrid.SelectedObject=new WrapObj (listBox.SelectedItem);
+				ValueListItem valueItem = listBox.SelectedItem as ValueListItem;
+				this.propertyGrid.SelectedObject=new WrapObj (valueItem != null ? valueItem.Value : null);
 				return;
 			}
 			// Numbered entries are unwrapped so the grid edits the collection item, not the
@@ -343,14 +356,18 @@ namespace MiviTro.Generics
 
             index = listBox.SelectedIndex;
             selectedObj = listBox.SelectedItem;
-            // SetValue receives the list box index, so that index has to equal the value's
-            // position in the value-type collection.
+            // SetValue receives the value's position in the value-type collection, kept with
+            // the list entry.
             if (this.propertyGrid.SelectedObject is WrapObj)
             {
                 selectedObj = ((WrapObj)this.propertyGrid.SelectedObject).Wrapper;
 
                 if (mValueTyleCollection != null)
-                    mValueTyleCollection.SetValue(index, selectedObj);
+                {
+                    int position = ((ValueListItem)listBox.SelectedItem).Position;
+                    mValueTyleCollection.SetValue(position, selectedObj);
+                    selectedObj = new ValueListItem(selectedObj, position);
+                }
             }
 
             this.listBox.Items.RemoveAt(index);
