@@ -703,10 +703,10 @@ namespace MiviTro.SolidModel
                 public int items;
 
                 /// <summary>
-                /// generates the hash for the distance by rounding it to 8 decimals and taking its integer part
+                /// generates the hash for the distance by rounding it to 8 decimals and hashing the rounded value
                 /// </summary>                
                 public static int getdistanceHash(double distance)
-                { return (int)(Math.Round(distance, 8)); }
+                { return Math.Round(distance, 8).GetHashCode(); }
             }
         }
 
