@@ -548,10 +548,10 @@ namespace MiviTro.SolidModel
             //convert inside face lines to not visible
             for (int i = 0; i < cp.facelist.Count; i += 5)
             {
-                int i1 = cp.facelist[i] - 1;
-                int i2 = cp.facelist[i + 1] - 1;
-                int i3 = cp.facelist[i + 2] - 1;
-                int i4 = cp.facelist[i + 3] - 1;
+                int i1 = Math.Abs(cp.facelist[i]) - 1;
+                int i2 = Math.Abs(cp.facelist[i + 1]) - 1;
+                int i3 = Math.Abs(cp.facelist[i + 2]) - 1;
+                int i4 = Math.Abs(cp.facelist[i + 3]) - 1;
                 // The sign is set negative first and restored only when a match is found, so the
                 // result does not depend on the sign the clipper gave.
                 gPoint pt = gPoint.MidPoint((gPoint)cp.vertices[i1], (gPoint)cp.vertices[i2]);
@@ -885,7 +885,7 @@ namespace MiviTro.SolidModel
                 double c4z = 0;
 
                 // Per-vertex colors replace the record's color index with -2. Color channels are
-                // copied here as 0..255 values, not scaled to 0..1.
+                // scaled here to the 0..1 range.
                 colorindex = FaceList[i + 4];
                 if (ret.hasColors)
                 {
@@ -907,21 +907,21 @@ namespace MiviTro.SolidModel
                         c4 = cl[Math.Abs(i4) - 1];
                     }
 
-                    c1x = c1.R;
-                    c1y = c1.G;
-                    c1z = c1.B;
+                    c1x = c1.R / 255.0;
+                    c1y = c1.G / 255.0;
+                    c1z = c1.B / 255.0;
 
-                    c2x = c2.R;
-                    c2y = c2.G;
-                    c2z = c2.B;
+                    c2x = c2.R / 255.0;
+                    c2y = c2.G / 255.0;
+                    c2z = c2.B / 255.0;
 
-                    c3x = c3.R;
-                    c3y = c3.G;
-                    c3z = c3.B;
+                    c3x = c3.R / 255.0;
+                    c3y = c3.G / 255.0;
+                    c3z = c3.B / 255.0;
 
-                    c4x = c4.R;
-                    c4y = c4.G;
-                    c4z = c4.B;
+                    c4x = c4.R / 255.0;
+                    c4y = c4.G / 255.0;
+                    c4z = c4.B / 255.0;
                 }
 
                 if (TexCoords != null)
@@ -1120,17 +1120,17 @@ namespace MiviTro.SolidModel
                 {
                     if (trgle.colorindex == -1)
                     {
-                        pf.Colors.SetAt(Math.Abs(trgle.i1) - 1, Color.Empty);
-                        pf.Colors.SetAt(Math.Abs(trgle.i2) - 1, Color.Empty);
-                        pf.Colors.SetAt(Math.Abs(trgle.i3) - 1, Color.Empty);
+                        pf.Colors.SetAt(Math.Abs(i1) - 1, Color.Empty);
+                        pf.Colors.SetAt(Math.Abs(i2) - 1, Color.Empty);
+                        pf.Colors.SetAt(Math.Abs(i3) - 1, Color.Empty);
                     }
                     else
                     {
-                        pf.Colors.SetAt(Math.Abs(trgle.i1) - 1, Color.FromArgb(255, (int)(trgle.c1r * 255),
+                        pf.Colors.SetAt(Math.Abs(i1) - 1, Color.FromArgb(255, (int)(trgle.c1r * 255),
                             (int)(trgle.c1g * 255), (int)(trgle.c1b * 255)));
-                        pf.Colors.SetAt(Math.Abs(trgle.i2) - 1, Color.FromArgb(255, (int)(trgle.c2r * 255),
+                        pf.Colors.SetAt(Math.Abs(i2) - 1, Color.FromArgb(255, (int)(trgle.c2r * 255),
                             (int)(trgle.c2g * 255), (int)(trgle.c2b * 255)));
-                        pf.Colors.SetAt(Math.Abs(trgle.i3) - 1, Color.FromArgb(255, (int)(trgle.c3r * 255),
+                        pf.Colors.SetAt(Math.Abs(i3) - 1, Color.FromArgb(255, (int)(trgle.c3r * 255),
                             (int)(trgle.c3g * 255), (int)(trgle.c3b * 255)));
                     }
                 }
