@@ -116,7 +116,7 @@ namespace vdDXF
                 throw new Exception("Proxy bytes Error :" + ((proxyType)type).ToString());
             return reader.ReadBytes(count);
         }
-        private static void proxyreadObject(vdEntities ents, BinaryReader reader, vdDocument document, vdFigure matchPropertiesFig, Stack<Matrix> matstack, vdColor currentColor, string currentlayerName, string currentLineTypeName, int currentlayer, int currentLineType, int cuurentFillOn, int currentLineWeight, double currentLtScale, double currentThickness)
+        private static void proxyreadObject(vdEntities ents, BinaryReader reader, vdDocument document, vdFigure matchPropertiesFig, Stack<Matrix> matstack, vdColor currentColor, ref string currentlayerName, ref string currentLineTypeName, ref int currentlayer, ref int currentLineType, ref int cuurentFillOn, ref int currentLineWeight, ref double currentLtScale, ref double currentThickness)
         {
             int blockSz = reader.ReadInt32();
             int type = reader.ReadInt32();
@@ -611,7 +611,7 @@ namespace vdDXF
             double currentThickness = 0;
             while (reader.BaseStream.Position < size)
             {
-                ReadProxy.proxyreadObject(vds, reader, document, matchPropertiesFig, matstack, currentColor, currentlayerName, currentLineTypeName, currentlayer, currentLineType, cuurentFillOn, currentLineWeight, currentLtScale, currentThickness);
+                ReadProxy.proxyreadObject(vds, reader, document, matchPropertiesFig, matstack, currentColor, ref currentlayerName, ref currentLineTypeName, ref currentlayer, ref currentLineType, ref cuurentFillOn, ref currentLineWeight, ref currentLtScale, ref currentThickness);
             }
             reader.Close();
             return vds;
