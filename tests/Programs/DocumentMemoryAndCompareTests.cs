@@ -73,5 +73,28 @@ namespace Tests.Programs
                 Assert.Empty(result.Drawing1Exclusive);
             }
         }
+
+        [Fact]
+        public void CompareTypedWithTwoFileNamesOfBracesShowsTheComparison()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "compare_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                using (SimpleCadSession s = new SimpleCadSession())
+                {
+                    s.Type("circle", "30,0", "5");
+                    Assert.True(s.Doc.SaveAs(Path.Combine(folder, "plan{1}.vdml")));
+                    s.Type("line", "0,0", "10,0", "");
+                    Assert.True(s.Doc.SaveAs(Path.Combine(folder, "plan{2}.vdml")));
+                    Assert.True(s.Type("compare " + Path.Combine(folder, "plan{1}.vdml") + " " + Path.Combine(folder, "plan{2}.vdml")));
+                    Assert.Equal("Compare plan{1}.vdml with plan{2}.vdml", s.Doc.FileName);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

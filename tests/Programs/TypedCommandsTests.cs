@@ -79,6 +79,21 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void Circle3TanEndsWithNoCircleWhenAPolylineIsPicked()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "20,0", "");
+                s.Type("circle", "10,10", "3");
+                s.Type("polyline", "0,20", "20,20", "20,25", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(40, 40)); return 0; });
+                Assert.False(s.Type("circle3tan", new gPoint(5, 0), new gPoint(13, 10), new gPoint(5, 20)));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Single(s.Doc.Model.Entities.OfType<vdCircle>());
+            }
+        }
+
+        [Fact]
         public void TrimExtendAndFilletEndOnEnter()
         {
             using (SimpleCadSession s = new SimpleCadSession())

@@ -115,6 +115,24 @@ namespace Tests.Programs
                 vdLine[] lines = s.Doc.Model.Entities.OfType<vdLine>().ToArray();
                 Assert.Equal(2, lines.Length);
                 Assert.True(lines[1].StartPoint.AreEqual(new gPoint(10, 15)), lines[1].StartPoint.ToString());
+                // the copies that a caller places at several points each join a new group of their own
+                s.Doc.Groups.Add("Door").AddItem(lines[0]);
+                Assert.True(s.Doc.CommandAction.CmdCopy(lines[0], new gPoint(0, 0), new gPoints(new[] { new gPoint(0, 50), new gPoint(0, 60) })));
+                Assert.Equal(1, s.Doc.Groups.FindName("vdCopy1_Door").Count);
+                Assert.Equal(1, s.Doc.Groups.FindName("vdCopy2_Door").Count);
+            }
+        }
+
+        [Fact]
+        public void ScaleTakesATypedPointAsItsFactor()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                // the factor is the point's distance from the base point, 2; Enter scales z too
+                s.Type("scale all 0,0 2,0", "");
+                Assert.Equal(0, s.Unanswered);
+                Assert.True(Last<vdLine>(s).EndPoint.AreEqual(new gPoint(20, 0)), Last<vdLine>(s).EndPoint.ToString());
             }
         }
 
@@ -207,6 +225,12 @@ namespace Tests.Programs
                 s.Type("mtext", "30,0", "2", "0", (Action)(() => { s.Press(Keys.H, 'h'); s.Press(Keys.I, 'i'); }), "");
                 Assert.Equal(0, s.Unanswered);
                 Assert.Equal("hi", Last<vdMText>(s).TextString);
+                // a leader ended at its first text line undoes as one step, and the next undo takes the mtext back
+                s.Type("leader", "40,0", "50,10", "", "");
+                s.Type("undo");
+                s.Type("undo");
+                Assert.True(Last<vdLeader>(s).Deleted);
+                Assert.True(Last<vdMText>(s).Deleted);
             }
         }
 
@@ -247,6 +271,10 @@ namespace Tests.Programs
                 Assert.True(editing.IsVisible());
                 Assert.Equal("Big Hello World", text.TextString);
                 Assert.True(text.IsVisible());
+                // the text picked at a point typed after the command name
+                s.Type("textedit 12,31", (Action)delegate { s.Press(Keys.X, 'X'); s.Press(Keys.Enter, '\r'); });
+                Assert.Equal(0, s.Unanswered);
+                Assert.Contains("X", text.TextString);
             }
         }
 
