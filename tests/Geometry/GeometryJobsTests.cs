@@ -92,6 +92,17 @@ namespace Tests.Geometry
             var ppp = Apollonius.PPP(new gPoint(0, 0), new gPoint(4, 0), new gPoint(0, 4));
             AssertPoint(2, 2, ppp.Center);
             Assert.Equal(Math.Sqrt(8), ppp.Radius, 9);
+            // three lines, the first two parallel: the two circles in the strip touch all three
+            var l1 = new Apollonius.ApolloniusLine(new gPoint(0, 0), new gPoint(10, 0));
+            var l2 = new Apollonius.ApolloniusLine(new gPoint(0, 4), new gPoint(10, 4));
+            var l3 = new Apollonius.ApolloniusLine(new gPoint(0, -1), new gPoint(3, 5));
+            vdArray<Apollonius.ApolloniusCircle> lll = Apollonius.LLL(l1, l2, l3);
+            Assert.Equal(2, lll.Count);
+            foreach (Apollonius.ApolloniusCircle c in lll)
+            {
+                Assert.Equal(2.0, c.Radius, 6);
+                Assert.Equal(2.0, c.Center.DistanceFromLine(l3.StartPoint, l3.EndPoint), 6);
+            }
         }
 
         [Fact]
@@ -129,6 +140,16 @@ namespace Tests.Geometry
                 Assert.Equal(16.0, Math.Abs(outline.Area()), 6);
                 Assert.Equal(16.0, outline.Length(), 6);
             }
+
+            // two triangles whose bases share only a part of the line y=0: the shared part is not outline
+            gTriangles two = new gTriangles();
+            two.AddItem(new gTriangle(new gPoint(0, 0, 0), new gPoint(3, 0, 0), new gPoint(0, 3, 0)));
+            two.AddItem(new gTriangle(new gPoint(4, 0, 0), new gPoint(1, 0, 0), new gPoint(4, -3, 0)));
+            regions = TrianglesRegions.getPlaneRegions(two, 1e-6, null);
+            Assert.Equal(1, regions.Count);
+            Assert.Equal(1, regions[0].Count);
+            Assert.Equal(9.0, Math.Abs(regions[0][0].Area()), 6);
+            Assert.Equal(8.0 + 6.0 * Math.Sqrt(2), regions[0][0].Length(), 6);
         }
 
         static Matrix TranslateZ(double z)
