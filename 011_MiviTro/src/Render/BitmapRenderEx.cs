@@ -42,7 +42,7 @@ namespace MiviTro.Render
 			
 			BitmapData bmpData = null;
 			bmpData = this.MemoryBitmap.LockBits(new Rectangle(0,0,this.MemoryBitmap.Width,this.MemoryBitmap.Height),
-										ImageLockMode.ReadOnly,
+										ImageLockMode.ReadWrite,
 										this.MemoryBitmap.PixelFormat);
 
 			// The palette background, when a palette is set, is the color that highlight gaps are
