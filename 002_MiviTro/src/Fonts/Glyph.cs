@@ -188,8 +188,8 @@ namespace MiviTro.Fonts
 				glyphIndex=ttfreader.readUShort();
 				if ((flags & 1)!=0) //ARG_1_AND_2_ARE_WORDS
 				{
-					arg1=ttfreader.readUShort();
-					arg2=ttfreader.readUShort();
+					arg1=(flags & 2)!=0?ttfreader.readShort():ttfreader.readUShort();
+					arg2=(flags & 2)!=0?ttfreader.readShort():ttfreader.readUShort();
 				}
 				else if ((flags & 2)!=0) //signed byte
 				{
@@ -229,7 +229,7 @@ namespace MiviTro.Fonts
 				if((flags & 2)!=0)
 					glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(glyphIndex,flags,OTFScale){Arg1=arg1,Arg2=arg2});
 				else 
-					glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(glyphIndex,flags,arg1,arg2));
+					glyph.SubGlyphsIndexes.Add(new CompositeSubGlyph(glyphIndex,flags,OTFScale));
 			}while((flags & 0x20)!=0);
 
 			//do not care if instructions are present
