@@ -136,7 +136,12 @@ namespace Tests.Actions
             // a sphere about world (10,0,0), cut through its center
             Assert.True(cmd.CmdSphere(new gPoint(0, 0, 0), 2.0, 4, 2));
             vdPolyface pf = Assert.IsType<vdPolyface>(LastEntity(doc));
+            // every vertex coloured red: the kept part stays red
+            pf.GradientColors = new MiviTro.Render.ElevatedGradientColors();
+            pf.GradientColors.IsIndexed = true;
+            for (int i = 0; i < pf.VertexList.Count; i++) pf.GradientColors.SetAt(i, System.Drawing.Color.Red);
             Assert.True(cmd.CmdSlice(pf, new gPoint(0, 0, 0), new Vector(1, 0, 0), false));
+            for (int i = 0; i < pf.VertexList.Count; i++) Assert.Equal(System.Drawing.Color.Red.ToArgb(), pf.Colors.GetAt(i, System.Drawing.Color.Empty).ToArgb());
             // half of it is left: with the origin taken as world (0,0,0) nothing or all would be
             Assert.NotEqual(0, pf.VertexList.Count);
             double side = pf.VertexList[0].x < 10.0 - 1e-9 || pf.VertexList[1].x < 10.0 - 1e-9 ? -1.0 : 1.0;
