@@ -71,6 +71,8 @@ namespace Tests.SolidModel
             Assert.Equal(Pface3pt.clipPointFlag.OutSide, cube.clipPoint(new gPoint(5, 5, 1), up, 0, out offset, true));
             Assert.Equal(double.MaxValue, offset);
             Assert.Equal(Pface3pt.clipPointFlag.OnSide, cube.clipPoint(new gPoint(0.7, 1.3, 2), up, 0, out offset, true));
+            // the centre of a unit cube: the ray meets the faces where their triangles join, 0.5 below and above
+            Assert.Equal(Pface3pt.clipPointFlag.InSide, Cube(0, 1).clipPoint(new gPoint(0.5, 0.5, 0.5), up, 0, out offset, true));
         }
     }
 }
