@@ -26,7 +26,8 @@ namespace Tests.Dxf
         {
             MemoryStream ms = new MemoryStream();
             BinaryWriter w = new BinaryWriter(ms);
-            w.Write(8 + 64); w.Write(0);            // header: whole size, type
+            w.Write(8 + 16 + 64); w.Write(0);       // header: whole size, type
+            w.Write(16); w.Write(25); w.Write(3.0); // block: size, POXY_THICKNESS 3 for the figures after it
             w.Write(64); w.Write(2);                // block: size, POXY_CIRCLE
             w.Write(1.0); w.Write(2.0); w.Write(0.0); // center
             w.Write(5.0);                           // radius
@@ -40,6 +41,7 @@ namespace Tests.Dxf
             Assert.Equal(5.0, circle.Radius, 9);
             Assert.Equal(1.0, circle.Center.x, 9);
             Assert.Equal(2.0, circle.Center.y, 9);
+            Assert.Equal(3.0, circle.Thickness, 9);
         }
     }
 }
