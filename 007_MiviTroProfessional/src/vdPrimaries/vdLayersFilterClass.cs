@@ -333,7 +333,6 @@ namespace MiviTro.Professional.vdPrimaries
             bool res = false;
             try
             {
-                layerName = Regex.Escape(layerName);
                 res = Regex.IsMatch(layerName, filter,
                                      RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.CultureInvariant);
             }
