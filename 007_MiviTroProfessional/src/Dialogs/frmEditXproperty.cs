@@ -134,11 +134,11 @@ namespace MiviTro.Professional.Dialogs
                          id = 6;
                          break;
                     case VdConstXPropType.XD_DIST:
-                        this.textstrValue.Text = format.FormatLength((double)this.mXprop.PropValue);
+                        this.textstrValue.Text = format.FormatLength(Convert.ToDouble(this.mXprop.PropValue));
                         id =7;
                         break;
                     case VdConstXPropType.XD_SCALE:
-                        textstrValue.Text = LUnits.DefaultTypeConverter.FormatLength((double)this.mXprop.PropValue);
+                        textstrValue.Text = LUnits.DefaultTypeConverter.FormatLength(Convert.ToDouble(this.mXprop.PropValue));
                         id = 8;
                         break;
                     case VdConstXPropType.XD_INT:
