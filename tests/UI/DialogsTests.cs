@@ -212,6 +212,31 @@ namespace Tests.UI
             }
         }
 
+        [Fact]
+        public void ColorDialogCancelledLeavesTheMarkedLayersColours()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                vdLayer layer = s.Doc.Layers.FindName("0");
+                vdLayer walls = s.Doc.Layers.Add("Walls");
+                MiviTro.Professional.vdObjects.vdColor green = new MiviTro.Professional.vdObjects.vdColor();
+                green.ColorIndex = 3;
+                walls.PenColor = green;
+                string before = layer.PenColor.ToString();
+                s.Type("layercontrol", OnDialog<LayersDialog>(dlg =>
+                {
+                    // Ctrl+A marks every layer, then the colour cell of layer 0 opens the colour dialog
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dlg, new object[] { new KeyEventArgs(Keys.Control | Keys.A) });
+                    ClickLayerCell(dlg, layer, 6);
+                }),
+                    OnDialog<frmColor>(dlg => SimpleCadSession.Field<Button>(SimpleCadSession.Field<Control>(dlg, "mSelection"), "buttonCancelPalette").PerformClick()),
+                    OnDialog<LayersDialog>(dlg => SimpleCadSession.Field<Button>(dlg, "Ok").PerformClick()));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(3, walls.PenColor.ColorIndex);
+                Assert.Equal(before, layer.PenColor.ToString());
+            }
+        }
+
         /// <summary>A click of the layers dialog's cell (MouseUp on the list), run after the answer so the dialog it opens is answered next.</summary>
         static void ClickLayerCell(LayersDialog dlg, vdLayer layer, int column)
         {
