@@ -160,6 +160,27 @@ namespace Tests.UI
         }
 
         [Fact]
+        public void XPropertiesDialogListsAFloatDistance()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", new gPoint(0, 0), new gPoint(10, 0), "");
+                vdFigure line = (vdFigure)s.Doc.Model.Entities[0];
+                line.XProperties.Add("gap", 2.5f);
+                line.XProperties.FindName("gap").TransformID = MiviTro.Professional.vdObjects.vdXProperty.TransformationType.WorldSpaceDist;
+                s.Type("props", new gPoint(5, 0), "");
+                string[] row = null;
+                ClickDots(s, Row(s.Framed.vdGrid, "XProperties"), OnDialog<frmShowXProperties>(dlg =>
+                {
+                    row = SimpleCadSession.Field<ListView>(dlg, "listXprops").Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text).ToArray();
+                    SimpleCadSession.Field<Button>(dlg, "butOK").PerformClick();
+                }));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Contains("DIST", row);
+            }
+        }
+
+        [Fact]
         public void OrthoButtonFollowsTheGrid()
         {
             using (SimpleCadSession s = new SimpleCadSession())
