@@ -115,6 +115,25 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void TrimOfAMultilinesMiddleKeepsBothEnds()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("multiline", "0,0", "20,0", "");
+                s.Type("line", "5,-15", "5,15", "");
+                s.Type("line", "15,-15", "15,15", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-10, -30), new gPoint(30, 30)); return 0; });
+                System.Action away = () => s.MoveTo(new gPoint(25, 25));
+                // the multiline is 20 wide: its lines lie at y = 10 and y = -10
+                Assert.True(s.Type("trim", new gPoint(5, 13), new gPoint(15, 13), "", new gPoint(10, 10), away, ""));
+                Assert.False(s.Stuck);
+                // the piece between the edges goes, the pieces up to them stay
+                Assert.Equal(new[] { "0-5", "15-20" }, s.Doc.Model.Entities.OfType<vdMultiline>().Where(m => !m.Deleted)
+                    .Select(m => Math.Round(m.VertexList.Min(v => v.x), 6) + "-" + Math.Round(m.VertexList.Max(v => v.x), 6)).OrderBy(t => t));
+            }
+        }
+
+        [Fact]
         public void RectDrawsARectangleFromTheTwoTypedCorners()
         {
             using (SimpleCadSession s = new SimpleCadSession())
