@@ -102,6 +102,20 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void UndoOfARotateTurnsAnXLineBack()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("xline", "0,0", "10,0", "");
+                s.Type("rotate", "all", "", "0,0", "90");
+                vdInfinityLine x = Last<vdInfinityLine>(s);
+                Assert.True(x.Direction.AreEqual(new Vector(0, 1, 0)), x.Direction.ToString());
+                s.Type("undo");
+                Assert.True(x.Direction.AreEqual(new Vector(1, 0, 0)), x.Direction.ToString());
+            }
+        }
+
+        [Fact]
         public void MoveAndCopyGoToTypedPoints()
         {
             using (SimpleCadSession s = new SimpleCadSession())
