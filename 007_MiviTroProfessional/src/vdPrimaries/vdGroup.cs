@@ -338,11 +338,12 @@ namespace MiviTro.Professional.vdPrimaries
             if (!FindItem(Object)) return false;
             // The dictionary entry goes first. The figure is unlinked only if the list removal
             // succeeded.
+            var stored = this.mdictionary[Object.Id] as vdFigure;
             this.mdictionary.Remove(Object.Id);
-            var res = this.mList.RemoveItem(Object);
+            var res = this.mList.RemoveItem(stored);
             if (res)
             {
-                Object.RemoveFromGroup(this);
+                stored.RemoveFromGroup(this);
             }
             return res;
         }
