@@ -34,6 +34,30 @@ namespace Tests.Document
         }
 
         [Fact]
+        public void AFileOpenedWithoutEditPermissionKeepsItsFiguresAndTakesNoNewOne()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "document_readonly_" + System.Guid.NewGuid().ToString("N") + ".vdml");
+            try
+            {
+                vdDocument doc = new vdDocument();
+                doc.New();
+                doc.Model.Entities.AddItem(new vdLine(doc, new gPoint(1, 2, 0), new gPoint(4, 6, 0)));
+                doc.FileProperties.FilePermissions = vdFileProperties.FilePermissionsEnum.Read;
+                Assert.True(doc.SaveAs(file));
+
+                vdDocument doc2 = new vdDocument();
+                Assert.True(doc2.Open(file));
+                Assert.Equal(1, doc2.Model.Entities.Count);
+                doc2.Model.Entities.AddItem(new vdLine(doc2, new gPoint(0, 0, 0), new gPoint(5, 0, 0)));
+                Assert.Equal(1, doc2.Model.Entities.Count);
+            }
+            finally
+            {
+                if (File.Exists(file)) File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void TheGpsMapOfTheFilePropertiesComesBackFromAVdmlFile()
         {
             string file = Path.Combine(Path.GetTempPath(), "document_gps_" + System.Guid.NewGuid().ToString("N") + ".vdml");
