@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -36,6 +37,32 @@ namespace Tests.Programs
                 // zoom e fits the circle as it is now
                 s.Type("zoom e");
                 Assert.Equal(10 * 1.05, s.Doc.ActiveLayOut.ViewSize, 6);
+            }
+        }
+
+        [Fact]
+        public void AHexagonalGridShowsEveryOtherRowHalfAColumnOverWhereverTheViewIs()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Doc.ActiveLayOut.Limits = new Box(new gPoint(-100, -100), new gPoint(100, 100));
+                s.Doc.ActiveLayOut.GridSpaceX = 4 * Math.Sqrt(3);
+                s.Doc.ActiveLayOut.GridSpaceY = 4;
+                s.Doc.ActiveLayOut.SnapStyle = MiviTro.Render.vdRender.VdConstSnapStyle.VdSnapHexagonal;
+                s.Doc.ActiveLayOut.GridMode = true;
+                // rows 2 apart, the points of a row 4√3 apart, those of odd rows half of it over, as the grid snap takes them
+                double gx = 4 * Math.Sqrt(3), gy = 2;
+                for (int i = 0; i < 6; i++)
+                {
+                    double d = 0.7 * i;
+                    s.Type("zoom w", string.Format(CultureInfo.InvariantCulture, "{0},{0}", d), string.Format(CultureInfo.InvariantCulture, "{0},{1}", 30 + d, 20 + d));
+                    for (int r = 4; r < 6; r++)
+                    {
+                        double x = 2 * gx + (r % 2) * 0.5 * gx;
+                        Assert.True(s.Drawn(new gPoint(x, r * gy)), "view " + i + ", row " + r);
+                        Assert.False(s.Drawn(new gPoint(x + 0.5 * gx, r * gy)), "view " + i + ", row " + r);
+                    }
+                }
             }
         }
 
