@@ -72,6 +72,20 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void PolylineUndoAtItsFirstPointAndAPointAtTheArcRadiusPrompt()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                // Undo keeps the start point; the point typed at the radius prompt gives the radius 5 from 10,0
+                Assert.True(s.Type("polyline", "0,0", "Undo", "10,0", "Arc", "Radius", "10,5", "10,10", ""));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(3, Polyline(s).VertexList.Count);
+                Assert.Equal(1.0, System.Math.Abs(Polyline(s).VertexList[1].Bulge), 9);
+                Assert.True(Polyline(s).VertexList[2].AreEqual(new gPoint(10, 10), 1e-9));
+            }
+        }
+
+        [Fact]
         public void PolylineCloseClosesIt()
         {
             using (SimpleCadSession s = new SimpleCadSession())
