@@ -134,6 +134,23 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void TrimCutsOnlyAtTheSelectedEdgesNotAtALineTheCursorPassed()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "5,-5", "5,5", "");
+                s.Type("line", "8,-5", "8,5", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                System.Action away = () => s.MoveTo(new gPoint(20, 20));
+                // the edge at x 5; the cursor passes over the line at y 0, then the line at x 8, which meets no edge, is picked and left whole
+                s.Type("trim", new gPoint(5, 3), "", (System.Action)(() => s.MoveTo(new gPoint(2, 0))), new gPoint(8, 3), away, "");
+                vdLine right = s.Doc.Model.Entities.OfType<vdLine>().Single(l => !l.Deleted && l.StartPoint.x == 8 && l.EndPoint.x == 8);
+                Assert.Equal(10.0, right.Length(), 6);
+            }
+        }
+
+        [Fact]
         public void RectDrawsARectangleFromTheTwoTypedCorners()
         {
             using (SimpleCadSession s = new SimpleCadSession())
