@@ -90,10 +90,10 @@ namespace MiviTro.Professional.CommandActions
                 case ArcPointType.Mid:
                     // The arc is solved in the plane's own 2D coordinates; the center is mapped
                     // back with the inverse matrix.
-                    retVal = Globals.ArcFrom3Points(m.Transform(p1), m.Transform(p2), m.Transform(newPosition), out ap, out rad, out st, out et);
+                    retVal = Globals.ArcFrom3Points(m.Transform(p1), m.Transform(newPosition), m.Transform(p2), out ap, out rad, out st, out et);
                     break;
                 case ArcPointType.End:
-                    retVal =  Globals.ArcFrom3Points(m.Transform(p1), m.Transform(newPosition), m.Transform(p2), out ap, out rad, out st, out et);
+                    retVal =  Globals.ArcFrom3Points(m.Transform(p1), m.Transform(p2), m.Transform(newPosition), out ap, out rad, out st, out et);
                     break;
             }
 
