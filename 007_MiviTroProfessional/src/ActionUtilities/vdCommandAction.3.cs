@@ -556,13 +556,12 @@ namespace MiviTro.Professional.ActionUtilities
 						switch (arcPointType)
 						{
 							case MiviTro.Professional.CommandActions.ActionArc3P.ArcPointType.Mid:
-								MiviTro.Geometry.Globals.ArcFrom3Points(m1.Transform(pnt1), m1.Transform(pnt2), m1.Transform(pnt3), out pnt, out radius, out startAngle, out endAngle);
+								MiviTro.Geometry.Globals.ArcFrom3Points(m1.Transform(pnt1), m1.Transform(pnt3), m1.Transform(pnt2), out pnt, out radius, out startAngle, out endAngle);
 								break;
 							case  MiviTro.Professional.CommandActions.ActionArc3P.ArcPointType.End:
-								// For End, the second and third points are swapped, so the second
-								// point given is treated as an arc end and the third as the point
-								// between.
-								MiviTro.Geometry.Globals.ArcFrom3Points(m1.Transform(pnt1), m1.Transform(pnt3), m1.Transform(pnt2), out pnt, out radius, out startAngle, out endAngle);
+								// For End, the second point given is treated as an arc end and the
+								// third as the point between; for Mid the third is the arc end.
+								MiviTro.Geometry.Globals.ArcFrom3Points(m1.Transform(pnt1), m1.Transform(pnt2), m1.Transform(pnt3), out pnt, out radius, out startAngle, out endAngle);
 								break;
 						}
 						pnt=m1.GetInvertion().Transform(pnt);
