@@ -63,6 +63,23 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void ArcThroughThreePointsRunsThroughTheSecondWhetherTheThirdIsClickedOrTypedAfterTheName()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                Assert.True(s.Type("arc", "3p", "0,0", "5,5", new gPoint(10, 0)));
+                Assert.True(s.Type("arc 3p 0,20 5,25 10,20"));
+                Assert.Equal(0, s.Unanswered);
+                vdArc[] arcs = s.Doc.Model.Entities.OfType<vdArc>().ToArray();
+                Assert.Equal(2, arcs.Length);
+                // both are the half circle from the first point over the second to the third
+                foreach (vdArc arc in arcs)
+                    Assert.Equal(5 * Math.PI, arc.Length(), 2);
+            }
+        }
+
+        [Fact]
         public void ExTrimCutsAwayThePiecesOnThePickedSide()
         {
             using (SimpleCadSession s = new SimpleCadSession())
