@@ -63,6 +63,23 @@ namespace Tests.Programs
         }
 
         [Fact]
+        public void ArcThroughThreePointsRunsThroughTheSecondWhetherTheThirdIsClickedOrTypedAfterTheName()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                Assert.True(s.Type("arc", "3p", "0,0", "5,5", new gPoint(10, 0)));
+                Assert.True(s.Type("arc 3p 0,20 5,25 10,20"));
+                Assert.Equal(0, s.Unanswered);
+                vdArc[] arcs = s.Doc.Model.Entities.OfType<vdArc>().ToArray();
+                Assert.Equal(2, arcs.Length);
+                // both are the half circle from the first point over the second to the third
+                foreach (vdArc arc in arcs)
+                    Assert.Equal(5 * Math.PI, arc.Length(), 2);
+            }
+        }
+
+        [Fact]
         public void ExTrimCutsAwayThePiecesOnThePickedSide()
         {
             using (SimpleCadSession s = new SimpleCadSession())
@@ -75,6 +92,21 @@ namespace Tests.Programs
                 Assert.Equal(0, s.Unanswered);
                 vdLine cut = s.Doc.Model.Entities.OfType<vdLine>().Single(l => !l.Deleted && l.StartPoint.y == l.EndPoint.y);
                 Assert.Equal(5.0, System.Math.Max(cut.StartPoint.x, cut.EndPoint.x), 2);
+            }
+        }
+
+        [Fact]
+        public void Circle3TanEndsWithNoCircleWhenAPolylineIsPicked()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "20,0", "");
+                s.Type("circle", "10,10", "3");
+                s.Type("polyline", "0,20", "20,20", "20,25", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(40, 40)); return 0; });
+                Assert.False(s.Type("circle3tan", new gPoint(5, 0), new gPoint(13, 10), new gPoint(5, 20)));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Single(s.Doc.Model.Entities.OfType<vdCircle>());
             }
         }
 
@@ -96,6 +128,42 @@ namespace Tests.Programs
                 Assert.Equal(new[] { 5.0, 5.0 }, s.Doc.Model.Entities.OfType<vdLine>().Where(l => l.StartPoint.y == l.EndPoint.y).Select(l => Math.Round(Math.Max(l.StartPoint.x, l.EndPoint.x), 6)));
                 s.Type("filletrad", "1", new gPoint(3, 0), away, "");
                 Assert.False(s.Stuck);
+            }
+        }
+
+        [Fact]
+        public void TrimOfAMultilinesMiddleKeepsBothEnds()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("multiline", "0,0", "20,0", "");
+                s.Type("line", "5,-15", "5,15", "");
+                s.Type("line", "15,-15", "15,15", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-10, -30), new gPoint(30, 30)); return 0; });
+                System.Action away = () => s.MoveTo(new gPoint(25, 25));
+                // the multiline is 20 wide: its lines lie at y = 10 and y = -10
+                Assert.True(s.Type("trim", new gPoint(5, 13), new gPoint(15, 13), "", new gPoint(10, 10), away, ""));
+                Assert.False(s.Stuck);
+                // the piece between the edges goes, the pieces up to them stay
+                Assert.Equal(new[] { "0-5", "15-20" }, s.Doc.Model.Entities.OfType<vdMultiline>().Where(m => !m.Deleted)
+                    .Select(m => Math.Round(m.VertexList.Min(v => v.x), 6) + "-" + Math.Round(m.VertexList.Max(v => v.x), 6)).OrderBy(t => t));
+            }
+        }
+
+        [Fact]
+        public void TrimCutsOnlyAtTheSelectedEdgesNotAtALineTheCursorPassed()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", "0,0", "10,0", "");
+                s.Type("line", "5,-5", "5,5", "");
+                s.Type("line", "8,-5", "8,5", "");
+                s.Run(() => { s.Doc.CommandAction.Zoom("w", new gPoint(-20, -20), new gPoint(30, 30)); return 0; });
+                System.Action away = () => s.MoveTo(new gPoint(20, 20));
+                // the edge at x 5; the cursor passes over the line at y 0, then the line at x 8, which meets no edge, is picked and left whole
+                s.Type("trim", new gPoint(5, 3), "", (System.Action)(() => s.MoveTo(new gPoint(2, 0))), new gPoint(8, 3), away, "");
+                vdLine right = s.Doc.Model.Entities.OfType<vdLine>().Single(l => !l.Deleted && l.StartPoint.x == 8 && l.EndPoint.x == 8);
+                Assert.Equal(10.0, right.Length(), 6);
             }
         }
 

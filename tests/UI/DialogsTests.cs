@@ -160,6 +160,27 @@ namespace Tests.UI
         }
 
         [Fact]
+        public void XPropertiesDialogListsAFloatDistance()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                s.Type("line", new gPoint(0, 0), new gPoint(10, 0), "");
+                vdFigure line = (vdFigure)s.Doc.Model.Entities[0];
+                line.XProperties.Add("gap", 2.5f);
+                line.XProperties.FindName("gap").TransformID = MiviTro.Professional.vdObjects.vdXProperty.TransformationType.WorldSpaceDist;
+                s.Type("props", new gPoint(5, 0), "");
+                string[] row = null;
+                ClickDots(s, Row(s.Framed.vdGrid, "XProperties"), OnDialog<frmShowXProperties>(dlg =>
+                {
+                    row = SimpleCadSession.Field<ListView>(dlg, "listXprops").Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text).ToArray();
+                    SimpleCadSession.Field<Button>(dlg, "butOK").PerformClick();
+                }));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Contains("DIST", row);
+            }
+        }
+
+        [Fact]
         public void OrthoButtonFollowsTheGrid()
         {
             using (SimpleCadSession s = new SimpleCadSession())
@@ -209,6 +230,31 @@ namespace Tests.UI
                 Assert.Equal(0, s.Unanswered);
                 Assert.True(okShows);
                 Assert.Equal(1, layer.PenColor.ColorIndex);
+            }
+        }
+
+        [Fact]
+        public void ColorDialogCancelledLeavesTheMarkedLayersColours()
+        {
+            using (SimpleCadSession s = new SimpleCadSession())
+            {
+                vdLayer layer = s.Doc.Layers.FindName("0");
+                vdLayer walls = s.Doc.Layers.Add("Walls");
+                MiviTro.Professional.vdObjects.vdColor green = new MiviTro.Professional.vdObjects.vdColor();
+                green.ColorIndex = 3;
+                walls.PenColor = green;
+                string before = layer.PenColor.ToString();
+                s.Type("layercontrol", OnDialog<LayersDialog>(dlg =>
+                {
+                    // Ctrl+A marks every layer, then the colour cell of layer 0 opens the colour dialog
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dlg, new object[] { new KeyEventArgs(Keys.Control | Keys.A) });
+                    ClickLayerCell(dlg, layer, 6);
+                }),
+                    OnDialog<frmColor>(dlg => SimpleCadSession.Field<Button>(SimpleCadSession.Field<Control>(dlg, "mSelection"), "buttonCancelPalette").PerformClick()),
+                    OnDialog<LayersDialog>(dlg => SimpleCadSession.Field<Button>(dlg, "Ok").PerformClick()));
+                Assert.Equal(0, s.Unanswered);
+                Assert.Equal(3, walls.PenColor.ColorIndex);
+                Assert.Equal(before, layer.PenColor.ToString());
             }
         }
 
