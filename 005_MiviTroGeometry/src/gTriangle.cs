@@ -84,13 +84,6 @@ namespace MiviTro.Geometry
 		/// </summary>
 		internal double Volume()
 		{
-			gPoint p;
-			gPoint p1=mp1,p2=mp2,p3=mp3;
-			// These three swaps order the local copies by ascending z; the volume below uses the
-			// fields in their stored order, and the fields are not touched.
-			if (p1.z>p2.z){p=p1;p1=p2;p2=p;}
-			if (p1.z>p3.z){p=p1;p1=p3;p3=p;}
-			if (p2.z>p3.z){p=p2;p2=p3;p3=p;}
 			// The second factor is twice the signed XY area, so this is the mean z times the
 			// projected area. Example: (0,0,1),(1,0,1),(0,1,1) gives 3*1/6=0.5.
 			double volume=(mp1.z + mp2.z + mp3.z)*(mp1.x*mp2.y - mp2.x*mp1.y + mp2.x*mp3.y - mp3.x*mp2.y + mp3.x*mp1.y - mp1.x*mp3.y) / 6.0;

@@ -157,7 +157,7 @@ namespace Tests.Programs
                 s.Type("polyline", "0,0", "10,0", "10,10", "0,10", "c");
                 vdPolyline pl = (vdPolyline)s.Doc.Model.Entities[s.Doc.Model.Entities.Count - 1];
                 s.Run(() => { s.Doc.CommandAction.Zoom("e", null, null); return true; });
-                // the radius given by two points (a number typed at its first prompt is issue 10's)
+                // the radius given by two points
                 s.Type("filletpl", new gPoint(5, 0), "0,0", "2,0");
                 Assert.Equal(0, s.Unanswered);
                 Assert.Equal(8, pl.VertexList.Count);
