@@ -1,280 +1,213 @@
 using System;
+using MiviTro.Professional.vdPrimaries;
+using MiviTro.Professional.Constants;
+using System.Windows.Forms;
+using MiviTro.Professional.ActionUtilities;
+using MiviTro.Professional.vdFigures;
+using MiviTro.Geometry;
 using MiviTro.Actions;
 using MiviTro.Professional.Actions;
-using MiviTro.Professional.Constants;
-using MiviTro.Professional.vdCollections;
-using MiviTro.Professional.vdFigures;
-using MiviTro.Professional.vdObjects;
-using MiviTro.Professional.vdPrimaries;
+using System.Runtime.InteropServices;
 using MiviTro.Render;
+using MiviTro.Professional.Serialize;
 
 
 namespace MiviTro.Professional.CommandActions
 {
-	/// <summary>
-	/// Preview of one dimension whose first point, line position and rotation are fixed, while the
-	/// cursor moves the second point.
-	/// </summary>
-	internal class ActionDimensionFixedPosition  : ActionEntity
+    /// <summary>
+    /// ActionDimension 
+    /// The class implements an interactive dimension command.
+    /// Choose the type of dimension to apply and then specify the points to create the dimension.
+    /// <para/>
+    /// The command first asks the selection of the dimension type. 
+    /// The first two selections of the dimension worlds coordinates points (defpoint1 and defpoint2) 
+    /// and the third point which defines the dimension's base line. <para/>
+    /// <b>NOTE: All groups and member functions of this class are included in the MiviTro.Professional.CommandActions.dll.</b>
+    /// </summary>
+    [Guid("64E8D77C-4F37-4a1c-8F69-A828763FFF64")]
+    [ClassInterface(ClassInterfaceType.None)]
+    [ComDefaultInterface(typeof(MiviTro.Actions.IBaseAction))]
+    [ComVisible(true)]
+    public class ActionDimension : ActionEntity
     {
-        #region Private Variables
-        private vdDimension dim;
-        #endregion
+        vdDimension dim;
 
-        #region Constructors
+        bool isAutoRotated;
+
         /// <summary>
-        /// Creates a new instance.
+        /// Create an instance of a dimension by specifing <see cref="MiviTro.Professional.Constants.VdConstDimType"/>, defpoint1,defpoint2, defpoint3, rotation
         /// </summary>
-        public ActionDimensionFixedPosition(MiviTro.Professional.vdPrimaries.vdLayout layout, VdConstDimType type, MiviTro.Geometry.gPoint p1, MiviTro.Geometry.gPoint Position, double rotation)
-			: base(p1, layout)
+        /// <param name="type">VdConstDimType</param>
+        /// <param name="p1">Defpoint1</param>
+        /// <param name="p2">DefPoint2</param>
+        /// <param name="p3">DefPoint3</param>
+        /// <param name="rotation">Rotation in radians</param>
+        /// <param name="layout">Current active layout where this datum is been drawn</param>        
+        public ActionDimension(VdConstDimType type, gPoint p1, gPoint p2, gPoint p3, double rotation,vdLayout layout,bool isAutoRot)
+            : base(p1,layout)
         {
-            dim = new vdDimension();
-            dim.SetUnRegisterDocument(layout.Document);
-            dim.setDocumentDefaults();
+            this.dim = new MiviTro.Professional.vdFigures.vdDimension();
+            this.isAutoRotated = isAutoRot;
+            this.dim.SetUnRegisterDocument(layout.Document);
+            this.dim.setDocumentDefaults();
+            this.dim.dimType = type;
+            this.dim.DefPoint1 = p1;
+            this.dim.DefPoint2 = p2;
+            if (p3!=null)
+            {
+                this.dim.DefPoint3 = p3;
+            }
+            // For angular dimensions the points shift: p2 becomes DefPoint3 and p3 becomes
+            // DefPoint4, replacing the DefPoint3 set above. DefPoint2 keeps p2.
+            if (this.dim.dimType == VdConstDimType.dim_Angular)
+            {
+                this.dim.DefPoint1 = p1;
+                this.dim.DefPoint3 = p2;
+                this.dim.DefPoint4 = p3;
+                // Here rotation is not an angle. Exactly 1.0 selects the Length angular type.
+                if (rotation == 1.0)
+                    this.dim.AngularType = VdConstDimAngularType.Length;
+            }
+            this.dim.LinePosition = new gPoint(layout.CurrentCursorPosInWCS());
+            // Without auto-rotation the caller's rotation is applied unchanged, in radians.
+            if (!isAutoRotated)
+                dim.Rotation = rotation;
+            else
+            {
+                Box bbox=new Box();
+                bbox.AddPoint(dim.DefPoint1);
+                bbox.AddPoint(dim.DefPoint2);
+                // The y test runs after the x test, so when both match the dimension ends
+                // horizontal (0) rather than vertical (π/2, 1.5707963267948). When neither
+                // matches, the rotation passed by the caller is kept.
+                if((dim.LinePosition.x<bbox.UpperLeft.x) || (dim.LinePosition.x>bbox.LowerRight.x))
+                {
+                    rotation=1.5707963267948;                    
+                }
+                if ((dim.LinePosition.y < bbox.LowerRight.y) || (dim.LinePosition.y > bbox.UpperLeft.y))
+                {
+                    rotation= 0;
+                }
+                dim.Rotation = rotation;
+                // Auto-rotation always produces a rotated dimension, whatever type the caller
+                // passed.
+                dim.dimType = VdConstDimType.dim_Rotated;
+            }
+            this.FixPointLocation = FixPointLocationEnum.Middle;
+        }
 
-			dim.dimType = type;
-			dim.DefPoint1 = p1;
-			// The second point starts at the current cursor, so the preview is valid before the
-			// first mouse move.
-			dim.DefPoint2 = new MiviTro.Geometry.gPoint(layout.CurrentCursorPosInWCS());
-			dim.LinePosition = Position;
-			dim.Rotation = rotation;
-            FixPointLocation = FixPointLocationEnum.FullScreen;
-
-		}
-        #endregion
-
-        #region Overrides
+        /// <see cref="MiviTro.Actions.BaseAction.HideRubberLine"/>
         public override bool HideRubberLine
         {
-            get { return false; }
+            get
+            {
+                return false;
+            }
         }
+
+        /// <see cref="MiviTro.Professional.Actions.ActionEntity.Entity"/> 
         public override vdFigure Entity
         {
             get
             {
-                return dim;
+                return this.dim;
             }
         }
-        protected override void OnMyPositionChanged(MiviTro.Geometry.gPoint newPosition)
+
+        /// <see cref="MiviTro.Professional.Actions.ActionEntity.OnMyPositionChanged"/> 
+        protected override void OnMyPositionChanged(gPoint newPosition)
         {
-			dim.DefPoint2 = newPosition;
+            // Every cursor move sets the dimension line position, whether or not the rotation
+            // follows.
+            this.dim.LinePosition = newPosition;
+            if (isAutoRotated)
+            {
+                // This starts at 0, so a cursor matching neither test gives a horizontal
+                // dimension. The constructor keeps the caller's value in that case instead.
+                double rotation=0;
+                Box bbox = new Box();
+                bbox.AddPoint(dim.DefPoint1);
+                bbox.AddPoint(dim.DefPoint2);
+                // This runs the same tests as the constructor. The y test wins when both match.
+                if ((dim.LinePosition.x < bbox.UpperLeft.x) || (dim.LinePosition.x > bbox.LowerRight.x))
+                {
+                    rotation = 1.5707963267948;
+                }
+                if ((dim.LinePosition.y < bbox.LowerRight.y) || (dim.LinePosition.y > bbox.UpperLeft.y))
+                {
+                    rotation = 0;
+                }
+                dim.Rotation = rotation;
+            }
         }
+        /// <see cref="MiviTro.Professional.Actions.ActionEntity.PureDraw"/> 
+        protected override void PureDraw()
+        {
+            // The dashed, alpha-blended guide between the two picked points is drawn only while
+            // auto-rotating. It is drawn before the base draw, so the dimension paints over it.
+            if (isAutoRotated)
+            {
+                ((vdRender)Render).PushPenstyle(new vdGdiPenStyle(((vdRender)Render).Palette.Forground, Layout.Document.LineTypes.DPIDash.GetgrLineType(), 1.0) { AlphaBlending = 92 });
+                ((vdRender)Render).DrawLine(this, this.dim.DefPoint1, dim.DefPoint2);
+                ((vdRender)Render).PopPenstyle();
+            }
+            base.PureDraw();
+        }
+        /// <see cref="MiviTro.Professional.Actions.ActionEntity.needUpdate"/> 
         public override bool needUpdate
         {
             get
             {
-                return true;
+                // Always true, so the preview refreshes on every cursor move.
+                return true;                
             }
         }
-		public override bool Parse(string value, MiviTro.Geometry.Matrix user2world, MiviTro.Geometry.LUnits lunits, MiviTro.Geometry.AUnits aunits)
-		{
-			object val;
-			bool OK = ParseAcceptedValues(value, out val);
-            // "undo" or "u" clears the dimension and ends the action, so Entity returns null
-            // afterwards.
-            if (val is string)
+        /// <summary>
+        /// Implements dimension command line parsing
+        /// </summary>
+        /// <param name="value">a string that represents a string value, ie a name of a layer, or a dimension Style</param>        
+        /// <param name="user2world">Matrix user2World coordinates map</param>
+        /// <param name="lunits">linear unit format</param>
+        /// <param name="aunits">angular unit format</param>
+        /// <returns>Returns true if succeeded otherwise false.</returns>
+        public override bool Parse(string value,Matrix user2world,LUnits lunits,AUnits aunits)
+        {
+            Object objectValue;
+            bool isRecognze = base.ParseAcceptedValues(value,out objectValue);
+            if (objectValue is string)
             {
-				string s = value.ToLower();
-                //undo
-                if (s == "undo" || s == "u")
+                string rValue = objectValue as string;
+                // Keywords are matched without regard to case.
+                switch (rValue.ToLower())
                 {
-                    dim = null;
-                    FinishAction(this);
-                    return true;
+                    case "aligned":
+                        dim.dimType = VdConstDimType.dim_Rotated;
+                        // Aligned takes the angle from DefPoint1 to DefPoint2, so the dimension
+                        // line runs parallel to the picked points.
+                        dim.Rotation = dim.DefPoint1.GetAngle(dim.DefPoint2);
+                        isAutoRotated = false;
+                        return true;
+                    case "horizontal":
+                        dim.Rotation = 0;
+                        dim.dimType = VdConstDimType.dim_Rotated;
+                        isAutoRotated = false;
+                        return true;
+                    case "vertical":
+                        dim.Rotation = 1.5707963267948;
+                        isAutoRotated = false;
+                        dim.dimType = VdConstDimType.dim_Rotated;
+                        return true;
+                    case "autorotated":
+                        isAutoRotated = true;
+                        dim.dimType = VdConstDimType.dim_Rotated;
+                        // Redraws at once so the guide line appears. The rotation is recomputed on
+                        // the next position change.
+                        Draw();
+                        return true;
                 }
             }
-			return base.Parse(value, user2world, lunits, aunits);
-		}
-
-		public override void MouseDown(System.Windows.Forms.MouseEventArgs e)
-		{
-			base.MouseDown(e);
-		}
-        #endregion
+            // Input that is not one of the keywords above goes to the base parser.
+            return base.Parse(value, user2world, lunits, aunits);
+        }
     }
-
-	/// <summary>
-	/// Keeps a list of preview dimensions drawn together and returns the points that were passed
-	/// in.
-	/// </summary>
-	internal class ActionDimensionContinuous :BaseAction
-	{
-		private vdLayout mLayout=null;
-		
-		double mDimRotation;
-		VdConstDimType mDimType;
-		MiviTro.Geometry.gPoint mPos = new MiviTro.Geometry.gPoint();
-        MiviTro.Geometry.gPoints mReturnPoints = new MiviTro.Geometry.gPoints();
-		/// <summary>
-		/// The last entity is always the one the cursor edits.
-		/// </summary>
-		vdEntities mEntities = new vdEntities(); //Holds the current rubber band entities
-
-		public ActionDimensionContinuous(vdLayout layout, MiviTro.Geometry.gPoint p1, MiviTro.Geometry.gPoint p2, MiviTro.Geometry.gPoint pos, double Rotation, VdConstDimType DimType)
-		{
-			mLayout = layout;
-			mPos.CopyFrom(pos);
-			mReturnPoints.Add(p1);
-			mReturnPoints.Add(p2);
-			mDimRotation = Rotation;
-			mDimType = DimType;
-			AddDim(p1, p2, pos);
-		}
-
-		private void AddDim(MiviTro.Geometry.gPoint p1, MiviTro.Geometry.gPoint p2, MiviTro.Geometry.gPoint pos)
-		{
-            vdDimension dim = new vdDimension();
-            vdDocument doc = mLayout.Document;
-            dim.SetUnRegisterDocument(doc);
-            // Undo recording is turned off while the preview dimension is set up, so the preview
-            // leaves no undo entries; the previous state is popped once the setup is done.
-            doc.UndoHistory.PushEnable(false);
-            dim.InitializeProperties();
-            dim.setDocumentDefaults();
-			dim.dimType = mDimType;
-			dim.DefPoint1 = p1;
-			dim.DefPoint2 = p2;
-			dim.LinePosition = pos;
-			dim.Rotation = mDimRotation;
-			mEntities.AddItem(dim);
-			doc.UndoHistory.PopEnable();
-		}
-
-		protected void DrawItems(MiviTro.Render.vdRender render)
-		{
-			foreach (vdDimension line in mEntities)
-			{
-				line.Draw(render);
-			}
-		}
-
-		protected void DrawSelection(ActionWrapperRender render)
-		{
-			bool started = render.Started;
-			// The previous screen mode is restored at the end, and drawing is only started and
-			// ended here if it was not already running.
-			bool OnScreenModeSaved = render.SetScreenMode(true);
-			if (!started)
-				render.StartDraw(true);
-			if (render.Started)
-			{
-				// Actions are frozen and layer freezing is pushed while drawing; each push is
-				// paired with a pop in reverse order.
-				mLayout.Document.PushFreezeActionsTrue();
-				mLayout.Document.PushLayoutFrozenLayers(mLayout.ActiveViewPort);
-				DrawItems(render);
-				mLayout.Document.PopLayoutFrozenLayers();
-				mLayout.Document.PopFreezeActions();
-
-				if (!started)
-					render.EndDraw();
-			}
-			render.SetScreenMode(OnScreenModeSaved);
-		}
-
-		protected override void OnPositionChanged(MiviTro.Geometry.gPoint newPosition)
-		{
-			// This assumes at least one dimension exists, which the constructor guarantees.
-			vdDimension dim = mEntities.Last as vdDimension;
-			dim.DefPoint2 = newPosition;
-		}
-
-		public override void ScreenPaint(ActionWrapperRender render)
-		{
-			if (!IsStarted)
-				return;
-			base.ScreenPaint(render);
-			DrawSelection(render);
-		}
-
-		public override void MouseDown(System.Windows.Forms.MouseEventArgs e)
-		{
-			if (!IsStarted)
-				return;
-
-			if (!m_Visible)
-				Show();
-			if (!m_Visible)
-				return;
-
-			// A right click finishes the action.
-			if (e.Button == System.Windows.Forms.MouseButtons.Right)
-			{
-				FinishAction(this);
-				return;
-			}
-			if (e.Button != System.Windows.Forms.MouseButtons.Left)
-				return;
-			DrawSelection(Render);
-		}
-
-		public override bool UserWaiting
-		{
-			get
-			{
-				return true;
-			}
-		}
-
-		public override bool Parse(string value, MiviTro.Geometry.Matrix user2world, MiviTro.Geometry.LUnits lunits, MiviTro.Geometry.AUnits aunits)
-		{
-			// Typed input is never accepted here.
-			return false;
-		}
-
-		public override object Value
-		{
-			get
-			{
-                // A copy is returned, so callers cannot change the stored points.
-                MiviTro.Geometry.gPoints a = new MiviTro.Geometry.gPoints();
-				a.AddRange(mReturnPoints);
-				return a;
-			}
-		}
-
-		public override void KeyDown(System.Windows.Forms.KeyEventArgs e)
-		{
-			base.KeyDown(e);
-			// Key code 27 (Escape) cancels the action.
-			if (e.KeyValue == 27)
-			{
-				CancelAction(this);
-			}
-		}
-
-		public override bool ShowOnPaint
-		{
-			get
-			{
-				return true;
-			}
-		}
-
-
-		public override bool ContainsScreenPaints
-		{
-			get
-			{
-				return mEntities != null && mEntities.Count > 0;
-			}
-		}
-
-		public override void Start()
-		{
-			base.Start();
-			DrawSelection(Render);
-		}
-
-		protected override void End()
-		{
-            base.End();
-			// The control is redrawn so the preview dimensions are cleared from the screen.
-			mLayout.RefreshGraphicsControl(Render.control);
-   
-		}
-
-	}
-
 }
