@@ -1,5 +1,5 @@
 // A stand-in for the EntitySpaces interfaces: the metadata types that the generated classes fill,
-// the enums they use, parameters and the connection settings. Only what part 014 calls.
+// the enums they use, parameters and the connection settings. Only what the data-access library calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;

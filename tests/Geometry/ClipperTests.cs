@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests.Geometry
 {
     /// <summary>
-    /// Polygon clipping of part 005 through PolygonClipper: the vdgpcgeo path (getClipCountours), the
+    /// Polygon clipping of MiviTro.Geometry through PolygonClipper: the vdgpcgeo path (getClipCountours), the
     /// GpcWrapper path (getCountoursPolygonObject, getCountours) and the triangle output (getCountoursPolyface).
     /// </summary>
     public class ClipperTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests.Geometry
 {
     /// <summary>
-    /// The jobs of part 005, each through its own public calls.
+    /// The jobs of MiviTro.Geometry, each through its own public calls.
     /// </summary>
     public class GeometryJobsTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Programs
 {
-    /// <summary>circle and polyline typed in SimpleCAD's command line run part 007's CommandCircle and CommandPLine.</summary>
+    /// <summary>circle and polyline typed in SimpleCAD's command line run the drawing model's CommandCircle and CommandPLine.</summary>
     [Collection("GDI+ drawing")]
     public class CirclePolylineCommandTests
     {
