@@ -84,7 +84,7 @@ namespace MiviTro.Actions
             RefPoint = REFPOINT, ReferencePoint = REFPOINT, point_dist = POINT | DISTANCE,
             /// <summary>The polyline's next points: "@" input and a length typed go from the last vertex, the reference point.</summary>
             useOsnapPoints = REFPOINT,
-            /// <summary>The circle, ellipse and helix actions add it: their value is the length from the centre, picked or typed.</summary>
+            /// <summary>The circle and helix actions add it: their value is the length from the centre, picked or typed.</summary>
             Angle = DISTANCE,
             /// <summary>ActionCircle given it alone gives the point picked or typed from the centre (the helix's radius and start angle).</summary>
             Radius = REFPOINT,
