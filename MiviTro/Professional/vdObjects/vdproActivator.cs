@@ -673,7 +673,8 @@ namespace MiviTro.Professional.vdObjects
                         if (!asm_exist)
                         {
                             string tmp_dllFileName=proxyclass.DllFileName;
-                            mDocument.FindFile(proxyclass.DllFileName, out tmp_dllFileName);
+                            // The library is loaded from the application's folder only, by its file name: a drawing names it but does not choose where it is read from.
+                            tmp_dllFileName = Path.Combine(MiviTro.Serialize.Activator.GetAssemplyPath(), Path.GetFileName(proxyclass.DllFileName));
                             try
                             {
                               asm = System.Reflection.Assembly.LoadFrom(tmp_dllFileName);
