@@ -87,10 +87,9 @@ namespace MiviTro.Geometry
                         {
                             string substr = str.Substring(start + 1, end - start - 1);
                             string[] words = substr.Split(',');
-                            // Only a SPHEROID with exactly three entries (name, axis, inverse
-                            // flattening) is read. Extra entries, such as a nested AUTHORITY, add
-                            // commas and make the whole string fall back to the defaults.
-                            if (words != null && words.Length == 3)
+                            // The SPHEROID's first three entries (name, axis, inverse flattening)
+                            // are read; a nested AUTHORITY after them adds entries that are skipped.
+                            if (words != null && words.Length >= 3)
                             {
                                 // Parsing uses the library's number format, and a malformed number
                                 // throws FormatException out of the constructor.

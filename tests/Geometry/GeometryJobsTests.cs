@@ -220,6 +220,9 @@ namespace Tests.Geometry
             GPS.GPS_POSITION back = map.GPS_AtPoint(utm);
             Assert.Equal(athens.Latitude, back.Latitude, 6);
             Assert.Equal(athens.Longitude, back.Longitude, 6);
+            // the standard form, whose SPHEROID carries an AUTHORITY, gives the same projection
+            var withAuthority = new GPS.GPS_MAP(wkt.Replace("298.257223563]", "298.257223563,AUTHORITY[\"EPSG\",\"7030\"]]"));
+            Assert.Equal(utm.x, withAuthority.PointAt_GPS(athens).x, 3);
         }
 
         class Units : IUnits

@@ -108,6 +108,9 @@ namespace Tests.Programs
                 Assert.Equal("Hello", text.TextString);
                 Assert.Equal(2.5, text.Height, 2);
                 Assert.InRange(text.BoundingBox.Height, 2.0, 4.0);
+                // a rotation typed as a word, not a number, ends the command on its error path
+                Assert.False(s.Type("mtext Hi abc 0,0 2.5"));
+                Assert.Single(s.Doc.Model.Entities.OfType<vdMText>());
             }
         }
 

@@ -374,8 +374,15 @@ namespace MiviTro.Professional.ActionUtilities
 			}
 			else
 			{
-				// A non-double RotationAngle throws here; it is not caught.
-				ang = ( double ) RotationAngle;
+				// As with Height, RotationAngle must be a boxed double; anything else goes to the error path.
+				try
+				{
+					ang = ( double ) RotationAngle;
+				}
+				catch
+				{
+					goto Ex;
+				}
 			}
 
 			if ( ( TextString is string && string.Compare( ( string ) TextString, "", true ) == 0 ) || TextString == null )
